@@ -1,0 +1,6 @@
+/// <summary>
+/// Backpack item with no behaviour beyond Item.
+/// </summary>
+public class CarpenterSaw : Item
+{
+}

@@ -1,0 +1,9 @@
+public class CeleStone : Item {
+	/// <summary>
+	/// Ignores useAmount; using this item only opens a selection panel.
+	/// </summary>
+	public override void ApplyUsingInPanel (int useAmount)
+	{
+		Panel_Backpack_SelectPanel.Instance.ShowSelectPokemonPanel4();
+	}		
+}

@@ -1,0 +1,27 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing of its own; behaviour lives in EndSelect and Item.
+/// </summary>
+public class ExpMachine : Item
+{
+	public float expScale = 2f;
+
+	public override void ApplyUsingInPanel(int useAmount)
+	{
+		Panel_Backpack_SelectPanel.Instance.ShowSelectPokemonPanel(new Func<PokemonData, ICount, string>(this.EndSelect));
+	}
+
+	/// <summary>
+	/// Callback for the creature picker. Zeroes the count before calling UseMachine and returns
+	/// that call's string.
+	/// </summary>
+	private string EndSelect(PokemonData pokeData, ICount icount)
+	{
+		icount.count = 0;
+		bool flag = false;
+		string result = Panel_Backpack_SelectPanel.Instance.UseMachine(this, ref flag);
+		return result;
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Backpack item with no behaviour beyond Item.
+/// </summary>
+public class ElasticPlate : Item
+{
+	
+}

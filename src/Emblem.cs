@@ -1,0 +1,5 @@
+/// <summary>
+/// Backpack item with no behaviour beyond Item.
+/// </summary>
+public class Emblem : Item {
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds no members; behaves exactly as the base Item class.
+/// </summary>
+public class FeedFruit : Item
+{
+}

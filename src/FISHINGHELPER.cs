@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class FishingHelper : MonoBehaviour
+{
+	/// <summary>
+	/// Every call builds a new GameObject, so repeated calls leave several helpers alive.
+	/// </summary>
+	public static FishingHelper Get()
+	{
+		GameObject gameObject = new GameObject("FishingHelper");
+		return gameObject.AddComponent<FishingHelper>();
+	}
+}

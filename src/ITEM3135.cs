@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no members; behaves exactly as the base Item class.
+/// </summary>
+public class Item3135 : Item
+{
+}

@@ -1,0 +1,9 @@
+using Framework.RPGMap;
+using UnityEngine;
+
+/// <summary>
+/// Adds no members; behaves exactly as the base Item class.
+/// </summary>
+public class Item3137 : Item
+{
+}

@@ -1,0 +1,9 @@
+using DG.Tweening;
+using UnityEngine;
+
+/// <summary>
+/// Adds no members; behaves exactly as the base Item class.
+/// </summary>
+public class Item3174 : Item
+{
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Item with no behaviour of its own; it only relies on what the base Item class does.
+/// </summary>
+public class MiracleFruit : Item
+{
+    public MiracleFruit()
+    {
+    }
+}

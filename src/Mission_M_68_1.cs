@@ -1,0 +1,42 @@
+/// <summary>
+/// 星沙
+/// 取得星沙
+/// </summary>
+using VelreVik;
+
+public class Mission_M_68_1 : Mission
+{
+    public override void HandleParam(MissionParam mp)
+    {
+        // The state check below runs for any param. An unknown item hash only logs a warning and
+        // adds no step.
+        PickItem item = mp as PickItem;
+        if (item != null)
+        {
+            Item i = MonoSingleton<ItemMgr>.Instance.GetItem(item.item_hashId);
+            if (i != null)
+            {
+                MonoSingleton<GetAwardsManager>.Instance.SetAwardsItem(1, i.database.icon, i.GetName());
+                AddStep();
+            }
+            else
+            {
+                UnityEngine.Debug.LogWarning("参数有误");
+            }
+        }
+
+        // Checked after any step was added, so the step that reaches Completed shows the box in
+        // the same call.
+        if (state >= State.Completed)
+        {
+            GameUIControl.Instance.NotAllowControl();
+            UISingleton<UIConfirmationBox>.Instance.Show(
+                Localization.Get("k130019"), Procedure01);
+        }
+    }
+    private void Procedure01()
+    {
+        GameUIControl.Instance.AllowControl();
+        SetState(Mission.State.Completed);
+    }
+}

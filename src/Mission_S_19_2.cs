@@ -1,0 +1,43 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Each pickup of a valid item shows it as an award and advances the step count by one.
+/// </summary>
+public class Mission_S_19_2 : Mission
+{
+	public override void HandleParam(MissionParam mp)
+	{
+		PickItem pickItem = mp as PickItem;
+		if (pickItem != null)
+		{
+			Item item = MonoSingleton<ItemMgr>.Instance.GetItem(pickItem.item_hashId);
+			if (item != null)
+			{
+				MonoSingleton<GetAwardsManager>.Instance.SetAwardsItem(1, item.database.icon, item.GetName(), 0);
+				this.AddStep();
+			}
+			else
+			{
+				Debug.LogWarning("参数有误");
+			}
+		}
+		// Checked outside the pickup branch, so any param, even a non-pickup one, reopens the box
+		// once three steps are reached.
+		if (this.state >= 3)
+		{
+			UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k130005"), new Action(this.Step1));
+		}
+	}
+
+	private void Step1()
+	{
+		// Step1 runs only when the player confirms the box; it edits the shared NPC load entry in
+		// place.
+		NPCLoadData taskNPCLoadData = DataManager.I.currData.GetTaskNPCLoadData("k10047");
+		taskNPCLoadData.areaType = GameAreaType.FI_T1_H9_L1;
+		taskNPCLoadData.loadState = LoadState.LoadAndActive;
+		taskNPCLoadData.battleState = NPCBattleState.DoNotBattle;
+		taskNPCLoadData.taskSignType = TaskSignType.AcceptS;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using System.Xml.Schema;
+	/// <summary>
+	/// Plain inventory item with no use behaviour of its own here.
+	/// </summary>
+	public class RigidFruit : Item
+	{
+		public RigidFruit(){}
+	}

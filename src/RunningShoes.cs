@@ -1,0 +1,10 @@
+using UnityEngine;
+using System.Xml.Schema;
+	/// <summary>
+	/// Plain inventory item with no use behaviour of its own here.
+	/// </summary>
+	public class RunningShoes : Item {
+	
+		public RunningShoes (){}
+
+}

@@ -1,0 +1,7 @@
+using System.Xml.Schema;
+/// <summary>
+/// Plain inventory item with no use behaviour of its own here.
+/// </summary>
+public class SpaceDebris : Item {
+		public SpaceDebris (){}
+	}

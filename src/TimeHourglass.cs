@@ -1,0 +1,9 @@
+using UnityEngine;
+using System.Xml.Schema;
+	/// <summary>
+	/// 时之沙漏
+	/// </summary>
+	public class TimeHourglass : Item
+	{
+		public TimeHourglass() {}
+    }

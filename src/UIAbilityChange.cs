@@ -1,0 +1,384 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Moves points between six stats on clones of current.struggling. pa is the "before" column and
+/// afterpa the "after" column. Nothing reaches the creature until FinishBuy.
+/// </summary>
+public class UIAbilityChange : UISingleton<UIAbilityChange>
+{
+	[SerializeField]
+	private UILabel lab_CanUseNumerial;
+	private int canUseNumerial;
+	[SerializeField]
+	private UILabel lab_PayNumerial;
+	private int payNumerial;
+	[SerializeField]
+	private UILabel[] CurNumerial_list=new UILabel[6];
+	[SerializeField]
+	List<GameObject> curObjs=new List<GameObject>();
+	[SerializeField]
+	private UILabel[] AfterNumerial_list=new UILabel[6];
+	[SerializeField]
+	List<GameObject> afterObjs=new List<GameObject>();
+
+	[SerializeField] private GameObject btn_change;
+	[SerializeField] private GameObject btn_return;
+	[SerializeField] private GameObject btn_show;
+
+	[SerializeField] private GameObject buytipsPan;
+	[SerializeField] private UILabel lab_butips;
+	[SerializeField] private UILabel lab_needBuyNum;
+	[SerializeField] private UILabel lab_pay;
+	[SerializeField] private GameObject btn_Confirm_tips;
+	[SerializeField] private GameObject btn_cancel;
+
+	PokemonAbility pa;
+	PokemonAbility afterpa;
+
+	int _payAmount;
+	int item_count;
+	AudioManager am;
+	void Awake()
+	{
+		am = ResourceMgr<AudioClip,AudioManager>.Instance;
+	}
+	// Use this for initialization
+	void Start () {
+		UIEventListener.Get(btn_return).onClick = OnClick_btn_return;
+		UIEventListener.Get(btn_change).onClick=OnClick_btn_change;
+		UIEventListener.Get(btn_show).onClick = OnClick_btn_show;
+		UIEventListener.Get(btn_Confirm_tips).onClick=OnClick_btn_Confirm_tips;
+		UIEventListener.Get(btn_cancel).onClick = OnClick_btn_cancel;
+
+		// Indexes curObjs and afterObjs by CurNumerial_list.Length, so both lists need at least
+		// six entries in the same stat order.
+		for (int i = 0, cnt = CurNumerial_list.Length; i < cnt; i++) {
+			UIEventListener.Get(curObjs[i]).onClick = onClick_CurNumerial;
+			UIEventListener.Get(afterObjs[i]).onClick = onClick_AfterNumerial;
+		}
+	}
+	void OnClick_btn_Confirm_tips(GameObject go)
+	{
+		// Only reached after btn_change found too few crystals. item_count there holds the entire
+		// stock, so buying spends every held crystal plus diamonds for the shortfall.
+		bool isBuy=DataManager.I.currData.GetDiamond()>_payAmount;
+		if (isBuy) {
+			MonoSingleton<GetAwardsManager>.Instance.SetMallTips(Localization.Get("k4056"));
+			DataManager.I.currData.ChangeDiamond(-_payAmount);
+			DataManager.I.currData.UpdateItemAmount(3104,-item_count);
+			FinishBuy ();
+		} else {
+			MonoSingleton<GetAwardsManager>.Instance.SetMallTips(Localization.Get("k4006"));
+		}
+	}
+	void OnClick_btn_cancel(GameObject go)
+	{
+		am.ClickPlay (SoundType.Click);
+		buytipsPan.SetActive (false);
+	}
+	void OnClick_btn_change(GameObject go)
+	{
+		am.ClickPlay (SoundType.Click);
+		// Every point taken out must be placed again before paying. canUseNumerial counts points
+		// taken but not yet placed.
+		if (canUseNumerial > 0) {		
+			MonoSingleton<GetAwardsManager>.Instance.SetMallTips(Localization.Get("k4057"));
+			return;
+		}
+
+
+		int amount = DataManager.I.currData.GetItemAmount( 3104, false); //个数
+
+		// Kept for the diamond path, which removes the whole held stock.
+		item_count = amount;
+	
+		// Example: holding 3 crystals with a cost of 5 gives dValue -2. The panel asks for 2 more,
+		// and the price is the mall payAmount for item 3104 times 2. Abs is needed because dValue
+		// is negative.
+		int dValue = amount - payNumerial;
+	
+		if (dValue >= 0) {
+			MonoSingleton<GetAwardsManager>.Instance.SetMallTips(Localization.Get("k4056"));
+			DataManager.I.currData.UpdateItemAmount (3104, -payNumerial);
+			FinishBuy ();
+		} else {
+			buytipsPan.SetActive (true);
+			lab_butips.text = string.Format(Localization.Get("k4058"), Mathf.Abs(dValue));
+			lab_needBuyNum.text = Mathf.Abs (dValue).ToString ();
+			int price =(int)Mathf.Abs((MonoSingleton<MallManager>.Instance.GetMallByItemId(3104).payAmount * dValue));
+			lab_pay.text = "x" + price;
+			_payAmount = price;
+		}
+	}
+
+	void OnClick_btn_return(GameObject go)
+	{
+		root.SetActive (false);
+		UISingleton<UIAbilityMenu>.Instance.root.SetActive (true);
+		for (int i = 0, cnt = CurNumerial_list.Length; i < cnt; i++) {
+			SetAfterNumerial (i, 0);
+			SetCurentNumerial (i, 0);
+		}
+		am.ClickPlay (SoundType.Click);
+	}
+
+	void OnClick_btn_show(GameObject go)
+	{
+		UISingleton<UIAbilityMenu>.Instance.root.SetActive (false);
+		root.SetActive (true);
+		Show ();
+		am.ClickPlay (SoundType.Click);
+	}
+
+
+	void onClick_CurNumerial(GameObject go)
+	{
+		am.ClickPlay (SoundType.Click);
+		// Index order is 0 health, 1 attack, 2 defence, 3 specificAttack, 4 specificDefence, 5
+		// speed. It matches the label arrays.
+		int index = curObjs.IndexOf (go);
+
+		switch (index) {
+		// Lowers both columns so the "after" value stays the base the freed point is redistributed
+		// from.
+		case 0:
+			if (pa.health == 0)
+				return;
+			afterpa.health--;
+			pa.health--;
+			SetCurentNumerial (index, pa.health, true);
+			SetAfterNumerial (index, afterpa.health);
+			break;
+		case 1:
+			if (pa.attack == 0)
+				return;
+			pa.attack --;
+			afterpa.attack--;
+			SetCurentNumerial(index,pa.attack,true);
+			SetAfterNumerial (index, afterpa.attack);
+			break;
+		case 2:
+			if (pa.defence == 0)
+				return;
+			pa.defence --;
+			afterpa.defence--;
+			SetCurentNumerial (index, pa.defence, true);
+			SetAfterNumerial (index, afterpa.defence);
+			break;
+		case 3:
+			if (pa.specificAttack == 0)
+				return;
+			pa.specificAttack --;
+			afterpa.specificAttack--;
+			SetCurentNumerial (index, pa.specificAttack, true);
+			SetAfterNumerial (index, afterpa.specificAttack);
+			break;
+		case 4:
+			if (pa.specificDefence == 0)
+				return;
+			pa.specificDefence --;
+			afterpa.specificDefence--;
+			SetCurentNumerial (index, pa.specificDefence, true);
+			SetAfterNumerial(index,afterpa.specificDefence);
+			break;
+		case 5:
+			if (pa.speed == 0)
+				return;
+			pa.speed --;
+			afterpa.speed--;
+			SetCurentNumerial (index, pa.speed, true);
+			SetAfterNumerial (index, afterpa.speed);
+			break;
+
+		default:
+			break;
+		}
+
+		// Cost rises with each point taken out and never falls when it is placed again. Example:
+		// moving 4 points costs 4 crystals.
+		canUseNumerial++;
+		lab_CanUseNumerial.text ="[b]"+ canUseNumerial.ToString();
+		payNumerial++;
+		lab_PayNumerial.text = "[b]"+ payNumerial.ToString ();
+		ShowAfterObj ();
+		ShowCurObj ();
+	}
+
+	void onClick_AfterNumerial(GameObject go)
+	{
+		am.ClickPlay (SoundType.Click);
+		int index = afterObjs.IndexOf (go);
+		// A point can only be placed after one was taken out, so the stat total never grows.
+		if (canUseNumerial == 0)
+			return;
+		switch (index) {
+		case 0:
+			afterpa.health++;
+			SetAfterNumerial (index, afterpa.health,true);
+			break;
+		case 1:
+			afterpa.attack++;
+			SetAfterNumerial (index, afterpa.attack,true);
+			break;
+		case 2:
+			afterpa.defence++;
+			SetAfterNumerial (index, afterpa.defence,true);
+			break;
+		case 3:
+			afterpa.specificAttack++;
+			SetAfterNumerial (index, afterpa.specificAttack,true);
+			break;
+		case 4:
+			afterpa.specificDefence++;
+			SetAfterNumerial (index, afterpa.specificDefence,true);
+			break;
+		case 5:
+			afterpa.speed++;
+			SetAfterNumerial (index, afterpa.speed,true);
+			break;
+
+		default:
+			break;
+		}
+
+		canUseNumerial--;
+		lab_CanUseNumerial.text ="[b]"+ canUseNumerial.ToString();
+		ShowAfterObj ();
+		ShowCurObj ();
+	}
+		
+	/// <summary>
+	/// 展示界面
+	/// </summary>
+	public void Show()
+	{
+		// Clears labels first, because the setters keep any colour tag already present. Without
+		// this, last session's red and green markers would survive.
+		ClearAll();
+		root.SetActive(true);
+		// Two separate clones, so the columns can diverge and the creature stays untouched until
+		// confirmed.
+		pa = UIAbilityMenu.current.struggling.Clone();
+		afterpa = UIAbilityMenu.current.struggling.Clone();
+
+		SetCurentNumerial (0, pa.health);
+		SetCurentNumerial (1, pa.attack);
+		SetCurentNumerial (2, pa.defence);
+		SetCurentNumerial (3, pa.specificAttack);
+		SetCurentNumerial (4, pa.specificDefence);
+		SetCurentNumerial (5, pa.speed);
+
+		SetAfterNumerial (0, pa.health);
+		SetAfterNumerial (1, pa.attack);
+		SetAfterNumerial (2, pa.defence);
+		SetAfterNumerial (3, pa.specificAttack);
+		SetAfterNumerial (4, pa.specificDefence);
+		SetAfterNumerial (5, pa.speed);
+		lab_CanUseNumerial.text =  "[b]"+0.ToString();
+		lab_PayNumerial.text =  "[b]"+0.ToString();
+		Init ();
+	}
+	void UpdatePan()
+	{
+		SetCurentNumerial (0, pa.health);
+		SetCurentNumerial (1, pa.attack);
+		SetCurentNumerial (2, pa.defence);
+		SetCurentNumerial (3, pa.specificAttack);
+		SetCurentNumerial (4, pa.specificDefence);
+		SetCurentNumerial (5, pa.speed);
+
+		SetAfterNumerial (0, afterpa.health);
+		SetAfterNumerial (1, afterpa.attack);
+		SetAfterNumerial (2, afterpa.defence);
+		SetAfterNumerial (3, afterpa.specificAttack);
+		SetAfterNumerial (4, afterpa.specificDefence);
+		SetAfterNumerial (5, afterpa.speed);
+	}
+	void Init()
+	{
+		canUseNumerial = 0;
+		payNumerial = 0;
+		lab_CanUseNumerial.text = "[b]"+canUseNumerial.ToString();
+		lab_PayNumerial.text = "[b]"+ canUseNumerial.ToString();
+		buytipsPan.SetActive (false);
+		ShowAfterObj ();
+		ShowCurObj ();
+	}
+	void ClearAll()
+	{
+		for (int i = 0; i < CurNumerial_list.Length; i++) {
+			CurNumerial_list [i].text = "";
+			AfterNumerial_list [i].text = "";
+		}
+	}
+
+	void FinishBuy()
+	{
+		root.SetActive(false);
+		UISingleton<UIAbilityMenu>.Instance.root.SetActive(true);
+		// Commits by replacing struggling with the edited clone.
+		UIAbilityMenu.current.struggling = afterpa;
+		UISingleton<UIAbilityMenu>.Instance.UpdatePanel();
+	}
+
+	void ShowAfterObj()
+	{
+		// Plus buttons hide once a stat reaches 255.
+		afterObjs [0].gameObject.SetActive ((afterpa.health <255));
+		afterObjs [1].gameObject.SetActive ((afterpa.attack <255));
+		afterObjs [2].gameObject.SetActive ((afterpa.defence <255));
+		afterObjs [3].gameObject.SetActive ((afterpa.specificAttack <255));
+		afterObjs [4].gameObject.SetActive ((afterpa.specificDefence <255));
+		afterObjs [5].gameObject.SetActive ((afterpa.speed < 255));
+	}
+	void ShowCurObj()
+	{
+		// Minus buttons hide at 0, matching the guard in onClick_CurNumerial.
+		curObjs [0].gameObject .SetActive ((pa.health > 0));
+		curObjs [1].gameObject .SetActive ((pa.attack > 0));
+		curObjs [2].gameObject .SetActive ((pa.defence > 0));
+		curObjs [3].gameObject .SetActive ((pa.specificAttack > 0));
+		curObjs [4].gameObject .SetActive ((pa.specificDefence > 0));
+		curObjs [5].gameObject .SetActive ((pa.speed > 0));
+	}
+
+	/// <summary>
+	/// 设置个体值
+	/// </summary>
+	/// <param name="index">查看一下index对应PokemonAbility的哪个参数.</param>
+	/// <param name="num">Number.</param>
+	void SetCurentNumerial(int index,int num,bool ChangeColor=false)
+	{
+		// Without ChangeColor the red tag is kept if present, so a stat once lowered stays red.
+		// Only ClearAll removes it.
+		if (!ChangeColor) {
+			if (CurNumerial_list [index].text.Contains ("[ff0202]")) {
+				CurNumerial_list [index].text = "[ff0202]" + num.ToString ();
+			} else {
+				CurNumerial_list [index].text = num.ToString ();
+			}
+			return;
+		}
+		CurNumerial_list[index].text ="[ff0202]"+ num.ToString();
+	}
+	/// <summary>
+	/// 设置
+	/// </summary>
+	/// <param name="index">查看一下index对应PokemonAbility的哪个参数.</param>
+	/// <param name="num">Number.</param>
+	void SetAfterNumerial(int index,int num,bool ChangeColor= false)
+	{
+		// Same rule with the green tag for raised stats.
+		if (ChangeColor) {
+			AfterNumerial_list[index].text ="[087d2f]"+ num.ToString();
+		}else {
+			if (AfterNumerial_list [index].text.Contains ("[087d2f]")) {
+				AfterNumerial_list [index].text = "[087d2f]" + num.ToString ();
+			} else {
+				AfterNumerial_list [index].text = num.ToString ();
+			}
+		}
+	}
+
+}
