@@ -530,26 +530,26 @@ public class BattlePlayer
 
         // Health items are refused on a fainted creature, except ids 3609 and 3616, which the next
         // check treats the other way round: they are refused unless the creature has fainted.
-        if (itemId != 3609 && itemId != 3616 && Item.CheckItemType(itemId, ItemMgr.AddHpItem) && allPkms[Panel_Fighting.PkmIndex].deaded)
+        if (itemId != 3609 && itemId != 3616 && Item.CheckItemType(itemId, ItemManager.AddHpItem) && allPkms[Panel_Fighting.PkmIndex].deaded)
         {
             BattleMsg.Log(string.Format(Localization.Get("k900088"), allPkms[Panel_Fighting.PkmIndex].pkmName), null);
             return -1;
         }
         if (itemId == 3609 || itemId == 3616)
         {
-            if (Item.CheckItemType(itemId, ItemMgr.AddHpItem) && !allPkms[Panel_Fighting.PkmIndex].deaded)
+            if (Item.CheckItemType(itemId, ItemManager.AddHpItem) && !allPkms[Panel_Fighting.PkmIndex].deaded)
             {
                 BattleMsg.Log(string.Format(Localization.Get("k900089"), allPkms[Panel_Fighting.PkmIndex].pkmName), null);
                 return -1;
             }
         }
-        if (Item.CheckItemType(itemId, ItemMgr.AddHpItem) && allPkms[Panel_Fighting.PkmIndex].health == allPkms[Panel_Fighting.PkmIndex].maxHealth)
+        if (Item.CheckItemType(itemId, ItemManager.AddHpItem) && allPkms[Panel_Fighting.PkmIndex].health == allPkms[Panel_Fighting.PkmIndex].maxHealth)
         {//使用加血道具 但是精灵血量满的
             BattleMsg.Log(Localization.Get("k5117"), null);
             return -1;
         }
 
-        if (Item.CheckItemType(itemId, ItemMgr.AddPPItem) && allPkms[Panel_Fighting.PkmIndex].CheckAllPPIsFull())
+        if (Item.CheckItemType(itemId, ItemManager.AddPPItem) && allPkms[Panel_Fighting.PkmIndex].CheckAllPPIsFull())
         {//使用加PP道具 但是精灵PP满的
             BattleMsg.Log(Localization.Get("k5119"), null);
             return -1;
@@ -557,9 +557,9 @@ public class BattlePlayer
 
         // None is always refused; All needs the creature to have some abnormal state; any other
         // value must equal the creature's current state exactly.
-        if (Item.CheckItemType(itemId, ItemMgr.removeAbnormalItem))
+        if (Item.CheckItemType(itemId, ItemManager.removeAbnormalItem))
         {
-            RemoveAbnormal removeitem = ItemMgr.Instance.GetItem(itemId) as RemoveAbnormal;
+            RemoveAbnormal removeitem = ItemManager.Instance.GetItem(itemId) as RemoveAbnormal;
             AbnormalState removeState = removeitem.GetTORemove();
             switch (removeState)
             {

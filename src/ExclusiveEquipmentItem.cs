@@ -93,7 +93,7 @@ public class ExclusiveEquipmentItem : MonoBehaviour
             lab_lv.text = itemData.lv.ToString();
         }
 
-        Item item = ItemMgr.Instance.GetItem(itemData.hashId);
+        Item item = ItemManager.Instance.GetItem(itemData.hashId);
         itemIcon.spriteName = item.database.icon;
 
         // Items with exactly two indexList entries get the purple background.

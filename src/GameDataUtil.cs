@@ -139,7 +139,7 @@ public static class GameDataUtil
     {
         get
         {
-            DataManager dataManager = DataManager.Instance;
+            DataManager dataManager = DataManager.I;
 
             if (dataManager == null)
             {

@@ -24,9 +24,9 @@ public class ItemCompositionDataMgr: MonoSingleton<ItemCompositionDataMgr>
         // Every Get* result is index-aligned with list, so entry i of each one describes recipe i.
         List<ItemDataInDB> itemDB = new List<ItemDataInDB>();
         for (int i=0; i<list.Count; i++) {
-            // Each ID must resolve in ItemMgr, because .database is read from the result without a
+            // Each ID must resolve in ItemManager, because .database is read from the result without a
             // null check.
-            itemDB.Add(MonoSingleton<ItemMgr>.Instance.GetItem(list[i].SuccessItemID).database);
+            itemDB.Add(MonoSingleton<ItemManager>.Instance.GetItem(list[i].SuccessItemID).database);
         }
         return itemDB;
     }
@@ -39,7 +39,7 @@ public class ItemCompositionDataMgr: MonoSingleton<ItemCompositionDataMgr>
         List<ItemDataInDB> m1 = new List<ItemDataInDB>();
         for (int i = 0; i < list.Count; i++)
         {
-            m1.Add(MonoSingleton<ItemMgr>.Instance.GetItem(list[i].ItemID1).database);
+            m1.Add(MonoSingleton<ItemManager>.Instance.GetItem(list[i].ItemID1).database);
         }
     
         return m1;
@@ -53,7 +53,7 @@ public class ItemCompositionDataMgr: MonoSingleton<ItemCompositionDataMgr>
         List<ItemDataInDB> m2 = new List<ItemDataInDB>();
         for (int i = 0; i < list.Count; i++)
         {
-            m2.Add(MonoSingleton<ItemMgr>.Instance.GetItem(list[i].ItemId2).database);
+            m2.Add(MonoSingleton<ItemManager>.Instance.GetItem(list[i].ItemId2).database);
         }
         return m2;
     }

@@ -29,7 +29,7 @@ public class ItemData
 
     public Item Get()
     {
-        return MonoSingleton<ItemMgr>.Instance.GetItem(this.hashId);
+        return MonoSingleton<ItemManager>.Instance.GetItem(this.hashId);
     }
 
     public ItemType GetItemType()

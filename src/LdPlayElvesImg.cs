@@ -73,7 +73,7 @@ public class LdPlayElvesImg : MonoBehaviour
             if (Time.time - timeRecord > 2.5f)
             {
                 timeRecord = Time.time;
-                ResourceMgr<Texture, TextureMgr>.Instance.LoadUncompressed(showImgNameArr[playCount % len1], groupId
+                ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(showImgNameArr[playCount % len1], groupId
                     , tex =>
                     {
                         // The texture may arrive after Stop. In that case the image is cleared
@@ -95,11 +95,11 @@ public class LdPlayElvesImg : MonoBehaviour
                         {
                             showImage.mainTexture = null;
                         }
-                        if (ResourceMgr<Texture, TextureMgr>.Instance != null)
+                        if (ResourceMgr<Texture, TextureManager>.Instance != null)
                         {
                             // Every image is loaded into groupId and the group is unloaded once
                             // the texture is applied, so only the latest load is held.
-                            ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(groupId);
+                            ResourceMgr<Texture, TextureManager>.Instance.UnLoad(groupId);
                         }
                     });
                 playCount++;
@@ -127,9 +127,9 @@ public class LdPlayElvesImg : MonoBehaviour
     void Clear()
     {
         showImage.mainTexture = null;
-        if (ResourceMgr<Texture, TextureMgr>.Instance != null)
+        if (ResourceMgr<Texture, TextureManager>.Instance != null)
         {
-            ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(groupId);
+            ResourceMgr<Texture, TextureManager>.Instance.UnLoad(groupId);
         }
     }
 }

@@ -17,7 +17,7 @@ public class Mission_M_37_2 : Mission
         if (mp as PickItem != null)
         {
             PickItem pi = mp as PickItem;
-            Item item = MonoSingleton<ItemMgr>.Instance.GetItem(pi.item_hashId);
+            Item item = MonoSingleton<ItemManager>.Instance.GetItem(pi.item_hashId);
             if (item != null)
             {
                 MonoSingleton<GetAwardsManager>.Instance.SetAwardsItem(1, item.database.icon, item.GetName(), 0);

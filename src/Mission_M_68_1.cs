@@ -13,7 +13,7 @@ public class Mission_M_68_1 : Mission
         PickItem item = mp as PickItem;
         if (item != null)
         {
-            Item i = MonoSingleton<ItemMgr>.Instance.GetItem(item.item_hashId);
+            Item i = MonoSingleton<ItemManager>.Instance.GetItem(item.item_hashId);
             if (i != null)
             {
                 MonoSingleton<GetAwardsManager>.Instance.SetAwardsItem(1, i.database.icon, i.GetName());

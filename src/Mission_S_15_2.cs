@@ -11,7 +11,7 @@ public class Mission_S_15_2 : Mission
 		PickItem pickItem = mp as PickItem;
 		if (pickItem != null)
 		{
-			Item item = MonoSingleton<ItemMgr>.Instance.GetItem(pickItem.item_hashId);
+			Item item = MonoSingleton<ItemManager>.Instance.GetItem(pickItem.item_hashId);
 			if (item != null)
 			{
 				MonoSingleton<GetAwardsManager>.Instance.SetAwardsItem(1, item.database.icon, item.GetName(), 0);

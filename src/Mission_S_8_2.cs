@@ -7,7 +7,7 @@ public class Mission_S_8_2 : Mission
 		PickItem pi = mp as PickItem;
 		if(pi != null)
 		{
-			Item item = MonoSingleton<ItemMgr>.Instance.GetItem(pi.item_hashId);
+			Item item = MonoSingleton<ItemManager>.Instance.GetItem(pi.item_hashId);
 			if(item != null)
 			{
 				MonoSingleton<GetAwardsManager>.Instance.SetAwardsItem(1, item.database.icon, item.GetName());

@@ -13,12 +13,12 @@ public static class NPCCDataExtends
 
     public static NPCLoadData GetNPCLoadData(this NPCCData n)
     {
-        return DataManager.Instance.currData.GetNPCLoadData(n.nameKey);
+        return DataManager.I.currData.GetNPCLoadData(n.nameKey);
     }
 
     public static NPCLoadData GetTaskNPCLoadData(this NPCCData n)
     {
-        return DataManager.Instance.currData.GetTaskNPCLoadData(n.nameKey);
+        return DataManager.I.currData.GetTaskNPCLoadData(n.nameKey);
     }
 
     /// <summary>
@@ -28,7 +28,7 @@ public static class NPCCDataExtends
     {
         // The nameKey is a localization key, not a display name. Both placeholders are substituted
         // after lookup.
-        return Localization.Get(n.nameKey).Replace(key1, DataManager.Instance.currData.playerName).Replace(key2, DataManager.Instance.currData.rivalName);
+        return Localization.Get(n.nameKey).Replace(key1, DataManager.I.currData.playerName).Replace(key2, DataManager.I.currData.rivalName);
     }
 
     /// <summary>

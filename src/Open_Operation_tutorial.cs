@@ -11,7 +11,7 @@ public class Open_Operation_tutorial : MonoBehaviour
 		if(UISingleton<UIOperationTutorial>.Instance != null)
 		{
 			if (TransferManager.Instance.currGameArea == GameAreaType.WO_T1_H4_L2 && 
-			    !MonoSingleton<DataManager>.Instance.HasData(MonoSingleton<DataManager>.Instance.currIndex))
+			    !DataManager.I.HasData(DataManager.I.currIndex))
 			{
 				UISingleton<UIOperationTutorial>.Instance.Begin(() => 
 				{
@@ -20,7 +20,7 @@ public class Open_Operation_tutorial : MonoBehaviour
                     GameUIControl.Instance.LoadUINP(GameUIType.Panel_GetCeleMonsterData, (go) => {
                         // Uses a clone of party slot 0 so the tip cannot change the saved
                         // creature.
-                        go.GetComponent<UICapturedTip>().Open(CapturedTitle.GetANewPkm, MonoSingleton<DataManager>.Instance.currData.GetPokemon(0).Clone(), null, false);
+                        go.GetComponent<UICapturedTip>().Open(CapturedTitle.GetANewPkm, DataManager.I.currData.GetPokemon(0).Clone(), null, false);
                     });
                 }
 				);

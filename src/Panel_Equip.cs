@@ -232,10 +232,10 @@ public class Panel_Equip : MonoBehaviour
             nowequipdes.text = _pmdata.GetEquipItem().GetDesc();
 
             // The load group is released as soon as the texture is assigned.
-            ResourceMgr<Texture, TextureMgr>.Instance.LoadUncompressed(equip, _itemicongroup, (Texture tex) =>
+            ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(equip, _itemicongroup, (Texture tex) =>
             {
                 haveequipicon.mainTexture = tex;
-                ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(_itemicongroup);
+                ResourceMgr<Texture, TextureManager>.Instance.UnLoad(_itemicongroup);
             });
         }
         else
@@ -302,7 +302,7 @@ public class Panel_Equip : MonoBehaviour
         {
             equipitem[i].Release();
         }
-        ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(ItemIconGroup);
+        ResourceMgr<Texture, TextureManager>.Instance.UnLoad(ItemIconGroup);
         equipInBag.Clear();
         _equipInBag.Clear();
         equipitem.Clear();
@@ -321,7 +321,7 @@ public class Panel_Equip : MonoBehaviour
         {
             texturepath.Add(itdata[i].Get().database.icon);
         }
-        ResourceMgr<Texture, TextureMgr>.Instance.LoadUncompressed(texturepath, ItemIconGroup, () =>
+        ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(texturepath, ItemIconGroup, () =>
         {
             int hashid = 0;
             for (int i = 0, imax = itdata.Count; i < imax; i++)

@@ -70,10 +70,10 @@ public class Panel_EquipmentList : MonoBehaviour {
             equipIcon.gameObject.SetActive(true);
             string equip = _pmdata.GetEquipItem_equip().database.icon;
             
-            ResourceMgr<Texture, TextureMgr>.Instance.LoadUncompressed(equip, _itemicongroup, (Texture tex) =>
+            ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(equip, _itemicongroup, (Texture tex) =>
             {
                 equipIcon.mainTexture = tex;
-                ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(_itemicongroup);
+                ResourceMgr<Texture, TextureManager>.Instance.UnLoad(_itemicongroup);
             });
         }
         else

@@ -292,7 +292,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
             btn_qianghua.gameObject.SetActive(false);
         }
 
-        item = MonoSingleton<ItemMgr>.Instance.GetItem(itemData.hashId);
+        item = MonoSingleton<ItemManager>.Instance.GetItem(itemData.hashId);
         // grade runs 1..5 and maps to gradeList index 0..4. A grade outside that range throws
         // here.
         lab_name.text = item.GetName() + " - " + Localization.Get(gradeList[itemData.grade - 1]);
@@ -684,7 +684,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
     {
         panel1.SetActive(false);
         panel2.SetActive(true);
-        Item item = MonoSingleton<ItemMgr>.Instance.GetItem(itemData.hashId);
+        Item item = MonoSingleton<ItemManager>.Instance.GetItem(itemData.hashId);
         lab_name_choose.text = item.GetName() + " - " + Localization.Get(gradeList[itemData.grade - 1]);
         if (itemData.indexList.Count == 2)
         {

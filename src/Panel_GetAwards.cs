@@ -20,7 +20,7 @@ public class Panel_GetAwards : MonoBehaviour {
 	public GameObject root;
 
 	[SerializeField]GameObject CloneUi;
-	private TextureMgr tmgr;
+	private TextureManager tmgr;
 	private int needShowCount;
 
 	private TweenPosition  tp;
@@ -41,7 +41,7 @@ public class Panel_GetAwards : MonoBehaviour {
 	private List<UITips_panel> listTipsPanel=new List<UITips_panel>();
 	private void Awake(){
 		Instance=this;
-		tmgr=ResourceMgr<Texture, TextureMgr>.Instance;
+		tmgr=ResourceMgr<Texture, TextureManager>.Instance;
 	}
 
 	/// <summary>
@@ -211,8 +211,8 @@ public class Panel_GetAwards : MonoBehaviour {
 	}
 
 	void OnDestroy() {
-		if (ResourceMgr<Texture, TextureMgr>.Instance != null) {
-			ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(iconGroupId); }
+		if (ResourceMgr<Texture, TextureManager>.Instance != null) {
+			ResourceMgr<Texture, TextureManager>.Instance.UnLoad(iconGroupId); }
 		Instance = null;
 		GC.Collect();
 	}

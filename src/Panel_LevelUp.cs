@@ -250,7 +250,7 @@ public class Panel_LevelUp : MonoBehaviour
 
     IEnumerator ChangeIcon()
     {
-        ResourceMgr<Texture, TextureMgr>.Instance.LoadUncompressed(logCurrentPokeData.GetDatabase().image, groupId3, delegate(Texture tex)
+        ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(logCurrentPokeData.GetDatabase().image, groupId3, delegate(Texture tex)
         {
             texs3.mainTexture = tex;
             texs3.MakePixelPerfect();
@@ -300,7 +300,7 @@ public class Panel_LevelUp : MonoBehaviour
         lab_newSpeed.text = current_ability.GetAbilityParam(Abilities.Speed).ToString();
         
         // 进化贴图
-        ResourceMgr<Texture, TextureMgr>.Instance.LoadUncompressed(oldPoke.GetDatabase().image, groupId, delegate(Texture loadTex)
+        ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(oldPoke.GetDatabase().image, groupId, delegate(Texture loadTex)
         {
             texs.mainTexture = loadTex;
             texs.MakePixelPerfect();
@@ -362,7 +362,7 @@ public class Panel_LevelUp : MonoBehaviour
         lab_newSpeed.text = current_ability.GetAbilityParam(Abilities.Speed).ToString();
         
         // 进化贴图
-        ResourceMgr<Texture, TextureMgr>.Instance.LoadUncompressed(oldPoke.GetDatabase().image, groupId, delegate(Texture loadTex)
+        ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(oldPoke.GetDatabase().image, groupId, delegate(Texture loadTex)
         {
             texs.mainTexture = loadTex;
             texs.MakePixelPerfect();
@@ -423,8 +423,8 @@ public class Panel_LevelUp : MonoBehaviour
     void Release()
     {
         // 资源释放
-        ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(groupId);
-        ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(groupId3);
+        ResourceMgr<Texture, TextureManager>.Instance.UnLoad(groupId);
+        ResourceMgr<Texture, TextureManager>.Instance.UnLoad(groupId3);
 
         texs.mainTexture = null;
         texs2.mainTexture = null;

@@ -97,7 +97,7 @@ public class Panel_OtherPlayerPkmInfomation : MonoBehaviour {
 	private void ShowPkm (PokemonDataInDB pdInDB, PokemonData pd) {
 		// Writes the texture once loading calls back, so the picture can appear after the labels
 		// are filled.
-		ResourceMgr<Texture, TextureMgr>.Instance.LoadUncompressed(pdInDB.image, groupId, delegate(Texture tex) {
+		ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(pdInDB.image, groupId, delegate(Texture tex) {
 			tex_pkm.mainTexture = tex;
 		});
 		lab_pkmName.text = pdInDB.GetName();

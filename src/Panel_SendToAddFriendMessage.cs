@@ -45,7 +45,7 @@ public class Panel_SendToAddFriendMessage : MonoBehaviour
         root.SetActive(true);
         PokemonData pokemonData = DataManager.I.currData.pokemons[DataManager.I.currData.pkmRentIndex];
         //头像
-        ResourceMgr<Texture, TextureMgr>.Instance.LoadUncompressed(pokemonData.GetDatabase().image, group, (tex=>
+        ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(pokemonData.GetDatabase().image, group, (tex=>
         {
             icon.mainTexture = tex;
         }));

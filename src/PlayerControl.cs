@@ -117,7 +117,7 @@ public class PlayerControl : RoleBase
             return false;
 
         //<!-- 路人剧情检测 -->
-        if (TimeSpaceMgr.Instance.TryTriggerMoveEvent(currEventIdS, tX, tY, roleDir))
+        if (TSLayerDataMgr.Instance.TryTriggerMoveEvent(currEventIdS, tX, tY, roleDir))
             return false;
 
         //<!-- 下一个点的状态判断 -->

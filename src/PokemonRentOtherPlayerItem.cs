@@ -30,7 +30,7 @@ public class PokemonRentOtherPlayerItem : MonoBehaviour {
 		lab_name.text = pdInDB.GetName();
 		lab_lv.text = pkmData.lv.ToString();
 
-		ResourceMgr<Texture, TextureMgr>.Instance.LoadUncompressed(
+		ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(
 			pdInDB.image,
 			groupId,
 			delegate(Texture tex) {

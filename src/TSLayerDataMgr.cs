@@ -94,9 +94,9 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 	{
 		if (UISingleton<UITimeSpaceLayer>.Instance != null)
 		{
-			UISingleton<UITimeSpaceLayer>.Instance.UpdatePanel(MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer);
+			UISingleton<UITimeSpaceLayer>.Instance.UpdatePanel(DataManager.I.currData.tsLayerData.inLayer);
 		}
-		if (MonoSingleton<DataManager>.Instance.currData.tsLayerData.IsCleaned())
+		if (DataManager.I.currData.tsLayerData.IsCleaned())
 		{
 			for (int i = 0; i < 3; i++)
 			{
@@ -112,11 +112,11 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 		{
 			Transform transform2 = base.transform.FindChild(pos[j].ToString());
 			string imageName = string.Empty;
-			if (IsBattleLayer(MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer))
+			if (IsBattleLayer(DataManager.I.currData.tsLayerData.inLayer))
 			{
 				// Throws if the current battle floor has no battleData entry or its aiId has fewer
 				// than three ids.
-				int pokemonId = GetTSBattleData(MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer).aiId[j];
+				int pokemonId = GetTSBattleData(DataManager.I.currData.tsLayerData.inLayer).aiId[j];
 				pokemonId = PokemonMgr.Instance.GetPokemonAISettings(pokemonId).pokemonId;
 				imageName = PokemonMgr.Instance.GetPokemonDataInDB(pokemonId).image;
 			}
@@ -148,7 +148,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 
 	public bool IsInTS()
 	{
-		return MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer > 0;
+		return DataManager.I.currData.tsLayerData.inLayer > 0;
 	}
 
 	/// <summary>
@@ -159,11 +159,11 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 	{
 		if (TransferManager.Instance.currGameArea == GameAreaType.MA_T1_H8_L1)
 		{
-			if (MonoSingleton<DataManager>.Instance.currData.tsLayerData == null)
+			if (DataManager.I.currData.tsLayerData == null)
 			{
-				MonoSingleton<DataManager>.Instance.currData.tsLayerData = new TSLayerData();
-				MonoSingleton<DataManager>.Instance.currData.tsLayerData.maxLayer = 1;
-				MonoSingleton<DataManager>.Instance.currData.tsLayerData.reviveTimes = 3;
+				DataManager.I.currData.tsLayerData = new TSLayerData();
+				DataManager.I.currData.tsLayerData.maxLayer = 1;
+				DataManager.I.currData.tsLayerData.reviveTimes = 3;
 			}
 			Action<GameObject> loadFinish = delegate(GameObject go)
 			{
@@ -179,7 +179,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 				// the prefab bundle finishes loading, and the callback then re-enables it.
 				LogicHelper.WaitFor(() => UISingleton<UITimeSpaceLayer>.Instance != null, 1, delegate
 				{
-					UISingleton<UITimeSpaceLayer>.Instance.UpdatePanel(MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer);
+					UISingleton<UITimeSpaceLayer>.Instance.UpdatePanel(DataManager.I.currData.tsLayerData.inLayer);
 					GameUIControl.Instance.NotAllowControl();
 					MonoSingleton<ABundleLoad>.Instance.LoadABundleByName("tssceneobj.unity3d", "tssceneobj", loadPrefabEnd);
 				});
@@ -205,9 +205,9 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 				{
 					continue;
 				}
-				if (!MonoSingleton<DataManager>.Instance.currData.tsLayerData.IsCleaned())
+				if (!DataManager.I.currData.tsLayerData.IsCleaned())
 				{
-					bool battle = IsBattleLayer(MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer);
+					bool battle = IsBattleLayer(DataManager.I.currData.tsLayerData.inLayer);
 					GameUIControl.Instance.NotAllowControl();
 					UISingleton<UIConfirmationBox>.Instance.Show(battle ? Localization.Get("k5190") : Localization.Get("k5191"), delegate
 					{
@@ -280,9 +280,9 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 
 	private void TryBattleOrGetAwards(int index)
 	{
-		if (IsBattleLayer(MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer))
+		if (IsBattleLayer(DataManager.I.currData.tsLayerData.inLayer))
 		{
-			TSBattleData tSBattleData = GetTSBattleData(MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer);
+			TSBattleData tSBattleData = GetTSBattleData(DataManager.I.currData.tsLayerData.inLayer);
 			if (UISingleton<UITimeSpaceLayer>.Instance != null)
 			{
 				UISingleton<UITimeSpaceLayer>.Instance.SetActive(active: false);
@@ -310,16 +310,16 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 				}
 				if (result.leftWinner)
 				{
-					MonoSingleton<DataManager>.Instance.currData.tsLayerData.lockState = 1;
+					DataManager.I.currData.tsLayerData.lockState = 1;
 				}
-				else if (MonoSingleton<DataManager>.Instance.currData.tsLayerData.reviveTimes < 3 && GameDataUtil.GetDiamond() >= 20)
+				else if (DataManager.I.currData.tsLayerData.reviveTimes < 3 && GameDataUtil.GetDiamond() >= 20)
 				{
 					UpdateSceneObjs();
 					UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k5193"), delegate
 					{
 						GameDataUtil.ChangeDiamond(-20);
-						MonoSingleton<DataManager>.Instance.currData.tsLayerData.reviveTimes++;
-						MonoSingleton<DataManager>.Instance.currData.ResetAllHpAndPP();
+						DataManager.I.currData.tsLayerData.reviveTimes++;
+						DataManager.I.currData.ResetAllHpAndPP();
 					}, Exit, null);
 				}
 				else
@@ -334,11 +334,11 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 		Transform transform2 = base.transform.FindChild(pos[index].ToString());
 		transform2.GetComponent<TSSceneObj>().ClickBoxObj(delegate
 		{
-			if (GetTSAwardData(MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer, out List<int> ids, out List<int> amounts))
+			if (GetTSAwardData(DataManager.I.currData.tsLayerData.inLayer, out List<int> ids, out List<int> amounts))
 			{
 				MonoSingleton<MissionManager>.Instance.ApplyAwards(ids, amounts);
 			}
-			MonoSingleton<DataManager>.Instance.currData.tsLayerData.lockState = 1;
+			DataManager.I.currData.tsLayerData.lockState = 1;
 			int j = 0;
 			for (int count2 = pos.Count; j < count2; j++)
 			{
@@ -361,8 +361,8 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 	/// </summary>
 	private void Release()
 	{
-		MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer = 0;
-		MonoSingleton<DataManager>.Instance.currData.tsLayerData.lockState = 0;
+		DataManager.I.currData.tsLayerData.inLayer = 0;
+		DataManager.I.currData.tsLayerData.lockState = 0;
 		for (int num = base.transform.childCount - 1; num >= 0; num--)
 		{
 			Transform child = base.transform.GetChild(num);
@@ -382,11 +382,11 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 	/// </summary>
 	private void Exit()
 	{
-		MonoSingleton<DataManager>.Instance.currData.ResetAllHpAndPP();
-		MonoSingleton<DataManager>.Instance.currData.tsLayerData.reviveTimes = 3;
-		MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer = 0;
-		MonoSingleton<DataManager>.Instance.currData.tsLayerData.reviveTimes = 3;
-		MonoSingleton<DataManager>.Instance.currData.tsLayerData.lockState = 0;
+		DataManager.I.currData.ResetAllHpAndPP();
+		DataManager.I.currData.tsLayerData.reviveTimes = 3;
+		DataManager.I.currData.tsLayerData.inLayer = 0;
+		DataManager.I.currData.tsLayerData.reviveTimes = 3;
+		DataManager.I.currData.tsLayerData.lockState = 0;
 		if (UISingleton<UITimeSpaceLayer>.Instance != null)
 		{
 			GameUIControl.Instance.DeletePanel(UISingleton<UITimeSpaceLayer>.Instance.gameObject);
@@ -398,31 +398,31 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 	private void EnterNextLayer()
 	{
 		// Floor 30 is the top; the move is also refused until the current floor is cleared.
-		if (MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer >= 30)
+		if (DataManager.I.currData.tsLayerData.inLayer >= 30)
 		{
 			UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k5194"), null);
 			return;
 		}
-		if (!MonoSingleton<DataManager>.Instance.currData.tsLayerData.IsCleaned())
+		if (!DataManager.I.currData.tsLayerData.IsCleaned())
 		{
 			UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k5195"), null);
 			return;
 		}
-		MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer++;
+		DataManager.I.currData.tsLayerData.inLayer++;
 		// Floor progress is reported to missions only for the first five floors.
-		if (MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer <= 5)
+		if (DataManager.I.currData.tsLayerData.inLayer <= 5)
 		{
 			MonoSingleton<MissionManager>.Instance.SendParam(new STFloors
 			{
 				hashId = 30101,
-				currentfloor = MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer
+				currentfloor = DataManager.I.currData.tsLayerData.inLayer
 			});
 		}
-		if (MonoSingleton<DataManager>.Instance.currData.tsLayerData.maxLayer < MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer)
+		if (DataManager.I.currData.tsLayerData.maxLayer < DataManager.I.currData.tsLayerData.inLayer)
 		{
-			MonoSingleton<DataManager>.Instance.currData.tsLayerData.maxLayer = MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer;
+			DataManager.I.currData.tsLayerData.maxLayer = DataManager.I.currData.tsLayerData.inLayer;
 		}
-		MonoSingleton<DataManager>.Instance.currData.tsLayerData.lockState = 0;
+		DataManager.I.currData.tsLayerData.lockState = 0;
 		for (int i = 0; i < 3; i++)
 		{
 			Transform transform = base.transform.FindChild(pos[i].ToString());
@@ -444,12 +444,12 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 	/// </summary>
 	public bool EnterLayer(int layer)
 	{
-		if (layer <= 0 || layer > MonoSingleton<DataManager>.Instance.currData.tsLayerData.maxLayer || TransferManager.Instance.currGameArea != GameAreaType.MA_T1)
+		if (layer <= 0 || layer > DataManager.I.currData.tsLayerData.maxLayer || TransferManager.Instance.currGameArea != GameAreaType.MA_T1)
 		{
 			return false;
 		}
-		MonoSingleton<DataManager>.Instance.currData.tsLayerData.inLayer = layer;
-		MonoSingleton<DataManager>.Instance.currData.tsLayerData.lockState = 0;
+		DataManager.I.currData.tsLayerData.inLayer = layer;
+		DataManager.I.currData.tsLayerData.lockState = 0;
 		Action<GameObject> loadPrefabEnd = delegate(GameObject obj)
 		{
 			obj.transform.parent = base.transform;

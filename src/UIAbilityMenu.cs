@@ -28,10 +28,10 @@ public class UIAbilityMenu : UISingleton<UIAbilityMenu>
     {
         get
         {
-            // Uses the first AbilityFruit item returned by ItemMgr.
+            // Uses the first AbilityFruit item returned by ItemManager.
             if (fruitId <= 0)
             {
-                var list = MonoSingleton<ItemMgr>.Instance.GetItems<AbilityFruit>();
+                var list = MonoSingleton<ItemManager>.Instance.GetItems<AbilityFruit>();
                 if (list[0] != null)
                      fruitId = list[0].database.hashId;
             }
@@ -135,7 +135,7 @@ public class UIAbilityMenu : UISingleton<UIAbilityMenu>
         // recommendIndex must be 0-5, since lab3 has six entries.
         lab3[recommendIndex].SetActive(true);
 
-        TextureMgr tm = ResourceMgr<Texture, TextureMgr>.Instance;
+        TextureManager tm = ResourceMgr<Texture, TextureManager>.Instance;
         if (tm != null)
         {
             string key = current.GetDatabase().icon;
@@ -312,8 +312,8 @@ public class UIAbilityMenu : UISingleton<UIAbilityMenu>
 
         current = null;
 
-        if (ResourceMgr<Texture, TextureMgr>.Instance != null)
-            ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(TextureGroupId);
+        if (ResourceMgr<Texture, TextureManager>.Instance != null)
+            ResourceMgr<Texture, TextureManager>.Instance.UnLoad(TextureGroupId);
     }
     void OnDestroy()
     {

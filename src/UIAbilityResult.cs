@@ -58,8 +58,8 @@ public class UIAbilityResult : MonoSingleton<UIAbilityResult>
 		_instance = null;
 		texImage.mainTexture = null;
 
-		if (ResourceMgr<Texture, TextureMgr>.Instance != null)
-			ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(UIAbilityMenu.TextureGroupId);
+		if (ResourceMgr<Texture, TextureManager>.Instance != null)
+			ResourceMgr<Texture, TextureManager>.Instance.UnLoad(UIAbilityMenu.TextureGroupId);
 	}
 
 	void UpdatePanel(int oldVal, int newVal)
@@ -72,7 +72,7 @@ public class UIAbilityResult : MonoSingleton<UIAbilityResult>
 		labUp.text = (newVal - oldVal).ToString();
 
 		string key = UIAbilityMenu.current.GetDatabase().image;
-		TextureMgr tm = ResourceMgr<Texture, TextureMgr>.Instance;
+		TextureManager tm = ResourceMgr<Texture, TextureManager>.Instance;
 		if (tm != null)
 		{
 			if (tm.Has(key, UIAbilityMenu.TextureGroupId))

@@ -146,7 +146,7 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 
 		// The first line is shown only after the portraits finish loading. Release may have
 		// cleared the dialog meanwhile, so it is checked again here.
-		ResourceMgr<Texture, TextureMgr>.Instance.LoadUncompressed(dialog.GetImageAssetNames(), TexGroupId, () =>
+		ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(dialog.GetImageAssetNames(), TexGroupId, () =>
 		{
 			if (dialog == null)
 			{
@@ -439,7 +439,7 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 
 							Action OnOpenMenu = () =>
 							{
-								ResourceMgr<Texture, TextureMgr>.Instance.LoadUncompressed(
+								ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(
 									"bust_" + data.type,
 									TexGroupId,
 									() =>
@@ -452,7 +452,7 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 										DialogDataInDB d2 = data.GetDialog(NPCDialogType.Default);
 										DialogItem item1 = d2.GetDialogItem(0);
 
-										texLeftImage.mainTexture = ResourceMgr<Texture, TextureMgr>.Instance.Get2("bust_" + data.type, TexGroupId);
+										texLeftImage.mainTexture = ResourceMgr<Texture, TextureManager>.Instance.Get2("bust_" + data.type, TexGroupId);
 										if (texLeftImage.mainTexture != null)
 										{
 											texLeftImage.MakePixelPerfect();
@@ -639,7 +639,7 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 											List<HdData> presented = data.extendData._presenteds;
 											for (int i = 0; i < presented.Count; i++)
 											{
-												Panel_GetAwards.Instance.Show(presented[i].hdDat, MonoSingleton<ItemMgr>.Instance.GetItem(presented[i].hdID).database.icon, MonoSingleton<ItemMgr>.Instance.GetItem(presented[i].hdID).GetName(), null);
+												Panel_GetAwards.Instance.Show(presented[i].hdDat, MonoSingleton<ItemManager>.Instance.GetItem(presented[i].hdID).database.icon, MonoSingleton<ItemManager>.Instance.GetItem(presented[i].hdID).GetName(), null);
 												DataManager.I.currData.UpdateItemAmount(presented[i].hdID, presented[i].hdDat);
 											}
 											_npc.loadData.presentedsBool = true;
@@ -679,7 +679,7 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 									}
 								};
 
-								ResourceMgr<Texture, TextureMgr>.Instance.LoadUncompressed(
+								ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(
 									"bust_" + data.type,
 									TexGroupId,
 									() =>
@@ -690,7 +690,7 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 										DialogDataInDB d2 = data.GetDialog(NPCDialogType.Default);
 										DialogItem item1 = d2.GetDialogItem(0);
 
-										texLeftImage.mainTexture = ResourceMgr<Texture, TextureMgr>.Instance.Get2("bust_" + data.type, TexGroupId);
+										texLeftImage.mainTexture = ResourceMgr<Texture, TextureManager>.Instance.Get2("bust_" + data.type, TexGroupId);
 										if (texLeftImage.mainTexture != null)
 										{
 											texLeftImage.MakePixelPerfect();
@@ -957,9 +957,9 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 		rightRoot.SetActive(false);
 
 		// The texture manager may already be gone during shutdown.
-		if (ResourceMgr<Texture, TextureMgr>.Instance != null)
+		if (ResourceMgr<Texture, TextureManager>.Instance != null)
 		{
-			ResourceMgr<Texture, TextureMgr>.Instance.UnLoad(TexGroupId);
+			ResourceMgr<Texture, TextureManager>.Instance.UnLoad(TexGroupId);
 		}
 
 		opening = false;

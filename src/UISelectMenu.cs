@@ -23,7 +23,7 @@ public class UISelectMenu : UISingleton<UISelectMenu>
     {
         selected = -1;
 
-        GameData gd = MonoSingleton<DataManager>.Instance.currData;
+        GameData gd = DataManager.I.currData;
 
         // Slots are filled only after their icons finish loading into group 1020, which
         // ReleaseAndClose later unloads. pkms must hold at least six entries.
@@ -86,7 +86,7 @@ public class UISelectMenu : UISingleton<UISelectMenu>
         {
             return;
         }
-        GameData gd = MonoSingleton<DataManager>.Instance.currData;
+        GameData gd = DataManager.I.currData;
         // Swaps the chosen party slot with the creature picked in the store menu, then clears that
         // pick.
         gd.SwapPokemonFromStore(selected, gd.store.IndexOf(UIStoreMenu.selected));

@@ -1,0 +1,258 @@
+// Stand-in for the Unity engine's serialization and assets: the defaults that serialized fields get,
+// component copies for Instantiate, ScriptableObjects read from Resources/<name>.json, and the
+// placeholders that stand for prefabs, bundles and art. Not the engine's code.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class NonReorderable : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string t) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float h = 8) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute(int l = 3) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute(int a = 3, int b = 3) { } }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string n) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string n) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Serialization.FillDefaults(so);
+            return so;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        public string text { get; internal set; }
+        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text ?? ""); } }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; } = true;
+        public float progress { get { return isDone ? 1f : 0f; } }
+    }
+    public class ResourceRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+    }
+
+    public static class Resources
+    {
+        /// <summary>The folder that holds Resources/*.json; the program's own folder by default.</summary>
+        public static string root = AppContext.BaseDirectory;
+
+        public static Object Load(string path) { return Load(path, null); }
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        public static Object Load(string path, Type type)
+        {
+            string file = Path.Combine(root, "Resources", path + ".json");
+            if (File.Exists(file))
+            {
+                if (type == typeof(TextAsset)) return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
+                Type t = type != null && typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract ? type : Serialization.FindGameType(Path.GetFileName(path));
+                if (t != null && typeof(ScriptableObject).IsAssignableFrom(t))
+                {
+                    ScriptableObject so = ScriptableObject.CreateInstance(t);
+                    so.name = Path.GetFileName(path);
+                    Serialization.Populate(so, File.ReadAllText(file));
+                    return so;
+                }
+            }
+            return Serialization.Placeholder(Path.GetFileName(path), type);
+        }
+        public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path) }; }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { asset = Load(path, typeof(T)) }; }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+        public static void UnloadAsset(Object asset) { }
+    }
+
+    public static class Serialization
+    {
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                        && !f.Name.Contains("<"))
+                        yield return f;
+        }
+        static bool IsGameType(Type t) { return t.Assembly != typeof(Object).Assembly && !t.Assembly.FullName.StartsWith("System") && !t.Assembly.FullName.StartsWith("Newtonsoft"); }
+
+        /// <summary>What the engine gives serialized fields that hold nothing: empty strings,
+        /// lists and arrays, and new instances of [Serializable] classes.</summary>
+        public static void FillDefaults(object obj, int depth = 0)
+        {
+            if (depth > 6) return;
+            foreach (FieldInfo f in SerializedFields(obj.GetType()))
+            {
+                if (f.GetValue(obj) != null) continue;
+                Type ft = f.FieldType;
+                object v = null;
+                if (ft == typeof(string)) v = "";
+                else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft.IsSerializable && IsGameType(ft)
+                         && ft.GetConstructor(Type.EmptyTypes) != null && ft != obj.GetType())
+                {
+                    v = Activator.CreateInstance(ft);
+                    FillDefaults(v, depth + 1);
+                }
+                if (v != null) f.SetValue(obj, v);
+            }
+        }
+
+        internal static Component CloneComponent(Component c)
+        {
+            MethodInfo clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+            Component copy = (Component)clone.Invoke(c, null);
+            copy.destroyed = false;
+            if (copy is MonoBehaviour mb) { mb.awoken = false; mb.started = false; }
+            foreach (FieldInfo f in SerializedFields(c.GetType()))
+            {
+                object v = f.GetValue(c);
+                if (v is IList list && !(v is Array) && v.GetType().IsGenericType)
+                {
+                    IList l2 = (IList)Activator.CreateInstance(v.GetType());
+                    foreach (object o in list) l2.Add(o);
+                    f.SetValue(copy, l2);
+                }
+                else if (v is Array a) f.SetValue(copy, a.Clone());
+            }
+            return copy;
+        }
+
+        internal static void Remap(Component c, Dictionary<Object, Object> map)
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly) continue;
+                    object v = f.GetValue(c);
+                    if (v is Object o && map.TryGetValue(o, out Object n)) f.SetValue(c, n);
+                    else if (v is IList list && !(v is string))
+                        for (int i = 0; i < list.Count; i++)
+                            if (list[i] is Object lo && map.TryGetValue(lo, out Object ln)) list[i] = ln;
+                }
+        }
+
+        static readonly Dictionary<string, Type> gameTypes = new Dictionary<string, Type>();
+        /// <summary>The game's type of that name (not one of the stand-in's own), or null.</summary>
+        public static Type FindGameType(string name)
+        {
+            if (gameTypes.TryGetValue(name, out Type t)) return t;
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (a == typeof(Object).Assembly || a.IsDynamic) continue;
+                try { t = a.GetTypes().FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x)); } catch (ReflectionTypeLoadException) { }
+                if (t != null) break;
+            }
+            gameTypes[name] = t;
+            return t;
+        }
+
+        /// <summary>A prefab, bundle or piece of art that is not here: art of the asked type is a blank
+        /// asset; anything else is a GameObject named after it that carries the game's component of
+        /// that name, whose empty object fields get blank children of their type.</summary>
+        public static Object Placeholder(string name, Type type = null)
+        {
+            if (type != null && type != typeof(GameObject) && type != typeof(Object) && typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type))
+            {
+                if (type.IsAbstract) return null;
+                Object art = (Object)Activator.CreateInstance(type, true);
+                art.name = name;
+                return art;
+            }
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            Type game = FindGameType(name);
+            if (game != null && typeof(Component).IsAssignableFrom(game) && !game.IsAbstract)
+            {
+                Component c = go.AddComponent(game);
+                FillBlanks(c, 0, new HashSet<Type> { game });
+            }
+            if (type != null && typeof(Component).IsAssignableFrom(type))
+                return go.GetComponent(type) ?? go.AddComponent(type);
+            return go;
+        }
+
+        static void FillBlanks(Component c, int depth, HashSet<Type> chain)
+        {
+            foreach (FieldInfo f in SerializedFields(c.GetType()))
+            {
+                if (f.GetValue(c) != null && !(f.GetValue(c) is Object o && o == null)) continue;
+                Type ft = f.FieldType;
+                if (ft == typeof(GameObject))
+                {
+                    GameObject child = new GameObject(f.Name);
+                    child.transform.SetParent(c.transform, false);
+                    f.SetValue(c, child);
+                }
+                else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && depth < 3)
+                {
+                    GameObject child = new GameObject(f.Name);
+                    child.transform.SetParent(c.transform, false);
+                    Component cc = ft == typeof(Transform) ? child.transform : child.AddComponent(ft);
+                    f.SetValue(c, cc);
+                    if (IsGameType(ft) && chain.Add(ft)) { FillBlanks(cc, depth + 1, chain); chain.Remove(ft); }
+                }
+                else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(Component).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    f.SetValue(c, Activator.CreateInstance(ft));
+                }
+            }
+        }
+
+        class FieldsResolver : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                if (!IsGameType(objectType) && !typeof(Object).IsAssignableFrom(objectType)) return base.GetSerializableMembers(objectType);
+                return SerializedFields(objectType).Cast<MemberInfo>().ToList();
+            }
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                JsonProperty p = base.CreateProperty(member, memberSerialization);
+                p.Readable = p.Writable = true;
+                return p;
+            }
+        }
+        /// <summary>Json settings that read and write serialized fields as the engine sees them.</summary>
+        public static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
+        {
+            ContractResolver = new FieldsResolver(),
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+        };
+
+        public static void Populate(object target, string json) { JsonConvert.PopulateObject(json, target, Settings); }
+        public static string ToJson(object obj) { return JsonConvert.SerializeObject(obj, Settings); }
+        public static object FromJson(string json, Type type) { return JsonConvert.DeserializeObject(json, type, Settings); }
+    }
+
+    public static class JsonUtility
+    {
+        public static string ToJson(object obj) { return Serialization.ToJson(obj); }
+        public static T FromJson<T>(string json) { return (T)Serialization.FromJson(json, typeof(T)); }
+        public static void FromJsonOverwrite(string json, object target) { Serialization.Populate(target, json); }
+    }
+}
