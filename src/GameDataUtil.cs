@@ -261,7 +261,7 @@ public static class GameDataUtil
             if (_data.diamond != oldValue)
             {
                 _data.diamond = oldValue;
-                Debug.LogWarning (string.Format("[Warn] 金币数值已被修正为{0}", oldValue));
+                Debug.LogWarning (string.Format("[Warn] 钻石数值已被修正为{0}", oldValue));
             }
             _data.diamond += amount;
             if (_data.diamond > MaxSize)

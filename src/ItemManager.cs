@@ -176,6 +176,6 @@ public class ItemManager : MonoSingleton<ItemManager>
             item.ApplyUsingInBattle(bp);
         }
 
-        return false;
+        return item != null;
     }
 }

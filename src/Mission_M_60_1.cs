@@ -49,6 +49,6 @@ public class Mission_M_60_1 : Mission
         GameUIControl.Instance.AllowControl();
 
         // The NPC dialog opens after control is restored.
-        MonoSingleton<UIDialogMenu>.Instance.Open(fisher);
+        MonoSingleton<UIDialogMenu>.Instance.Open(fisher, null);
     }
 }

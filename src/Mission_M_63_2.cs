@@ -42,7 +42,7 @@ public class Mission_M_63_2 : Mission
         // Runs after SetState and AllowControl and before the dialog opens.
         MapManager.Instance.AbolishTriggerObj();
 
-        MonoSingleton<UIDialogMenu>.Instance.Open(lani);
+        MonoSingleton<UIDialogMenu>.Instance.Open(lani, null);
     }
 
 }

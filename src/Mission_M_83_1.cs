@@ -72,7 +72,7 @@ public class Mission_M_83_1 : Mission
             for (int i = 0; i < temp.Length; i++)
             {
               
-                if (RoleManager.Instance.GetNPCByNameKey(temp[i]).gameObject != null)
+                if (RoleManager.Instance.GetNPCByNameKey(temp[i]) != null)
                 {
                     RoleManager.Instance.GetNPCByNameKey(temp[i]).gameObject.SetActive(false);
                 }
@@ -87,7 +87,7 @@ public class Mission_M_83_1 : Mission
                 if (!list[i].key.Equals("k16003") && !list[i].key.Equals("k16016"))
                 {
                    
-                    if (RoleManager.Instance.GetNPCByNameKey(list[i].key).gameObject != null)
+                    if (RoleManager.Instance.GetNPCByNameKey(list[i].key) != null)
                     {
                         RoleManager.Instance.GetNPCByNameKey(list[i].key).gameObject.SetActive(false);
                     }

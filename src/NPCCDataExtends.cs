@@ -131,7 +131,7 @@ public static class NPCCDataExtends
             {
                 // The exchange function of these two NPCs appears only once the named mission has
                 // reached DONE or a later state.
-                if (f.hashId == (int)FunctionType.RoleExchange)
+                if (f.hashId == (int)FunctionUIs.RoleExchange)
                 {// 宝可梦交换特殊处理之。
                     if (n.nameKey == "k10055")
                     {

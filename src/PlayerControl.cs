@@ -71,7 +71,7 @@ public class PlayerControl : RoleBase
         {
             // 临时设置NPC上场，忽略碰撞
             NPCCData npcData = RoleManager.Instance.GetNPCDataInCurrArea(npc.nameKey);
-            RoleManager.Instance.SetToRCNPC(npcData);
+            RoleManager.Instance.SetToRCNPC(npcData, npc);
 
             ResetIgnoreList(npc);
             UseIgnoreCollision(true);

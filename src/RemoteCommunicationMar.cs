@@ -40,6 +40,8 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	*/
 	private const string RT_SER_MSG = "RT_SER_MSG";
 	private const string RT_LOGIC_MSG = "RT_LOGIC_MSG";
+	//密文特徵碼
+	private const string CHECK_DAT = "CHECKDAT";
 	#endregion
 
 	#region 属性字段定义
@@ -100,6 +102,16 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		defEncoding = Encoding.UTF8;
 		ipAddress = string.Empty;
 		checkDat = null;
+		//網絡配置 Resources/MyNWConf
+		TextAsset conf = Resources.Load<TextAsset>("MyNWConf");
+		if (conf != null) {
+			MyNWConf nw = JsonUtility.FromJson<MyNWConf>(conf.text);
+			tIP = nw.IP; tPort = nw.tPort; hPort = nw.hPort;
+		}
+		ipAddress = tIP + ":" + hPort;
+		checkDat = defEncoding.GetBytes(CHECK_DAT);
+		EventManager.AddEventListener(RT_SER_MSG, HandleRecvChatMsg);
+		EventManager.AddEventListener(RT_LOGIC_MSG, HandleRecvLogicMsg);
 	}
 	void Start(){
 		httpMar = HttpManager.Instance;
@@ -108,6 +120,8 @@ public class RemoteCommunicationMar : MonoBehaviour {
 
 	void OnDestroy(){
 		Instance = null;
+		EventManager.RemoveEventListener(RT_SER_MSG, HandleRecvChatMsg);
+		EventManager.RemoveEventListener(RT_LOGIC_MSG, HandleRecvLogicMsg);
 	}
 
 	#endregion

@@ -163,7 +163,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 			{
 				DataManager.I.currData.tsLayerData = new TSLayerData();
 				DataManager.I.currData.tsLayerData.maxLayer = 1;
-				DataManager.I.currData.tsLayerData.reviveTimes = 3;
+				DataManager.I.currData.tsLayerData.reviveTimes = 0;
 			}
 			Action<GameObject> loadFinish = delegate(GameObject go)
 			{
@@ -383,9 +383,9 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 	private void Exit()
 	{
 		DataManager.I.currData.ResetAllHpAndPP();
-		DataManager.I.currData.tsLayerData.reviveTimes = 3;
+		DataManager.I.currData.tsLayerData.reviveTimes = 0;
 		DataManager.I.currData.tsLayerData.inLayer = 0;
-		DataManager.I.currData.tsLayerData.reviveTimes = 3;
+		DataManager.I.currData.tsLayerData.reviveTimes = 0;
 		DataManager.I.currData.tsLayerData.lockState = 0;
 		if (UISingleton<UITimeSpaceLayer>.Instance != null)
 		{

@@ -179,6 +179,9 @@ public class UIScrollView : MonoBehaviour
     public Movement movement = Movement.Vertical;
     public UIPanel panel { get { return GetComponent<UIPanel>(); } }
     public bool disableDragIfFits;
+    /// <summary>The scroll bar set in the scene; one on this object when none was set.</summary>
+    public UIScrollBar verticalScrollBar { get { if (vScrollBar == null) vScrollBar = GetComponent<UIScrollBar>() ?? gameObject.AddComponent<UIScrollBar>(); return vScrollBar; } set { vScrollBar = value; } }
+    UIScrollBar vScrollBar;
     public void ResetPosition() { transform.localPosition = Vector3.zero; }
     public void RestrictWithinBounds(bool instant) { }
     public void UpdatePosition() { }
@@ -224,7 +227,15 @@ public class UITable : UIWidgetContainer
     public bool hideInactive = true;
     public bool repositionNow { set { if (value) Reposition(); } }
     public Action onReposition;
-    public List<Transform> GetChildList() { return transform.Cast<Transform>().Where(t => !hideInactive || t.gameObject.activeSelf).ToList(); }
+    public bool sorted;
+    public List<Transform> GetChildList()
+    {
+        List<Transform> list = transform.Cast<Transform>().Where(t => !hideInactive || t.gameObject.activeSelf).ToList();
+        if (sorted) Sort(list);
+        return list;
+    }
+    /// <summary>With sorted set, children are placed by name; subclasses may order them otherwise.</summary>
+    protected virtual void Sort(List<Transform> list) { list.Sort((a, b) => string.CompareOrdinal(a.name, b.name)); }
     public virtual void Reposition()
     {
         float y = 0;
@@ -317,6 +328,12 @@ public static class NGUITools
     public static void Destroy(UnityEngine.Object obj) { if (obj is Component c && !(obj is Transform)) obj = c.gameObject; UnityEngine.Object.Destroy(obj); }
     public static void DestroyImmediate(UnityEngine.Object obj) { UnityEngine.Object.DestroyImmediate(obj); }
     public static void UpdateWidgetCollider(GameObject go) { }
+    public static void UpdateWidgetCollider(BoxCollider box, bool considerInactive)
+    {
+        // Fits the collider to the widget on its object.
+        UIWidget w = box == null ? null : box.GetComponent<UIWidget>();
+        if (w != null) { box.size = new Vector3(w.width, w.height, box.size.z); box.center = Vector3.zero; }
+    }
     public static void MarkParentAsChanged(GameObject go) { }
     public static void BringForward(GameObject go) { }
     public static void PlaySound(AudioClip clip) { }

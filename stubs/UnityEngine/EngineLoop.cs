@@ -25,7 +25,7 @@ namespace UnityEngine
         /// <summary>Forgets every object, coroutine and timer: a fresh scene.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToList()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
+            foreach (GameObject go in objects.ToList()) if (go.transform.parent == null) DestroyNow(go);
             objects.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear();
             onFrame = null;
             Time.time = 0f; frameCount = 0;
@@ -65,6 +65,16 @@ namespace UnityEngine
             return done();
         }
         public static void Run(int frames, float deltaTime = 1f / 30f) { for (int i = 0; i < frames; i++) Frame(deltaTime); }
+
+        /// <summary>Loads a scene that is not here: one placeholder root object for each name (see
+        /// Serialization.Placeholder), active, in the order given.</summary>
+        public static GameObject[] LoadScene(params string[] rootObjects)
+        {
+            GameObject[] roots = new GameObject[rootObjects.Length];
+            for (int i = 0; i < roots.Length; i++) roots[i] = (GameObject)Serialization.Placeholder(rootObjects[i]);
+            foreach (GameObject go in roots) go.SetActive(true);
+            return roots;
+        }
 
         /// <summary>A click by the player on go: NGUI's listeners, buttons and OnClick messages.</summary>
         public static void Click(GameObject go)

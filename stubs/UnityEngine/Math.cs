@@ -137,6 +137,16 @@ namespace UnityEngine
         public bool Contains(Vector2 p) { return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height; }
     }
 
+    /// <summary>Translation and scale only: the stand-in's transforms do not rotate.</summary>
+    public struct Matrix4x4
+    {
+        public Vector3 translation, scale;
+        public static Matrix4x4 TS(Vector3 t, Vector3 s) { return new Matrix4x4 { translation = t, scale = s }; }
+        public Vector3 MultiplyPoint(Vector3 p) { return translation + Vector3.Scale(scale, p); }
+        public Vector3 MultiplyPoint3x4(Vector3 p) { return MultiplyPoint(p); }
+        public Vector3 MultiplyVector(Vector3 v) { return Vector3.Scale(scale, v); }
+    }
+
     public struct Bounds
     {
         public Vector3 center, size;

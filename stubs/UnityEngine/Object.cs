@@ -80,6 +80,9 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool selfActive = true;
         public Transform transform { get; private set; }
+        /// <summary>The old engine shortcut: the object's Collider. Placeholders are blank, so an
+        /// object asked for its collider gets a BoxCollider (as the game's buttons carry).</summary>
+        public Collider collider { get { return GetComponent<Collider>() ?? AddComponent<BoxCollider>(); } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public GameObject gameObject { get { return this; } }
@@ -248,6 +251,8 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(methodName, value, options); }
         public void BroadcastMessage(string methodName, object value = null) { gameObject.BroadcastMessage(methodName, value); }
         public bool CompareTag(string t) { return gameObject.tag == t; }
+        /// <summary>The old engine's shortcut to the object's Renderer.</summary>
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
     }
 
     public class Behaviour : Component
@@ -314,6 +319,9 @@ namespace UnityEngine
             }
         }
         public Vector3 lossyScale { get { return parentRef == null ? localScale : Vector3.Scale(parentRef.lossyScale, localScale); } }
+        public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TS(position, lossyScale); } }
+        public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint(p); }
+        public Vector3 InverseTransformPoint(Vector3 p) { Vector3 s = lossyScale, d = p - position; return new Vector3(s.x == 0 ? 0 : d.x / s.x, s.y == 0 ? 0 : d.y / s.y, s.z == 0 ? 0 : d.z / s.z); }
         public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return Vector3.forward; } }
@@ -365,6 +373,7 @@ namespace UnityEngine
         public void Translate(float x, float y, float z) { localPosition += new Vector3(x, y, z); }
         public void Rotate(Vector3 euler) { localEulerAngles += euler; }
         public void LookAt(Transform target) { }
+        public void LookAt(Vector3 worldPosition) { }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 }

@@ -164,7 +164,9 @@ namespace UnityEngine
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
                 if (a == typeof(Object).Assembly || a.IsDynamic) continue;
-                try { t = a.GetTypes().FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x)); } catch (ReflectionTypeLoadException) { }
+                // Asset names are often the class name in lower case (tssceneobj: TSSceneObj).
+                try { Type[] ts = a.GetTypes(); t = ts.FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x))
+                        ?? ts.FirstOrDefault(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase) && typeof(Object).IsAssignableFrom(x)); } catch (ReflectionTypeLoadException) { }
                 if (t != null) break;
             }
             gameTypes[name] = t;
@@ -173,7 +175,8 @@ namespace UnityEngine
 
         /// <summary>A prefab, bundle or piece of art that is not here: art of the asked type is a blank
         /// asset; anything else is a GameObject named after it that carries the game's component of
-        /// that name, whose empty object fields get blank children of their type.</summary>
+        /// that name (its serialized fields read from Resources/<name>.json when there is one), whose
+        /// empty object fields get blank children of their type.</summary>
         public static Object Placeholder(string name, Type type = null)
         {
             if (type != null && type != typeof(GameObject) && type != typeof(Object) && typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type))
@@ -189,6 +192,10 @@ namespace UnityEngine
             if (game != null && typeof(Component).IsAssignableFrom(game) && !game.IsAbstract)
             {
                 Component c = go.AddComponent(game);
+                // The component's own data (a scene object's serialized fields, such as the tower's
+                // floors) may be kept in Resources/<component name>.json.
+                string data = Path.Combine(Resources.root, "Resources", game.Name + ".json");
+                if (File.Exists(data)) Populate(c, File.ReadAllText(data));
                 FillBlanks(c, 0, new HashSet<Type> { game });
             }
             if (type != null && typeof(Component).IsAssignableFrom(type))

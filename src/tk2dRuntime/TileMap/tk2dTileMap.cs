@@ -137,7 +137,7 @@ public static class tk2dTileMapExtend {
 		}else{
 			z = 0;
 			for(var i = 1;i <= layer;i++){
-				z -= layers[layer].z;
+				z -= layers[i - 1].z;
 			}
 		}
 		re[0] = new Vector3(lt.x,lt.y,z);
@@ -164,7 +164,7 @@ public static class tk2dTileMapExtend {
     public static GameObject GetTilePrefabInstance(this tk2dTileMap map,int x,int y,int layer){
 		int xx,yy,ll;
 		GameObject go;
-		for(var i = 0,_count_ = map.GetTilePrefabsListCount(); i < _count_;i++){
+		for(int i = 0,_count_ = map.GetTilePrefabsListCount(); i < _count_;i++){
 			map.GetTilePrefabsListItem(i,out xx,out yy,out ll,out go);
 			if(xx==x && yy == y && ll == layer){
 				return go;

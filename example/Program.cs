@@ -1,0 +1,42 @@
+// The engine's part of the start: loads the boot scene (placeholders of its objects, see PLAN.md),
+// runs frames through the stand-in's frame driver and prints what came up. The game's own start is
+// GameStart in src/. The saves go to the folder given as the first argument (./save by default).
+using System;
+using System.IO;
+using UnityEngine;
+
+static class Program
+{
+    static void Main(string[] args)
+    {
+        Application.persistentDataPath = Path.GetFullPath(args.Length > 0 ? args[0] : "save");
+        EngineLoop.LoadScene("GameUIControl", "MapManager", "RoleManager", "PlayerControl", "GameStart");
+        EngineLoop.Run(30);
+
+        DataManager saves = DataManager.I;
+        Console.WriteLine("save slots in " + Application.persistentDataPath + ": " + saves.Size());
+        for (int i = 0; i < saves.Size(); i++)
+        {
+            Console.WriteLine("  " + i + ": " + saves.GetSave_Name(i) + ", " + saves.GetDataTime(i) + ", " + saves.GetDataAre(i));
+        }
+        Console.WriteLine("current slot: " + saves.currIndex);
+        GameData data = saves.currData;
+        PlayerControl player = PlayerControl.Instance;
+        Console.WriteLine("player: map " + data.mapType + ", area " + data.areaType + ", tile (" + player.tX + ", " + player.tY + ")");
+        Console.WriteLine("map loaded: " + MapManager.Instance.currMap.name + ", area " + TransferManager.Instance.currGameArea);
+        Console.WriteLine("NPCs of the area: " + string.Join(", ", RoleManager.Instance.GetNPCCData(data.mapType, data.areaType).ConvertAll(n => n.nameKey)));
+        Console.WriteLine("missions registered: " + MissionManager.Instance.GetMissions<Mission>().Count);
+        Console.WriteLine("UI root: " + GameUIControl.Instance.name + ", control allowed: " + GameUIControl.Instance.IsAllowControl());
+
+        // The player saves from the game's menu; a second run loads this save.
+        if (saves.currIndex < 0)
+        {
+            saves.SaveData("save " + (saves.Size() + 1));
+        }
+        else
+        {
+            saves.ReplaceData();
+        }
+        Console.WriteLine("saved: slot " + saves.currIndex + " of " + saves.Size());
+    }
+}

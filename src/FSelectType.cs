@@ -1,0 +1,11 @@
+/// <summary>
+/// The choice buttons of Panel_Fighting.
+/// </summary>
+public enum FSelectType
+{
+    Fight = 0,
+    Elves,
+    Recover,
+    Catch,
+    Runaway
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// One skill row of the new-skill panel: the skill's name and its uses left of the full count.
+/// item_Panel is the row's clickable sprite; selectSprite marks the chosen row.
+/// </summary>
+public class ItemSkillInDB : MonoBehaviour
+{
+    public SkillData GetSkill;
+
+    public GameObject item_Panel;
+
+    public UISprite selectSprite;
+
+    public UILabel lab_name;
+
+    public UILabel lab_pp;
+
+    public void SetSkill()
+    {
+        SkillDataInDB db = GetSkill.GetDatabase();
+        lab_name.text = db != null ? db.GetName() : GetSkill.hashId.ToString();
+        lab_pp.text = GetSkill.times + "/" + GetSkill.MaxTimes();
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+
+/// <summary>
+/// A skill's fixed data, one row of the skill table (Resources/SkillDataMgr.json).
+/// </summary>
+[Serializable]
+public class SkillDataInDB
+{
+    public int hashId;
+    /// <summary>Localization key of the name.</summary>
+    public string name;
+    /// <summary>Localization key of the description.</summary>
+    public string desc;
+    /// <summary>The skill's attribute (element), compared with the creatures' attributes.</summary>
+    public int attribute;
+    public DamageType damageType;
+    /// <summary>Base power; 0 for a skill that does no damage.</summary>
+    public int power;
+    /// <summary>Chance to hit in percent.</summary>
+    public int hitRate = 100;
+    /// <summary>Uses (PP) when full.</summary>
+    public int maxTimes;
+    /// <summary>Acts before the skills without the flag in the same turn.</summary>
+    public bool actionAtFirst;
+    /// <summary>The state the skill may cause on its target, and the chance in percent.</summary>
+    public AbnormalState abnormal;
+    public int abnormalRate;
+    /// <summary>Level changes on the user and on the target when the skill hits.</summary>
+    public ModifyRanks selfRanks;
+    public ModifyRanks targetRanks;
+
+    public string GetName()
+    {
+        return Localization.Get(name);
+    }
+}
