@@ -10,7 +10,7 @@ static class Program
     static void Main(string[] args)
     {
         Application.persistentDataPath = Path.GetFullPath(args.Length > 0 ? args[0] : "save");
-        EngineLoop.LoadScene("GameUIControl", "MapManager", "RoleManager", "PlayerControl", "GameStart");
+        EngineLoop.LoadScene("GameUIControl", "Panel_Main", "Panel_Control", "UIConfirmationBox", "Panel_Money", "MapManager", "RoleManager", "PlayerControl", "GameStart");
         EngineLoop.Run(30);
 
         DataManager saves = DataManager.I;

@@ -19,13 +19,14 @@ public class AudioManager : ResourceMgr<AudioClip, AudioManager>
 
     void Awake()
     {
-        musicOn = true;
-        soundOn = true;
-        musicVolume = 1f;
-        soundVolume = 1f;
         musicSource = gameObject.AddComponent<AudioSource>();
         musicSource.loop = true;
         soundSource = gameObject.AddComponent<AudioSource>();
+        // The settings panel's saved choices (all on, full volume when nothing was saved).
+        SetMusicSwitch(PlayerPrefs.GetInt("BackGround_Music_Switch", 1) == 1);
+        SetSoundSwitch(PlayerPrefs.GetInt("BackGround_Sound_Switch", 1) == 1);
+        SetMusicVolume(PlayerPrefs.GetFloat("BackGround_Music", 1f));
+        SetSoundVolume(PlayerPrefs.GetFloat("BackGround_Sound", 1f));
     }
 
     /// <summary>

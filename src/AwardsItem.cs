@@ -3,6 +3,7 @@ using UnityEngine;
 /// <summary>
 /// One reward row of Panel_GetAwards: icon, amount and name; it slides and fades in once.
 /// </summary>
+[RequireComponent(typeof(TweenPosition), typeof(TweenAlpha))]
 public class AwardsItem : MonoBehaviour
 {
     [SerializeField] private UITexture texIcon;

@@ -121,6 +121,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	AddBuff(1025, ghfet);
 
         //寄生种子
+        ghfet = new Buff_GetHpForEveryTurn();
         ghfet.Init(Buff_GetHpForEveryTurn.UseWay.Absorption, 10f);
         AddBuff(1332, ghfet);
 
@@ -622,7 +623,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	AddBuff(1190, rDamlmt);
  
 	 	Buff_ReturnDamBlock RDamblo = new Buff_ReturnDamBlock();
-	 	reshp.Init(0.6f);
+	 	RDamblo.Init(0.6f);
 	 	AddBuff(1228, RDamblo);
  
 	 	rm = new Buff_RanksModifier();

@@ -7,9 +7,10 @@ using UnityEngine;
 /// Runs a battle: the players added with AddPlayer fight side against side (left, the player; right,
 /// the opponents, one player after another as waves) turn by turn. Each turn every side's current
 /// player gives an action (StartAction: the player's clicks on Panel_Fighting, the AI's choice),
-/// the actions are ordered (higher main action first; between skills actionAtFirst, then speed)
-/// and applied; a side whose creature fainted sends the next one in. When a side has lost
-/// (IsLoser), someone ran away or a creature was caught, the callback gets the BattleResult.
+/// the actions are ordered with SortBattleAction (higher main action first; between skills
+/// actionAtFirst, then speed) and applied; a side whose creature fainted sends the next one in.
+/// When a side has lost (IsLoser), someone ran away or a creature was caught, the callback gets
+/// the BattleResult.
 /// </summary>
 public class BattleMgr : MonoSingleton<BattleMgr>
 {
@@ -33,6 +34,14 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     private Action<BattleResult> callback;
     private Action endCallback;
     private BattleResult result;
+
+    /// <summary>
+    /// The creatures of a battle go with the manager (a new scene).
+    /// </summary>
+    void OnDestroy()
+    {
+        BattlePkm.ReleaseAll();
+    }
 
     public void AddPlayer(BattlePlayer bp)
     {
@@ -214,42 +223,11 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         Loop();
     }
 
-    /// <summary>
-    /// Higher main action first; between two skills the one with actionAtFirst, then the faster
-    /// creature. Equal actions keep the order they were given in.
-    /// </summary>
-    public static int CompareActions(BattleAction x, BattleAction y)
-    {
-        int worth1 = (int)x.mainAction;
-        int worth2 = (int)y.mainAction;
-        if (worth1 != worth2)
-            return worth1 > worth2 ? -1 : 1;
-        if (x.mainAction != MainAction.Skill || x.actioner == null || y.actioner == null)
-            return 0;
-        BattlePkm xp = x.actioner.GetBattlePokemon();
-        BattlePkm yp = y.actioner.GetBattlePokemon();
-        if (xp == null || yp == null)
-            return 0;
-        SkillDataInDB xs = SkillDataMgr.Instance.GetSkillDataInDB(x.skillId);
-        SkillDataInDB ys = SkillDataMgr.Instance.GetSkillDataInDB(y.skillId);
-        bool xFirst = xs != null && xs.actionAtFirst;
-        bool yFirst = ys != null && ys.actionAtFirst;
-        if (xFirst != yFirst)
-            return xFirst ? -1 : 1;
-        if (xp.speed != yp.speed)
-            return xp.speed > yp.speed ? -1 : 1;
-        return 0;
-    }
-
-    public static List<BattleAction> SortActions(List<BattleAction> actions)
-    {
-        return actions.OrderBy(a => a, Comparer<BattleAction>.Create(CompareActions)).ToList();
-    }
-
     private void ApplyTurn()
     {
         phase = BattlePhase.ApplyAction;
-        List<BattleAction> ordered = SortActions(pending);
+        // Ordered by SortBattleAction; equal actions keep the order they were given in.
+        List<BattleAction> ordered = pending.OrderBy(a => a, new SortBattleAction()).ToList();
         pending.Clear();
         bool firstSkill = true;
         for (int i = 0, imax = ordered.Count; i < imax && battling; i++)
@@ -455,7 +433,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             return;
         if (!CanAct(actor))
             return;
-        SkillDataInDB db = SkillDataMgr.Instance.GetSkillDataInDB(ba.skillId);
+        SkillDataInDB db = SkillDataManager.Instance.GetSkillDataInDB(ba.skillId);
         SkillData sd = actor.GetSkill(ba.skillId);
         bool struggle = db == null || (sd != null && sd.times <= 0);
         if (sd != null && sd.times > 0)
@@ -526,7 +504,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         float dmg = ((2f * actor.lv / 5f + 2f) * db.power * atk / def) / 50f + 2f;
         if (db.attribute != 0 && (db.attribute == actor.attribute || db.attribute == actor.attribute2))
             dmg *= 1.5f;
-        SkillDataMgr table = SkillDataMgr.Instance;
+        SkillDataManager table = SkillDataManager.Instance;
         dmg *= table.GetRestraint(db.attribute, target.attribute);
         if (target.attribute2 != 0 && target.attribute2 != target.attribute)
             dmg *= table.GetRestraint(db.attribute, target.attribute2);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+[RequireComponent(typeof(BoxCollider))]
 public class ExclusiveEquipmentItem : MonoBehaviour
 {
     public bool bUsing { get; private set; }

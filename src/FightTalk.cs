@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Battles with trainer NPCs: the NPC's before-battle line, the battle, then its line for the
-/// outcome. Beating it once gives its awards and ends its battles.
+/// outcome. Beating it once ends its battles (BattleMgr gives its awards).
 /// </summary>
 public class FightTalk : MonoSingleton<FightTalk>
 {
@@ -25,7 +25,6 @@ public class FightTalk : MonoSingleton<FightTalk>
                 if (result.leftWinner)
                 {
                     npc.loadData.battleState = NPCBattleState.DoNotBattle;
-                    GiveAwards(data);
                     data.PlayDialog(NPCDialogType.AfterBattleLoser, GameUIControl.Instance.AllowControl);
                 }
                 else
@@ -34,23 +33,5 @@ public class FightTalk : MonoSingleton<FightTalk>
                 }
             });
         });
-    }
-
-    private static void GiveAwards(NPCCData data)
-    {
-        if (data.awardDatas == null)
-        {
-            return;
-        }
-        foreach (AwardData a in data.awardDatas)
-        {
-            Item item = MonoSingleton<ItemManager>.Instance.GetItem(a.mID);
-            if (item == null)
-            {
-                continue;
-            }
-            DataManager.I.currData.UpdateItemAmount(a.mID, a.number);
-            MonoSingleton<GetAwardsManager>.Instance.SetAwardsItem(a.number, item.database.icon, item.GetName());
-        }
     }
 }

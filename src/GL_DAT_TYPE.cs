@@ -3,5 +3,11 @@
 /// </summary>
 public enum GL_DAT_TYPE
 {
-    DT_CHANGELINE = 0
+    DT_CHANGELINE = 0,
+    //出借妖怪: the player's offer, the friends' and the system's offers
+    DT_PUSH_ASSIST_PKM = 1,
+    DT_GET_FRIEND_ASSIST_PKM = 2,
+    DT_GET_SYSTEM_ASSIST_PKM = 3,
+    //向出借者发送好友请求
+    DT_ADD_FRIEND = 4
 }

@@ -43,6 +43,8 @@ public class GameData
     public int exp2;
     public int randomTimes;
     public List<int> dazaoTimes = new List<int>();
+    /// <summary>The farm plots' state (FruitLandMgr).</summary>
+    public List<FruitLandData> fruitLands = new List<FruitLandData>();
 
     // 任务
     public List<MissionData> missions = new List<MissionData>();
@@ -439,6 +441,19 @@ public class GameData
     public bool HasItem(int hashId)
     {
         return GetItemAmount(hashId, false) > 0;
+    }
+
+    /// <summary>
+    /// The bag's first item that changes a creature's nature (a ConversionFruit), or null.
+    /// </summary>
+    public ItemData GetTemperItem()
+    {
+        return items.Find(i => i.amount > 0 && i.Get() is ConversionFruit);
+    }
+
+    public bool HasTemperItems()
+    {
+        return GetTemperItem() != null;
     }
 
     public List<ItemData> GetItems(ItemType type)

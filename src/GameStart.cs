@@ -23,6 +23,7 @@ public class GameStart : MonoBehaviour
         DataManager.I.Init();
         // MissionManager hooks itself to MapManager, and a loaded save restores the missions' states.
         MissionManager.Instance.Init();
+        MonoSingleton<BattleBuffMgr>.Instance.Init();
         if (DataManager.I.HasData(0))
         {
             DataManager.I.LoadData(0);
@@ -32,6 +33,10 @@ public class GameStart : MonoBehaviour
             DataManager.I.SetDefaultData();
             DataManager.I.InitConfig(playerType, playerName, rivalName);
         }
+        // The gift reset of the loaded game runs once (ResetGift.Start, the next frame).
+        gameObject.AddComponent<ResetGift>();
         TransferManager.Instance.EnterCurrData(null);
+        // The reward pop-up stays loaded: NPC gifts and menus reach it as Panel_GetAwards.Instance.
+        GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_GetAwards, null);
     }
 }

@@ -78,6 +78,22 @@ public class ItemManager : MonoSingleton<ItemManager>
     }
 
     /// <summary>
+    /// The items of one kind (an Item subclass), in the registry's order.
+    /// </summary>
+    public List<T> GetItems<T>() where T : Item
+    {
+        List<T> list = new List<T>();
+        foreach (Item item in database)
+        {
+            if (item is T)
+            {
+                list.Add((T)item);
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
     /// Unknown ids are dropped, so the result can be shorter than ids.
     /// </summary>
     public List<Item> GetItems(List<int> ids)

@@ -2,13 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// One skill row of the new-skill panel: the skill's name and its uses left of the full count.
-/// item_Panel is the row's clickable sprite; selectSprite marks the chosen row.
+/// item_Panel is the row itself, a clickable sprite; selectSprite marks the chosen row.
 /// </summary>
+[RequireComponent(typeof(UISprite))]
 public class ItemSkillInDB : MonoBehaviour
 {
     public SkillData GetSkill;
 
-    public GameObject item_Panel;
+    public GameObject item_Panel { get { return gameObject; } }
 
     public UISprite selectSprite;
 

@@ -1,16 +1,15 @@
 using System;
-using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
 /// Turns save data into text and back: JSON of the serialized fields (public and
-/// [SerializeField]), as the engine serializes them.
+/// [SerializeField]), through the engine's JsonUtility.
 /// </summary>
 public static class JCUtils
 {
     public static string Serialize<T>(T obj)
     {
-        return JsonConvert.SerializeObject(obj, Serialization.Settings);
+        return JsonUtility.ToJson(obj);
     }
 
     /// <summary>
@@ -20,7 +19,7 @@ public static class JCUtils
     {
         try
         {
-            return JsonConvert.DeserializeObject<T>(json, Serialization.Settings);
+            return JsonUtility.FromJson<T>(json);
         }
         catch (Exception e)
         {

@@ -6,6 +6,7 @@ using UnityEngine;
 /// <summary>
 /// Shows a new image and a localized tip every 2.5 s while bUse is set.
 /// </summary>
+[RequireComponent(typeof(UITexture))]
 public class LdPlayElvesImg : MonoBehaviour 
 {
     public bool bUse { get;private set; }
@@ -38,10 +39,8 @@ public class LdPlayElvesImg : MonoBehaviour
                 "moster_head109", "moster_head106" , "moster_head244"
             };
         }
-    }
-    void Start()
-    {
-        // Tip keys are filled here in Start, so Play must not run before Start.
+        // Tip keys are filled here in Awake: the loading panel hides itself in its Start, so this
+        // object's Start would not run before the first Play.
         ProjFileManager.Instance.fixedDataMar.GetLoadingTextData(ref loadingTexKey);
     }
 

@@ -12,7 +12,7 @@ public class LeaveCave : Item
         {
             // Spend the items and close the backpack before travelling, so the panel is not left
             // open over the new map.
-            Panel_Backpack.Instance.Refresh(-useAmount);
+            Panel_Backpack.Instance.Refresh(useAmount);
             Panel_Backpack.Instance.Close();
 
             FastTravelPoint fastTravelPoint = DataManager.I.currData.quickRetuenPos;

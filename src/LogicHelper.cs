@@ -17,12 +17,12 @@ public class LogicHelper : MonoSingleton<LogicHelper>
 
     public static void WaitOneFrame(Action callback)
     {
-        Instance.StartCoroutine(WaitFramesIn(null, callback, true));
+        Instance.DoWaitFor(callback, 1);
     }
 
     public static void WaitForSeconds(Action callback, float seconds)
     {
-        Instance.StartCoroutine(WaitSecondsIn(callback, seconds));
+        Instance.DoWaitFor(callback, seconds);
     }
 
     /// <summary>
@@ -30,27 +30,7 @@ public class LogicHelper : MonoSingleton<LogicHelper>
     /// </summary>
     public static void WaitFor(Func<bool> logic, int frames, Action callback)
     {
-        Instance.StartCoroutine(WaitFramesIn(logic, callback, false));
-    }
-
-    // One frame, or one frame at a time until logic holds (at once if it holds already).
-    static IEnumerator WaitFramesIn(Func<bool> logic, Action callback, bool oneFrame)
-    {
-        if (oneFrame)
-        {
-            yield return null;
-        }
-        while (logic != null && !logic())
-        {
-            yield return null;
-        }
-        ExcuteCB(callback);
-    }
-
-    static IEnumerator WaitSecondsIn(Action callback, float seconds)
-    {
-        yield return new WaitForSeconds(seconds);
-        ExcuteCB(callback);
+        Instance.DoWaitFor(logic, frames, callback);
     }
 
     /// <summary>

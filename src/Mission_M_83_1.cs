@@ -50,7 +50,7 @@ public class Mission_M_83_1 : Mission
             if (!list[i].nameKey.Equals("k16003") && !list[i].nameKey.Equals("k16016"))
             {
                 Debug.Log("nameKey =" + list[i].nameKey);
-                if (RoleManager.Instance.GetNPCByNameKey(list[i].nameKey).gameObject != null)
+                if (RoleManager.Instance.GetNPCByNameKey(list[i].nameKey) != null)
                 {
                     RoleManager.Instance.GetNPCByNameKey(list[i].nameKey).gameObject.SetActive(false);
                 }

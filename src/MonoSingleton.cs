@@ -17,11 +17,12 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
                 _instance = FindObjectOfType<T>();
                 if (_instance == null)
                 {
-                    // The stand-in engine builds the object as the game's prefab would be: the
-                    // component on a GameObject of its name, with blank children for its fields.
-                    _instance = (T)Serialization.Placeholder(typeof(T).Name, typeof(T));
-                    DontDestroyOnLoad(_instance.gameObject);
-                    _instance.gameObject.SetActive(true);
+                    // The manager's prefab, named after it, is loaded and instantiated.
+                    GameObject go = (GameObject)Instantiate(Resources.Load(typeof(T).Name, typeof(GameObject)));
+                    go.name = typeof(T).Name;
+                    _instance = go.GetComponent<T>() ?? go.AddComponent<T>();
+                    DontDestroyOnLoad(go);
+                    go.SetActive(true);
                 }
             }
             return _instance;

@@ -22,18 +22,6 @@ public class MoveCtrlNode
         return dir;
     }
 
-    /// <summary>All units of the path.</summary>
-    public int UnitCount
-    {
-        get
-        {
-            int n = 0;
-            foreach (MoveCtrlData d in moveDatas)
-                n += d.Units;
-            return n;
-        }
-    }
-
     /// <summary>The leg that holds the unit, or null past the end.</summary>
     public MoveCtrlData GetData(int unit)
     {

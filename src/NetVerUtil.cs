@@ -52,4 +52,33 @@ public class NetVerUtil
     {
         get { return TCPManager.Instance.IsConnected && maxLineNum > 0; }
     }
+
+    /// <summary>
+    /// 助战后向出借者 usrId 发送好友请求: ok gets usrId when the server takes it, fail the server's
+    /// status; with no answer noAnswer runs, or fail gets UNDEFINED_ERROR when there is none.
+    /// </summary>
+    public void AddFriendAfterAssist(System.Action<string> ok, System.Action<int> fail, System.Action noAnswer, string usrId)
+    {
+        RemoteCommunicationMar.Instance.SendGameLogicMsg(ByteTool.CombinData("s", usrId), GL_DAT_TYPE.DT_ADD_FRIEND, dat =>
+        {
+            uint st = (uint)SIGNIN_CODE.UNDEFINED_ERROR;
+            if (dat == null && noAnswer != null)
+            {
+                noAnswer();
+                return;
+            }
+            if (dat != null)
+            {
+                ByteTool.PullUInt32FromByteArr(dat, 0, out st);
+            }
+            if (st == 0)
+            {
+                ok(usrId);
+            }
+            else
+            {
+                fail((int)st);
+            }
+        });
+    }
 }

@@ -22,6 +22,8 @@ public class Panel_Control : MonoBehaviour
     {
         Instance = this;
         CheckButtonAction();
+        // The control scheme saved by the settings panel (the cross key when nothing was saved).
+        UseCrossKey(PlayerPrefs.GetInt("oldOperation", 1) == 1);
     }
 
     void OnDestroy()
@@ -73,6 +75,11 @@ public class Panel_Control : MonoBehaviour
         NPCBase npc = RoleManager.Instance.GetRoleInPoint(p.tX + dx, p.tY + dy) as NPCBase;
         if (npc == null)
         {
+            // In the tower, A toward a floor's opponent or chest starts its battle or opens it.
+            if (TransferManager.Instance.currGameArea == GameAreaType.MA_T1_H8_L1)
+            {
+                TSLayerDataMgr.Instance.TryTriggerClickEvent(p.tX, p.roleDir);
+            }
             return;
         }
         GameUIControl.Instance.NotAllowControl();

@@ -57,6 +57,8 @@ public class Panel_SystemSetting : MonoBehaviour {
         UIEventListener.Get(btn_Sound).onClick = ClickBtn_Sound;
         UIEventListener.Get(btn_Return).onClick = ClickBtn_Return;
         UIEventListener.Get(btn_Operate).onClick = ClickBtn_Operate;
+        EventDelegate.Set(slider_Music.onChange, OnSliderChangeForMusic);
+        EventDelegate.Set(slider_Sound.onChange, OnSliderChangForSound);
 
         // Each tick pops from scale 0 to 1 in 0.05 s. The tween is disabled so it plays only when
         // a toggle calls ResetToBeginning and PlayForward.

@@ -230,6 +230,7 @@ public class Panel_WindCityPlay : MonoBehaviour
         {
             isPassWindCity = true;
             Close();
+            return;
         }
         spAni.enabled = true;
         StartCoroutine(ShowWait());
@@ -545,8 +546,8 @@ public class Panel_WindCityPlay : MonoBehaviour
         // fresh.
         for (int i = 0; i < selectList.Count; i++)
         {
-            selectList[i].GetComponent<UISprite>().spriteName = wenhao_icon;
-            iconList[i].spriteName = strbg_wenhao;
+            selectList[i].GetComponent<UISprite>().spriteName = strbg_wenhao;
+            iconList[i].spriteName = wenhao_icon;
         }
         alreadyClickList.Clear();
         notDoubleClick = false;

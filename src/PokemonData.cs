@@ -22,6 +22,8 @@ public class PokemonData
     /// <summary>Intimacy (feeding) experience.</summary>
     public int fExp;
     public int hp;
+    /// <summary>The ailment it carries outside battle.</summary>
+    public AbnormalState abnormal;
     public int temper;
     public List<SkillData> skillEquiped = new List<SkillData>();
     public PokemonAbility struggling = new PokemonAbility();
@@ -238,6 +240,21 @@ public class PokemonData
         if (individual != null)
             pd.individual.celeMaxSize = individual.celeMaxSize;
         return pd;
+    }
+
+    /// <summary>
+    /// Puts the new skill (at full uses) in the place of the equipped skill oldId; false when that
+    /// skill is not equipped.
+    /// </summary>
+    public bool SwapSkill(int oldId, int newId)
+    {
+        int i = skillEquiped.FindIndex(s => s.hashId == oldId);
+        if (i < 0)
+            return false;
+        SkillData sd = new SkillData { hashId = newId };
+        sd.times = sd.MaxTimes();
+        skillEquiped[i] = sd;
+        return true;
     }
 
     #region equipment

@@ -27,6 +27,9 @@ public class PokemonDataInDB
     public int recommendAb;
     /// <summary>The nature that suits it best.</summary>
     public int recommendTemper;
+    /// <summary>The kind it evolves into (0 for none) and the level it does so at.</summary>
+    public int evolveId;
+    public int evolveLevel;
 
     public string GetName()
     {

@@ -126,7 +126,7 @@ public class RoleBfx : MonoBehaviour {
         if (data.expCount <= 0)
         {
             data.listRTC.Remove(data.Yexp);
-            data.Yexp = data.Ydef = data.Yexp = RankTypeCount.Reset;
+            data.Yexp = RankTypeCount.Reset;
             if (exp != null)
             {
                 Object.Destroy(exp);

@@ -82,6 +82,12 @@ public class NPCCData
 
     public List<SpeFunData> sfData;			        //特异功能
 
+    /// <summary>The role spawned for this record in the loaded area, or null.</summary>
+    public RoleBase target
+    {
+        get { return RoleManager.Instance != null ? RoleManager.Instance.GetNPC(this) : null; }
+    }
+
     /// <summary>
     /// Returns -1 when there is no extendData or the type has no matching field. GetDialog passes
     /// that -1 straight on to DialogMgr.

@@ -11,7 +11,7 @@ public class SkillData
 
     public SkillDataInDB GetDatabase()
     {
-        return SkillDataMgr.Instance.GetSkillDataInDB(hashId);
+        return SkillDataManager.Instance.GetSkillDataInDB(hashId);
     }
 
     /// <summary>

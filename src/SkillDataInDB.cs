@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// A skill's fixed data, one row of the skill table (Resources/SkillDataMgr.json).
+/// A skill's fixed data, one row of the skill table (Resources/SkillDataManager.json).
 /// </summary>
 [Serializable]
 public class SkillDataInDB
@@ -32,5 +32,10 @@ public class SkillDataInDB
     public string GetName()
     {
         return Localization.Get(name);
+    }
+
+    public string GetDesc()
+    {
+        return Localization.Get(desc);
     }
 }

@@ -58,7 +58,7 @@ public class SortBattleAc : IComparer<LBattleAction>
                                 }
                                 else
                                 {
-                                    return 1;
+                                    return -1;
                                 }
                             }
                             else

@@ -25,7 +25,7 @@ public class SortBattleAction : IComparer<BattleAction>
         {
             // Only two skills of the same main action get a finer order. Every other equal pair
             // returns 0, so List.Sort may leave them in any order.
-            if (x.mainAction == BattleMainActionType.Skill)
+            if (x.mainAction == MainAction.Skill)
             {
                 // 在场双方精灵。
                 if (x.actioner != null && y.actioner != null)
@@ -65,7 +65,7 @@ public class SortBattleAction : IComparer<BattleAction>
                                 }
                                 else
                                 {
-                                    return 1;
+                                    return -1;
                                 }
                             }
                             else

@@ -28,6 +28,8 @@ namespace VelreVik
         public const int CopyBoss = 11;
         /// <summary>Restriction point i of the area is id Restrict + i.</summary>
         public const int Restrict = 50;
+        /// <summary>The space-time tower's stairs and floor-menu tile (TSLayerDataMgr.TryTriggerMoveEvent).</summary>
+        public const int TimeSpace = 71;
         /// <summary>Transfer point i of the area is id Transfer + i.</summary>
         public const int Transfer = 100;
 
@@ -68,6 +70,7 @@ namespace VelreVik
                 case 'H': return BridgeV;
                 case 'D': return Doorplate;
                 case 'B': return CopyBoss;
+                case 'T': return TimeSpace;
             }
             return Empty;
         }

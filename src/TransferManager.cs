@@ -70,6 +70,7 @@ public class TransferManager : MonoSingleton<TransferManager>
         MapManager map = MapManager.Instance;
         if (map.currMap == null || map.currMap.mapArea != point.mapArea)
             map.LoadMap(point.mapArea);
+        bool entered = currGameArea != point.gameArea;
         currMapArea = point.mapArea;
         currGameArea = point.gameArea;
 
@@ -95,6 +96,9 @@ public class TransferManager : MonoSingleton<TransferManager>
         Action done = () =>
         {
             bTransfering = false;
+            // Entering the tower's floor area builds its state and floor objects.
+            if (entered)
+                TSLayerDataMgr.Instance.TryTriggerLoadEvent();
             if (fl != null)
                 fl();
         };

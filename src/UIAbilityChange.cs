@@ -62,7 +62,7 @@ public class UIAbilityChange : UISingleton<UIAbilityChange>
 	{
 		// Only reached after btn_change found too few crystals. item_count there holds the entire
 		// stock, so buying spends every held crystal plus diamonds for the shortfall.
-		bool isBuy=DataManager.I.currData.GetDiamond()>_payAmount;
+		bool isBuy=DataManager.I.currData.GetDiamond()>=_payAmount;
 		if (isBuy) {
 			MonoSingleton<GetAwardsManager>.Instance.SetMallTips(Localization.Get("k4056"));
 			DataManager.I.currData.ChangeDiamond(-_payAmount);

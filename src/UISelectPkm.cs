@@ -45,9 +45,9 @@ public class UISelectPkm : MonoBehaviour
             PokemonDataInDB database = data.GetDatabase();
             spIcon.spriteName = database.icon;
             labName.text = database.GetName();
-            labLv.text = data.level.ToString();
+            labLv.text = data.lv.ToString();
             int maxHealth = data.GetMaxHealth();
-            int health = data.health;
+            int health = data.hp;
             labHp.text = string.Format("{0}/{1}", health, maxHealth);
             spAbnormal.alpha = 1;
             switch (data.abnormal)
@@ -70,7 +70,7 @@ public class UISelectPkm : MonoBehaviour
                     }
                     break;
             }
-            spAttribute.spriteName = BattleAttributeUtil.GetIconName(database.battleAttribute);
+            spAttribute.spriteName = BattleAttributeUtil.GetIconName(database.attribute);
             spAttribute.alpha = 1;
             // A maxHealth of 0 makes the fill amount undefined. Below 40% the bar turns red, for
             // example 3/10 gives 0.3.

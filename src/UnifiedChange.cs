@@ -10,7 +10,7 @@ public static class UnifiedChange
     /// Prefabs from bundles lose their shader binding; each renderer's material gets its shader
     /// again by name.
     /// </summary>
-    public static void ResetShader(Transform root)
+    public static void ResetShader(this Transform root)
     {
         if (root == null)
         {

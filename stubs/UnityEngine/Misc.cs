@@ -265,7 +265,10 @@ namespace UnityEngine
             this.url = url;
             foreach (KeyValuePair<string, string> r in redirects)
                 if (url.StartsWith(r.Key)) { url = r.Value + url.Substring(r.Key.Length); break; }
-            if (url.StartsWith("file://")) task = Task.Run(() => System.IO.File.ReadAllBytes(new Uri(url).LocalPath));
+            // A bundle of the streaming assets is an engine asset that is not here: it reads as
+            // empty, and its assetBundle gives placeholders.
+            if (url.StartsWith("file://") && new Uri(url).LocalPath.StartsWith(Application.streamingAssetsPath) && !System.IO.File.Exists(new Uri(url).LocalPath)) task = Task.FromResult(new byte[0]);
+            else if (url.StartsWith("file://")) task = Task.Run(() => System.IO.File.ReadAllBytes(new Uri(url).LocalPath));
             else if (postData != null) task = PostAsync(url, postData);
             else task = http.GetByteArrayAsync(url);
         }

@@ -22,7 +22,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute(int l = 3) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute(int a = 3, int b = 3) { } }
     [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string n) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
+    /// <summary>AddComponent adds the components a class requires first, as the engine does.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)] public sealed class RequireComponent : Attribute { public readonly Type[] types; public RequireComponent(params Type[] t) { types = t; } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string n) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
@@ -192,10 +193,7 @@ namespace UnityEngine
             if (game != null && typeof(Component).IsAssignableFrom(game) && !game.IsAbstract)
             {
                 Component c = go.AddComponent(game);
-                // The component's own data (a scene object's serialized fields, such as the tower's
-                // floors) may be kept in Resources/<component name>.json.
-                string data = Path.Combine(Resources.root, "Resources", game.Name + ".json");
-                if (File.Exists(data)) Populate(c, File.ReadAllText(data));
+                ReadData(c);
                 FillBlanks(c, 0, new HashSet<Type> { game });
             }
             if (type != null && typeof(Component).IsAssignableFrom(type))
@@ -203,10 +201,37 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>The host's part of a prefab that is not here: the game's component that one of its
+        /// parts carries, added to go with its empty object fields given blank children.</summary>
+        public static T AddBlank<T>(GameObject go) where T : Component { T c = go.AddComponent<T>(); FillBlanks(c, 0, new HashSet<Type> { typeof(T) }); return c; }
+
+        /// <summary>The component's own data (a scene object's serialized fields, such as the tower's
+        /// floors, or a part's row prefab) may be kept in Resources/<component name>.json.</summary>
+        static void ReadData(Component c)
+        {
+            string data = Path.Combine(Resources.root, "Resources", c.GetType().Name + ".json");
+            if (File.Exists(data)) Populate(c, File.ReadAllText(data));
+        }
+
         static void FillBlanks(Component c, int depth, HashSet<Type> chain)
         {
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
+                // An array or list of objects with empty entries (its length set in code or in
+                // Resources/<name>.json) gets a blank child of the element type for each.
+                if (f.GetValue(c) is IList items)
+                {
+                    Type et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : null;
+                    for (int i = 0; et != null && !et.IsAbstract && (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) && i < items.Count; i++)
+                    {
+                        if (items[i] is Object e && e != null) continue;
+                        GameObject child = new GameObject(f.Name + "[" + i + "]");
+                        child.transform.SetParent(c.transform, false);
+                        items[i] = et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(et);
+                        if (IsGameType(et) && depth < 3 && chain.Add(et)) { ReadData((Component)items[i]); FillBlanks((Component)items[i], depth + 1, chain); chain.Remove(et); }
+                    }
+                    continue;
+                }
                 if (f.GetValue(c) != null && !(f.GetValue(c) is Object o && o == null)) continue;
                 Type ft = f.FieldType;
                 if (ft == typeof(GameObject))
@@ -221,11 +246,14 @@ namespace UnityEngine
                     child.transform.SetParent(c.transform, false);
                     Component cc = ft == typeof(Transform) ? child.transform : child.AddComponent(ft);
                     f.SetValue(c, cc);
-                    if (IsGameType(ft) && chain.Add(ft)) { FillBlanks(cc, depth + 1, chain); chain.Remove(ft); }
+                    // A label that code sizes a collider for (a clickable title) carries one in its prefab.
+                    if (cc is UILabel) child.AddComponent<BoxCollider>();
+                    if (IsGameType(ft) && chain.Add(ft)) { ReadData(cc); FillBlanks(cc, depth + 1, chain); chain.Remove(ft); }
                 }
                 else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(Component).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
-                    f.SetValue(c, Activator.CreateInstance(ft));
+                    // A data table the prefab refers to is the one in Resources/<type name>.json when there is one.
+                    f.SetValue(c, typeof(ScriptableObject).IsAssignableFrom(ft) ? Resources.Load(ft.Name, ft) : Activator.CreateInstance(ft));
                 }
             }
         }
@@ -244,10 +272,26 @@ namespace UnityEngine
                 return p;
             }
         }
+        /// <summary>A prefab field in Resources/<name>.json is written as the name of the placeholder
+        /// that stands for the prefab (a row prefab that carries the game's component of that name).</summary>
+        class PrefabConverter : JsonConverter
+        {
+            public override bool CanWrite { get { return false; } }
+            public override bool CanConvert(Type t) { return t == typeof(GameObject); }
+            public override object ReadJson(JsonReader r, Type t, object existing, JsonSerializer s)
+            {
+                if (r.TokenType == JsonToken.String) return Placeholder((string)r.Value);
+                r.Skip();
+                return existing;
+            }
+            public override void WriteJson(JsonWriter w, object v, JsonSerializer s) { throw new NotSupportedException(); }
+        }
+
         /// <summary>Json settings that read and write serialized fields as the engine sees them.</summary>
         public static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
         {
             ContractResolver = new FieldsResolver(),
+            Converters = { new PrefabConverter() },
             ObjectCreationHandling = ObjectCreationHandling.Replace,
         };
 

@@ -1,236 +1,288 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Battles (issue 8): the sides, a battle fought to its end by clicks on Panel_Fighting, the order of
-/// a turn, losing, running away, forfeiting, catching, the tower's kept health, and equipment that
-/// changes damage.
+/// Battles (issue 8) from the game's start: the sides, battles fought to their end by clicks on
+/// Panel_Fighting (wild, NPC, story), the AI's choices, the order of a turn, a forfeit, the buff
+/// registry and effects, equipment, the field and the aura, and the lookups.
 /// </summary>
 public class BattleTests
 {
-    private static GameData NewGame(params int[] kinds)
+    private static GameData Party(params int[] kinds)
     {
-        GameData gd = new GameData();
-        typeof(DataManager).GetProperty("currData").SetValue(DataManager.I, gd);
+        Boot.Start();
+        GameData gd = DataManager.I.currData;
         foreach (int k in kinds)
-            gd.pokemons.Add(PokemonData.Create(k, 12, null, 0));
+            gd.pokemons.Add(PokemonData.Create(k, 12));
         return gd;
     }
 
-    private static void EnsureItems()
+    /// <summary>To the wood's town, where the fighter k10003 stands.</summary>
+    private static void ToTown()
     {
-        ItemManager mgr = MonoSingleton<ItemManager>.Instance;
-        if (mgr.GetItem(3001) == null)
-        {
-            Item.CreateAll(mgr.transform);
-            mgr.SendMessage("Awake");
-        }
+        TransferManager.Instance.Transfer(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1, x = 118, y = 67 }, false, null);
+        EngineLoop.Run(10);
     }
 
     /// <summary>
-    /// Opens the tab when needed and returns entry i of its list.
+    /// Clicks until the battle ends: the first entry of the choice's list (Runaway: its button), or
+    /// a living creature when one must come in.
     /// </summary>
-    private static GameObject Pick(FSelectType type, int i)
+    private static void Drive(FSelectType choice)
     {
-        Panel_Fighting ui = Panel_Fighting.Instance;
-        if (ui.currentTab != type && ui.IsSelectBtnEnabled(type))
-            EngineLoop.Click(ui.GetSelectBtn(type));
-        return ui.GetListItem(type, i);
-    }
-
-    /// <summary>
-    /// Plays the player's side with the given choice until the callback comes (a fainted creature
-    /// is replaced by the next one in the list).
-    /// </summary>
-    private static BattleResult result;
-
-    private static void Start(BattleMode mode, List<int> enemies)
-    {
-        result = null;
-        BattleMgr mgr = MonoSingleton<BattleMgr>.Instance;
-        mgr.AddPlayer(BattlePlayer.GenerateSelfPlayer());
-        mgr.AddPlayer(BattlePlayer.GenerateAIPlayer(enemies));
-        mgr.StartBattle(mode, FightSceneType.Default, r => result = r);
-    }
-
-    /// <summary>
-    /// Plays the player's side with the given choice until the callback comes (a fainted creature
-    /// is replaced by the next living one).
-    /// </summary>
-    private static BattleResult Drive(Func<GameObject> choice)
-    {
-        for (int i = 0; i < 300 && result == null; i++)
+        for (int i = 0; i < 300 && BattleMgr.Instance.battling; i++)
         {
             Panel_Fighting ui = Panel_Fighting.Instance;
-            bool mustSwitch = ui.currentTab == FSelectType.Elves && !ui.IsSelectBtnEnabled(FSelectType.Fight);
-            EngineLoop.Click(mustSwitch ? NextAlive() : choice());
+            FSelectType tab = ui.IsSelectBtnEnabled(FSelectType.Fight) ? choice : FSelectType.Elves;
+            if (tab == FSelectType.Runaway)
+            {
+                EngineLoop.Click(ui.GetSelectBtn(tab));
+                continue;
+            }
+            if (ui.currentTab != tab)
+                EngineLoop.Click(ui.GetSelectBtn(tab));
+            EngineLoop.Click(ui.GetListItem(tab, tab == FSelectType.Elves ? ui.elvesList.FindIndex(p => !p.deaded) : 0));
         }
-        Assert.NotNull(result);
-        Assert.False(MonoSingleton<BattleMgr>.Instance.battling);
-        return result;
+        Assert.False(BattleMgr.Instance.battling);
     }
 
-    private static BattleResult Fight(BattleMode mode, List<int> enemies, Func<GameObject> choice)
+    private static BattleResult Start(BattleMode mode, BattlePlayer enemy)
     {
-        Start(mode, enemies);
-        return Drive(choice);
-    }
-
-    private static GameObject NextAlive()
-    {
-        Panel_Fighting ui = Panel_Fighting.Instance;
-        for (int i = 0; i < ui.elvesList.Count; i++)
-            if (!ui.elvesList[i].deaded)
-                return ui.GetListItem(FSelectType.Elves, i);
-        return null;
+        BattleResult res = new BattleResult();
+        BattleMgr.Instance.AddPlayer(BattlePlayer.GenerateSelfPlayer());
+        BattleMgr.Instance.AddPlayer(enemy);
+        BattleMgr.Instance.StartBattle(mode, FightSceneType.Default, r => { res.leftWinner = r.leftWinner; res.runAway = r.runAway; res.turns = r.turns; });
+        return res;
     }
 
     [Fact]
-    public void SidesAreBuiltFromThePartyAndTheAISettings()
+    public void TheSidesAreBuiltForEachKindOfBattle()
     {
-        NewGame(10001, 10004);
+        GameData gd = Party(10001);
+        ToTown();
         BattlePlayer self = BattlePlayer.GenerateSelfPlayer();
-        BattlePlayer wild = BattlePlayer.GenerateAIPlayer(new List<int> { 10011, 10013 });
-        Assert.Equal(PlayerMode.SELF, self.mode);
-        Assert.True(self.teamLeft);
-        Assert.Equal(2, self.GetOwned().Count);
-        Assert.Equal(PlayerMode.AI, wild.mode);
-        Assert.False(wild.teamLeft);
-        Assert.Equal(10010, wild.GetOwned()[0].hashId);
-        Assert.Equal(5, wild.GetOwned()[0].lv);
-        Assert.Equal("pkm10010", wild.playerName);
-        self.Release();
-        wild.Release();
-        Assert.Empty(BattlePkm.GetAll());
+        BattlePlayer rare = BattlePlayer.GenerateAIPlayer(new List<int> { 1 }, true);
+        BattlePlayer boss = BattlePlayer.GenerateCelestialMonsterPlayer(new List<int> { 4 });
+        BattlePlayer npc = BattlePlayer.GenerateNPCPlayer("k10003");
+        BattlePlayer story = BattlePlayer.GenerateStoryPlayer("k10003", new List<int> { 10018, 10026 });
+
+        Assert.True(self.teamLeft && self.mode == PlayerMode.SELF && self.playerName == gd.playerName);
+        Assert.Same(gd.pokemons[0], self.GetOwned()[0].data);
+        Assert.True(!rare.teamLeft && rare.mode == PlayerMode.AI && rare.playerName == "pkm10010");
+        Assert.Equal(AbnormalState.All, rare.GetOwned()[0].immuneState);
+        Assert.Equal(AbnormalState.All, boss.GetOwned()[0].immuneState);
+        Assert.Equal(PlayerMode.NPC, npc.mode);
+        Assert.Equal(new List<int> { 1 }, npc.awardIds);
+        Assert.Equal(new List<int> { 100 }, npc.awardAmounts);
+        Assert.Equal(10010, npc.GetOwned()[0].hashId);
+        Assert.Empty(story.awardIds);
+        Assert.Equal(2, story.GetOwned().Count);
+        foreach (BattlePlayer p in new[] { self, rare, boss, npc, story })
+            p.Release();
     }
 
     [Fact]
-    public void ATurnIsOrderedByMainActionThenFirstFlagThenSpeed()
+    public void AWildEncounterOnTheMapIsFoughtByClicksOnTheScreen()
     {
-        NewGame(10001);
-        BattlePlayer a = BattlePlayer.GenerateSelfPlayer();
-        BattlePlayer b = BattlePlayer.GenerateAIPlayer(new List<int> { 10011 });
-        b.SetUpPlayerId(1);
-        BattlePkm fast = b.GetOwned()[0];
-        BattlePkm slow = a.GetOwned()[0];
-        fast.GetPkmAbilty().speed = 100;
-        slow.GetPkmAbilty().speed = 10;
-        BattleAction slowSkill = new BattleAction { player = a, actioner = slow.GetLeftPairTarget(), skillId = 1001 };
-        BattleAction fastSkill = new BattleAction { player = b, actioner = fast.GetLeftPairTarget(), skillId = 1001 };
-        BattleAction slowFirst = new BattleAction { player = a, actioner = slow.GetLeftPairTarget(), skillId = 1006 };
-        BattleAction escape = new BattleAction { player = a, mainAction = MainAction.Escape, actioner = slow.GetLeftPairTarget() };
-
-        List<BattleAction> order = BattleMgr.SortActions(new List<BattleAction> { slowSkill, fastSkill, escape });
-        Assert.Same(escape, order[0]);
-        Assert.Same(fastSkill, order[1]);
-        order = BattleMgr.SortActions(new List<BattleAction> { fastSkill, slowFirst });
-        Assert.Same(slowFirst, order[0]);
-        Assert.Equal(-1, BattleMgr.CompareActions(slowFirst, fastSkill));
-        a.Release();
-        b.Release();
-    }
-
-    [Fact]
-    public void ABattleIsFoughtToItsEndByClicksAndThePartyIsRestored()
-    {
-        UnityEngine.Random.InitState(11);
-        GameData gd = NewGame(10001);
-        gd.pokemons[0].hp = 10;
-        int exp = gd.pokemons[0].exp;
-        BattleResult res = Fight(BattleMode.FieldMonster, new List<int> { 1 }, () => Pick(FSelectType.Fight, 0));
-        Assert.True(res.leftWinner);
-        Assert.False(res.runAway);
-        Assert.True(gd.pokemons[0].exp > exp);
+        GameData gd = Party(10001, 10004);
+        gd.pokemons[0].hp = gd.pokemons[0].GetMaxHealth() / 2;
+        gd.UpdateItemAmount(3008, 1);
+        gd.UpdateItemAmount(3001, 20);
+        Random.InitState(1);
+        // Steps on the encounter tile until a wild creature comes out.
+        for (int i = 0; i < 100 && !BattleMgr.Instance.battling; i++)
+            MapManager.Instance.HandleToFight(1, false, false, gd);
+        Panel_Fighting ui = Panel_Fighting.Instance;
+        EngineLoop.Click(ui.GetSelectBtn(FSelectType.Recover));
+        EngineLoop.Click(ui.GetListItem(FSelectType.Recover, 0));
+        Assert.Equal(0, gd.GetItemAmount(3008, false));
+        EngineLoop.Click(ui.GetSelectBtn(FSelectType.Elves));
+        EngineLoop.Click(ui.GetListItem(FSelectType.Elves, 1));
+        Assert.Equal(10004, BattleMgr.Instance.GetCurrentPlayer(true).GetCurrent()[0].hashId);
+        Drive(FSelectType.Catch);
+        Assert.Equal(3, gd.pokemons.Count);
+        Assert.True(gd.GetItemAmount(3001, false) < 20);
         Assert.Equal(gd.pokemons[0].GetMaxHealth(), gd.pokemons[0].hp);
         Assert.Null(Panel_Fighting.Instance);
     }
 
     [Fact]
-    public void TheLeftSideLosesWhenAllItsCreaturesFaint()
+    public void BeatingAnNPCGivesItsAwardsOnceAndEndsItsBattles()
     {
-        UnityEngine.Random.InitState(12);
-        GameData gd = NewGame(10010);
-        gd.pokemons[0] = PokemonData.Create(10010, 2, null, 0);
-        BattleResult res = Fight(BattleMode.Story, new List<int> { 10082 }, () => Pick(FSelectType.Fight, 0));
-        Assert.False(res.leftWinner);
+        GameData gd = Party(10001);
+        ToTown();
+        int gold = gd.GetGold();
+        NPCBase npc = RoleManager.Instance.GetNPCByNameKey("k10003");
+        FightTalk.Instance.AfterFight(npc);
+        EngineLoop.Run(3);
+        Drive(FSelectType.Fight);
+        Assert.Equal(gold + 100, gd.GetGold());
+        Assert.Equal(NPCBattleState.DoNotBattle, npc.loadData.battleState);
     }
 
     [Fact]
-    public void RunningAwayEndsAWildBattleButNotAStoryOne()
+    public void AStoryBattleCallsTheMissionBackWithEachSideLosing()
     {
-        NewGame(10001);
-        BattleResult res = Fight(BattleMode.FieldMonster, new List<int> { 1 }, () => Panel_Fighting.Instance.GetSelectBtn(FSelectType.Runaway));
-        Assert.True(res.runAway);
-        Assert.False(res.leftWinner);
+        GameData gd = Party(10010);
+        gd.pokemons[0] = PokemonData.Create(10010, 2);
+        string outcome = null;
+        Mission m = MissionManager.Instance.GetMission(2041);
+        m.StartStroyBattle(() => outcome = "won", () => outcome = "lost", false);
+        Drive(FSelectType.Fight);
+        Assert.Equal("lost", outcome);
 
-        UnityEngine.Random.InitState(13);
-        Start(BattleMode.Story, new List<int> { 10011 });
-        EngineLoop.Click(Panel_Fighting.Instance.GetSelectBtn(FSelectType.Runaway));
-        Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
-        res = Drive(() => Pick(FSelectType.Fight, 0));
-        Assert.False(res.runAway);
+        gd.pokemons[0] = PokemonData.Create(10001, 60);
+        m.StartStroyBattle(() => outcome = "won", () => outcome = "lost", false);
+        Drive(FSelectType.Fight);
+        Assert.Equal("won", outcome);
+    }
+
+    [Fact]
+    public void TheAIUsesItsForcedSkillItsLastResortItsMedicineAndEscapes()
+    {
+        Party(10001);
+        Start(BattleMode.GodMonster, BattlePlayer.GenerateAIPlayer(new List<int> { 10011 }));
+        BattlePlayer ai = BattlePlayer.GenerateAIPlayer(new List<int> { 10207 });
+        BattleAction ac;
+        ai.InitCurrent(out ac);
+        BattlePkm boss = ai.GetOwned()[0];
+        BattleAction got = null;
+        ai.SetForceSkill(1001, 0, 1, 1003);
+        ai.StartAction(a => got = a);
+        Assert.Equal(1001, got.skillId);
+        int attack = boss.GetPkmAbilty().attack;
+        boss.health = boss.maxHealth * 0.2f;
+        ai.StartAction(a => got = a);
+        Assert.Equal(BattlePkm.Skill1160, got.skillId);
+        Assert.True(Panel_Fighting.Instance.dieingTip.activeSelf);
+        Assert.True(boss.GetPkmAbilty().attack > attack);
+        ai.Release();
+        Drive(FSelectType.Fight);
+
+        // A trainer's creature low on health drinks item 3008 once.
+        Start(BattleMode.NPC, BattlePlayer.GenerateAIPlayer(new List<int> { 10011 }));
+        ai = BattlePlayer.GenerateAIPlayer(new List<int> { 10011 });
+        ai.InitCurrent(out ac);
+        ai.GetOwned()[0].health = 1;
+        ai.StartAction(a => got = a);
+        Assert.True(got.mainAction == MainAction.Item && got.itemId == 3008);
+        ai.StartAction(a => got = a);
+        Assert.Equal(MainAction.Skill, got.mainAction);
+        ai.Release();
+        Drive(FSelectType.Fight);
+
+        // A rare wild creature runs away when its chance comes.
+        BattleDataMgr.runAWayNum = 1f;
+        MapManager.Instance.rare = true;
+        BattleResult res = Start(BattleMode.FieldMonster, BattlePlayer.GenerateAIPlayer(new List<int> { 4 }, true));
+        Drive(FSelectType.Fight);
+        BattleDataMgr.runAWayNum = 0f;
+        Assert.True(res.runAway);
+        Assert.Equal(1, res.turns);
+    }
+
+    [Fact]
+    public void ATurnIsOrderedByMainActionThenTheFirstFlagThenSpeed()
+    {
+        Party(10001);
+        BattlePlayer a = BattlePlayer.GenerateSelfPlayer();
+        BattlePlayer b = BattlePlayer.GenerateAIPlayer(new List<int> { 10011 });
+        b.SetUpPlayerId(1);
+        BattlePkm slow = a.GetOwned()[0], fast = b.GetOwned()[0];
+        slow.GetPkmAbilty().speed = 10;
+        fast.GetPkmAbilty().speed = 100;
+        BattleAction slowSkill = new BattleAction { player = a, actioner = slow.GetLeftPairTarget(), skillId = 1001 };
+        BattleAction fastSkill = new BattleAction { player = b, actioner = fast.GetLeftPairTarget(), skillId = 1001 };
+        BattleAction slowFirst = new BattleAction { player = a, actioner = slow.GetLeftPairTarget(), skillId = 1006 };
+        BattleAction escape = new BattleAction { player = a, mainAction = MainAction.Escape };
+        List<BattleAction> turn = new List<BattleAction> { slowSkill, fastSkill, escape };
+        turn.Sort(new SortBattleAction());
+        Assert.Equal(new[] { escape, fastSkill, slowSkill }, turn);
+        Assert.Equal(-1, new SortBattleAction().Compare(slowFirst, fastSkill));
+        Assert.Equal(1, new SortBattleAction().Compare(fastSkill, slowFirst));
+        a.Release();
+        b.Release();
     }
 
     [Fact]
     public void WithNoPPAndNoPPMedicineRunningAwayForfeits()
     {
-        GameData gd = NewGame(10001);
+        GameData gd = Party(10001);
         foreach (SkillData sd in gd.pokemons[0].skillEquiped)
             sd.times = 0;
-        Start(BattleMode.NPC, new List<int> { 10011 });
+        BattleResult res = Start(BattleMode.NPC, BattlePlayer.GenerateAIPlayer(new List<int> { 10011 }));
         Assert.True(Panel_Fighting.Instance.IsSelectBtnEnabled(FSelectType.Runaway));
-        EngineLoop.Click(Panel_Fighting.Instance.GetSelectBtn(FSelectType.Runaway));
-        BattleResult res = result;
-        Assert.NotNull(res);
+        Drive(FSelectType.Runaway);
         Assert.False(res.leftWinner);
-        Assert.Equal(gd.pokemons[0].skillEquiped[0].MaxTimes(), gd.pokemons[0].skillEquiped[0].times);
+        Assert.False(res.runAway);
+        Assert.Equal(1, res.turns);
     }
 
     [Fact]
-    public void ACaughtCreatureJoinsThePartyAndUsesABall()
+    public void TheBuffsAreRegisteredAtTheStartAndTheirEffectsLoad()
     {
-        UnityEngine.Random.InitState(14);
-        EnsureItems();
-        GameData gd = NewGame(10001);
-        gd.UpdateItemAmount(3001, 20);
-        BattleResult res = Fight(BattleMode.FieldMonster, new List<int> { 1 }, () => Pick(FSelectType.Catch, 0));
-        Assert.True(res.leftWinner);
-        Assert.NotNull(res.caught);
-        Assert.Equal(2, gd.pokemons.Count);
-        Assert.Equal(10010, gd.pokemons[1].hashId);
-        Assert.True(gd.GetItemAmount(3001, false) < 20);
+        Party();
+        BattleBuffMgr mgr = MonoSingleton<BattleBuffMgr>.Instance;
+        Buff_GetHpForEveryTurn seed1025 = (Buff_GetHpForEveryTurn)mgr.GetRawBuff(1025);
+        Buff_GetHpForEveryTurn seed1332 = (Buff_GetHpForEveryTurn)mgr.GetRawBuff(1332);
+        Assert.Equal(8f, seed1025.divisor);
+        Assert.Equal(10f, seed1332.divisor);
+        Assert.Equal(1332, seed1332.database.hashId);
+        Assert.Equal(0.6f, ((Buff_ReturnDamBlock)mgr.GetRawBuff(1228)).scale);
+        Assert.Equal(0.2f, ((Buff_reduceSelfHp)mgr.GetRawBuff(1313)).scale);
+        Assert.Null(mgr.GetRawBuff(1));
+
+        bool loaded = false;
+        mgr.Load(new List<string> { "FxAnim_X", "AbnormalStateFx" }, () => loaded = true);
+        EngineLoop.Run(10);
+        Assert.True(loaded);
+        Assert.NotNull(mgr.GetPrefab("FxAnim_X"));
+        Assert.IsType<FxAnim_X>(mgr.GetSkillFxAnim("FxAnim_X"));
+        AbnormalStateFx abfx = mgr.GetAbnormalStateFxAnim("AbnormalStateFx");
+        Assert.Null(abfx.transform.parent);
+        mgr.UnLoadPrefabs();
+        EngineLoop.Run(1);
+        Assert.Null(mgr.GetPrefab("FxAnim_X"));
     }
 
     [Fact]
-    public void TheTowerKeepsHealthAndUsesAndScalesTheOpponents()
+    public void ASkillEffectCountsItsHitsThenFinishesAndABuffEffectEnds()
     {
-        UnityEngine.Random.InitState(15);
-        GameData gd = NewGame(10001);
-        TSBattleData ts = new TSBattleData { layer = 1, aiId = new[] { 10011, 10013, 10018 }, lv = 3, hp = 2f, atk = 1, def = 1, satk = 1, sdef = 1, spe = 1, exp = 1 };
-        result = null;
-        ts.StartBattle(2, r => result = r);
-        BattlePkm lead = BattleMgr.Instance.GetCurrentPlayer(false).GetOwned()[0];
-        Assert.Equal(10001, lead.hashId);
-        Assert.Equal(3, lead.lv);
-        Assert.Equal(lead.maxHealth, lead.health);
-        BattleResult res = Drive(() => Pick(FSelectType.Fight, 0));
-        Assert.True(res.leftWinner);
-        Assert.True(gd.pokemons[0].skillEquiped[0].times < gd.pokemons[0].skillEquiped[0].MaxTimes());
+        Party(10001);
+        Start(BattleMode.FieldMonster, BattlePlayer.GenerateAIPlayer(new List<int> { 1 }));
+        BattlePkm mine = BattleMgr.Instance.GetCurrentPlayer(true).GetCurrent()[0];
+        BattlePkm other = BattleMgr.Instance.GetCurrentPlayer(false).GetCurrent()[0];
+        BattleBuffMgr mgr = MonoSingleton<BattleBuffMgr>.Instance;
+        mgr.Load(new List<string> { "FxAnim_XDS", "BuffFx" }, null);
+        EngineLoop.Run(10);
+        List<int> hits = new List<int>();
+        SkillFxAnim anim = mgr.GetSkillFxAnim("FxAnim_XDS");
+        anim.Play(new SkillFxAnimInfo { user = mine, targets = { other }, hitTimes = 3, onHit = hits.Add });
+        for (int i = 0; i < 600 && !anim.finished; i++)
+            EngineLoop.Frame();
+        Assert.Equal(new List<int> { 1, 2, 3 }, hits);
+        Assert.Equal(anim.maxHitTime, anim.curHitTimes);
+        Assert.False(anim.transform.GetChild(0).gameObject.activeSelf);
+
+        bool ended = false;
+        BuffFx fx = Object.Instantiate(mgr.GetPrefab("BuffFx")).GetComponent<BuffFx>();
+        fx.Play(Vector3.zero, () => ended = true);
+        EngineLoop.Run(120);
+        Assert.True(ended);
+        Assert.True(fx == null);
+        Drive(FSelectType.Fight);
     }
 
     [Fact]
-    public void EquipmentChangesDamage()
+    public void ExclusiveEquipmentChangesDamage()
     {
-        GameData gd = NewGame(10001);
+        GameData gd = Party(10001);
         PokemonData pd = gd.pokemons[0];
-        BattlePlayer self = BattlePlayer.GenerateSelfPlayer();
-        BattlePlayer wild = BattlePlayer.GenerateAIPlayer(new List<int> { 10011 });
-        BattlePkm mine = self.GetOwned()[0];
-        BattlePkm other = wild.GetOwned()[0];
-        SkillDataInDB tackle = SkillDataMgr.Instance.GetSkillDataInDB(1001);
-        EquipmentBuff eb = new EquipmentBuff();
+        BattlePlayer self = BattlePlayer.GenerateSelfPlayer(), wild = BattlePlayer.GenerateAIPlayer(new List<int> { 10011 });
+        BattlePkm mine = self.GetOwned()[0], other = wild.GetOwned()[0];
+        SkillDataInDB tackle = SkillDataManager.Instance.GetSkillDataInDB(1001);
+        EquipmentBuff eb = BattleMgr.Instance.equipmentBuff;
 
         pd.EquipItem_equip(new ItemData { hashId = 4101, grade = 5, amount = 1 });
         int dmg = 100;
@@ -251,29 +303,48 @@ public class BattleTests
     }
 
     [Fact]
-    public void TheNextBattleCanStartFromTheCallback()
+    public void TheFieldScalesAndTheAuraEndsOnlyWhereItsCountIsOut()
     {
-        NewGame(10001);
-        BattleResult second = null;
-        BattleMgr mgr = MonoSingleton<BattleMgr>.Instance;
-        bool started = false;
-        // The first battle is left by running away; its callback starts the second one.
-        mgr.AddPlayer(BattlePlayer.GenerateSelfPlayer());
-        mgr.AddPlayer(BattlePlayer.GenerateAIPlayer(new List<int> { 1 }));
-        mgr.StartBattle(BattleMode.FieldMonster, FightSceneType.Default, r =>
-        {
-            started = true;
-            mgr.AddPlayer(BattlePlayer.GenerateSelfPlayer());
-            mgr.AddPlayer(BattlePlayer.GenerateAIPlayer(new List<int> { 2 }));
-            mgr.StartBattle(BattleMode.FieldMonster, FightSceneType.Default, r2 => second = r2);
-        });
-        EngineLoop.Click(Panel_Fighting.Instance.GetSelectBtn(FSelectType.Runaway));
-        Assert.True(started);
-        Assert.True(mgr.battling);
-        Assert.Equal(1, mgr.turns);
-        Assert.Equal(10010, mgr.GetCurrentPlayer(false).GetOwned()[0].hashId);
-        EngineLoop.Click(Panel_Fighting.Instance.GetSelectBtn(FSelectType.Runaway));
-        Assert.NotNull(second);
-        Assert.True(second.runAway);
+        BattleSiteTypeAttrUp site = new BattleSiteTypeAttrUp();
+        site.SiteUp(SitetypeEnum.Light);
+        site.SiteUp(SitetypeEnum.Light);
+        Assert.Equal(1.2f, site.LightScale, 3);
+        Assert.Equal(1.5f, site.HpReplyLevel);
+        site.SiteEnd();
+        Assert.Equal(1f, site.LightScale);
+
+        GameData gd = Party();
+        RoleBfx bfx = PlayerControl.Instance.gameObject.AddComponent<RoleBfx>();
+        bfx.RoleFX(RankTypeCount.SmallDefSdef);
+        bfx.RoleFX(RankTypeCount.BigExp);
+        EngineLoop.Run(20);
+        Assert.Same(PlayerControl.Instance.transform, bfx.DefSdef.transform.parent);
+        Assert.NotNull(bfx.exp);
+        gd.Ydef = RankTypeCount.SmallDefSdef;
+        gd.Yexp = RankTypeCount.BigExp;
+        gd.listRTC.AddRange(new[] { gd.Ydef, gd.Yexp });
+        gd.defItemCount = 3;
+        gd.expCount = 0;
+        bfx.endFbx();
+        Assert.Equal(RankTypeCount.SmallDefSdef, gd.Ydef);
+        Assert.Equal(RankTypeCount.Reset, gd.Yexp);
+        Assert.Equal(new List<RankTypeCount> { RankTypeCount.SmallDefSdef }, gd.listRTC);
+    }
+
+    [Fact]
+    public void TheLookupsFindTheirRows()
+    {
+        Party();
+        Assert.Equal("abfxburn", AbnormalStateUtils.GetFxName(AbnormalState.Burn));
+        Assert.Equal("k130013", AbnormalStateUtils.GetName(AbnormalState.Sleep));
+        Assert.Equal(string.Empty, AbnormalStateUtils.GetIconName(AbnormalState.Chaos));
+        Assert.True(SkillDataManager.Instance.GetSkillDataInDB(1006).actionAtFirst);
+        Assert.Equal(2f, SkillDataManager.Instance.GetRestraint(2, 4));
+        List<SkillData> skills = new List<SkillData> { new SkillData { hashId = 1005 }, new SkillData { hashId = 1001 } };
+        skills.Sort(new SkillDataSort());
+        Assert.Equal(1001, skills[0].hashId);
+        List<PokemonDataInDB> kinds = new List<PokemonDataInDB> { PokemonMgr.Instance.GetPokemonDataInDB(10010), PokemonMgr.Instance.GetPokemonDataInDB(10001) };
+        kinds.Sort(new HashIdLowToHighSort());
+        Assert.Equal(10001, kinds[0].hashId);
     }
 }

@@ -15,7 +15,7 @@ public static class Boot
     {
         EngineLoop.Reset();
         Application.persistentDataPath = saveFolder ?? NewSaveFolder();
-        EngineLoop.LoadScene("GameUIControl", "MapManager", "RoleManager", "PlayerControl", "GameStart");
+        EngineLoop.LoadScene("GameUIControl", "Panel_Main", "Panel_Control", "UIConfirmationBox", "Panel_Money", "MapManager", "RoleManager", "PlayerControl", "GameStart");
         EngineLoop.Run(5);
     }
 

@@ -1,0 +1,12 @@
+/// <summary>
+/// Damage and an abnormal state on both sides.
+/// </summary>
+public class Buff_BothDamAndabnormal : BattleBuff
+{
+    public AbnormalState state;
+
+    public void Init(AbnormalState state)
+    {
+        this.state = state;
+    }
+}

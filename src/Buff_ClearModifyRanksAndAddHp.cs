@@ -1,0 +1,12 @@
+/// <summary>
+/// Clears stat levels (ranks) and adds a part (1 / divisor) of the health.
+/// </summary>
+public class Buff_ClearModifyRanksAndAddHp : BattleBuff
+{
+    public int divisor;
+
+    public void Init(int divisor)
+    {
+        this.divisor = divisor;
+    }
+}

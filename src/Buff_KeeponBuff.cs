@@ -1,0 +1,12 @@
+/// <summary>
+/// Keeps an abnormal state going.
+/// </summary>
+public class Buff_KeeponBuff : BattleBuff
+{
+    public AbnormalState state;
+
+    public void Init(AbnormalState state)
+    {
+        this.state = state;
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Removes every abnormal state.
+/// </summary>
+public class Buff_RemoveAllAbs : BattleBuff
+{
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Costs the user its own health, by a scale.
+/// </summary>
+public class Buff_SelfHpDie : BattleBuff
+{
+    public float scale;
+
+    public void Init(float scale)
+    {
+        this.scale = scale;
+    }
+}

@@ -1,0 +1,509 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class UITests
+{
+    static GameData Data { get { return DataManager.I.currData; } }
+
+    static GameObject Load(GameUIType type)
+    {
+        GameObject panel = null;
+        GameUIControl.Instance.LoadUINP(type, go => panel = go);
+        EngineLoop.RunUntil(() => panel != null, 30);
+        return panel;
+    }
+
+    static GameObject Scene(string name)
+    {
+        GameObject go = (GameObject)Serialization.Placeholder(name);
+        go.SetActive(true);
+        return go;
+    }
+
+    static T Part<T>(Component owner, string field) where T : Component
+    {
+        return owner.transform.Find(field).GetComponent<T>();
+    }
+
+    static void Click(Component owner, string field)
+    {
+        EngineLoop.Click(owner.transform.Find(field).gameObject);
+        EngineLoop.Frame();
+    }
+
+    // Job 1: panels, the control lock, the loading screen.
+    [Fact]
+    public void PanelsLoadUnderTheRootOnceAndTheLockHidesTheMainUI()
+    {
+        Boot.Start();
+        GameUIControl ui = GameUIControl.Instance;
+
+        GameObject setting = Load(GameUIType.Panel_SystemSetting);
+        Assert.Equal("Panel_SystemSetting", setting.name);
+        Assert.Same(ui.panels, setting.transform.parent);
+        Assert.Same(setting, Load(GameUIType.Panel_SystemSetting));
+        ui.DeletePanel(GameUIType.Panel_SystemSetting);
+        EngineLoop.Frame();
+        Assert.Null(ui.panels.Find("Panel_SystemSetting"));
+
+        ui.NotAllowControl();
+        Assert.False(Panel_Main.Instance.gameObject.activeSelf);
+        Assert.False(Panel_Control.Instance.gameObject.activeSelf);
+        Assert.True(PlayerControl.Instance.bAutomation);
+        ui.AllowControl();
+        Assert.True(Panel_Main.Instance.gameObject.activeSelf);
+        Assert.False(PlayerControl.Instance.bAutomation);
+
+        bool played = false;
+        ui.PlayMutAnim(MutAnimType.fx_transfer, () => played = ui.IsAllowControl());
+        EngineLoop.Run(3);
+        Assert.False(ui.IsAllowControl());
+        Assert.True(EngineLoop.RunUntil(() => played, 60));
+
+        ui.ShowTips(true, "k1");
+        Assert.Equal("k1", Part<UILabel>(ui, "labTips").text);
+
+        ui.ShowLoading(true);
+        ui.PlayLoading(0.5f);
+        EngineLoop.Run(60);
+        Assert.Equal(0.5f, ui.ldPanel.loadingCount.value, 3);
+        Assert.False(ui.IsLdPlaying);
+        Assert.Equal("k3000", Part<UILabel>(ui.ldPanel.playElvesImg, "showText").text.Substring(0, 5));
+        ui.ShowLoading(false);
+        Assert.False(ui.ldPanel.gameObject.activeSelf);
+    }
+
+    // Job 2: a dialog types out, a click completes a line, the next advances, the last closes.
+    [Fact]
+    public void ADialogTypesOutAdvancesOnClicksAndCallsBackOnClose()
+    {
+        Boot.Start();
+        UIDialogMenu menu = MonoSingleton<UIDialogMenu>.Instance;
+        bool closed = false;
+        menu.Open(20391, () => closed = true);
+        EngineLoop.Run(3);
+        UILabel left = Part<UILabel>(menu, "labLeftDialog");
+        Assert.True(menu.opening);
+        Assert.StartsWith("[3f2a2a]d2", left.text);
+        Assert.NotEqual("[3f2a2a]d20391_1[-]", left.text);
+
+        Click(menu, "btnNext");
+        Assert.Equal("[3f2a2a]d20391_1[-]", left.text);
+        Assert.Equal("k10015:", Part<UILabel>(menu, "labLeftName").text);
+        Click(menu, "btnNext");
+        Click(menu, "btnNext");
+        Assert.Equal("[3f2a2a]d20391_2[-]", Part<UILabel>(menu, "labRightDialog").text);
+        Assert.False(closed);
+        Click(menu, "btnNext");
+
+        Assert.True(closed);
+        Assert.False(menu.opening);
+    }
+
+    static NPCBase Npc(string key, RoleFunType fun, NPCExtendData ext)
+    {
+        NPCBase npc = new GameObject(key).AddComponent<NPCBase>();
+        npc.nameKey = key;
+        npc.fixedData = new NPCCData { nameKey = key, roleFunType = fun, gameArea = Data.areaType, extendData = ext };
+        return npc;
+    }
+
+    [Fact]
+    public void TaskBattleAndGiftNPCsListMissionsSendTheirParameterAndGiveOnce()
+    {
+        Boot.Start();
+        UIDialogMenu menu = MonoSingleton<UIDialogMenu>.Instance;
+        Mission m2038 = MissionManager.Instance.GetMission(2038);
+        m2038.SetState(MissionKind.Pickup);
+        MissionManager.Instance.GetMission(2040).SetState(MissionKind.Pickup);
+        NPCBase task = Npc("kT", RoleFunType.Task, new NPCExtendData { _default = 20381, _missions = { 2038, 2040 } });
+        Data.SetTaskNPCLoadData(new NPCLoadData { key = "kT" });
+        bool? talked = null;
+        menu.Open(task, r => talked = r);
+        EngineLoop.Run(3);
+        Transform tab = menu.transform.Find("tabLeft");
+        Assert.Equal(2, tab.childCount);
+        EngineLoop.Click(tab.GetChild(0).Find("labTitle").gameObject);
+        for (int i = 0; i < 5; i++) Click(menu, "btnNext");
+        Assert.True(talked);
+        Assert.Equal(MissionKind.Accept, m2038.state);
+
+        Mission m2050 = MissionManager.Instance.GetMission(2050);
+        int step = m2050.step;
+        NPCBase fighter = Npc("kB", RoleFunType.Task, new NPCExtendData());
+        Data.SetTaskNPCLoadData(new NPCLoadData { key = "kB", missionId = 2050, battleState = NPCBattleState.BattleAndSendMissionParam });
+        menu.Open(fighter, r => talked = r);
+        Assert.False(talked);
+        Assert.Equal(step + 1, m2050.step);
+
+        NPCBase giver = Npc("kG", RoleFunType.Normal, new NPCExtendData { _default = 20381, _beforePresented = 20391, _presenteds = new List<HdData> { new HdData { hdID = 3001, hdDat = 2 } }, _afterTaskDats = new List<HdData>() });
+        Data.SetNPCLoadData(new NPCLoadData { key = "kG", areaType = Data.areaType });
+        int had = Data.GetItemAmount(3001, false);
+        for (int n = 0; n < 2; n++)
+        {
+            talked = null;
+            menu.Open(giver, r => talked = r);
+            EngineLoop.Run(3);
+            for (int i = 0; i < 4; i++) Click(menu, "btnNext");
+            Assert.True(talked);
+        }
+        Assert.Equal(had + 2, Data.GetItemAmount(3001, false));
+    }
+
+    // Job 3: a party slot swapped with the creature picked in the box.
+    [Fact]
+    public void TheSelectMenuShowsTheSixSlotsAndSwapsTheChosenOneWithTheBox()
+    {
+        Boot.Start();
+        Data.pokemons.Clear();
+        Data.pokemons.Add(PokemonData.Create(10001, 5));
+        Data.store.Add(PokemonData.Create(10004, 7));
+        Scene("UIStoreMenu");
+        UISelectMenu menu = Scene("UISelectMenu").GetComponent<UISelectMenu>();
+        menu.OpenAndUpdatePanel();
+        EngineLoop.Run(3);
+        UISelectPkm first = Part<UISelectPkm>(menu, "pkms[0]");
+        Assert.Equal("5", Part<UILabel>(first, "labLv").text);
+        Assert.Equal(Data.pokemons[0].hp + "/" + Data.pokemons[0].GetMaxHealth(), Part<UILabel>(first, "labHp").text);
+        Assert.Equal("-", Part<UILabel>(menu.transform.Find("pkms[1]"), "labName").text);
+
+        UIStoreMenu.selected = Data.store[0];
+        EngineLoop.Click(first.gameObject);
+        Click(menu, "btnAccept");
+
+        Assert.Equal(10004, Data.pokemons[0].hashId);
+        Assert.Equal(10001, Data.store[0].hashId);
+        Assert.False(menu.root.activeSelf);
+    }
+
+    // Job 4: the held item of the details page's creature.
+    [Fact]
+    public void AHeldItemIsEquippedFromTheBagListLessHeldOnesAndUnequipped()
+    {
+        Boot.Start();
+        Data.pokemons.Clear();
+        PokemonData pd = PokemonData.Create(10001, 5);
+        Data.pokemons.Add(pd);
+        ItemData free = new ItemData { hashId = 4101, amount = 1 };
+        ItemData held = new ItemData { hashId = 4101, amount = 1 };
+        Data.items.Add(free);
+        Data.items.Add(held);
+        PokemonData stored = PokemonData.Create(10004, 5);
+        stored.EquipItem(held);
+        Data.store.Add(stored);
+        Panel_Equip equip = Load(GameUIType.Panel_Details).transform.Find("equip").GetComponent<Panel_Equip>();
+        EngineLoop.Frame();
+
+        Click(equip, "equipbtn[0]");
+        EngineLoop.Run(3);
+        Transform table = equip.transform.Find("equip_table");
+        Assert.Equal(1, table.childCount);
+        EngineLoop.Click(table.GetChild(0).Find("equip").gameObject);
+        Assert.Same(free, pd.equipItem);
+
+        Click(equip, "equipback_btn");
+        Click(equip, "equipbtn[0]");
+        Assert.True(equip.transform.Find("nowequippanel").gameObject.activeSelf);
+        Click(equip, "nowequip_unload");
+        Assert.False(pd.HasEquipItem());
+        Assert.Same(held, stored.equipItem);
+    }
+
+    // Job 6: reward rows and tips, and the lottery's creature list.
+    [Fact]
+    public void RewardsAndTipsPopUpAndTheLotteryListPutsUnownedCreaturesFirst()
+    {
+        Boot.Start();
+        MonoSingleton<GetAwardsManager>.Instance.SetAwardsItem(2, "icon_item_3001", "item3001");
+        MonoSingleton<GetAwardsManager>.Instance.SetMallTips("k4006");
+        EngineLoop.Run(5);
+        Panel_GetAwards awards = Panel_GetAwards.Instance;
+        AwardsItem row = awards.root.GetComponentInChildren<AwardsItem>();
+        Assert.Equal("x2", Part<UILabel>(row, "labCount").text);
+        Assert.True(row.isPlay);
+        UITips_panel tip = awards.root.GetComponentInChildren<UITips_panel>();
+        Assert.Equal("k4006", Part<UILabel>(tip, "labContent").text);
+        EngineLoop.Run(60);
+        Assert.Null(awards.root.GetComponentInChildren<UITips_panel>());
+
+        Data.pokemons.Clear();
+        Data.store.Add(PokemonData.Create(10004, 5));
+        Panel_GetPokemon lottery = Load(GameUIType.Panel_GetPokemon).GetComponent<Panel_GetPokemon>();
+        UISprite template = Part<UISprite>(lottery, "pkm");
+        new GameObject("lab_tips").transform.SetParent(template.transform, false);
+        lottery.InitPkm();
+        Transform tb = lottery.transform.Find("tb");
+        Assert.Equal(2, tb.childCount);
+        Assert.Equal("icon_pkm_10001", tb.GetChild(0).GetComponent<UISprite>().spriteName);
+        Assert.True(tb.GetChild(0).Find("lab_tips").gameObject.activeSelf);
+        Assert.False(tb.GetChild(1).Find("lab_tips").gameObject.activeSelf);
+    }
+
+    // Job 6: a new skill in the place of an old one, a level-up that evolves.
+    [Fact]
+    public void ANewSkillReplacesTheChosenOneAndALevelUpPlaysTheEvolution()
+    {
+        Boot.Start();
+        PokemonData pd = PokemonData.Create(10001, 20, new List<int> { 1001, 1002, 1003, 1004 });
+        bool done = false;
+        Panel_GetNewSkill skill = Load(GameUIType.Panel_GetNewSkill).GetComponent<Panel_GetNewSkill>();
+        EngineLoop.Frame();
+        skill.Show(new List<GetNewSkillUIInfo> { new GetNewSkillUIInfo { target = pd, skillLearned = { new SkillData { hashId = 1005 } } } }, () => done = true);
+        Assert.True(skill.btn_Confirm.activeSelf);
+        EngineLoop.Click(skill.btn_Confirm);
+        Assert.True(done);
+        Assert.Equal(new[] { 1005, 1002, 1003, 1004 }, pd.skillEquiped.ConvertAll(s => s.hashId));
+
+        done = false;
+        PokemonData evolved = pd.Clone();
+        evolved.hashId = 10004;
+        evolved.lv = 21;
+        Panel_LevelUp up = Load(GameUIType.Panel_LevelUp).GetComponent<Panel_LevelUp>();
+        up.ShowPanel(pd, evolved, 20, 300, () => done = true);
+        EngineLoop.Frame();
+        Assert.Equal("21", Part<UILabel>(up, "lab_newLevel").text);
+        Click(up, "btn_Confirm");
+        Assert.False(done);
+        EngineLoop.Run(100);
+        Assert.Equal("k6073", Part<UILabel>(up, "levelUpLab").text);
+        Click(up, "mask");
+        Assert.True(done);
+    }
+
+    // Job 7: settings reach the audio and the controls at once and are kept in PlayerPrefs.
+    [Fact]
+    public void SettingsTakeEffectAtOnceAndAreSavedOnReturn()
+    {
+        Boot.Start();
+        AudioManager audio = ResourceMgr<AudioClip, AudioManager>.Instance;
+        Panel_SystemSetting setting = Load(GameUIType.Panel_SystemSetting).GetComponent<Panel_SystemSetting>();
+        EngineLoop.Frame();
+        Assert.Equal(0.5f, Part<UISlider>(setting, "slider_Sound").value);
+        Click(setting, "btn_Music");
+        Click(setting, "btn_Operate");
+        Part<UISlider>(setting, "slider_Sound").value = 0.3f;
+        Assert.False(audio.musicOn);
+        Assert.Equal(0.3f, audio.soundVolume);
+        Assert.True(Panel_Control.Instance.transform.Find("joystick").gameObject.activeSelf);
+        Click(setting, "btn_Return");
+
+        Assert.Equal(0, PlayerPrefs.GetInt("BackGround_Music_Switch"));
+        Assert.Equal(0, PlayerPrefs.GetInt("oldOperation"));
+        setting = Load(GameUIType.Panel_SystemSetting).GetComponent<Panel_SystemSetting>();
+        EngineLoop.Frame();
+        Assert.Equal(0.3f, Part<UISlider>(setting, "slider_Sound").value);
+        Assert.False(setting.transform.Find("sp_Confirm_M").gameObject.activeSelf);
+    }
+
+    static Panel_WindCityPlay OpenTemple(System.Action done)
+    {
+        // The panel's prefab as loaded, with the sprites its cubes carry.
+        GameObject go = (GameObject)Serialization.Placeholder("Panel_WindCityPlay");
+        foreach (string part in new[] { "selectList", "iconList" })
+            for (int i = 0; i < 9; i++) go.transform.Find(part + "[" + i + "]").gameObject.AddComponent<UISprite>();
+        go.transform.Find("magic_Panel").gameObject.AddComponent<UISpriteAnimation>();
+        go.transform.Find("magic_Panel").gameObject.AddComponent<UISprite>();
+        go.transform.Find("selectCenter").gameObject.AddComponent<UISprite>();
+        GameUIControl.Instance.AddPanel(go, false);
+        go.SetActive(true);
+        Panel_WindCityPlay temple = go.GetComponent<Panel_WindCityPlay>();
+        temple.Show(done);
+        EngineLoop.Frame();
+        return temple;
+    }
+
+    // Job 8: the wind temple's cubes; a gift, then the way up, saved on close.
+    [Fact]
+    public void AWindTempleCubeGivesAGiftAnotherLeadsUpAndTheFloorIsSaved()
+    {
+        Boot.Start();
+        bool done = false;
+        Panel_WindCityPlay temple = OpenTemple(() => done = true);
+        Assert.False(GameUIControl.Instance.IsAllowControl());
+        Click(temple, "magic_Panel");
+        EngineLoop.Run(50);
+        Assert.True(temple.transform.Find("play_Panel").gameObject.activeSelf);
+
+        int gold = Data.GetGold();
+        for (int s = 0; ; s++)
+        {
+            Random.InitState(s);
+            if (Random.Range(0, 2) == 1 && Random.Range(1, 4) == 1) { Random.InitState(s); break; }
+        }
+        Click(temple, "selectList[4]");
+        EngineLoop.Run(30);
+        Assert.Equal(gold + 50, Data.GetGold());
+        Assert.Equal("wind-city (28)", Part<UISprite>(temple, "iconList[4]").spriteName);
+
+        Click(temple, "selectList[0]");
+        Assert.Equal("wind-city (26)", temple.transform.Find("selectList[0]").GetComponent<UISprite>().spriteName);
+        Click(UISingleton<UIConfirmationBox>.Instance, "btnOk");
+        EngineLoop.Run(150);
+
+        Assert.True(done);
+        Assert.Equal("wind-city (21)", temple.transform.Find("selectList[0]").GetComponent<UISprite>().spriteName);
+        Assert.Equal("wind-city (5)", Part<UISprite>(temple, "iconList[0]").spriteName);
+        Assert.Equal(2, Data.currentFloor_windCity);
+        Assert.False(Data.isPassWindCity);
+        Assert.True(GameUIControl.Instance.IsAllowControl());
+    }
+
+    static ItemData Gear(int lv = 0, int exp = 0)
+    {
+        return new ItemData { hashId = 4101, grade = 1, lv = lv, exp = exp, indexList = new List<int> { 0 }, abilityList = new List<int> { 0, 0, 0, 0, 0, 0 } };
+    }
+
+    /// <summary>The exclusive gear panel once loaded, with the parts its prefab carries (the
+    /// scroll view's panel, the table, the strengthen button's collider and label).</summary>
+    static Panel_ExclusiveEquipment GearPanel()
+    {
+        EngineLoop.RunUntil(() => Panel_ExclusiveEquipment.Instance != null, 30);
+        Panel_ExclusiveEquipment panel = Panel_ExclusiveEquipment.Instance;
+        panel.transform.Find("sv").gameObject.AddComponent<UIPanel>();
+        panel.transform.Find("tb").gameObject.AddComponent<UITable>();
+        GameObject btn = panel.transform.Find("qianghuaBtn2").gameObject;
+        btn.AddComponent<BoxCollider>();
+        new GameObject("label").AddComponent<UILabel>().transform.SetParent(btn.transform, false);
+        EngineLoop.Frame();
+        return panel;
+    }
+
+    // Job 5: exclusive gear that fits the creature, equipped, taken off and strengthened.
+    [Fact]
+    public void ExclusiveGearIsListedEquippedUnequippedAndStrengthenedForGold()
+    {
+        Boot.Start();
+        Data.pokemons.Clear();
+        PokemonData pd = PokemonData.Create(10001, 5);
+        Data.pokemons.Add(pd);
+        ItemData gear = Gear();
+        Data.equipItems.Add(gear);
+        Panel_EquipmentList list = Load(GameUIType.Panel_Details).transform.Find("equipmentList").GetComponent<Panel_EquipmentList>();
+        EngineLoop.Frame();
+        Click(list, "addEquipBtn");
+        Transform rows = list.transform.Find("tb");
+        Assert.Equal(1, rows.childCount);
+        EngineLoop.Click(rows.GetChild(0).gameObject);
+        Click(GearPanel(), "btn_equip");
+        Assert.Same(gear, pd.GetEquipItemData_equip());
+
+        Panel_Details.Instance.ChangeShow();
+        Click(list, "equipIcon");
+        Click(GearPanel(), "btn_unload");
+        Assert.False(pd.HasEquipItem_equip());
+        Assert.Contains(gear, Data.equipItems);
+
+        Data.equipItems.Clear();
+        Data.equipItems.AddRange(new[] { gear, Gear(1, 1), Gear() });
+        Data.ChangeGold(10000 - Data.GetGold());
+        GameUIControl.Instance.LoadUIToPoolNP(GameUIType.Panel_ExclusiveEquipment, go => go.GetComponent<Panel_ExclusiveEquipment>().UpdateInfomation(gear));
+        Panel_ExclusiveEquipment strengthen = GearPanel();
+        Click(strengthen, "btn_qianghua");
+        for (int i = 0; i < 2; i++)
+        {
+            Click(strengthen, "equipItemList[" + i + "]");
+            Click(strengthen, "chooseBtn_choose");
+        }
+        Click(strengthen, "qianghuaBtn2");
+
+        Assert.Equal(10000 - 2 * 3400, Data.GetGold());
+        Assert.Equal(3400, gear.exp);
+        Assert.Equal(1, gear.lv);
+        Assert.Equal(4, gear.abilityList[0]);
+        Assert.Empty(Data.equipItems);
+    }
+
+    // Rules: the lock and the load mask are counted.
+    [Fact]
+    public void TheControlLockAndTheLoadMaskLiftOnlyWhenEveryRequestIsReleased()
+    {
+        Boot.Start();
+        GameUIControl ui = GameUIControl.Instance;
+        ui.NotAllowControl();
+        ui.NotAllowControl();
+        ui.AllowControl();
+        Assert.False(ui.IsAllowControl());
+        Assert.False(Panel_Main.Instance.gameObject.activeSelf);
+        ui.AllowControl();
+        Assert.True(Panel_Main.Instance.gameObject.activeSelf);
+
+        ui.ShowLoadMask(true);
+        GameUIControl.Instance.LoadUIToPoolNP(GameUIType.Panel_GetPokemon, null);
+        Assert.True(ui.loadMask.activeSelf);
+        EngineLoop.Run(3);
+        Assert.True(ui.loadMask.activeSelf);
+        ui.ShowLoadMask(false);
+        Assert.False(ui.loadMask.activeSelf);
+    }
+
+    // Rules: strengthening costs 2 gold a point of exp; the level thresholds are cumulative
+    // (3000, 7500, 13500, 21000); without the gold nothing changes.
+    [Fact]
+    public void StrengtheningChargesTwiceTheGainAndClimbsEveryThresholdReached()
+    {
+        Boot.Start();
+        ItemData gear = Gear();
+        Data.equipItems.AddRange(new[] { gear, Gear(3, 1), Gear(2, 1), Gear(), Gear() });
+        Data.ChangeGold(1000 - Data.GetGold());
+        GameUIControl.Instance.LoadUIToPoolNP(GameUIType.Panel_ExclusiveEquipment, go => go.GetComponent<Panel_ExclusiveEquipment>().UpdateInfomation(gear));
+        Panel_ExclusiveEquipment panel = GearPanel();
+        Click(panel, "btn_qianghua");
+        for (int i = 0; i < 4; i++)
+        {
+            Click(panel, "equipItemList[" + i + "]");
+            Click(panel, "chooseBtn_choose");
+        }
+        Click(panel, "qianghuaBtn2");
+        Assert.Equal("k4005", Part<UILabel>(UISingleton<UIConfirmationBox>.Instance, "labContent").text);
+        Assert.Equal(0, gear.lv);
+        Assert.Equal(1000, Data.GetGold());
+
+        Data.ChangeGold(40000);
+        Click(panel, "qianghuaBtn2");
+        // 10800 + 6000 + 1000 + 1000 exp: past 3000, 7500 and 13500, short of 21000.
+        Assert.Equal(18800, gear.exp);
+        Assert.Equal(3, gear.lv);
+        Assert.Equal(41000 - 2 * 18800, Data.GetGold());
+        Assert.Equal("18800/21000", Part<UILabel>(panel, "lab_lvExp").text);
+    }
+
+    // Rules: on floor 2 the fifth cube leads down; once passed, left goes up and right down, and
+    // the magic cube on floor 5 passes the temple and closes.
+    [Fact]
+    public void TheWindTemplesCubesAndChoicesLeadUpAndDownAFloor()
+    {
+        Boot.Start();
+        Data.currentFloor_windCity = 2;
+        Panel_WindCityPlay temple = OpenTemple(null);
+        Click(temple, "magic_Panel");
+        EngineLoop.Run(50);
+        Click(temple, "selectList[4]");
+        Assert.Equal("wind-city (25)", temple.transform.Find("selectList[4]").GetComponent<UISprite>().spriteName);
+        Click(UISingleton<UIConfirmationBox>.Instance, "btnOk");
+        EngineLoop.Run(150);
+        Assert.Equal(1, Data.currentFloor_windCity);
+
+        Data.currentFloor_windCity = 3;
+        Data.isPassWindCity = true;
+        temple = OpenTemple(null);
+        Assert.True(temple.transform.Find("selectLeft").gameObject.activeSelf);
+        Click(temple, "selectRight");
+        EngineLoop.Run(90);
+        Assert.Equal(2, Data.currentFloor_windCity);
+        OpenTemple(null);
+        Click(Panel_WindCityPlay.Instance, "selectLeft");
+        EngineLoop.Run(90);
+        Assert.Equal(3, Data.currentFloor_windCity);
+
+        Data.currentFloor_windCity = 5;
+        Data.isPassWindCity = false;
+        bool done = false;
+        temple = OpenTemple(() => done = true);
+        Click(temple, "magic_Panel");
+        Assert.True(done);
+        Assert.True(Data.isPassWindCity);
+        Assert.Equal(5, Data.currentFloor_windCity);
+        Assert.False(temple.transform.Find("magic_Panel").GetComponent<UISpriteAnimation>().enabled);
+    }
+}
