@@ -214,7 +214,13 @@ public class BattleMgr : MonoSingleton<BattleMgr>
 
     private void OnAction(BattleAction ba)
     {
-        if (!battling || phase != BattlePhase.SelectAction || ba == null || !waitingFor.Contains(ba.player))
+        Receive(ba, BattlePhase.SelectAction);
+    }
+
+    /// <summary>Takes a player's action while its phase waits for that player.</summary>
+    private void Receive(BattleAction ba, BattlePhase expected)
+    {
+        if (!battling || phase != expected || ba == null || !waitingFor.Contains(ba.player))
             return;
         waitingFor.Remove(ba.player);
         pending.Add(ba);
@@ -596,13 +602,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
 
     private void OnForceEnter(BattleAction ba)
     {
-        if (!battling || phase != BattlePhase.ForceEnter || ba == null || !waitingFor.Contains(ba.player))
-            return;
-        waitingFor.Remove(ba.player);
-        pending.Add(ba);
-        if (ba.player.mode == PlayerMode.SELF && Panel_Fighting.Instance != null)
-            Panel_Fighting.Instance.ShowSelectPanel(false);
-        Loop();
+        Receive(ba, BattlePhase.ForceEnter);
     }
 
     private void ApplyForceEnters()

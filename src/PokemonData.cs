@@ -183,6 +183,41 @@ public class PokemonData
         return level <= 1 ? 0 : level * level * level;
     }
 
+    /// <summary>Exp gained in the current level and needed for the next, "gained/needed".</summary>
+    public string GetExpBarString()
+    {
+        return (exp - GetLevelExp(lv)) + "/" + (GetLevelExp(lv + 1) - GetLevelExp(lv));
+    }
+
+    /// <summary>The part of the current level done, 0 to 1 (1 at the top level).</summary>
+    public float GetExpRate()
+    {
+        return lv >= MaxLevel ? 1f : (float)(exp - GetLevelExp(lv)) / (GetLevelExp(lv + 1) - GetLevelExp(lv));
+    }
+
+    /// <summary>Intimacy exp per intimacy level (no table gives a curve: a level each 100).</summary>
+    public const int FeedLevelExp = 100;
+
+    public void CalFeedExp(int amount)
+    {
+        fExp += amount;
+    }
+
+    public int GetCurrentFeedLevel()
+    {
+        return fExp / FeedLevelExp;
+    }
+
+    public string GetFeedRatioString()
+    {
+        return fExp % FeedLevelExp + "/" + FeedLevelExp;
+    }
+
+    public float GetFeedRatio()
+    {
+        return (float)(fExp % FeedLevelExp) / FeedLevelExp;
+    }
+
     /// <summary>
     /// Adds experience and raises the level while it reaches the next one (up to 100); health grows
     /// with the maximum. Returns the number of levels gained.

@@ -30,10 +30,22 @@ public class PokemonDataInDB
     /// <summary>The kind it evolves into (0 for none) and the level it does so at.</summary>
     public int evolveId;
     public int evolveLevel;
+    /// <summary>The kind's grade.</summary>
+    public RareDegree rare;
 
     public string GetName()
     {
         return Localization.Get(name);
+    }
+
+    public string GetBattleAttributeIconName()
+    {
+        return BattleAttributeUtil.GetIconName(attribute);
+    }
+
+    public string GetBattleAttribute2IconName()
+    {
+        return BattleAttributeUtil.GetIconName(attribute2);
     }
 
     public int GetRecommendAbIndex()

@@ -174,7 +174,7 @@ public class AbilityTests
     {
         PokemonData pd = OpenMenu();
         GameUIControl.Instance.LoadUI(GameUIType.Panel_Backpack, null);
-        MonoSingleton<GetAwardsManager>.Instance.SetMallTips("");
+        GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_GetAwards, null);
         EngineLoop.Run(5);
         pd.individual.celeMaxSize = 29;
 

@@ -42,7 +42,9 @@ public class UITests
         GameObject setting = Load(GameUIType.Panel_SystemSetting);
         Assert.Equal("Panel_SystemSetting", setting.name);
         Assert.Same(ui.panels, setting.transform.parent);
-        Assert.Same(setting, Load(GameUIType.Panel_SystemSetting));
+        GameObject again = null;
+        ui.LoadUI(GameUIType.Panel_SystemSetting, go => again = go);
+        Assert.Same(setting, again);
         ui.DeletePanel(GameUIType.Panel_SystemSetting);
         EngineLoop.Frame();
         Assert.Null(ui.panels.Find("Panel_SystemSetting"));
@@ -117,13 +119,14 @@ public class UITests
         Mission m2038 = MissionManager.Instance.GetMission(2038);
         m2038.SetState(MissionKind.Pickup);
         MissionManager.Instance.GetMission(2040).SetState(MissionKind.Pickup);
-        NPCBase task = Npc("kT", RoleFunType.Task, new NPCExtendData { _default = 20381, _missions = { 2038, 2040 } });
+        NPCBase task = Npc("kT", RoleFunType.Task, new NPCExtendData { _default = 20381, _missions = { 2038, 2040 }, _functions = { 6 } });
         Data.SetTaskNPCLoadData(new NPCLoadData { key = "kT" });
         bool? talked = null;
         menu.Open(task, r => talked = r);
         EngineLoop.Run(3);
         Transform tab = menu.transform.Find("tabLeft");
-        Assert.Equal(2, tab.childCount);
+        Assert.Equal(3, tab.childCount);
+        Assert.Equal("func6", Part<UILabel>(tab.GetChild(2), "labName").text);
         EngineLoop.Click(tab.GetChild(0).Find("labTitle").gameObject);
         for (int i = 0; i < 5; i++) Click(menu, "btnNext");
         Assert.True(talked);
@@ -302,7 +305,7 @@ public class UITests
         GameObject go = (GameObject)Serialization.Placeholder("Panel_WindCityPlay");
         foreach (string part in new[] { "selectList", "iconList" })
             for (int i = 0; i < 9; i++) go.transform.Find(part + "[" + i + "]").gameObject.AddComponent<UISprite>();
-        go.transform.Find("magic_Panel").gameObject.AddComponent<UISpriteAnimation>();
+        go.transform.Find("magic_Panel").gameObject.AddComponent<UISpriteAnimation>().enabled = false;
         go.transform.Find("magic_Panel").gameObject.AddComponent<UISprite>();
         go.transform.Find("selectCenter").gameObject.AddComponent<UISprite>();
         GameUIControl.Instance.AddPanel(go, false);
@@ -336,14 +339,16 @@ public class UITests
         Assert.Equal(gold + 50, Data.GetGold());
         Assert.Equal("wind-city (28)", Part<UISprite>(temple, "iconList[4]").spriteName);
 
-        Click(temple, "selectList[0]");
-        Assert.Equal("wind-city (26)", temple.transform.Find("selectList[0]").GetComponent<UISprite>().spriteName);
+        UISprite cube = temple.transform.Find("selectList[0]").GetComponent<UISprite>();
+        UISprite icon = Part<UISprite>(temple, "iconList[0]");
+        EngineLoop.Click(cube.gameObject);
+        Assert.Equal("wind-city (26)", cube.spriteName);
         Click(UISingleton<UIConfirmationBox>.Instance, "btnOk");
         EngineLoop.Run(150);
 
         Assert.True(done);
-        Assert.Equal("wind-city (21)", temple.transform.Find("selectList[0]").GetComponent<UISprite>().spriteName);
-        Assert.Equal("wind-city (5)", Part<UISprite>(temple, "iconList[0]").spriteName);
+        Assert.Equal("wind-city (21)", cube.spriteName);
+        Assert.Equal("wind-city (5)", icon.spriteName);
         Assert.Equal(2, Data.currentFloor_windCity);
         Assert.False(Data.isPassWindCity);
         Assert.True(GameUIControl.Instance.IsAllowControl());
@@ -500,10 +505,11 @@ public class UITests
         Data.isPassWindCity = false;
         bool done = false;
         temple = OpenTemple(() => done = true);
+        UISpriteAnimation anim = Part<UISpriteAnimation>(temple, "magic_Panel");
         Click(temple, "magic_Panel");
         Assert.True(done);
         Assert.True(Data.isPassWindCity);
         Assert.Equal(5, Data.currentFloor_windCity);
-        Assert.False(temple.transform.Find("magic_Panel").GetComponent<UISpriteAnimation>().enabled);
+        Assert.False(anim.enabled);
     }
 }
