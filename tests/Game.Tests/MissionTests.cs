@@ -369,4 +369,85 @@ public class MissionTests
         Assert.Equal(1, Mgr.GetMission(30026).state);
     }
     #endregion
+
+    #region SCRATCH-stories
+    public static IEnumerable<object[]> ScratchCases()
+    {
+        return new List<object[]> {
+            new object[] { 2038, "k10069", "k10015" }, // Mission_M_18_1
+            new object[] { 2039, "k10015", "" }, // Mission_M_18_2
+            new object[] { 2040, "k10069", "k10016" }, // Mission_M_19_1
+            new object[] { 2041, "k10016", "k10015 k10016" }, // Mission_M_19_2
+            new object[] { 2042, "k10015", "" }, // Mission_M_19_3
+            new object[] { 2043, "k10069", "k10036" }, // Mission_M_20_1
+            new object[] { 2044, "k10036", "" }, // Mission_M_20_2
+            new object[] { 2045, "k10036", "k10017" }, // Mission_M_21_1
+            new object[] { 2046, "k10017", "k10019" }, // Mission_M_21_2
+            new object[] { 2047, "k10019", "k10020" }, // Mission_M_21_3
+            new object[] { 2048, "k10020", "k10036" }, // Mission_M_21_4
+            new object[] { 2049, "k10036", "" }, // Mission_M_21_5
+            new object[] { 2084, "pick", "k10030" }, // Mission_M_37_2
+            new object[] { 2118, "tile", "k10006 k10007 k10059" }, // Mission_M_50_2
+            new object[] { 2119, "k10059", "k10060" }, // Mission_M_51_1
+            new object[] { 2120, "k10060", "k10059" }, // Mission_M_51_2
+            new object[] { 2121, "k10060", "k10059" }, // Mission_M_52_1
+            new object[] { 2122, "k10059", "k10004 k10056 k10057 k10059 k10060 k10061 k10062" }, // Mission_M_52_2
+            new object[] { 2123, "k10004", "" }, // Mission_M_53_1
+            new object[] { 2125, "k10004", "k10004" }, // Mission_M_54_1
+            new object[] { 2126, "k10004", "k10062" }, // Mission_M_54_2
+            new object[] { 2131, "k10069", "" }, // Mission_M_57_1
+            new object[] { 2132, "tile", "k10067" }, // Mission_M_58_1
+            new object[] { 2133, "k10067", "k10068" }, // Mission_M_58_2
+            new object[] { 2134, "k10068", "" }, // Mission_M_59_1
+            new object[] { 2135, "tile", "k10069" }, // Mission_M_59_2
+            new object[] { 2136, "tile", "k10069" }, // Mission_M_60_1
+            new object[] { 2137, "k10069", "" }, // Mission_M_60_2
+            new object[] { 2138, "tile", "" }, // Mission_M_61_1
+            new object[] { 2139, "tile", "k10070" }, // Mission_M_61_2
+            new object[] { 2140, "k10070", "k14015" }, // Mission_M_62_1
+            new object[] { 2141, "k14015", "k14023" }, // Mission_M_63_1
+            new object[] { 2142, "k14023", "" }, // Mission_M_63_2
+            new object[] { 2143, "k14023", "" }, // Mission_M_64_1
+            new object[] { 2144, "k10069", "k10043" }, // Mission_M_65_1
+            new object[] { 2145, "k10043", "k10007 k10074 k10075" }, // Mission_M_66_1
+            new object[] { 2146, "k10074", "" }, // Mission_M_67_1
+            new object[] { 2147, "pick", "" }, // Mission_M_68_1
+            new object[] { 2148, "tile", "k10007 k10074" }, // Mission_M_68_2
+            new object[] { 2167, "tile", "k10004 k16001" }, // Mission_M_79_2
+            new object[] { 2168, "tile", "k10004 k16002" }, // Mission_M_80_1
+            new object[] { 2169, "tile", "k10004 k16002 k16003 k16016" }, // Mission_M_81_1
+            new object[] { 2170, "tile", "k10004 k16002 k16003 k16016" }, // Mission_M_83_1
+            new object[] { 30038, "pick", "k10040" }, // Mission_S_11_2
+            new object[] { 30052, "pick", "k10044" }, // Mission_S_15_2
+            new object[] { 30068, "pick", "k10047" }, // Mission_S_19_2
+            new object[] { 30077, "pick", "k12029" }, // Mission_S_22_2
+            new object[] { 30095, "pick", "k10056" }, // Mission_S_27_2
+            new object[] { 30027, "pick", "k10020" }, // Mission_S_8_2
+        };
+    }
+
+    [Theory, MemberData(nameof(ScratchCases))]
+    public void ScratchStory(int id, string sender, string keys)
+    {
+        List<string> all = new List<string>(keys.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+        if (sender.StartsWith("k") && !all.Contains(sender)) all.Add(sender);
+        GameData gd = InFireArea(all.ToArray());
+        Mission m = Mgr.GetMission(id);
+        m.parent.SetState(Mission.State.Accepted);
+        foreach (Mission c in m.parent.childs) { if (c == m) break; c.SetState(Mission.State.Completed); }
+        Assert.Equal(2, m.state);
+        if (sender == "tile")
+            Assert.True(MapManager.Instance.taskEventDataCB(new List<int> { id }));
+        else if (sender == "pick")
+            for (int i = 0; i < 10 && m.state < 3; i++) Mgr.SendParam(new PickItem { hashId = id, item_hashId = 3001 });
+        else
+        {
+            NPCBase npc = RoleManager.Instance.GetNPCByNameKey(sender);
+            npc.loadData.missionId = id;
+            npc.loadData.battleState = NPCBattleState.BattleAndSendMissionParam;
+            UIDialogMenu.Instance.Open(npc, null);
+        }
+        PlayUntil(() => m.state >= 3 && Free() && (UIConfirmationBox.Instance == null || !UIConfirmationBox.Instance.showing));
+    }
+    #endregion
 }
