@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Framework.RPGMap;
 using UnityEngine;
 using Xunit;
@@ -13,11 +14,16 @@ public class MissionTests
 {
     private static MissionManager Mgr { get { return MissionManager.Instance; } }
 
-    /// <summary>
-    /// A new game moved into the fire area, where the story NPCs named stand (their load data placed
-    /// there), with one strong creature in the party.
-    /// </summary>
     private static GameData InFireArea(params string[] npcs)
+    {
+        return InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Fire, gameArea = GameAreaType.FI_T1, x = 132, y = 52, roleDir = RoleDir.down }, npcs);
+    }
+
+    /// <summary>
+    /// A new game moved to the point given, in whose area the story NPCs named stand (their load
+    /// data placed there), with one strong creature in the party.
+    /// </summary>
+    private static GameData InArea(FastTravelPoint at, params string[] npcs)
     {
         Boot.Start();
         GameData gd = DataManager.I.currData;
@@ -25,11 +31,11 @@ public class MissionTests
         foreach (string k in npcs)
         {
             NPCLoadData ld = gd.GetTaskNPCLoadData(k);
-            ld.areaType = GameAreaType.FI_T1;
+            ld.areaType = at.gameArea;
             ld.loadState = LoadState.LoadAndActive;
         }
         bool there = false;
-        TransferManager.Instance.Transfer(new FastTravelPoint { mapArea = MapAreaType.TM_Fire, gameArea = GameAreaType.FI_T1, x = 132, y = 52, roleDir = RoleDir.down }, false, () => there = true);
+        TransferManager.Instance.Transfer(at, false, () => there = true);
         EngineLoop.RunUntil(() => there);
         return gd;
     }
@@ -313,6 +319,89 @@ public class MissionTests
         Assert.Equal(LoadState.LoadAndActive, ld.loadState);
         Assert.True(ld.usePositionSettings);
         Assert.Equal(76, ld.x);
+    }
+
+    /// <summary>
+    /// Every other story script, from its trigger (an NPC sending its mission, a map tile, item
+    /// pick-ups) to its end: control given back, the step's state and the saved data of the first NPC
+    /// named (mission, area, load and battle state, task sign). The NPCs named stand in the fire area;
+    /// M_81_1's in the tower hall where it looks up the dancer's double.
+    /// </summary>
+    [Theory]
+    // Talk and hand on
+    [InlineData(2038, "k10069", "k10015 k10069", "3 2039 FI_T1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_18_1
+    [InlineData(2039, "k10015", "k10015", "3 2040 FI_T1 LoadAndActive BattleAndSendMissionParam AcceptM")] // M_18_2
+    [InlineData(2040, "k10069", "k10016 k10069", "3 2041 FI_T1 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_19_1
+    [InlineData(2042, "k10015", "k10015", "3 2043 FI_T1 LoadAndActive BattleAndSendMissionParam AcceptM")] // M_19_3
+    [InlineData(2043, "k10069", "k10036 k10069", "3 2044 FI_T1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_20_1
+    [InlineData(2044, "k10036", "k10036", "3 2045 FI_T1 LoadAndActive BattleAndSendMissionParam AcceptM")] // M_20_2
+    [InlineData(2045, "k10036", "k10017 k10036", "3 2046 209 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_21_1
+    [InlineData(2046, "k10017", "k10019 k10017", "3 2047 203 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_21_2
+    [InlineData(2047, "k10019", "k10020 k10019", "3 2048 207 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_21_3
+    [InlineData(2048, "k10020", "k10036 k10020", "3 2049 FI_T1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_21_4
+    [InlineData(2049, "k10036", "k10036", "3 2050 FI_T1 LoadAndActive BattleAndSendMissionParam AcceptM")] // M_21_5
+    [InlineData(2133, "k10067", "k10068 k10067", "3 2134 PS_F3_A1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_58_2
+    [InlineData(2134, "k10068", "k10068", "3 2134 FI_T1 LoadAndActive DoNotBattle None")] // M_59_1
+    [InlineData(2140, "k10070", "k14015 k10070", "3 2141 TH_T1 LoadAndActive BattleAndSendMissionParam AcceptM")] // M_62_1
+    [InlineData(2141, "k14015", "k14023 k14015", "3 2142 TH_T1_H2_L1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_63_1
+    [InlineData(2144, "k10069", "k10043 k10069", "3 2145 WI_T2 LoadAndActive BattleAndSendMissionParam FinishM")] // M_65_1
+    [InlineData(2145, "k10043", "k10074 k10043 k10007 k10075", "3 2146 SO_F1_A1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_66_1
+    // Battles
+    [InlineData(2041, "k10016", "k10015 k10016", "3 2042 FI_T1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_19_2
+    [InlineData(2122, "k10059", "k10004 k10056 k10057 k10059 k10060 k10061 k10062", "3 2123 MA_T1 LoadAndActive BattleAndSendMissionParam AcceptM")] // M_52_2
+    [InlineData(2123, "k10004", "k10004", "3 2125 FI_T1 LoadAndActive BattleAndSendMissionParam AcceptM")] // M_53_1
+    [InlineData(2139, "tile", "k10070", "3 2140 PS_F1_A1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_61_2
+    [InlineData(2142, "k14023", "k14023", "3 2143 FI_T1 LoadAndActive DoNotBattle None")] // M_63_2
+    [InlineData(2148, "tile", "k10074 k10007", "3 2149 FI_T1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_68_2
+    [InlineData(2170, "tile", "k10004 k16002 k16003 k16016", "3 2171 FT_T1_H3_L1 LoadAndActive BattleAndSendMissionParam None")] // M_83_1
+    // Pick-ups
+    [InlineData(2084, "pick", "k10030", "3 2085 FI_T1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_37_2
+    [InlineData(2147, "pick", "", "3")] // M_68_1
+    [InlineData(30038, "pick", "k10040", "3 0 WI_T1 LoadAndActive DoNotBattle AcceptS")] // S_11_2
+    [InlineData(30052, "pick", "k10044", "3 0 WI_T2_H5_L1 LoadAndActive DoNotBattle AcceptS")] // S_15_2
+    [InlineData(30068, "pick", "k10047", "3 0 FI_T1_H9_L1 LoadAndActive DoNotBattle AcceptS")] // S_19_2
+    [InlineData(30077, "pick", "k12029", "3 0 FI_T2 LoadAndActive DoNotBattle AcceptS")] // S_22_2
+    [InlineData(30095, "pick", "k10056", "3 0 MA_T1 LoadAndActive DoNotBattle AcceptS")] // S_27_2
+    // Scripted walks and marks
+    [InlineData(2118, "tile", "k10059 k10006 k10007", "3 2119 FI_T1 LoadAndActive DoNotBattle AcceptM")] // M_50_2
+    [InlineData(2119, "k10059", "k10060 k10059", "3 2120 MA_T1_H5_L1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_51_1
+    [InlineData(2120, "k10060", "k10059 k10060", "3 2122 MA_T1_H2_L1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_51_2
+    [InlineData(2121, "k10060", "k10059 k10060", "3 2122 MA_T1_H2_L1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_52_1
+    [InlineData(2125, "k10004", "k10062 k10004", "3 2127 MA_T1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_54_1
+    [InlineData(2126, "k10004", "k10062 k10004", "3 2127 MA_T1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_54_2
+    [InlineData(2167, "tile", "k10004 k16001", "3 2168 FT_T1 LoadAndInactive BattleAndSendMissionParam ContinueM")] // M_79_2
+    [InlineData(2168, "tile", "k16002 k10004", "3 2169 FT_T1_H4_L1 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_80_1
+    [InlineData(2169, "tile", "k16016 k10004 k16002 k16003", "3 2170 FT_T1_H3_L1 LoadAndActive BattleAndSendMissionParam None")] // M_81_1
+    // A hand-over to the next step; talks ending in a save fix and in a task object
+    [InlineData(2138, "tile", "k10070", "2 2140 PS_F1_A1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_61_1
+    [InlineData(2143, "k14023", "k14023", "3 2143 FI_T1 LoadAndActive DoNotBattle None")] // M_64_1
+    [InlineData(2146, "k10074", "k10074", "3 2146 FI_T1 LoadAndActive DoNotBattle None")] // M_67_1
+    public void EachStoryRunsFromItsTriggerToItsEnd(int id, string trigger, string npcs, string expected)
+    {
+        string[] keys = npcs.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        GameData gd = id != 2169 ? InFireArea(keys) : InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Fighting, gameArea = GameAreaType.FT_T1_H4_L1, x = 158, y = 183, roleDir = RoleDir.left }, keys);
+        Mission m = Mgr.GetMission(id);
+        m.parent.SetState(Mission.State.Accepted);
+        foreach (Mission c in m.parent.childs.TakeWhile(c => c != m))
+            c.SetState(Mission.State.Completed);
+        if (trigger == "tile")
+            Assert.True(MapManager.Instance.taskEventDataCB(new List<int> { id }));
+        for (int i = 0; i < 10 && trigger == "pick" && m.state < 3; i++)
+            Mgr.SendParam(new PickItem { hashId = id, item_hashId = 3001 });
+        if (trigger.StartsWith("k"))
+        {
+            NPCBase sender = RoleManager.Instance.GetNPCByNameKey(trigger);
+            sender.loadData.missionId = id;
+            sender.loadData.battleState = NPCBattleState.BattleAndSendMissionParam;
+            UIDialogMenu.Instance.Open(sender, null);
+        }
+        // M_61_1 hands its start to M_61_2 and stays in progress.
+        Mission done = id == 2138 ? Mgr.GetMission(2139) : m;
+        PlayUntil(() => done.state == 3 && Free() && !UIConfirmationBox.Instance.showing);
+
+        NPCLoadData ld = keys.Length == 0 ? null : gd.GetTaskNPCLoadData(keys[0]);
+        string actual = ld == null ? m.state.ToString() : string.Join(" ", m.state, ld.missionId, ld.areaType, ld.loadState, ld.battleState, ld.taskSignType);
+        Assert.Equal(expected, actual);
     }
     #endregion
 
