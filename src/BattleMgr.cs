@@ -30,6 +30,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     private readonly List<BattleAction> pending = new List<BattleAction>();
     private readonly List<BattlePlayer> waitingFor = new List<BattlePlayer>();
     private bool resetHPAndPP = true;
+    private bool deletePanel = true;
     private bool looping = false;
     private Action<BattleResult> callback;
     private Action endCallback;
@@ -77,6 +78,15 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     public void NotAllResetHPAndPPWhenBattleEnd()
     {
         resetHPAndPP = false;
+    }
+
+    /// <summary>
+    /// For the next battle only: the fighting screen stays up at the end, for the callback's panel
+    /// to close (Panel_Fighting.DeletePanel).
+    /// </summary>
+    public void NotDeletePanelWhenBattleEnd()
+    {
+        deletePanel = false;
     }
 
     /// <summary>
@@ -623,8 +633,8 @@ public class BattleMgr : MonoSingleton<BattleMgr>
 
     /// <summary>
     /// Gives the NPCs' awards on a win, restores the party (or writes its health and uses back
-    /// after NotAllResetHPAndPPWhenBattleEnd), releases the players and the screen, then calls
-    /// back.
+    /// after NotAllResetHPAndPPWhenBattleEnd), releases the players and the screen (unless
+    /// NotDeletePanelWhenBattleEnd), then calls back.
     /// </summary>
     private void EndBattle(bool leftWinner)
     {
@@ -672,8 +682,9 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             players[i].Release();
         players.Clear();
         BattlePkm.ReleaseAll();
-        if (Panel_Fighting.Instance != null)
+        if (deletePanel && Panel_Fighting.Instance != null)
             Panel_Fighting.Instance.DeletePanel();
+        deletePanel = true;
 
         BattleResult res = result;
         Action<BattleResult> cb = callback;

@@ -25,4 +25,5 @@ public enum GameUIType
     pnl_bubbing_dialog,
     pnl_timespace,
     pnl_timespace_layer,
+    Panel_SendToAddFriendMessage,
 }

@@ -367,7 +367,8 @@ public class MapManager : MonoSingleton<MapManager>
 
     /// <summary>
     /// Stepping on a shown object: a pickup goes to the bag and leaves the map; a task object
-    /// starts its mission (its load data holds the mission id).
+    /// starts its mission (its load data holds the mission id), or, carrying an item, leaves the
+    /// map and hands the item to that mission as a PickItem.
     /// </summary>
     public void CheckMutObjTrigger(int x, int y)
     {
@@ -378,9 +379,14 @@ public class MapManager : MonoSingleton<MapManager>
             ItemLoadData ld = GetObjLoadData(p.Key);
             if (ld == null || ld.x != x || ld.y != y)
                 continue;
-            if (p.Key.mType == MutObjType.Task)
+            int missionId;
+            if (p.Key.mType == MutObjType.Task && p.Key.itemId > 0 && int.TryParse(ld.data, out missionId))
             {
-                int missionId;
+                RemoveObj(p.Key, ld);
+                MissionManager.Instance.SendParam(new PickItem { hashId = missionId, item_hashId = p.Key.itemId });
+            }
+            else if (p.Key.mType == MutObjType.Task)
+            {
                 triggerObj = p.Key;
                 if (int.TryParse(ld.data, out missionId) && taskEventDataCB != null)
                     taskEventDataCB(new List<int> { missionId });

@@ -14,7 +14,7 @@ public class MutableObjBase
     public int defY;
     /// <summary>Stops roles from entering its tile.</summary>
     public bool block;
-    /// <summary>The item picked up on its tile (0: none), and how many.</summary>
+    /// <summary>The item picked up on its tile (0: none; on a task object, its mission's item), and how many.</summary>
     public int itemId;
     public int itemCount = 1;
 }

@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// 天兽挑战: the challenge of a celestial monster. BattleStart fights it with the party as it stands
-/// (with the borrowed creature when the rent panel put one in); after the battle a borrowed
-/// creature leaves and the own party is put back.
+/// (with the borrowed creature when the rent panel put one in); after such a battle the fighting
+/// screen stays up under the panel that asks the lender for friendship, whose OK and cancel put
+/// the own party back and close both.
 /// </summary>
 public class Panel_CelestialMonstersChallange : MonoBehaviour
 {
@@ -31,15 +32,19 @@ public class Panel_CelestialMonstersChallange : MonoBehaviour
             return;
         }
         BattleMgr mgr = BattleMgr.Instance;
+        bool rent = DataManager.I.currData.isUsePkmRentToFighting;
+        if (rent)
+        {
+            mgr.NotDeletePanelWhenBattleEnd();
+        }
         mgr.AddPlayer(BattlePlayer.GenerateSelfPlayer());
         mgr.AddPlayer(BattlePlayer.GenerateCelestialMonsterPlayer(aiIds));
         mgr.StartBattle(BattleMode.GodMonster, FightSceneType.Default, result =>
         {
-            GameData data = DataManager.I.currData;
-            if (data.isUsePkmRentToFighting)
+            if (rent)
             {
-                data.isUsePkmRentToFighting = false;
-                data.ResetPokemonBag(true);
+                GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_SendToAddFriendMessage,
+                    go => go.GetComponent<Panel_SendToAddFriendMessage>().ShowPanel());
             }
         });
     }

@@ -131,6 +131,23 @@ public class MissionTests
     }
 
     [Fact]
+    public void StepOnATaskItemAndItsPickUpScriptRuns()
+    {
+        GameData gd = InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1, x = 118, y = 61, roleDir = RoleDir.up });
+        Mgr.GetMission(1037).SetState(Mission.State.Accepted);
+        MapManager.Instance.ActiveTaskMutObj(MapAreaType.TM_Wood, GameAreaType.WO_T1, 2084);
+
+        PlayerControl.Instance.Move(RoleDir.up);
+        PlayUntil(() => Mgr.GetMission(2084).state == 3 && Free() && !UIConfirmationBox.Instance.showing);
+
+        // M_37_2 took the token, and on confirmation sent the player to the NPC of the next step.
+        Assert.Null(GameObject.Find("TaskItem"));
+        NPCLoadData ld = gd.GetTaskNPCLoadData("k10030");
+        Assert.Equal(2085, ld.missionId);
+        Assert.Equal(NPCBattleState.BattleAndSendMissionParam, ld.battleState);
+    }
+
+    [Fact]
     public void CountersCompleteAMissionInProgressWhenTheCountIsReached()
     {
         InFireArea();
