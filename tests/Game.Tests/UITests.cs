@@ -419,6 +419,21 @@ public class UITests
         Assert.Empty(Data.equipItems);
     }
 
+    // Job 5: the upgrade button opens the super-evolution panel on the gear's next grade.
+    [Fact]
+    public void TheUpgradeButtonShowsTheGearInTheSuperEvolutionPanel()
+    {
+        Boot.Start();
+        ItemData gear = Gear();
+        GameUIControl.Instance.LoadUIToPoolNP(GameUIType.Panel_ExclusiveEquipment, go => go.GetComponent<Panel_ExclusiveEquipment>().UpdateInfomation(gear));
+        Click(GearPanel(), "btn_upgrade");
+        EngineLoop.Run(3);
+
+        UISECompose compose = GameObject.Find("Panel_SuperEvolution").GetComponent<Panel_SuperEvolution>().Compose;
+        Assert.True(compose.gameObject.activeSelf);
+        Assert.Same(gear, compose.equipData);
+    }
+
     // Rules: the lock and the load mask are counted.
     [Fact]
     public void TheControlLockAndTheLoadMaskLiftOnlyWhenEveryRequestIsReleased()
