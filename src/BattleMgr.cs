@@ -51,11 +51,6 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         players.Add(bp);
     }
 
-    public List<BattlePlayer> GetPlayers()
-    {
-        return new List<BattlePlayer>(players);
-    }
-
     /// <summary>
     /// No battle is running and the party has a creature that can fight (checked before the
     /// players are added).
@@ -390,8 +385,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             return;
         PokemonData pd = target.data;
         pd.hp = Mathf.CeilToInt(target.health);
-        for (int i = 0, imax = pd.skillEquiped.Count; i < imax; i++)
-            pd.skillEquiped[i].times = pd.skillEquiped[i].MaxTimes();
+        pd.ResetPP();
         GameData gd = DataManager.I.currData;
         if (gd.IsFullPokemonInBag())
             gd.store.Add(pd);
@@ -427,7 +421,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             case AbnormalState.Chaos:
                 if (UnityEngine.Random.Range(0, 3) == 0)
                 {
-                    int self = Mathf.Max(1, Mathf.CeilToInt(((2f * actor.lv / 5f + 2f) * StrugglePower * actor.attack / actor.defence) / 50f + 2f));
+                    int self = Mathf.Max(1, Mathf.CeilToInt(BaseDamage(actor.lv, StrugglePower, actor.attack, actor.defence)));
                     actor.ChangeHealth(-self);
                     if (actor.deaded)
                         OnFainted(actor, null);
@@ -517,7 +511,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         bool physical = db.damageType == DamageType.Physical;
         float atk = physical ? actor.attack : actor.specificAttack;
         float def = Mathf.Max(1, physical ? target.defence : target.specificDefence);
-        float dmg = ((2f * actor.lv / 5f + 2f) * db.power * atk / def) / 50f + 2f;
+        float dmg = BaseDamage(actor.lv, db.power, atk, def);
         if (db.attribute != 0 && (db.attribute == actor.attribute || db.attribute == actor.attribute2))
             dmg *= 1.5f;
         SkillDataManager table = SkillDataManager.Instance;
@@ -533,6 +527,12 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         if (dmg <= 0f)
             return 0;
         return Mathf.Max(1, Mathf.FloorToInt(dmg));
+    }
+
+    // ((2 lv / 5 + 2) * power * attack / defence) / 50 + 2: a hit before its modifiers.
+    private static float BaseDamage(int lv, float power, float atk, float def)
+    {
+        return ((2f * lv / 5f + 2f) * power * atk / def) / 50f + 2f;
     }
 
     /// <summary>

@@ -83,7 +83,7 @@ public class ConnectManager : MonoBehaviour
         }
     }
 
-    //应答搜索: the room as IP, port, name, describe, password flag, max and current players, host name
+    //应答搜索: the room in UDPSearch.ROOM_FORMAT
     private void AnswerLoop(UdpClient answer)
     {
         string host = DataManager.I.currData == null ? string.Empty : DataManager.I.currData.playerName;
@@ -97,7 +97,7 @@ public class ConnectManager : MonoBehaviour
                 {
                     continue;
                 }
-                byte[] room = ByteTool.CombinData("sissiiis", Network.player.ipAddress, Network.player.port, m_RoomName, m_RoomDescribe,
+                byte[] room = ByteTool.CombinData(UDPSearch.ROOM_FORMAT, Network.player.ipAddress, Network.player.port, m_RoomName, m_RoomDescribe,
                     m_bUsePW ? 1 : 0, Network.maxConnections, Network.connections.Length + 1, host);
                 answer.Send(room, room.Length, from);
             }

@@ -124,12 +124,7 @@ public class GameData
             MonoSingleton<MissionManager>.Instance.GetData(out missions, out missionTargetId);
         }
         // A rented creature never goes into the file: the own party is written instead.
-        if (isUsePkmRentToFighting && bagBeforeRent != null)
-        {
-            List<PokemonData> rented = pokemons;
-            pokemons = bagBeforeRent;
-            bagBeforeRent = rented;
-        }
+        SwapRentedParty();
     }
 
     /// <summary>
@@ -137,11 +132,17 @@ public class GameData
     /// </summary>
     public void AfterSave()
     {
+        SwapRentedParty();
+    }
+
+    // During a rental: the party in use and the own party kept in bagBeforeRent change places.
+    private void SwapRentedParty()
+    {
         if (isUsePkmRentToFighting && bagBeforeRent != null)
         {
-            List<PokemonData> own = pokemons;
+            List<PokemonData> inUse = pokemons;
             pokemons = bagBeforeRent;
-            bagBeforeRent = own;
+            bagBeforeRent = inUse;
         }
     }
 
@@ -217,15 +218,7 @@ public class GameData
 
     public void SetTaskNPCLoadData(NPCLoadData data)
     {
-        int i = taskNpcLoadData.FindIndex(d => d.key == data.key);
-        if (i >= 0)
-        {
-            taskNpcLoadData[i] = data;
-        }
-        else
-        {
-            taskNpcLoadData.Add(data);
-        }
+        Put(taskNpcLoadData, d => d.key == data.key, data);
     }
 
     /// <summary>
@@ -243,15 +236,7 @@ public class GameData
 
     public void SetNPCLoadData(NPCLoadData data)
     {
-        int i = allNpcLoadData.FindIndex(d => d.key == data.key && d.areaType == data.areaType);
-        if (i >= 0)
-        {
-            allNpcLoadData[i] = data;
-        }
-        else
-        {
-            allNpcLoadData.Add(data);
-        }
+        Put(allNpcLoadData, d => d.key == data.key && d.areaType == data.areaType, data);
     }
 
     public ItemLoadData GetItemLoadData(int hashId, MapAreaType map, GameAreaType area)
@@ -261,14 +246,20 @@ public class GameData
 
     public void SetItemLoadData(ItemLoadData data)
     {
-        int i = itemLoadData.FindIndex(d => d.hashId == data.hashId && d.mapType == data.mapType && d.areaType == data.areaType);
+        Put(itemLoadData, d => d.hashId == data.hashId && d.mapType == data.mapType && d.areaType == data.areaType, data);
+    }
+
+    // The entry that is the same as data is replaced by it; with none, data is added.
+    private static void Put<T>(List<T> list, Predicate<T> same, T data)
+    {
+        int i = list.FindIndex(same);
         if (i >= 0)
         {
-            itemLoadData[i] = data;
+            list[i] = data;
         }
         else
         {
-            itemLoadData.Add(data);
+            list.Add(data);
         }
     }
     #endregion

@@ -50,14 +50,6 @@ public class ModifyRanks
         }
     }
 
-    public bool IsEmpty()
-    {
-        for (int i = 0; i < Count; i++)
-            if (this[i] != 0)
-                return false;
-        return true;
-    }
-
     /// <summary>
     /// Adds the given changes, each level kept within -6 to 6.
     /// </summary>

@@ -31,11 +31,7 @@ public class Panel_Fighting : MonoBehaviour
 
     public FSelectType currentTab { get; private set; }
     public List<SkillData> skillList { get; private set; }
-    /// <summary>The opponent's attributes the skill list is compared with; null when unknown.</summary>
-    public List<int> enemyAttributes { get; private set; }
     public List<UIPkmInBag> elvesList { get; private set; }
-    public List<ItemData> recoverList { get; private set; }
-    public List<ItemData> catchList { get; private set; }
 
     /// <summary>
     /// The screen, made when there is none, shown.
@@ -72,8 +68,6 @@ public class Panel_Fighting : MonoBehaviour
         }
         skillList = new List<SkillData>();
         elvesList = new List<UIPkmInBag>();
-        recoverList = new List<ItemData>();
-        catchList = new List<ItemData>();
         selectPanel.SetActive(false);
     }
 
@@ -188,7 +182,6 @@ public class Panel_Fighting : MonoBehaviour
     public void UpdateSkillList(BattlePkm owner, List<SkillData> skills, List<int> enemyAttrs)
     {
         skillList = skills ?? new List<SkillData>();
-        enemyAttributes = enemyAttrs;
         FillList(FSelectType.Fight, skillList.Count, (i, go) =>
         {
             SkillDataInDB db = skillList[i].GetDatabase();
@@ -222,28 +215,33 @@ public class Panel_Fighting : MonoBehaviour
 
     public void UpdateRecoverList(List<ItemData> items, List<string> texts)
     {
-        recoverList = items ?? new List<ItemData>();
-        FillList(FSelectType.Recover, recoverList.Count, (i, go) =>
-        {
-            go.GetComponent<UILabel>().text = texts != null && i < texts.Count ? texts[i] : recoverList[i].amount.ToString();
-        }, i =>
+        FillItemList(FSelectType.Recover, items, texts, id =>
         {
             if (recoverClick != null)
-                recoverClick(recoverList[i].hashId);
+                recoverClick(id);
         });
     }
 
     public void UpdateCatchList(List<ItemData> items, List<string> texts)
     {
-        catchList = items ?? new List<ItemData>();
-        FillList(FSelectType.Catch, catchList.Count, (i, go) =>
-        {
-            go.GetComponent<UILabel>().text = texts != null && i < texts.Count ? texts[i] : catchList[i].amount.ToString();
-        }, i =>
+        FillItemList(FSelectType.Catch, items, texts, id =>
         {
             if (catchClick != null)
-                catchClick(catchList[i].hashId);
+                catchClick(id);
         });
+    }
+
+    /// <summary>
+    /// A list of bag items: each entry shows its text (the amount held when it has none); a click
+    /// hands on the item id.
+    /// </summary>
+    private void FillItemList(FSelectType type, List<ItemData> items, List<string> texts, Action<int> click)
+    {
+        items = items ?? new List<ItemData>();
+        FillList(type, items.Count, (i, go) =>
+        {
+            go.GetComponent<UILabel>().text = texts != null && i < texts.Count ? texts[i] : items[i].amount.ToString();
+        }, i => click(items[i].hashId));
     }
 
     /// <summary>

@@ -252,6 +252,14 @@ public class PokemonData
     public void ResetHpAndPP()
     {
         hp = GetMaxHealth();
+        ResetPP();
+    }
+
+    /// <summary>
+    /// Every skill at full uses.
+    /// </summary>
+    public void ResetPP()
+    {
         for (int i = 0, imax = skillEquiped.Count; i < imax; i++)
             skillEquiped[i].times = skillEquiped[i].MaxTimes();
     }

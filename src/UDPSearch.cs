@@ -14,6 +14,8 @@ public class UDPSearch : MonoBehaviour
     //搜索端口和搜索消息
     public const int SEARCH_PORT = 23466;
     public const string SEARCH_MSG = "SEARCHROOM";
+    //房间应答的格式: IP, port, name, describe, password flag, max and current players, host name
+    public const string ROOM_FORMAT = "sissiiis";
 
     private static UDPSearch m_Instance;
 
@@ -88,7 +90,7 @@ public class UDPSearch : MonoBehaviour
             while (true)
             {
                 IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
-                List<object> d = ByteTool.SplitData("sissiiis", udp.Receive(ref from));
+                List<object> d = ByteTool.SplitData(ROOM_FORMAT, udp.Receive(ref from));
                 if (d != null)
                 {
                     m_Found.Enqueue(new SearchNode { IP = (string)d[0], port = (int)d[1], roomName = (string)d[2], roomDescribe = (string)d[3],

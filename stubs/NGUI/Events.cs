@@ -1,6 +1,6 @@
-// Stand-in for NGUI's event listener, event delegates and tweens (and a few DOTween and 2D Toolkit
-// entry points), written from what src/ calls: tweens move their value over their duration, frame by
-// frame, then fire their finish callbacks. Not NGUI's, DOTween's or 2D Toolkit's code.
+// Stand-in for NGUI's event listener, event delegates and tweens, written from what src/ calls:
+// tweens move their value over their duration, frame by frame, then fire their finish callbacks.
+// Not NGUI's code.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,19 +9,9 @@ using UnityEngine;
 public class UIEventListener : MonoBehaviour
 {
     public delegate void VoidDelegate(GameObject go);
-    public delegate void BoolDelegate(GameObject go, bool state);
-    public delegate void FloatDelegate(GameObject go, float delta);
-    public delegate void VectorDelegate(GameObject go, Vector2 delta);
-    public delegate void ObjectDelegate(GameObject go, GameObject obj);
-    public delegate void KeyCodeDelegate(GameObject go, KeyCode key);
 
     public object parameter;
-    public VoidDelegate onSubmit, onClick, onDoubleClick, onDragStart, onDragEnd, onDragOver, onDragOut;
-    public BoolDelegate onHover, onPress, onSelect;
-    public FloatDelegate onScroll;
-    public VectorDelegate onDrag;
-    public ObjectDelegate onDrop;
-    public KeyCodeDelegate onKey;
+    public VoidDelegate onClick;
 
     public static UIEventListener Get(GameObject go)
     {
@@ -40,7 +30,6 @@ public class EventDelegate
     {
         callback = () => target.SendMessage(methodName, null, SendMessageOptions.DontRequireReceiver);
     }
-    public bool isValid { get { return callback != null; } }
     public void Execute() { callback?.Invoke(); }
 
     public static void Execute(List<EventDelegate> list)
@@ -66,7 +55,6 @@ public class EventDelegate
         return Add(list, call);
     }
     public static bool Remove(List<EventDelegate> list, Callback call) { return list.RemoveAll(d => d.callback == call) > 0; }
-    public static bool IsValid(List<EventDelegate> list) { return list != null && list.Any(d => d.isValid); }
 }
 
 public abstract class UITweener : MonoBehaviour
@@ -78,8 +66,6 @@ public abstract class UITweener : MonoBehaviour
     public Style style = Style.Once;
     public float delay;
     public float duration = 1f;
-    public int tweenGroup;
-    public bool ignoreTimeScale = true;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
     public GameObject eventReceiver;
     public string callWhenFinished;
@@ -87,11 +73,8 @@ public abstract class UITweener : MonoBehaviour
     float startedAt = -1f;
     bool forward = true;
 
-    public float tweenFactor { get { return factor; } set { factor = Mathf.Clamp01(value); Sample(factor, false); } }
-    public float amountPerDelta { get { return duration > 0 ? 1f / duration : 1000f; } }
-
     protected abstract void OnUpdate(float factor, bool isFinished);
-    public void Sample(float f, bool isFinished) { OnUpdate(forward ? f : f, isFinished); }
+    public void Sample(float f, bool isFinished) { OnUpdate(f, isFinished); }
 
     protected virtual void Start() { }
     void Update()
@@ -121,14 +104,11 @@ public abstract class UITweener : MonoBehaviour
 
     public void Play(bool playForward) { forward = playForward; startedAt = -1f; enabled = true; }
     public void PlayForward() { Play(true); }
-    public void PlayReverse() { Play(false); }
-    public void Toggle() { Play(!forward); }
     public void ResetToBeginning() { factor = forward ? 0f : 1f; startedAt = -1f; Sample(factor, false); }
     public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
     public void SetOnFinished(EventDelegate del) { onFinished.Clear(); onFinished.Add(del); }
     public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
     public void AddOnFinished(EventDelegate del) { onFinished.Add(del); }
-    public void RemoveOnFinished(EventDelegate del) { onFinished.Remove(del); }
 
     public static T Begin<T>(GameObject go, float duration) where T : UITweener
     {
@@ -158,8 +138,6 @@ public class TweenPosition : UITweener
         return c;
     }
     public static TweenPosition Begin(GameObject go, float duration, Vector3 pos, bool worldSpace) { return Begin(go, duration, pos); }
-    public void SetStartToCurrentValue() { from = value; }
-    public void SetEndToCurrentValue() { to = value; }
 }
 
 public class TweenScale : UITweener
@@ -203,18 +181,6 @@ public class TweenAlpha : UITweener
         c.from = c.value; c.to = alpha;
         return c;
     }
-}
-
-public class TweenColor : UITweener
-{
-    public Color from = Color.white, to = Color.white;
-    protected override void OnUpdate(float f, bool isFinished) { UIWidget w = GetComponent<UIWidget>(); if (w != null) w.color = Color.Lerp(from, to, f); }
-}
-
-public class TweenWidth : UITweener
-{
-    public int from = 100, to = 100;
-    protected override void OnUpdate(float f, bool isFinished) { UIWidget w = GetComponent<UIWidget>(); if (w != null) w.width = Mathf.RoundToInt(Mathf.Lerp(from, to, f)); }
 }
 
 /// <summary>Springs a scroll view's panel to a position: it arrives after a short while.</summary>

@@ -38,7 +38,6 @@ public class tk2dTileMap : MonoBehaviour
     /// <summary>The tile id at (x, y) in a layer; -1 for an empty tile or one off the grid.</summary>
     public int GetTile(int x, int y, int layer) { return Inside(x, y, layer) ? tiles[layer][y * width + x] : -1; }
     public void SetTile(int x, int y, int layer, int tile) { if (Inside(x, y, layer)) tiles[layer][y * width + x] = tile; }
-    public void ClearTile(int x, int y, int layer) { SetTile(x, y, layer, -1); }
 
     /// <summary>Tile (x, y) is centred on (x * tileSize.x, y * tileSize.y) in the map's space.</summary>
     public bool GetTileFracAtPosition(Vector3 position, out float x, out float y)
@@ -48,15 +47,6 @@ public class tk2dTileMap : MonoBehaviour
         y = local.y / data.tileSize.y + 0.5f;
         return x >= 0 && y >= 0 && x < width && y < height;
     }
-    public bool GetTileAtPosition(Vector3 position, out int x, out int y)
-    {
-        float fx, fy;
-        bool inside = GetTileFracAtPosition(position, out fx, out fy);
-        x = Mathf.FloorToInt(fx);
-        y = Mathf.FloorToInt(fy);
-        return inside;
-    }
-
     /// <summary>A game object placed on a tile (tk2d's tile prefabs).</summary>
     public void AddTilePrefab(int x, int y, int layer, GameObject go)
     {

@@ -6,17 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 namespace UnityEngine.UI { internal static class Namespace { } }
-namespace UnityEngine.Events
-{
-    public delegate void UnityAction();
-    public class UnityEvent
-    {
-        readonly List<UnityAction> calls = new List<UnityAction>();
-        public void AddListener(UnityAction a) { calls.Add(a); }
-        public void RemoveListener(UnityAction a) { calls.Remove(a); }
-        public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
-    }
-}
+namespace UnityEngine.Events { internal static class Namespace { } }
 
 namespace DG.Tweening
 {
@@ -27,24 +17,18 @@ namespace DG.Tweening
 
     public class Tween
     {
-        internal float duration, elapsed, delay;
+        internal float duration, elapsed;
         internal Action<float> apply;
         internal TweenCallback onComplete;
-        internal bool killed;
-        public bool IsActive() { return !killed; }
-        public void Kill(bool complete = false) { if (complete && !killed) { apply(1f); onComplete?.Invoke(); } killed = true; DOTween.active.Remove(this); }
         internal void Step(float dt)
         {
             elapsed += dt;
-            float t = elapsed - delay;
-            if (t < 0) return;
-            float p = duration <= 0 ? 1f : Mathf.Clamp01(t / duration);
+            float p = duration <= 0 ? 1f : Mathf.Clamp01(elapsed / duration);
             apply(p);
-            if (p >= 1f) { killed = true; DOTween.active.Remove(this); onComplete?.Invoke(); }
+            if (p >= 1f) { DOTween.active.Remove(this); onComplete?.Invoke(); }
         }
     }
     public class Tweener : Tween { }
-    public class Sequence : Tween { }
 
     public static class DOTween
     {
@@ -69,13 +53,11 @@ namespace DG.Tweening
             float start = getter();
             return Add(p => setter(start + (end - start) * p), duration);
         }
-        public static int Kill(object target, bool complete = false) { return 0; }
     }
 
     public static class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { return t; }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
     }
 

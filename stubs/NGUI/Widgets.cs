@@ -23,51 +23,24 @@ public class UIWidget : UIRect
     public int width { get; set; } = 100;
     public int height { get; set; } = 100;
     public Pivot pivot { get; set; } = Pivot.Center;
-    public Vector2 localSize { get { return new Vector2(width, height); } }
     public bool autoResizeBoxCollider { get; set; }
     public virtual void MakePixelPerfect() { }
-    public void SetDimensions(int w, int h) { width = w; height = h; }
-    public void MarkAsChanged() { }
-    public void ResizeCollider() { }
 }
 
 public class UILabel : UIWidget
 {
-    public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
-    public enum Effect { None, Shadow, Outline, Outline8 }
     public string text { get { return textValue; } set { textValue = value ?? ""; } }
     string textValue = "";
-    public Font trueTypeFont { get; set; }
-    public int fontSize { get; set; } = 20;
-    public Overflow overflowMethod { get; set; }
-    public Effect effectStyle { get; set; }
     public Color effectColor { get; set; }
-    public Color gradientTop { get; set; }
-    public Color gradientBottom { get; set; }
-    public bool applyGradient { get; set; }
-    public int maxLineCount { get; set; }
-    public int spacingY { get; set; }
-    public Vector2 printedSize { get { return new Vector2(text.Length * fontSize, fontSize); } }
-    public string processedText { get { return text; } }
-    public void UpdateNGUIText() { }
 }
 
-public class UIAtlas : MonoBehaviour
-{
-    public List<string> spriteNames = new List<string>();
-    public object GetSprite(string n) { return spriteNames.Contains(n) ? n : null; }
-}
+public class UIAtlas : MonoBehaviour { }
 
 public class UIBasicSprite : UIWidget
 {
     public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
-    public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-    public enum Flip { Nothing, Horizontally, Vertically, Both }
     public Type type { get; set; }
     public float fillAmount { get; set; } = 1f;
-    public FillDirection fillDirection { get; set; }
-    public bool invert { get; set; }
-    public Flip flip { get; set; }
 }
 
 public class UISprite : UIBasicSprite
@@ -81,15 +54,10 @@ public class UITexture : UIBasicSprite
     public Texture mainTexture { get; set; }
     public Material material { get; set; }
     public Shader shader { get; set; }
-    public Rect uvRect { get; set; } = new Rect(0, 0, 1, 1);
 }
-
-public class UI2DSprite : UIBasicSprite { public Sprite sprite2D { get; set; } }
 
 public class UISpriteAnimation : MonoBehaviour
 {
-    public int framesPerSecond { get; set; } = 30;
-    public string namePrefix { get; set; } = "";
     public bool loop { get; set; } = true;
     public bool isPlaying { get { return enabled; } }
     public void Play() { enabled = true; }
@@ -101,9 +69,7 @@ public class UIPanel : UIRect
 {
     public int depth { get; set; }
     public int sortingOrder { get; set; }
-    public Vector4 baseClipRegion { get; set; }
     public Vector2 clipOffset { get; set; }
-    public int startingRenderQueue { get; set; } = 3000;
     public void Refresh() { }
 }
 
@@ -112,13 +78,8 @@ public class UIInput : MonoBehaviour
     public string value { get { return valueText; } set { valueText = value ?? ""; if (label != null) label.text = valueText; EventDelegate.Execute(onChange); } }
     string valueText = "";
     public UILabel label;
-    public int characterLimit;
-    public string defaultText = "";
-    public bool isSelected { get; set; }
-    public List<EventDelegate> onSubmit = new List<EventDelegate>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
     public static UIInput current;
-    public void RemoveFocus() { isSelected = false; }
 }
 
 public class UIProgressBar : UIWidgetContainer
@@ -126,15 +87,11 @@ public class UIProgressBar : UIWidgetContainer
     public static UIProgressBar current;
     public float value { get { return valueF; } set { valueF = Mathf.Clamp01(value); current = this; EventDelegate.Execute(onChange); } }
     float valueF;
-    public UIWidget foregroundWidget;
-    public UIWidget backgroundWidget;
-    public UIWidget thumb;
-    public int numberOfSteps;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     public float alpha { get; set; } = 1f;
 }
 public class UISlider : UIProgressBar { }
-public class UIScrollBar : UISlider { public float barSize { get; set; } = 1f; }
+public class UIScrollBar : UISlider { }
 
 public class UIWidgetContainer : MonoBehaviour { }
 
@@ -143,18 +100,13 @@ public class UIButton : UIWidgetContainer
     public List<EventDelegate> onClick = new List<EventDelegate>();
     public bool isEnabled { get { return isEnabledValue; } set { isEnabledValue = value; } }
     bool isEnabledValue = true;
-    public string normalSprite { get; set; } = "";
-    public Color defaultColor { get; set; } = Color.white;
-    public GameObject tweenTarget;
     public static UIButton current;
     public void SetState(int state, bool immediate) { }
 }
-public class UIImageButton : UIButton { }
 
 public class UIToggle : UIWidgetContainer
 {
     public int group;
-    public bool startsActive;
     public List<EventDelegate> onChange = new List<EventDelegate>();
     public static UIToggle current;
     public bool value
@@ -170,7 +122,6 @@ public class UIToggle : UIWidgetContainer
         }
     }
     bool valueB;
-    public bool isChecked { get { return value; } set { this.value = value; } }
 }
 
 public class UIScrollView : MonoBehaviour
@@ -178,26 +129,16 @@ public class UIScrollView : MonoBehaviour
     public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
     public Movement movement = Movement.Vertical;
     public UIPanel panel { get { return GetComponent<UIPanel>(); } }
-    public bool disableDragIfFits;
     /// <summary>The scroll bar set in the scene; one on this object when none was set.</summary>
     public UIScrollBar verticalScrollBar { get { if (vScrollBar == null) vScrollBar = GetComponent<UIScrollBar>() ?? gameObject.AddComponent<UIScrollBar>(); return vScrollBar; } set { vScrollBar = value; } }
     UIScrollBar vScrollBar;
     public void ResetPosition() { transform.localPosition = Vector3.zero; }
-    public void RestrictWithinBounds(bool instant) { }
     public void UpdatePosition() { }
-    public void UpdateScrollbars() { }
-    public void SetDragAmount(float x, float y, bool updateScrollbars) { }
-    public void MoveRelative(Vector3 relative) { transform.localPosition += relative; }
-    public void InvalidateBounds() { }
 }
-
-public class UIDragScrollView : MonoBehaviour { public UIScrollView scrollView; }
 
 /// <summary>Lays its active children out in rows and columns.</summary>
 public class UIGrid : UIWidgetContainer
 {
-    public enum Arrangement { Horizontal, Vertical, CellSnap }
-    public Arrangement arrangement = Arrangement.Horizontal;
     public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
@@ -211,7 +152,7 @@ public class UIGrid : UIWidgetContainer
         foreach (Transform t in GetChildList())
         {
             int line = maxPerLine > 0 ? i / maxPerLine : 0, col = maxPerLine > 0 ? i % maxPerLine : i;
-            t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(col * cellWidth, -line * cellHeight, 0) : new Vector3(line * cellWidth, -col * cellHeight, 0);
+            t.localPosition = new Vector3(col * cellWidth, -line * cellHeight, 0);
             i++;
         }
     }
@@ -226,7 +167,6 @@ public class UITable : UIWidgetContainer
     public Vector2 padding = Vector2.zero;
     public bool hideInactive = true;
     public bool repositionNow { set { if (value) Reposition(); } }
-    public Action onReposition;
     public bool sorted;
     public List<Transform> GetChildList()
     {
@@ -244,19 +184,7 @@ public class UITable : UIWidgetContainer
             t.localPosition = new Vector3(0, direction == Direction.Down ? -y : y, 0);
             y += 100f + padding.y;
         }
-        onReposition?.Invoke();
     }
-}
-
-public class UICamera : MonoBehaviour
-{
-    public class MouseOrTouch { public GameObject current; public Vector2 pos; }
-    public static MouseOrTouch currentTouch;
-    public static GameObject selectedObject;
-    public static GameObject hoveredObject;
-    public static int currentTouchID = -1;
-    public static Vector2 lastTouchPosition;
-    public static bool isDragging;
 }
 
 public class UIViewport : MonoBehaviour
@@ -264,30 +192,6 @@ public class UIViewport : MonoBehaviour
     public Camera sourceCamera;
     public Transform topLeft;
     public Transform bottomRight;
-    public float fullSize = 1f;
-}
-
-public class UIRoot : MonoBehaviour
-{
-    public int manualHeight = 720;
-    public int minimumHeight = 320;
-    public int maximumHeight = 1536;
-}
-
-public class UIAnchor : MonoBehaviour { }
-public class UIStretch : MonoBehaviour { }
-
-public class UIPlayTween : MonoBehaviour
-{
-    public GameObject tweenTarget;
-    public void Play(bool forward) { foreach (UITweener t in (tweenTarget ?? gameObject).GetComponents<UITweener>()) t.Play(forward); }
-}
-
-public class UICenterOnChild : MonoBehaviour
-{
-    public GameObject centeredObject { get; private set; }
-    public void CenterOn(Transform t) { centeredObject = t.gameObject; }
-    public void Recenter() { }
 }
 
 public static class Localization
@@ -319,12 +223,8 @@ public static class NGUITools
         go.name = typeof(T).Name;
         return go.AddComponent<T>();
     }
-    public static T AddWidget<T>(GameObject go) where T : UIWidget { return AddChild<T>(go); }
     public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
     public static void SetActive(GameObject go, bool state, bool compatibilityMode) { SetActive(go, state); }
-    public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
-    public static bool GetActive(Behaviour b) { return b != null && b.enabled && b.gameObject.activeInHierarchy; }
-    public static void SetActiveChildren(GameObject go, bool state) { foreach (Transform t in go.transform) t.gameObject.SetActive(state); }
     public static void Destroy(UnityEngine.Object obj) { if (obj is Component c && !(obj is Transform)) obj = c.gameObject; UnityEngine.Object.Destroy(obj); }
     public static void DestroyImmediate(UnityEngine.Object obj) { UnityEngine.Object.DestroyImmediate(obj); }
     public static void UpdateWidgetCollider(GameObject go) { }
@@ -334,12 +234,6 @@ public static class NGUITools
         UIWidget w = box == null ? null : box.GetComponent<UIWidget>();
         if (w != null) { box.size = new Vector3(w.width, w.height, box.size.z); box.center = Vector3.zero; }
     }
-    public static void MarkParentAsChanged(GameObject go) { }
-    public static void BringForward(GameObject go) { }
     public static void PlaySound(AudioClip clip) { }
     public static void PlaySound(AudioClip clip, float volume) { }
-    public static void AddWidgetCollider(GameObject go) { if (go.GetComponent<BoxCollider>() == null) go.AddComponent<BoxCollider>(); }
-    public static int CalculateNextDepth(GameObject go) { return 0; }
-    public static void NormalizeDepths() { }
-    public static void SetLayer(GameObject go, int layer) { go.layer = layer; foreach (Transform t in go.transform) SetLayer(t.gameObject, layer); }
 }

@@ -82,8 +82,6 @@ namespace UnityEngine
             if (go == null || !go.activeInHierarchy) return;
             UIButton button = go.GetComponent<UIButton>();
             if (button != null && !button.isEnabled) return;
-            UICamera.currentTouch = new UICamera.MouseOrTouch { current = go };
-            UICamera.selectedObject = go;
             UIEventListener l = go.GetComponent<UIEventListener>();
             if (l != null && l.onClick != null) l.onClick(go);
             if (button != null) EventDelegate.Execute(button.onClick);
@@ -219,25 +217,10 @@ namespace UnityEngine
     }
 
     public class YieldInstruction { }
-    public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
     public class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
-    public class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
     }
 
     /// <summary>A running coroutine: a stack of nested IEnumerators stepped once a frame.</summary>

@@ -20,21 +20,13 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.Error.WriteLine("[error] " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception e) { Console.Error.WriteLine("[exception] " + e); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void Assert(bool condition, string message = null) { if (!condition) LogError("Assertion failed " + message); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
     }
 
     public static class Time
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = 1f / 30f;
-        public static float timeScale { get; set; } = 1f;
-        public static float realtimeSinceStartup { get { return time; } }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float unscaledTime { get { return time; } }
         public static int frameCount { get { return EngineLoop.frameCount; } }
     }
 
@@ -63,8 +55,6 @@ namespace UnityEngine
         public static string GetString(string key, string def = "") { return Values.TryGetValue(key, out object v) ? Convert.ToString(v) : def; }
         public static void SetInt(string key, int v) { Values[key] = v; Save(); }
         public static void SetFloat(string key, float v) { Values[key] = v; Save(); }
-        public static void SetString(string key, string v) { Values[key] = v; Save(); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
@@ -73,50 +63,22 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { WindowsEditor, OSXEditor, IPhonePlayer, Android, WindowsPlayer, LinuxPlayer }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         /// <summary>Set by the host; a folder under the system's temp folder by default.</summary>
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "game-data");
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
-        public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string version = "2.8.0";
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static int targetFrameRate { get; set; } = 30;
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
-        public static void Quit() { Debug.Log("Application.Quit"); }
     }
 
     public static class SystemInfo
     {
         /// <summary>This machine's name and user stand for the device.</summary>
         public static string deviceUniqueIdentifier { get { return Environment.MachineName + "-" + Environment.UserName; } }
-        public static string deviceModel { get { return "stand-in"; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-    }
-
-    public static class Screen
-    {
-        public static int width = 1280, height = 720;
-        public static int sleepTimeout { get; set; }
-    }
-
-    public enum KeyCode { None, Escape, Space, Return, Mouse0 }
-    public static class Input
-    {
-        public static Vector3 mousePosition { get; set; }
-        public static bool GetKeyDown(KeyCode k) { return false; }
-        public static bool GetKey(KeyCode k) { return false; }
-        public static bool GetMouseButtonDown(int b) { return false; }
-        public static bool GetMouseButton(int b) { return false; }
-        public static bool GetMouseButtonUp(int b) { return false; }
-        public static int touchCount { get { return 0; } }
     }
 
     // Blank art and media: they hold nothing but their name.
@@ -138,8 +100,6 @@ namespace UnityEngine
         public Texture mainTexture { get; set; }
     }
     public class Shader : Object { public static Shader Find(string name) { return new Shader { name = name }; } }
-    public class Sprite : Object { }
-    public class Mesh : Object { }
     public class PhysicMaterial : Object { }
     public class PhysicsMaterial2D : Object { }
 
@@ -149,33 +109,19 @@ namespace UnityEngine
         public Material material { get; set; } = new Material();
         public Material sharedMaterial { get { return material; } set { material = value; } }
         public Material[] materials { get { return new[] { material }; } set { material = value.FirstOrDefault(); } }
-        public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
         public int sortingOrder { get; set; }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
     }
-    public class MeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer { public Sprite sprite { get; set; } public Color color { get; set; } = Color.white; }
-    public class MeshFilter : Component { public Mesh mesh { get; set; } }
 
-    public class Collider : Component { public bool enabled { get; set; } = true; public bool isTrigger { get; set; } }
+    public class Collider : Component { public bool enabled { get; set; } = true; }
     public class BoxCollider : Collider
     {
         public Vector3 size { get; set; } = Vector3.one;
         public Vector3 center { get; set; }
     }
-    public class Rigidbody : Component { public bool isKinematic { get; set; } }
 
     public class Camera : Behaviour
     {
         public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
-        public float orthographicSize { get; set; } = 1f;
-        public float fieldOfView { get; set; } = 60f;
-        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public Vector3 WorldToScreenPoint(Vector3 p) { return p; }
-        public Vector3 ScreenToWorldPoint(Vector3 p) { return p; }
-        public Vector3 WorldToViewportPoint(Vector3 p) { return p; }
     }
 
     public class AudioSource : Behaviour
@@ -198,17 +144,12 @@ namespace UnityEngine
         public bool loop;
         float playedAt = -1f;
         public bool isPlaying { get { return playedAt >= 0f && (loop || Time.time < playedAt + duration); } }
-        public bool isStopped { get { return !isPlaying; } }
         public void Play() { playedAt = Time.time; }
         public void Play(bool withChildren) { Play(); }
         public void Stop() { playedAt = -1f; }
         public void Stop(bool withChildren) { Stop(); }
         public void Pause() { Stop(); }
         public void Clear() { }
-        public void Simulate(float t) { }
-        public bool IsAlive() { return isPlaying; }
-        public float startDelay { get; set; }
-        public float playbackSpeed { get; set; } = 1f;
         public MainModule main { get { return new MainModule(this); } }
         public struct MainModule
         {
@@ -219,25 +160,6 @@ namespace UnityEngine
         }
     }
 
-    public class Animator : Behaviour
-    {
-        public float speed { get; set; } = 1f;
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public void Play(string state) { parameters["state"] = state; }
-        public void SetTrigger(string n) { parameters[n] = true; }
-        public void SetBool(string n, bool v) { parameters[n] = v; }
-        public bool GetBool(string n) { return parameters.TryGetValue(n, out object v) && (bool)v; }
-        public void SetInteger(string n, int v) { parameters[n] = v; }
-        public void SetFloat(string n, float v) { parameters[n] = v; }
-    }
-    public class Animation : Behaviour
-    {
-        public bool isPlaying { get; private set; }
-        public bool Play() { isPlaying = true; return true; }
-        public bool Play(string n) { return Play(); }
-        public void Stop() { isPlaying = false; }
-    }
-
     public class AssetBundle : Object
     {
         public static AssetBundle LoadFromFile(string path) { return new AssetBundle { name = Path.GetFileNameWithoutExtension(path) }; }
@@ -245,7 +167,6 @@ namespace UnityEngine
         public Object LoadAsset(string n, Type t) { return Serialization.Placeholder(n, t); }
         public T LoadAsset<T>(string n) where T : Object { return Serialization.Placeholder(n, typeof(T)) as T; }
         public AssetBundleRequest LoadAsync(string n, Type t) { return new AssetBundleRequest { asset = Load(n, t) }; }
-        public AssetBundleRequest LoadAssetAsync(string n, Type t) { return LoadAsync(n, t); }
         public void Unload(bool all) { }
     }
     public class AssetBundleRequest : AsyncOperation { public Object asset { get; internal set; } }

@@ -9,7 +9,6 @@ namespace UnityEngine
         static System.Net.Sockets.TcpListener listener;
         public static string incomingPassword = "";
         public static int maxConnections { get; private set; }
-        public static bool isServer { get { return listener != null; } }
         public static NetworkPlayer player { get; private set; }
         /// <summary>The players connected to this host (none join in the stand-in).</summary>
         public static NetworkPlayer[] connections { get { return new NetworkPlayer[0]; } }

@@ -148,6 +148,28 @@ public class MissionTests
     }
 
     [Fact]
+    public void TheTalkOfM67ShowsTheStarSandThatM68PicksUp()
+    {
+        InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Soil, gameArea = GameAreaType.SO_F1_A1, x = 10, y = 12, roleDir = RoleDir.right }, "k10074");
+        NPCBase alimu = RoleManager.Instance.GetNPCByNameKey("k10074");
+        alimu.loadData.missionId = 2146;
+        alimu.loadData.battleState = NPCBattleState.BattleAndSendMissionParam;
+        Mgr.GetMission(1067).SetState(Mission.State.Accepted);
+        UIDialogMenu.Instance.Open(alimu, null);
+        PlayUntil(() => Mgr.GetMission(2147).state == 2 && Free());
+        Assert.Equal(3, GameObject.FindObjectsOfType<Transform>().Count(t => t.name == "StarSand"));
+
+        for (int x = 11; x <= 13; x++)
+        {
+            Assert.True(PlayerControl.Instance.Move(RoleDir.right));
+            PlayUntil(() => PlayerControl.Instance.tX == x && !PlayerControl.Instance.bMoving && Free() && !UIConfirmationBox.Instance.showing);
+        }
+        Assert.Equal(3, Mgr.GetMission(2147).state);
+        Assert.Equal(2, Mgr.GetMission(2148).state);
+        Assert.Null(GameObject.Find("StarSand"));
+    }
+
+    [Fact]
     public void CountersCompleteAMissionInProgressWhenTheCountIsReached()
     {
         InFireArea();
