@@ -24,7 +24,8 @@ static class Program
         PlayerControl player = PlayerControl.Instance;
         Console.WriteLine("player: map " + data.mapType + ", area " + data.areaType + ", tile (" + player.tX + ", " + player.tY + ")");
         Console.WriteLine("map loaded: " + MapManager.Instance.currMap.name + ", area " + TransferManager.Instance.currGameArea);
-        Console.WriteLine("NPCs of the area: " + string.Join(", ", RoleManager.Instance.GetNPCCData(data.mapType, data.areaType).ConvertAll(n => n.nameKey)));
+        Console.WriteLine("roles: " + RoleManager.Instance.GetTaskNPCData().Count + " task NPCs and " + RoleManager.Instance.GetNoTaskNPCData().Count + " others in the tables; k10001 waits in " + data.GetTaskNPCLoadData("k10001").areaType);
+        Console.WriteLine("items registered: " + ItemManager.Instance.GetItems<Item>().Count);
         Console.WriteLine("missions registered: " + MissionManager.Instance.GetMissions<Mission>().Count);
         Console.WriteLine("UI root: " + GameUIControl.Instance.name + ", control allowed: " + GameUIControl.Instance.IsAllowControl());
 
