@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 
 namespace UnityEngine
@@ -179,11 +180,7 @@ namespace UnityEngine
             go.SetActive(false);
             Type game = FindGameType(name);
             if (game != null && typeof(Component).IsAssignableFrom(game) && !game.IsAbstract)
-            {
-                Component c = go.AddComponent(game);
-                ReadData(c);
-                FillBlanks(c, 0, new HashSet<Type> { game });
-            }
+                Build(go.AddComponent(game), 0, new HashSet<Type> { game });
             if (type != null && typeof(Component).IsAssignableFrom(type))
                 return go.GetComponent(type) ?? go.AddComponent(type);
             return go;
@@ -191,17 +188,83 @@ namespace UnityEngine
 
         /// <summary>The host's part of a prefab that is not here: the game's component that one of its
         /// parts carries, added to go with its empty object fields given blank children.</summary>
-        public static T AddBlank<T>(GameObject go) where T : Component { T c = go.AddComponent<T>(); FillBlanks(c, 0, new HashSet<Type> { typeof(T) }); return c; }
+        public static T AddBlank<T>(GameObject go) where T : Component { T c = go.AddComponent<T>(); FillBlanks(c, 0, new HashSet<Type> { typeof(T) }, new Dictionary<string, Transform>()); return c; }
 
-        /// <summary>The component's own data (a scene object's serialized fields, such as the tower's
-        /// floors, or a part's row prefab) may be kept in Resources/<component name>.json.</summary>
-        static void ReadData(Component c)
+        /// <summary>A child of a prefab's layout: its path under the component's object, its
+        /// components (the game's or the engine's, by class name), those of them that start disabled,
+        /// and whether it starts active.</summary>
+        class Part
         {
-            string data = Path.Combine(Resources.root, "Resources", c.GetType().Name + ".json");
-            if (File.Exists(data)) Populate(c, File.ReadAllText(data));
+            public string name = "";
+            public List<string> components = new List<string>();
+            public List<string> disabled = new List<string>();
+            public bool active = true;
         }
 
-        static void FillBlanks(Component c, int depth, HashSet<Type> chain)
+        /// <summary>A component of a prefab that is not here, built from its layout: its data, its
+        /// named children, then blank children for the object fields that these leave empty.</summary>
+        static void Build(Component c, int depth, HashSet<Type> chain)
+        {
+            FillBlanks(c, depth, chain, ReadData(c, depth, chain));
+        }
+
+        /// <summary>The component's own data (a scene object's serialized fields, such as the tower's
+        /// floors, or a part's row prefab) and its layout ("children", a list of Part) may be kept in
+        /// Resources/<component name>.json. Returns the children made, by name.</summary>
+        static Dictionary<string, Transform> ReadData(Component c, int depth, HashSet<Type> chain)
+        {
+            Dictionary<string, Transform> made = new Dictionary<string, Transform>();
+            string data = Path.Combine(Resources.root, "Resources", c.GetType().Name + ".json");
+            if (!File.Exists(data)) return made;
+            string json = File.ReadAllText(data);
+            Populate(c, json);
+            JToken children = JObject.Parse(json)["children"];
+            if (children == null) return made;
+            foreach (Part p in children.ToObject<List<Part>>())
+            {
+                Transform t = c.transform;
+                foreach (string n in p.name.Split('/')) t = t.Find(n) ?? Child(t, n);
+                foreach (string typeName in p.components)
+                {
+                    Type type = FindGameType(typeName) ?? typeof(Object).Assembly.GetTypes().First(x => x.Name == typeName);
+                    Component pc = t.GetComponent(type) ?? Add(t.gameObject, type, depth, chain);
+                    if (p.disabled.Contains(typeName)) ((Behaviour)pc).enabled = false;
+                }
+                if (!p.active) t.gameObject.SetActive(false);
+                made[t.name] = t;
+            }
+            return made;
+        }
+
+        static Transform Child(Transform parent, string name)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent, false);
+            return child.transform;
+        }
+
+        /// <summary>The component added to go; the game's own is built from its layout in turn.</summary>
+        static Component Add(GameObject go, Type type, int depth, HashSet<Type> chain)
+        {
+            Component c = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+            if (IsGameType(type) && depth < 3 && chain.Add(type)) { Build(c, depth + 1, chain); chain.Remove(type); }
+            return c;
+        }
+
+        /// <summary>The value of an object field: the layout's child of that name, else a blank child
+        /// (a label that code sizes a collider for, a clickable title, carries one in its prefab).</summary>
+        static object Fill(Component c, string name, Type type, int depth, HashSet<Type> chain, Dictionary<string, Transform> made)
+        {
+            if (!made.TryGetValue(name, out Transform t))
+            {
+                t = Child(c.transform, name);
+                if (type == typeof(UILabel)) t.gameObject.AddComponent<BoxCollider>();
+            }
+            if (type == typeof(GameObject)) return t.gameObject;
+            return t.GetComponent(type) ?? Add(t.gameObject, type, depth, chain);
+        }
+
+        static void FillBlanks(Component c, int depth, HashSet<Type> chain, Dictionary<string, Transform> made)
         {
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
@@ -211,33 +274,13 @@ namespace UnityEngine
                 {
                     Type et = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : null;
                     for (int i = 0; et != null && !et.IsAbstract && (et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et)) && i < items.Count; i++)
-                    {
-                        if (items[i] is Object e && e != null) continue;
-                        GameObject child = new GameObject(f.Name + "[" + i + "]");
-                        child.transform.SetParent(c.transform, false);
-                        items[i] = et == typeof(GameObject) ? child : et == typeof(Transform) ? child.transform : (object)child.AddComponent(et);
-                        if (IsGameType(et) && depth < 3 && chain.Add(et)) { ReadData((Component)items[i]); FillBlanks((Component)items[i], depth + 1, chain); chain.Remove(et); }
-                    }
+                        if (!(items[i] is Object e && e != null)) items[i] = Fill(c, f.Name + "[" + i + "]", et, depth, chain, made);
                     continue;
                 }
                 if (f.GetValue(c) != null && !(f.GetValue(c) is Object o && o == null)) continue;
                 Type ft = f.FieldType;
-                if (ft == typeof(GameObject))
-                {
-                    GameObject child = new GameObject(f.Name);
-                    child.transform.SetParent(c.transform, false);
-                    f.SetValue(c, child);
-                }
-                else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && depth < 3)
-                {
-                    GameObject child = new GameObject(f.Name);
-                    child.transform.SetParent(c.transform, false);
-                    Component cc = ft == typeof(Transform) ? child.transform : child.AddComponent(ft);
-                    f.SetValue(c, cc);
-                    // A label that code sizes a collider for (a clickable title) carries one in its prefab.
-                    if (cc is UILabel) child.AddComponent<BoxCollider>();
-                    if (IsGameType(ft) && chain.Add(ft)) { ReadData(cc); FillBlanks(cc, depth + 1, chain); chain.Remove(ft); }
-                }
+                if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && depth < 3)
+                    f.SetValue(c, Fill(c, f.Name, ft, depth, chain, made));
                 else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(Component).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
                     // A data table the prefab refers to is the one in Resources/<type name>.json when there is one.
@@ -260,15 +303,16 @@ namespace UnityEngine
                 return p;
             }
         }
-        /// <summary>A prefab field in Resources/<name>.json is written as the name of the placeholder
-        /// that stands for the prefab (a row prefab that carries the game's component of that name).</summary>
+        /// <summary>A prefab field in Resources/<name>.json (a GameObject or a component) is written as
+        /// the name of the placeholder that stands for the prefab (a row prefab that carries the game's
+        /// component of that name).</summary>
         class PrefabConverter : JsonConverter
         {
             public override bool CanWrite { get { return false; } }
-            public override bool CanConvert(Type t) { return t == typeof(GameObject); }
+            public override bool CanConvert(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
             public override object ReadJson(JsonReader r, Type t, object existing, JsonSerializer s)
             {
-                if (r.TokenType == JsonToken.String) return Placeholder((string)r.Value);
+                if (r.TokenType == JsonToken.String) return Placeholder((string)r.Value, t);
                 r.Skip();
                 return existing;
             }
