@@ -76,15 +76,19 @@ namespace UnityEngine
             return roots;
         }
 
-        /// <summary>A click by the player on go: NGUI's listeners, buttons and OnClick messages.</summary>
+        /// <summary>A click by the player on go: NGUI's listeners, buttons and OnClick messages. As in
+        /// NGUI, it reaches only an active object whose collider is on (a blank placeholder, which has
+        /// none, stands for one that is), and a button runs only while it is enabled.</summary>
         public static void Click(GameObject go)
         {
             if (go == null || !go.activeInHierarchy) return;
+            Collider collider = go.GetComponent<Collider>();
+            if (collider != null && !collider.enabled) return;
             UIButton button = go.GetComponent<UIButton>();
             if (button != null && !button.isEnabled) return;
             UIEventListener l = go.GetComponent<UIEventListener>();
             if (l != null && l.onClick != null) l.onClick(go);
-            if (button != null) EventDelegate.Execute(button.onClick);
+            if (button != null && button.enabled) EventDelegate.Execute(button.onClick);
             UIToggle toggle = go.GetComponent<UIToggle>();
             if (toggle != null) toggle.value = toggle.group == 0 ? !toggle.value : true;
             go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);

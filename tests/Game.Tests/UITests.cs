@@ -434,6 +434,22 @@ public class UITests
         Assert.Same(gear, compose.equipData);
     }
 
+    // The click: as in NGUI, no click goes through a collider that is off (an empty material slot).
+    [Fact]
+    public void AnEmptyMaterialSlotTakesNoClick()
+    {
+        Boot.Start();
+        ItemData gear = Gear();
+        Data.equipItems.AddRange(new[] { gear, Gear() });
+        GameUIControl.Instance.LoadUIToPoolNP(GameUIType.Panel_ExclusiveEquipment, go => go.GetComponent<Panel_ExclusiveEquipment>().UpdateInfomation(gear));
+        Panel_ExclusiveEquipment panel = GearPanel();
+        Click(panel, "btn_qianghua");
+        Click(panel, "equipItemList[8]");
+        Assert.True(panel.transform.Find("panel1").gameObject.activeSelf);
+        Click(panel, "equipItemList[0]");
+        Assert.False(panel.transform.Find("panel1").gameObject.activeSelf);
+    }
+
     // Rules: the lock and the load mask are counted.
     [Fact]
     public void TheControlLockAndTheLoadMaskLiftOnlyWhenEveryRequestIsReleased()
