@@ -223,7 +223,7 @@ namespace UnityEngine
             foreach (Part p in children.ToObject<List<Part>>())
             {
                 Transform t = c.transform;
-                foreach (string n in p.name.Split('/')) t = t.Find(n) ?? Child(t, n);
+                foreach (string n in p.name.Split('/')) made[n] = t = t.Find(n) ?? Child(t, n);
                 foreach (string typeName in p.components)
                 {
                     Type type = FindGameType(typeName) ?? typeof(Object).Assembly.GetTypes().First(x => x.Name == typeName);
@@ -231,7 +231,6 @@ namespace UnityEngine
                     if (p.disabled.Contains(typeName)) ((Behaviour)pc).enabled = false;
                 }
                 if (!p.active) t.gameObject.SetActive(false);
-                made[t.name] = t;
             }
             return made;
         }
