@@ -233,8 +233,6 @@ public class UITests
         Data.pokemons.Clear();
         Data.store.Add(PokemonData.Create(10004, 5));
         Panel_GetPokemon lottery = Load(GameUIType.Panel_GetPokemon).GetComponent<Panel_GetPokemon>();
-        UISprite template = Part<UISprite>(lottery, "pkm");
-        new GameObject("lab_tips").transform.SetParent(template.transform, false);
         lottery.InitPkm();
         Transform tb = lottery.transform.Find("tb");
         Assert.Equal(2, tb.childCount);
