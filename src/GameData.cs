@@ -112,7 +112,7 @@ public class GameData
             NPCBase h = player.henchman;
             if (h != null)
             {
-                henchman = new HenchmanLoadData { key = h.nameKey, mapArea = mapType, gameArea = areaType, x = h.tX, y = h.tY, dir = h.roleDir };
+                henchman = new HenchmanLoadData { key = h.nameKey, mapArea = h.fixedData.mapArea, gameArea = h.fixedData.gameArea, x = h.tX, y = h.tY, dir = h.roleDir };
             }
         }
         if (RoleManager.Instance != null)

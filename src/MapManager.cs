@@ -334,7 +334,9 @@ public class MapManager : MonoSingleton<MapManager>
         BattleMgr mgr = MonoSingleton<BattleMgr>.Instance;
         mgr.AddPlayer(BattlePlayer.GenerateSelfPlayer());
         mgr.AddPlayer(BattlePlayer.GenerateAIPlayer(ids, rare));
-        mgr.StartBattle(BattleMode.FieldMonster, FightSceneType.Default, null);
+        // The map waits for the battle, as for a trainer's.
+        GameUIControl.Instance.NotAllowControl();
+        mgr.StartBattle(BattleMode.FieldMonster, FightSceneType.Default, result => GameUIControl.Instance.AllowControl());
     }
 
     /// <summary>Shows a story tile's level introduction.</summary>

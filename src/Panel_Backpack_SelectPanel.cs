@@ -89,6 +89,7 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour, ICount
         ShowSelectPokemonPanel((pd, c) =>
         {
             c.count = 0;
+            DataManager.I.currData.isUseCeleStone = true;
             int index = DataManager.I.currData.pokemons.IndexOf(pd);
             Action<UIAbilityMenu> use = menu =>
             {

@@ -864,15 +864,21 @@ public partial class RoleManager : MonoBehaviour {
 				bDeleteNPC = true;
 				while(bLoadingNPC) yield return null;
 				
-				// This point is reached only after any running load has finished.
+				// This point is reached only after any running load has finished. The player's
+				// companion goes through the door with him and stays registered.
+				NPCBase henchman = PlayerControl.Instance != null ? PlayerControl.Instance.henchman : null;
 				foreach (NPCBase npc in rcCurrNPCs.Values)
 				{
-					if (npc != null)
+					if (npc != null && npc != henchman)
 					{
 						Destroy(npc.gameObject);
 					}
 				}
 				rcCurrNPCs.Clear();
+				if (henchman != null)
+				{
+					SetToRCNPC(henchman.fixedData, henchman);
+				}
 				// Runs after the NPCs are destroyed, so their assets can be released.
 				Resources.UnloadUnusedAssets();
 				bDeleteNPC = false;

@@ -33,7 +33,7 @@ public partial class RoleManager
         foreach (NPCCData d in list)
         {
             NPCLoadData ld = d.roleFunType == RoleFunType.Task ? data.GetTaskNPCLoadData(d.nameKey) : data.GetNPCLoadData(d.nameKey, d.gameArea);
-            if (ld == null || ld.loadState == LoadState.DoNotLoad)
+            if (ld == null || ld.loadState == LoadState.DoNotLoad || GetNPC(d) != null)
                 continue;
             pending++;
             NPCCData fd = d;

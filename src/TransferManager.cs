@@ -41,7 +41,7 @@ public class TransferManager : MonoSingleton<TransferManager>
                     fl();
                 return;
             }
-            roles.GetNpcInArea(henchman.key, henchman.mapArea, henchman.gameArea, npc =>
+            Action<NPCBase> join = npc =>
             {
                 if (npc != null)
                 {
@@ -52,7 +52,13 @@ public class TransferManager : MonoSingleton<TransferManager>
                 }
                 if (fl != null)
                     fl();
-            });
+            };
+            // The area's own NPC of that name, where it has one; else a new one joins.
+            NPCBase own = roles.GetNPCByNameKey(henchman.key);
+            if (own != null)
+                join(own);
+            else
+                roles.GetNpcInArea(henchman.key, henchman.mapArea, henchman.gameArea, join);
         });
     }
 
@@ -63,6 +69,10 @@ public class TransferManager : MonoSingleton<TransferManager>
     public void Transfer(FastTravelPoint point, bool fade, Action fl)
     {
         bTransfering = true;
+        // Entering a cave from outside one keeps the point left: the escape item returns there.
+        PlayerControl left = PlayerControl.Instance;
+        if (left != null && currGameArea != GameAreaType.None && !IsInCave() && IsCave(point.gameArea))
+            DataManager.I.currData.quickRetuenPos = new FastTravelPoint { mapArea = currMapArea, gameArea = currGameArea, x = left.tX, y = left.tY, roleDir = left.roleDir };
         RoleManager roles = RoleManager.Instance;
         if (roles != null)
             roles.DestroyCurrAreaNPC();
@@ -110,7 +120,12 @@ public class TransferManager : MonoSingleton<TransferManager>
 
     public bool IsInCave()
     {
-        MapAreaInfo area = MapDataMgr.Instance.GetArea(currGameArea);
+        return IsCave(currGameArea);
+    }
+
+    static bool IsCave(GameAreaType gameArea)
+    {
+        MapAreaInfo area = MapDataMgr.Instance.GetArea(gameArea);
         return area != null && area.cave;
     }
 

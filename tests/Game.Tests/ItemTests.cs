@@ -112,6 +112,20 @@ public class ItemTests
         Assert.True(Shown("k1854"));
     }
 
+    [Fact]
+    public void BackAfterACeleStoneClosesTheAbilityMenuWithoutTheDetailsPanel()
+    {
+        StartWithCreature(5);
+        UseOnFirst(Give(3109, 1));
+        EngineLoop.Run(5);
+        EngineLoop.Click(UIAbilityMenu.Instance.transform.Find("btnBack").gameObject);
+        EngineLoop.Run(5);
+
+        Assert.True(UIAbilityMenu.Instance == null);
+        Assert.Null(Object.FindObjectOfType<Panel_Details>());
+        Assert.False(Data.isUseCeleStone);
+    }
+
     // Job 3: the escape item, used in the cave area WO_F2_A1.
     static void EscapeFromCave(FastTravelPoint saved)
     {
@@ -146,6 +160,20 @@ public class ItemTests
         Assert.NotNull(Panel_Backpack.Instance);
         Assert.True(UISingleton<UIConfirmationBox>.Instance.showing);
         Assert.True(Shown("k111019"));
+    }
+
+    [Fact]
+    public void AnEscapeItemReturnsToThePointLeftWhenTheCaveWasEntered()
+    {
+        StartWithCreature(5);
+        StandOn(104);
+        TransferManager.Instance.Transfer(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_F2_A1, x = 42, y = 21 }, false, null);
+        TransferManager.Instance.Transfer(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_F2_A1, x = 43, y = 21 }, false, null);
+        OpenBackpack().Use(Give(3110, 1), 1);
+        EngineLoop.Run(10);
+
+        Assert.Equal(GameAreaType.WO_T1, TransferManager.Instance.currGameArea);
+        Assert.Equal((104, 62), (PlayerControl.Instance.tX, PlayerControl.Instance.tY));
     }
 
     // Job 4: spring water on the farm plot the player stands on (plots at x 102 and, locked, 103).

@@ -130,6 +130,48 @@ public class MapTests
         Assert.Equal((174, 37), (mom.tX, mom.tY));
     }
 
+    static int Copies(string key)
+    {
+        return System.Array.FindAll(Object.FindObjectsOfType<NPCBase>(), n => n.nameKey == key).Length;
+    }
+
+    [Fact]
+    public void ACompanionGoesThroughADoorWithThePlayerAndComesBackAlone()
+    {
+        Boot.Start();
+        Travel(GameAreaType.WO_T1_H4_L1, 174, 37, RoleDir.left);
+        NPCBase mom = RoleManager.Instance.GetNPCByNameKey("k10001");
+        Player.SetHenchman(mom);
+
+        Travel(GameAreaType.WO_T1, 110, 64);
+        Assert.False(mom == null);
+        Assert.Same(mom, RoleManager.Instance.GetNPCByNameKey("k10001"));
+        Assert.Equal((110, 64), (mom.tX, mom.tY));
+        Travel(GameAreaType.WO_T1_H4_L1, 174, 37);
+        Assert.Same(mom, Player.henchman);
+        Assert.Equal(1, Copies("k10001"));
+    }
+
+    [Fact]
+    public void ALoadedSaveWithACompanionHasItOnce()
+    {
+        string folder = Boot.NewSaveFolder();
+        Boot.Start(folder);
+        Travel(GameAreaType.WO_T1_H4_L1, 174, 37, RoleDir.left);
+        Player.SetHenchman(RoleManager.Instance.GetNPCByNameKey("k10001"));
+        Travel(GameAreaType.WO_T1, 110, 64);
+        DataManager.I.SaveData("outside");
+        Boot.Start(folder);
+        Assert.Equal("k10001", Player.henchman.nameKey);
+        Assert.Equal(1, Copies("k10001"));
+
+        Travel(GameAreaType.WO_T1_H4_L1, 174, 37);
+        DataManager.I.SaveData("home");
+        Boot.Start(folder);
+        Assert.Same(RoleManager.Instance.GetNPCByNameKey("k10001"), Player.henchman);
+        Assert.Equal(1, Copies("k10001"));
+    }
+
     [Fact]
     public void FastTravelPutsThePlayerOnThePointAndTheBornPointBringsHimHome()
     {
@@ -290,6 +332,35 @@ public class MapTests
             Step(RoleDir.right);
             Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
             Assert.Equal(BattleMode.FieldMonster, MonoSingleton<BattleMgr>.Instance.mode);
+        }
+        finally
+        {
+            fight.rate = rate;
+        }
+    }
+
+    [Fact]
+    public void AWildBattleHoldsTheMapUntilItEnds()
+    {
+        Boot.Start();
+        Data.GetPokemons().Add(PokemonData.Create(10001, 50));
+        Data.noEncountCount = 0;
+        Travel(GameAreaType.WO_T1, 104, 67, RoleDir.right);
+        FightData fight = MapDataMgr.Instance.GetFight(1);
+        float rate = fight.rate;
+        fight.rate = 1f;
+        try
+        {
+            Step(RoleDir.right);
+            Assert.True(BattleMgr.Instance.battling);
+            Assert.False(GameUIControl.Instance.IsAllowControl());
+            Assert.True(Player.bAutomation);
+            for (int i = 0; i < 300 && BattleMgr.Instance.battling; i++)
+                EngineLoop.Click(Panel_Fighting.Instance.GetSelectBtn(FSelectType.Runaway));
+            EngineLoop.Run(3);
+            Assert.False(BattleMgr.Instance.battling);
+            Assert.True(GameUIControl.Instance.IsAllowControl());
+            Assert.False(Player.bAutomation);
         }
         finally
         {
