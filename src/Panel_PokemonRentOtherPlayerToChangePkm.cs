@@ -105,11 +105,12 @@ public class Panel_PokemonRentOtherPlayerToChangePkm : MonoBehaviour {
 	public void ChangePkm (PokemonData pd, int playerId) {
 		LoadPokemon();
 
-		// Cancel clears the choice and redraws the rent list at its current page, which also shows
-		// its hidden root again.
+		// Cancel clears the choice, gives back the 500 gold that the borrow took and redraws the
+		// rent list at its current page, which also shows its hidden root again.
 		UIEventListener.Get(cancelBtn).onClick = delegate(GameObject go) {
 			audioMgr.PlaySound(SoundType.Click);
 			index = -1;
+			DataManager.I.currData.ChangeGold(500);
 			Debug.Log(index);
 			GameUIControl.Instance.DeletePanel(this.gameObject);
 			Panel_PokemonRentOtherPlayer.Instance.UpdatePanel(Panel_PokemonRentOtherPlayer.Instance.curPage);

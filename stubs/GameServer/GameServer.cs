@@ -159,7 +159,7 @@ public class GameServer : IDisposable
                         uint st = a[0].Length < 6 || a[0].Length > 40 ? ACCOUNT_LEN_ERROR
                             : a[0].IndexOf('@') < 1 || a[0].IndexOf('.', a[0].IndexOf('@')) < 0 ? ACCOUNT_FORM_ERROR
                             : PasswordRule(a[1]) != OK ? PasswordRule(a[1]) : acc != null ? ACCOUNT_IS_REGISTERED : OK;
-                        if (st == OK) m_Accounts[a[0]] = new Account { user = a[0], pwd = a[1], id = (++m_NextId).ToString(), actCode = NewCode() };
+                        if (st == OK) m_Accounts[a[0]] = new Account { user = a[0], pwd = a[1], id = (++m_NextId).ToString(), actCode = Mail(a[0], NewCode()) };
                         return st;
                     }
                 case "/USR/TO/ACT":
@@ -169,11 +169,11 @@ public class GameServer : IDisposable
                     return OK;
                 case "/USR/SED/ACT":
                     if (acc == null || acc.activated) return NOT_REQ_OR_IS_ACT_OR_IN_CD;
-                    acc.actCode = NewCode();
+                    acc.actCode = Mail(acc.user, NewCode());
                     return OK;
                 case "/USR/SED/CAPTCHA":
                     if (acc == null || !acc.activated) return NOT_REQ_OR_IN_CD;
-                    acc.captcha = NewCode();
+                    acc.captcha = Mail(acc.user, NewCode());
                     return OK;
                 case "/USR/CHANGE/PWD":
                     if (a[2].Length != CODE_LEN) return CAPTCHA_CODE_LEN_ERROR;
@@ -195,6 +195,13 @@ public class GameServer : IDisposable
     string NewCode()
     {
         return m_Random.Next(1000000).ToString("D6");
+    }
+
+    //邮件: the code goes to the server's console, as the mail that the player reads
+    static string Mail(string user, string code)
+    {
+        Console.WriteLine("[GameServer] mail to " + user + ": " + code);
+        return code;
     }
 
     static bool Checked(List<object> d)
@@ -353,7 +360,7 @@ public class GameServer : IDisposable
             case DT_GET_SYSTEM_ASSIST_PKM:
                 {
                     List<string> recs = type == DT_GET_SYSTEM_ASSIST_PKM ? SystemAssistPkms
-                        : m_Accounts.Values.Where(a => a != s.acc && a.assistPkm != null).Select(a => a.assistPkm).ToList();
+                        : m_Accounts.Values.Where(a => s.acc.friends.Contains(a.id) && a.assistPkm != null).Select(a => a.assistPkm).ToList();
                     return ByteTool.CombinData("4s", OK, recs.Count == 0 ? "0" : string.Join("$", recs));
                 }
             case DT_ADD_FRIEND:
