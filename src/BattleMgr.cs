@@ -204,8 +204,12 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         }
         waitingFor.AddRange(actors);
         foreach (BattlePkm bp in BattlePkm.GetAll())
+        {
+            if (!bp.inBag && !bp.deaded)
+                bp.TriggerBuffs(BattlePhase.SelectAction);
             if (bp.fromParty && !bp.inBag && !bp.deaded)
                 equipmentBuff.BoutStart(bp);
+        }
         RefreshPanel();
         for (int i = 0; i < actors.Count && battling && phase == BattlePhase.SelectAction; i++)
         {
@@ -279,7 +283,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             case MainAction.Switch:
                 {
                     BattlePkm target = ba.target == null ? null : ba.target.GetBattlePokemon();
-                    if (actor == null || target == null || target.deaded || !target.inBag || target == actor)
+                    if (actor == null || target == null || target.deaded || !target.inBag || target == actor || !actor.CanLeave())
                         break;
                     ExitField(ba.player, actor);
                     EnterField(ba.player, target);
@@ -335,7 +339,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     /// <summary>
     /// The living creature on the field of the other side's current player.
     /// </summary>
-    private BattlePkm GetOpponent(bool left)
+    public BattlePkm GetOpponent(bool left)
     {
         BattlePlayer p = GetCurrentPlayer(!left);
         if (p == null)
@@ -353,6 +357,9 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             Debug.Log("[Battle] running away is refused in this battle mode: " + mode);
             return;
         }
+        BattlePkm cur = ba.player == null ? null : GetOpponent(!ba.player.teamLeft);
+        if (cur != null && !cur.CanLeave())
+            return;
         result.runAway = true;
         EndBattle(false);
     }
@@ -441,7 +448,11 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     {
         if (actor == null || actor.deaded || actor.inBag)
             return;
-        if (!CanAct(actor))
+        // A buff keeps it from acting (sleep, don't move) or from using skills.
+        if (!actor.actionAble || !actor.skillAble)
+            return;
+        actor.TriggerBuffs(BattlePhase.ApplyAction);
+        if (actor.deaded || !CanAct(actor))
             return;
         SkillDataInDB db = SkillDataManager.Instance.GetSkillDataInDB(ba.skillId);
         SkillData sd = actor.GetSkill(ba.skillId);
@@ -456,7 +467,6 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         if (target == null || target.deaded || target.inBag || target.teamLeft == actor.teamLeft)
             target = GetOpponent(actor.teamLeft);
 
-        actor.ChangeRanks(db.selfRanks);
         if (target == null)
             return;
 
@@ -476,6 +486,8 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         }
         if (target.fromParty)
             equipmentBuff.DefenseBuff(actor, target, ref dmg, db);
+        actor.BuffsOnAttack(target, db, ref dmg);
+        target.BuffsOnHurt(actor, db, ref dmg);
         if (dmg > 0)
         {
             target.ChangeHealth(-dmg);
@@ -485,12 +497,10 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             if (struggle)
                 actor.ChangeHealth(-Mathf.Max(1, dmg / 4));
         }
-        if (!target.deaded)
-        {
-            target.ChangeRanks(db.targetRanks);
-            if (db.abnormal != AbnormalState.None && UnityEngine.Random.Range(0, 100) < db.abnormalRate)
-                target.ChangeAbnormal(db.abnormal);
-        }
+        // The skill's buff (its own id) goes, as a copy, on the side its row names.
+        BattleBuff raw = struggle ? null : MonoSingleton<BattleBuffMgr>.Instance.GetRawBuff(db.hashId);
+        if (raw != null && !actor.deaded)
+            (raw.database.attachType == BattleBuff.Attach.Self ? actor : target).AddBuff(raw, actor, dmg);
         if (target.deaded)
             OnFainted(target, actor);
         if (actor.deaded)
@@ -555,7 +565,8 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     }
 
     /// <summary>
-    /// Poison and burn take an eighth of the maximum health; then the party's equipment acts.
+    /// The buffs of the turn's end act and count their life; poison and burn take an eighth of the
+    /// maximum health; then the party's equipment acts.
     /// </summary>
     private void EndOfTurn()
     {
@@ -563,6 +574,12 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         {
             if (bp.inBag || bp.deaded)
                 continue;
+            bp.TriggerBuffs(BattlePhase.ForceEnter);
+            if (bp.deaded)
+            {
+                OnFainted(bp, null);
+                continue;
+            }
             if (bp.abnormal == AbnormalState.Poisoning || bp.abnormal == AbnormalState.Burn)
             {
                 bp.ChangeHealth(-Mathf.Max(1, Mathf.FloorToInt(bp.maxHealth / 8f)));
@@ -644,6 +661,8 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         pending.Clear();
         result.leftWinner = leftWinner;
         result.turns = turns;
+        foreach (BattlePkm bp in BattlePkm.GetAll())
+            bp.TriggerBuffs(BattlePhase.End);
 
         if (leftWinner)
         {

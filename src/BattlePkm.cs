@@ -49,8 +49,8 @@ public class BattlePkm
 
     public List<SkillData> skills { get; private set; }
     public ModifyRanks ranks { get; private set; }
-    /// <summary>Active buff ids.</summary>
-    public List<int> buffs = new List<int>();
+    /// <summary>The buffs it carries (copies of the registered ones).</summary>
+    public List<BattleBuff> buffs = new List<BattleBuff>();
     /// <summary>Scales the exp it gives when defeated.</summary>
     public float expScale = 1f;
 
@@ -416,7 +416,8 @@ public class BattlePkm
     #region health, state, skills
     /// <summary>
     /// Changes health within 0 and the maximum. The party's equipment may rescale it first; a loss
-    /// while a stand-in is up is taken by the stand-in instead. Fainting clears the state.
+    /// while a stand-in is up is taken by the stand-in instead. Fainting clears the state and the
+    /// buffs.
     /// </summary>
     public void ChangeHealth(int amount)
     {
@@ -434,6 +435,7 @@ public class BattlePkm
         {
             abnormal = AbnormalState.None;
             abnormalTurns = 0;
+            EndAllBuffs();
         }
     }
 
@@ -543,24 +545,116 @@ public class BattlePkm
         usedHpItemTimes++;
     }
 
-    public void AddBuff(int buffId)
+    /// <summary>
+    /// Puts a copy of the registered buff on, put by caster's hit of dmg: the buffs that its row
+    /// cancels end first and those it covers are dropped. It acts at once when its row names no
+    /// affect phase; such a buff without a life or phases is then done.
+    /// </summary>
+    public BattleBuff AddBuff(BattleBuff raw, BattlePkm caster, int dmg)
     {
-        buffs.Add(buffId);
+        if (raw == null || deaded)
+            return null;
+        BattleBuff b = raw.Clone();
+        b.owner = this;
+        b.caster = caster;
+        b.damage = dmg;
+        foreach (BattleBuff old in buffs.ToArray())
+        {
+            if (b.database.toCancel.Contains(old.hashId))
+                EndBuff(old);
+            else if (b.database.toCover.Contains(old.hashId))
+            {
+                old.ended = true;
+                buffs.Remove(old);
+            }
+        }
+        buffs.Add(b);
+        BattleBuffDataInDB db = b.database;
+        if (db.affectTrigger == BattlePhase.None)
+        {
+            b.Affect();
+            if (db.lifeTime <= 0 && db.tickTrigger == BattlePhase.None && db.endTrigger == BattlePhase.None)
+                EndBuff(b);
+        }
+        return b;
     }
 
     /// <summary>
-    /// Ends the buff at once (every instance of it).
+    /// A phase of the battle: each buff acts at its affect phase, counts its life at its tick phase
+    /// (ending after lifeTime ticks) and ends at its end phase.
+    /// </summary>
+    public void TriggerBuffs(BattlePhase phase)
+    {
+        foreach (BattleBuff b in buffs.ToArray())
+        {
+            if (b.ended || deaded)
+                continue;
+            BattleBuffDataInDB db = b.database;
+            if (db.affectTrigger == phase)
+                b.Affect();
+            if (!b.ended && db.tickTrigger == phase && ++b.life >= db.lifeTime)
+                EndBuff(b);
+            if (!b.ended && db.endTrigger == phase)
+                EndBuff(b);
+        }
+    }
+
+    public void EndBuff(BattleBuff b)
+    {
+        if (b.ended)
+            return;
+        b.ended = true;
+        buffs.Remove(b);
+        b.End();
+    }
+
+    /// <summary>
+    /// Ends the buff at once (every copy of it).
     /// </summary>
     public void ForceEndBuffs(int buffId)
     {
-        buffs.RemoveAll(b => b == buffId);
+        foreach (BattleBuff b in buffs.ToArray())
+            if (b.hashId == buffId)
+                EndBuff(b);
+    }
+
+    public void EndAllBuffs()
+    {
+        foreach (BattleBuff b in buffs.ToArray())
+            EndBuff(b);
+    }
+
+    /// <summary>The buffs it carries change the damage it is about to take.</summary>
+    public void BuffsOnHurt(BattlePkm attacker, SkillDataInDB db, ref int dmg)
+    {
+        foreach (BattleBuff b in buffs.ToArray())
+            if (!b.ended)
+                b.OnHurt(attacker, db, ref dmg);
+    }
+
+    /// <summary>The buffs it carries change the damage it is about to deal.</summary>
+    public void BuffsOnAttack(BattlePkm target, SkillDataInDB db, ref int dmg)
+    {
+        foreach (BattleBuff b in buffs.ToArray())
+            if (!b.ended)
+                b.OnAttack(target, db, ref dmg);
+    }
+
+    /// <summary>False while a buff keeps it on the field.</summary>
+    public bool CanLeave()
+    {
+        for (int i = 0, imax = buffs.Count; i < imax; i++)
+            if (buffs[i].KeepsOnField)
+                return false;
+        return true;
     }
 
     /// <summary>
-    /// Back to the bag: the levels are lost.
+    /// Back to the bag: the buffs end and the levels are lost.
     /// </summary>
     public void LeaveField()
     {
+        EndAllBuffs();
         inBag = true;
         ranks.Clear();
     }

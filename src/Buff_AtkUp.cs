@@ -13,4 +13,11 @@ public class Buff_AtkUp : BattleBuff
         this.times = times;
         this.scale = scale;
     }
+
+    /// <summary>The levels, and attack and defence times scale, at most times times a battle.</summary>
+    public override void Affect()
+    {
+        owner.ChangeRanks(ranks);
+        owner.AddAttackAndDef(times, scale);
+    }
 }

@@ -9,4 +9,9 @@ public class Buff_RanksModifier : BattleBuff
     {
         this.ranks = ranks;
     }
+
+    public override void Affect()
+    {
+        owner.ChangeRanks(ranks);
+    }
 }

@@ -9,4 +9,15 @@ public class Buff_RanksModifierLimit : BattleBuff
     {
         this.ranks = ranks;
     }
+
+    /// <summary>The levels change for the buff's life and come back when it ends.</summary>
+    public override void Affect()
+    {
+        owner.ChangeRanks(ranks);
+    }
+
+    public override void End()
+    {
+        owner.ChangeRanks(ranks.Negated());
+    }
 }

@@ -11,4 +11,10 @@ public class Buff_RanksModifierSS : BattleBuff
         this.ranks = ranks;
         this.ranks2 = ranks2;
     }
+
+    public override void Affect()
+    {
+        owner.ChangeRanks(ranks);
+        owner.ChangeRanks(ranks2);
+    }
 }

@@ -11,4 +11,15 @@ public class Buff_SpeedChange : BattleBuff
         this.ranks = ranks;
         this.turns = turns;
     }
+
+    /// <summary>The speed changes for turns turns (the buff's life).</summary>
+    public override void Affect()
+    {
+        owner.ChangeRanks(ranks);
+    }
+
+    public override void End()
+    {
+        owner.ChangeRanks(ranks.Negated());
+    }
 }

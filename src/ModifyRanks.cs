@@ -59,6 +59,15 @@ public class ModifyRanks
             this[i] = Math.Max(-Max, Math.Min(Max, this[i] + change[i]));
     }
 
+    /// <summary>The opposite change, that undoes this one.</summary>
+    public ModifyRanks Negated()
+    {
+        ModifyRanks r = new ModifyRanks();
+        for (int i = 0; i < Count; i++)
+            r[i] = -this[i];
+        return r;
+    }
+
     public void Clear()
     {
         for (int i = 0; i < Count; i++)

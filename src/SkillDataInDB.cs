@@ -1,7 +1,8 @@
 using System;
 
 /// <summary>
-/// A skill's fixed data, one row of the skill table (Resources/SkillDataManager.json).
+/// A skill's fixed data, one row of the skill table (Resources/SkillDataManager.json). What a skill
+/// does besides its damage is the buff of its id (BattleBuffMgr.GetRawBuff).
 /// </summary>
 [Serializable]
 public class SkillDataInDB
@@ -22,12 +23,6 @@ public class SkillDataInDB
     public int maxTimes;
     /// <summary>Acts before the skills without the flag in the same turn.</summary>
     public bool actionAtFirst;
-    /// <summary>The state the skill may cause on its target, and the chance in percent.</summary>
-    public AbnormalState abnormal;
-    public int abnormalRate;
-    /// <summary>Level changes on the user and on the target when the skill hits.</summary>
-    public ModifyRanks selfRanks;
-    public ModifyRanks targetRanks;
 
     public string GetName()
     {

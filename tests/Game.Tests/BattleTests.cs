@@ -347,4 +347,42 @@ public class BattleTests
         kinds.Sort(new HashIdLowToHighSort());
         Assert.Equal(10001, kinds[0].hashId);
     }
+
+    /// <summary>
+    /// A party creature with the given skills against a wild creature (AI 10011) on the field.
+    /// </summary>
+    private static BattlePkm[] BuffBattle(params int[] skills)
+    {
+        GameData gd = Party();
+        gd.pokemons.Add(PokemonData.Create(10001, 12, new List<int>(skills)));
+        Random.InitState(3);
+        Start(BattleMode.FieldMonster, BattlePlayer.GenerateAIPlayer(new List<int> { 10011 }));
+        return new[] { BattleMgr.Instance.GetCurrentPlayer(true).GetCurrent()[0], BattleMgr.Instance.GetCurrentPlayer(false).GetCurrent()[0] };
+    }
+
+    /// <summary>Plays a turn with the creature's skill at index.</summary>
+    private static void UseSkill(int index)
+    {
+        Panel_Fighting ui = Panel_Fighting.Instance;
+        if (ui.currentTab != FSelectType.Fight)
+            EngineLoop.Click(ui.GetSelectBtn(FSelectType.Fight));
+        EngineLoop.Click(ui.GetListItem(FSelectType.Fight, index));
+    }
+
+    [Fact]
+    public void ASkillsBuffChangesTheLevelsOfItsRowsSideAndALimitedChangeEndsAfterItsLife()
+    {
+        BattlePkm[] sides = BuffBattle(1187, 1002);
+        UseSkill(0);
+        Assert.Equal(2, sides[0].ranks.DEF);
+        Assert.Equal(-2, sides[0].ranks.SDEF);
+        Assert.Contains(sides[0].buffs, b => b is Buff_RanksModifierLimit);
+        UseSkill(1);
+        Assert.Equal(-1, sides[1].ranks.DEX);
+        Assert.Empty(sides[1].buffs);
+        UseSkill(1);
+        Assert.Equal(0, sides[0].ranks.DEF);
+        Assert.Empty(sides[0].buffs);
+        Drive(FSelectType.Fight);
+    }
 }
