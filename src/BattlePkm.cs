@@ -654,8 +654,10 @@ public class BattlePkm
     /// </summary>
     public void LeaveField()
     {
-        EndAllBuffs();
         inBag = true;
+        EndAllBuffs();
+        actionAble = true;
+        skillAble = true;
         ranks.Clear();
     }
     #endregion

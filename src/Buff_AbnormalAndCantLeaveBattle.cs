@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// An abnormal state for some turns at a rate; the creature can't leave the battle while buffId lasts.
 /// </summary>
@@ -15,4 +17,13 @@ public class Buff_AbnormalAndCantLeaveBattle : BattleBuff
         this.rate = rate;
         this.buffId = buffId;
     }
+
+    /// <summary>With chance rate the state; the creature can't leave for turns turns.</summary>
+    public override void Affect()
+    {
+        if (Random.value < rate)
+            Buff_ToAbnormalState.PutInto(owner, state);
+    }
+
+    public override bool KeepsOnField { get { return life < turns; } }
 }

@@ -9,4 +9,9 @@ public class Buff_BothDamAndabnormal : BattleBuff
     {
         this.state = state;
     }
+
+    public override void Affect()
+    {
+        Buff_ToAbnormalState.PutInto(owner, state);
+    }
 }

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// An abnormal state and stat levels (ranks), each at its rate.
 /// </summary>
@@ -16,5 +18,17 @@ public class Buff_BuffAndAbnormal : BattleBuff
         this.ranks = ranks;
         this.ranksRate = ranksRate;
         this.onTarget = onTarget;
+    }
+
+    /// <summary>
+    /// With chance ranksRate the levels change; with chance stateRate the state goes on the
+    /// creature that carries the buff (onTarget) or on its opponent.
+    /// </summary>
+    public override void Affect()
+    {
+        if (Random.value < ranksRate)
+            owner.ChangeRanks(ranks);
+        if (Random.value < stateRate)
+            Buff_ToAbnormalState.PutInto(onTarget ? owner : MonoSingleton<BattleMgr>.Instance.GetOpponent(owner.teamLeft), state);
     }
 }

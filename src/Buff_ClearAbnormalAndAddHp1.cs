@@ -9,4 +9,11 @@ public class Buff_ClearAbnormalAndAddHp1 : BattleBuff
     {
         this.divisor = divisor;
     }
+
+    /// <summary>Cures the state and heals a divisor-th of the maximum health.</summary>
+    public override void Affect()
+    {
+        owner.ChangeAbnormal(AbnormalState.None);
+        Heal(owner, owner.maxHealth / divisor);
+    }
 }

@@ -9,4 +9,11 @@ public class Buff_KeeponBuff : BattleBuff
     {
         this.state = state;
     }
+
+    /// <summary>When its life is out, the creature falls into the state.</summary>
+    public override void End()
+    {
+        if (life >= database.lifeTime && !owner.deaded && !owner.inBag)
+            Buff_ToAbnormalState.PutInto(owner, state);
+    }
 }

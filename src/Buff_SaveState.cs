@@ -3,4 +3,17 @@
 /// </summary>
 public class Buff_SaveState : BattleBuff
 {
+    private AbnormalState before;
+
+    /// <summary>No state takes hold while it lasts.</summary>
+    public override void Affect()
+    {
+        before = owner.immuneState;
+        owner.ImmuneSetCharacteristic(AbnormalState.All, false);
+    }
+
+    public override void End()
+    {
+        owner.ImmuneSetCharacteristic(before, before == AbnormalState.None);
+    }
 }

@@ -11,4 +11,44 @@ public class Buff_ToAbnormalState : BattleBuff
         this.state = state;
         this.skill = skill;
     }
+
+    public override void Affect()
+    {
+        PutInto(owner, state);
+    }
+
+    public override void End()
+    {
+        if (state == AbnormalState.Sleep)
+            WakeUp(owner);
+    }
+
+    /// <summary>
+    /// Puts bp into the state; one asleep can't act (actionAble) until it wakes. False when the
+    /// state did not take hold.
+    /// </summary>
+    public static bool PutInto(BattlePkm bp, AbnormalState state)
+    {
+        if (bp == null || !bp.ChangeAbnormal(state))
+            return false;
+        if (state == AbnormalState.Sleep)
+            bp.actionAble = false;
+        return true;
+    }
+
+    /// <summary>
+    /// The sleep ends: the player's creature on the field wakes at its next chosen action
+    /// (BattlePlayer, haxiBOOL), any other at once.
+    /// </summary>
+    public static void WakeUp(BattlePkm bp)
+    {
+        if (bp.abnormal == AbnormalState.Sleep)
+            bp.ChangeAbnormal(AbnormalState.None);
+        if (bp.actionAble)
+            return;
+        if (bp.teamLeft && !bp.inBag && !bp.deaded)
+            SkillMissHitDeal.Instance.haxiBOOL = true;
+        else
+            bp.actionAble = true;
+    }
 }

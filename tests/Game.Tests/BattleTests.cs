@@ -349,14 +349,15 @@ public class BattleTests
     }
 
     /// <summary>
-    /// A party creature with the given skills against a wild creature (AI 10011) on the field.
+    /// A party creature of level lv with the given skills against a wild creature (AI id ai): the
+    /// two on the field.
     /// </summary>
-    private static BattlePkm[] BuffBattle(params int[] skills)
+    private static BattlePkm[] BuffBattle(int ai, int lv, params int[] skills)
     {
         GameData gd = Party();
-        gd.pokemons.Add(PokemonData.Create(10001, 12, new List<int>(skills)));
+        gd.pokemons.Add(PokemonData.Create(10001, lv, new List<int>(skills)));
         Random.InitState(3);
-        Start(BattleMode.FieldMonster, BattlePlayer.GenerateAIPlayer(new List<int> { 10011 }));
+        Start(BattleMode.FieldMonster, BattlePlayer.GenerateAIPlayer(new List<int> { ai }));
         return new[] { BattleMgr.Instance.GetCurrentPlayer(true).GetCurrent()[0], BattleMgr.Instance.GetCurrentPlayer(false).GetCurrent()[0] };
     }
 
@@ -372,7 +373,7 @@ public class BattleTests
     [Fact]
     public void ASkillsBuffChangesTheLevelsOfItsRowsSideAndALimitedChangeEndsAfterItsLife()
     {
-        BattlePkm[] sides = BuffBattle(1187, 1002);
+        BattlePkm[] sides = BuffBattle(10011, 12, 1187, 1002);
         UseSkill(0);
         Assert.Equal(2, sides[0].ranks.DEF);
         Assert.Equal(-2, sides[0].ranks.SDEF);
@@ -383,6 +384,37 @@ public class BattleTests
         UseSkill(1);
         Assert.Equal(0, sides[0].ranks.DEF);
         Assert.Empty(sides[0].buffs);
+        Drive(FSelectType.Fight);
+    }
+
+    [Fact]
+    public void ASleepingCreatureDoesNotActThenWakesThePlayersOneAtItsNextChoice()
+    {
+        BattlePkm[] sides = BuffBattle(10082, 12, 1004, 1002);
+        UseSkill(0);
+        Assert.Equal(AbnormalState.Sleep, sides[1].abnormal);
+        Assert.False(sides[1].actionAble);
+        float hp = sides[0].health;
+        UseSkill(1);
+        Assert.Equal(hp, sides[0].health);
+        Assert.True(sides[1].actionAble);
+        Assert.Equal(AbnormalState.None, sides[1].abnormal);
+        Drive(FSelectType.Fight);
+
+        // The wild creature's skill 1004 puts the player's to sleep.
+        sides = BuffBattle(10082, 40, 1002);
+        for (int i = 0; i < 30 && sides[0].abnormal != AbnormalState.Sleep; i++)
+            UseSkill(0);
+        Assert.False(sides[0].actionAble);
+        for (int i = 0; i < 30 && !SkillMissHitDeal.Instance.haxiBOOL; i++)
+            UseSkill(0);
+        int dex = sides[1].ranks.DEX;
+        UseSkill(0);
+        Assert.Equal("k5066", BattleMsg.messages[0]);
+        Assert.True(sides[0].actionAble);
+        Assert.Equal(dex, sides[1].ranks.DEX);
+        UseSkill(0);
+        Assert.Equal(dex - 1, sides[1].ranks.DEX);
         Drive(FSelectType.Fight);
     }
 }
