@@ -347,4 +347,74 @@ public class BattleTests
         kinds.Sort(new HashIdLowToHighSort());
         Assert.Equal(10001, kinds[0].hashId);
     }
+
+    /// <summary>
+    /// A party creature of level lv with the given skills against a wild creature (AI id ai): the
+    /// two on the field.
+    /// </summary>
+    private static BattlePkm[] BuffBattle(int ai, int lv, params int[] skills)
+    {
+        GameData gd = Party();
+        gd.pokemons.Add(PokemonData.Create(10001, lv, new List<int>(skills)));
+        Random.InitState(3);
+        Start(BattleMode.FieldMonster, BattlePlayer.GenerateAIPlayer(new List<int> { ai }));
+        return new[] { BattleMgr.Instance.GetCurrentPlayer(true).GetCurrent()[0], BattleMgr.Instance.GetCurrentPlayer(false).GetCurrent()[0] };
+    }
+
+    /// <summary>Plays a turn with the creature's skill at index.</summary>
+    private static void UseSkill(int index)
+    {
+        Panel_Fighting ui = Panel_Fighting.Instance;
+        if (ui.currentTab != FSelectType.Fight)
+            EngineLoop.Click(ui.GetSelectBtn(FSelectType.Fight));
+        EngineLoop.Click(ui.GetListItem(FSelectType.Fight, index));
+    }
+
+    [Fact]
+    public void ASkillsBuffChangesTheLevelsOfItsRowsSideAndALimitedChangeEndsAfterItsLife()
+    {
+        BattlePkm[] sides = BuffBattle(10011, 12, 1187, 1002);
+        UseSkill(0);
+        Assert.Equal(2, sides[0].ranks.DEF);
+        Assert.Equal(-2, sides[0].ranks.SDEF);
+        Assert.Contains(sides[0].buffs, b => b is Buff_RanksModifierLimit);
+        UseSkill(1);
+        Assert.Equal(-1, sides[1].ranks.DEX);
+        Assert.Empty(sides[1].buffs);
+        UseSkill(1);
+        Assert.Equal(0, sides[0].ranks.DEF);
+        Assert.Empty(sides[0].buffs);
+        Drive(FSelectType.Fight);
+    }
+
+    [Fact]
+    public void ASleepingCreatureDoesNotActThenWakesThePlayersOneAtItsNextChoice()
+    {
+        BattlePkm[] sides = BuffBattle(10082, 12, 1004, 1002);
+        UseSkill(0);
+        Assert.Equal(AbnormalState.Sleep, sides[1].abnormal);
+        Assert.False(sides[1].actionAble);
+        float hp = sides[0].health;
+        UseSkill(1);
+        Assert.Equal(hp, sides[0].health);
+        Assert.True(sides[1].actionAble);
+        Assert.Equal(AbnormalState.None, sides[1].abnormal);
+        Drive(FSelectType.Fight);
+
+        // The wild creature's skill 1004 puts the player's to sleep.
+        sides = BuffBattle(10082, 40, 1002);
+        for (int i = 0; i < 30 && sides[0].abnormal != AbnormalState.Sleep; i++)
+            UseSkill(0);
+        Assert.False(sides[0].actionAble);
+        for (int i = 0; i < 30 && !SkillMissHitDeal.Instance.haxiBOOL; i++)
+            UseSkill(0);
+        int dex = sides[1].ranks.DEX;
+        UseSkill(0);
+        Assert.Equal("k5066", BattleMsg.messages[0]);
+        Assert.True(sides[0].actionAble);
+        Assert.Equal(dex, sides[1].ranks.DEX);
+        UseSkill(0);
+        Assert.Equal(dex - 1, sides[1].ranks.DEX);
+        Drive(FSelectType.Fight);
+    }
 }
