@@ -186,10 +186,6 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>The host's part of a prefab that is not here: the game's component that one of its
-        /// parts carries, added to go with its empty object fields given blank children.</summary>
-        public static T AddBlank<T>(GameObject go) where T : Component { T c = go.AddComponent<T>(); FillBlanks(c, 0, new HashSet<Type> { typeof(T) }, new Dictionary<string, Transform>()); return c; }
-
         /// <summary>A child of a prefab's layout: its path under the component's object, its
         /// components (the game's or the engine's, by class name), those of them that start disabled,
         /// and whether it starts active.</summary>
