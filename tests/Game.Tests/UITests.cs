@@ -357,19 +357,12 @@ public class UITests
         return new ItemData { hashId = 4101, grade = 1, lv = lv, exp = exp, indexList = new List<int> { 0 }, abilityList = new List<int> { 0, 0, 0, 0, 0, 0 } };
     }
 
-    /// <summary>The exclusive gear panel once loaded, with the parts its prefab carries (the
-    /// scroll view's panel, the table, the strengthen button's collider and label).</summary>
+    /// <summary>The exclusive gear panel once loaded.</summary>
     static Panel_ExclusiveEquipment GearPanel()
     {
         EngineLoop.RunUntil(() => Panel_ExclusiveEquipment.Instance != null, 30);
-        Panel_ExclusiveEquipment panel = Panel_ExclusiveEquipment.Instance;
-        panel.transform.Find("sv").gameObject.AddComponent<UIPanel>();
-        panel.transform.Find("tb").gameObject.AddComponent<UITable>();
-        GameObject btn = panel.transform.Find("qianghuaBtn2").gameObject;
-        btn.AddComponent<BoxCollider>();
-        new GameObject("label").AddComponent<UILabel>().transform.SetParent(btn.transform, false);
         EngineLoop.Frame();
-        return panel;
+        return Panel_ExclusiveEquipment.Instance;
     }
 
     // Job 5: exclusive gear that fits the creature, equipped, taken off and strengthened.
