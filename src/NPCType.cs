@@ -49,4 +49,5 @@ public enum NPCType
     k16105,
     k16003,
     k16016,
+    k10055,
 }

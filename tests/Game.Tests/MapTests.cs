@@ -218,6 +218,45 @@ public class MapTests
         Assert.True(forced);
     }
 
+    [Fact]
+    public void TheDoorAtTheTopOfTheTownLeadsIntoTheCaveAndBackOut()
+    {
+        Boot.Start();
+        Travel(GameAreaType.WO_T1, 118, 69);
+
+        Step(RoleDir.up);
+        Step(RoleDir.up);
+        Assert.Equal(GameAreaType.WO_F2_A1, Area);
+        Assert.True(TransferManager.Instance.IsInCave());
+        AssertAt(42, 21);
+
+        Step(RoleDir.left);
+        Step(RoleDir.down);
+        Assert.Equal(GameAreaType.WO_T1, Area);
+        AssertAt(118, 69);
+    }
+
+    [Fact]
+    public void TheTownsVillagerGivesTheEscapeItemOnceThenOnlyTalks()
+    {
+        Boot.Start();
+        Travel(GameAreaType.WO_T1, 110, 64);
+        NPCBase villager = RoleManager.Instance.GetNPCByNameKey("k10002");
+        for (int talk = 0; talk < 2; talk++)
+        {
+            bool done = false;
+            UIDialogMenu.Instance.Open(villager, t => done = true);
+            for (int i = 0; i < 20 && !done; i++)
+            {
+                EngineLoop.Run(5);
+                EngineLoop.Click(UIDialogMenu.Instance.transform.Find("btnNext").gameObject);
+            }
+            Assert.True(done);
+            Assert.Equal(1, Data.GetItemAmount(3110, false));
+        }
+        Assert.True(villager.loadData.presentedsBool);
+    }
+
     // ---- The rules the jobs rest on ----
 
     [Fact]

@@ -281,6 +281,23 @@ public class MissionTests
     }
 
     [Fact]
+    public void TheMissionMenuShowsTheNPCOfEachGroup()
+    {
+        Boot.Start();
+        Mgr.GetMission(1021).SetState(Mission.State.Accepted);
+        Mgr.GetMission(3008).SetState(Mission.State.Accepted);
+        GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("UIMissionMenu", typeof(GameObject)));
+        go.SetActive(true);
+        go.GetComponent<UIMissionMenu>().UpdatePanel();
+        Assert.Equal("k10036", go.transform.Find("labPickUpNPC").GetComponent<UILabel>().text);
+        Assert.Equal("icon_k10036", go.transform.Find("spPickUp").GetComponent<UISprite>().spriteName);
+
+        EngineLoop.Click(go.transform.Find("tabSide").GetComponent<UIMissionTable>().items[0].gameObject);
+        Assert.Equal("k10020", go.transform.Find("labPickUpNPC").GetComponent<UILabel>().text);
+        Assert.Equal("icon_k10020", go.transform.Find("spPickUp").GetComponent<UISprite>().spriteName);
+    }
+
+    [Fact]
     public void ATaskTitleCallsBackWithItsIdAndTheBannerRemovesItself()
     {
         Boot.Start();
@@ -308,6 +325,71 @@ public class MissionTests
         AreaEventMgr.OnChange((GameAreaType)2, (GameAreaType)1, () => arrived++);
         Assert.Equal(new[] { 2 }, opened);
         Assert.Equal(2, arrived);
+    }
+
+    [Fact]
+    public void TalkingToAGiverPicksUpItsOpenStepWithTheBannerAndTheStepsGoOn()
+    {
+        // k10055 stands in the machinery town with the first step of his group open.
+        InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Machinery, gameArea = GameAreaType.MA_T1, x = 98, y = 97, roleDir = RoleDir.up }, "k10055");
+        Mgr.GetMission(30084).SetState(Mission.State.Ready);
+        NPCCData giver = RoleManager.Instance.GetNPCDataInCurrArea("k10055");
+        Assert.Equal(new[] { 30084 }, giver.GetMissions().ConvertAll(m => m.hashId));
+        // His exchange waits until his group is done.
+        Assert.Empty(giver.GetFunctions());
+
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        PlayUntil(() => UIDialogMenu.Instance.GetComponentInChildren<UIMissionTipAnim>() != null);
+
+        Assert.True(UIDialogMenu.Instance.GetComponentInChildren<UIMissionTipAnim>().transform.Find("pickup").gameObject.activeSelf);
+        Assert.Equal(2, Mgr.GetMission(30084).state);
+        Assert.Equal(2, Mgr.GetMission(3024).state);
+        for (int i = 0; i < 3; i++)
+            Mgr.CollectItem(10031);
+        Assert.Equal(3, Mgr.GetMission(30084).state);
+        Assert.Equal(2, Mgr.GetMission(30085).state);
+    }
+
+    [Fact]
+    public void AStepOntoAStoryTileStartsTheStepInProgress()
+    {
+        InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Fire, gameArea = GameAreaType.FI_T1, x = 131, y = 52, roleDir = RoleDir.right }, "k10069");
+        Mgr.GetMission(1060).SetState(Mission.State.Accepted);
+
+        Assert.True(PlayerControl.Instance.Move(RoleDir.right));
+        Assert.True(EngineLoop.RunUntil(() => Mission.storying != null, 100));
+        Assert.Same(Mgr.GetMission(2136), Mission.storying);
+        PlayUntil(() => Mgr.GetMission(2136).state == 3 && Free());
+        Assert.Equal(136, PlayerControl.Instance.tX);
+    }
+
+    [Fact]
+    public void After2045TheMasterIsFoundUpstairsInHisHouseAndPlays2046()
+    {
+        GameData gd = InFireArea("k10036");
+        NPCBase elder = RoleManager.Instance.GetNPCByNameKey("k10036");
+        elder.loadData.missionId = 2045;
+        elder.loadData.battleState = NPCBattleState.BattleAndSendMissionParam;
+        Mgr.GetMission(1021).SetState(Mission.State.Accepted);
+        UIDialogMenu.Instance.Open(elder, null);
+        PlayUntil(() => Mgr.GetMission(2045).state == 3 && Free());
+
+        // Through the fire town's third door, and up the stairs of house 9.
+        bool there = false;
+        TransferManager.Instance.Transfer(new FastTravelPoint { mapArea = MapAreaType.TM_Fire, gameArea = GameAreaType.FI_T1, x = 138, y = 58, roleDir = RoleDir.up }, false, () => there = true);
+        EngineLoop.RunUntil(() => there);
+        foreach (RoleDir dir in new[] { RoleDir.up, RoleDir.right, RoleDir.right, RoleDir.up })
+        {
+            PlayerControl.Instance.Move(dir);
+            PlayUntil(() => !PlayerControl.Instance.bMoving && !TransferManager.Instance.bTransfering);
+        }
+        Assert.Equal(GameAreaType.FI_T1_H9_L2, TransferManager.Instance.currGameArea);
+        NPCBase master = RoleManager.Instance.GetNPCByNameKey("k10017");
+        Assert.Equal((162, 73), (master.tX, master.tY));
+
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        PlayUntil(() => Mgr.GetMission(2046).state == 3 && Free());
+        Assert.Equal(GameAreaType.FI_T1_H3_L1, gd.GetTaskNPCLoadData("k10019").areaType);
     }
     #endregion
 
@@ -374,9 +456,9 @@ public class MissionTests
     [InlineData(2042, "k10015", "k10015", "3 2043 FI_T1 LoadAndActive BattleAndSendMissionParam AcceptM")] // M_19_3
     [InlineData(2043, "k10069", "k10036 k10069", "3 2044 FI_T1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_20_1
     [InlineData(2044, "k10036", "k10036", "3 2045 FI_T1 LoadAndActive BattleAndSendMissionParam AcceptM")] // M_20_2
-    [InlineData(2045, "k10036", "k10017 k10036", "3 2046 209 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_21_1
-    [InlineData(2046, "k10017", "k10019 k10017", "3 2047 203 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_21_2
-    [InlineData(2047, "k10019", "k10020 k10019", "3 2048 207 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_21_3
+    [InlineData(2045, "k10036", "k10017 k10036", "3 2046 FI_T1_H9_L2 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_21_1
+    [InlineData(2046, "k10017", "k10019 k10017", "3 2047 FI_T1_H3_L1 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_21_2
+    [InlineData(2047, "k10019", "k10020 k10019", "3 2048 FI_T1_H7_L1 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_21_3
     [InlineData(2048, "k10020", "k10036 k10020", "3 2049 FI_T1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_21_4
     [InlineData(2049, "k10036", "k10036", "3 2050 FI_T1 LoadAndActive BattleAndSendMissionParam AcceptM")] // M_21_5
     [InlineData(2133, "k10067", "k10068 k10067", "3 2134 PS_F3_A1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_58_2
