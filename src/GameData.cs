@@ -67,7 +67,7 @@ public class GameData
     public int expCount;
 
     // 玩法记录
-    public TSLayerData tsLayerData;
+    public TSLayerData tsLayerData = new TSLayerData { maxLayer = 1 };
     public int currentFloor_windCity;
     public bool isPassWindCity;
     public bool isCanClickTiaoheJiqi;

@@ -367,6 +367,33 @@ public class AbilityTests
     }
 
     [Fact]
+    public void ANewGameEntersTheTowerFromTheFloorMenu()
+    {
+        Boot.Start();
+        Travel(GameAreaType.MA_T1, 100, 100, RoleDir.down);
+        PlayerControl.Instance.Move(RoleDir.up);
+        EngineLoop.Run(5);
+        Assert.True(TSLayerDataMgr.Instance.EnterLayer(1));
+        EngineLoop.Run(20);
+        Assert.Equal(1, TS.inLayer);
+        Assert.Equal(GameAreaType.MA_T1_H8_L1, TransferManager.Instance.currGameArea);
+    }
+
+    [Fact]
+    public void EveryFloorUpTo30HasItsObjects()
+    {
+        EnterFloor(5, 10031, 100);
+        for (int layer = 6; layer <= TSLayerDataMgr.MaxLayer; layer++)
+        {
+            TS.lockState = TSLayerDataMgr.Clean;
+            PlayerControl.Instance.SetRolePoint(20, 216);
+            PlayerControl.Instance.Move(RoleDir.up);
+            EngineLoop.Run(10);
+            Assert.Equal(layer, TS.inLayer);
+        }
+    }
+
+    [Fact]
     public void AFloorsBattleLeadsWithThePickedOpponentScaled()
     {
         EnterFloor(2, 10031, 100);
@@ -447,6 +474,18 @@ public class AbilityTests
         Assert.Equal(1, TS.reviveTimes);
         Assert.Equal(pd.GetMaxHealth(), pd.hp);
         Assert.Equal(1, TS.inLayer);
+    }
+
+    [Fact]
+    public void TheRevivesLeftLabelCountsARevive()
+    {
+        PokemonData pd = EnterFloor(1, 10001, 1);
+        pd.hp = 1;
+        Data.ChangeDiamond(TSLayerDataMgr.DiamondPay);
+        ClickObject(20);
+        Fight();
+        Click(UIConfirmationBox.Instance, "btnOk");
+        Assert.Equal("2", UITimeSpaceLayer.Instance.lab_revive.text);
     }
 
     [Fact]
