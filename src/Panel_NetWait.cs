@@ -22,6 +22,15 @@ public class Panel_NetWait : MonoBehaviour
         Instance = this;
         rmMar = RemoteCommunicationMar.Instance;
     }
+
+    /// <summary>
+    /// The start's connection, from the boot scene: the spinner with the start's time-out, then the
+    /// server's key and the socket (RemoteCommunicationMar sits before this panel in the scene).
+    /// </summary>
+    void Start()
+    {
+        StartRotate("start", ConnectToServer);
+    }
 	// Update is called once per frame
 	void Update () {
         // The timeout is armed only when StartRotate was given "start".
