@@ -9,5 +9,8 @@ public enum GL_DAT_TYPE
     DT_GET_FRIEND_ASSIST_PKM = 2,
     DT_GET_SYSTEM_ASSIST_PKM = 3,
     //向出借者发送好友请求
-    DT_ADD_FRIEND = 4
+    DT_ADD_FRIEND = 4,
+    //云存档: the account's one save on the server, sent and fetched
+    DT_UPLOAD_SAVE = 5,
+    DT_DOWNLOAD_SAVE = 6
 }

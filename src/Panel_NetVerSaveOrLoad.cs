@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The cloud-save panel: turns a save into the model the server keeps, and uploads the current
-/// save under a name.
+/// The cloud-save panel: turns a save into the model the server keeps, uploads the current save
+/// under a name and downloads the account's save.
 /// </summary>
 public class Panel_NetVerSaveOrLoad : UISingleton<Panel_NetVerSaveOrLoad>
 {
@@ -44,18 +44,68 @@ public class Panel_NetVerSaveOrLoad : UISingleton<Panel_NetVerSaveOrLoad>
     }
 
     /// <summary>
-    /// Uploads the current save as saveName; callback gets whether the server took it. The game
-    /// server's save upload is not joined yet (the online stand-in has none), so the upload fails:
-    /// the failure is logged and reported.
+    /// Uploads the current save as saveName: the local save model (NetVerUtil's), made afresh, goes
+    /// to the account's save on the server. callback gets whether the server took it.
     /// </summary>
     public void UpLoadSaveDataToServer(Action<bool> callback, string saveName)
     {
-        SaveInfoModel model = SetSaveInfoToModel(DataManager.I.currData, "n");
+        DataManager.I.SaveCurrentData();
+        SaveInfoModel model = NetVerUtil.Instance.localSaveModel;
         model.name = saveName;
-        Debug.LogWarning("[Error] upload failed: " + saveName + (NetVerUtil.Instance.isSendInfoToServer ? " (no save upload on the server)" : " (not signed in)"));
-        if (callback != null)
+        SendSaveMsg(ByteTool.CombinData("s", JCUtils.Serialize(model)), GL_DAT_TYPE.DT_UPLOAD_SAVE, "4", d =>
         {
-            callback(false);
+            if (callback != null)
+            {
+                callback(d != null);
+            }
+        });
+    }
+
+    /// <summary>
+    /// Downloads the account's save from the server and plays it (LoadNetData, then the player is put
+    /// where it says); callback gets whether it came.
+    /// </summary>
+    public void DownLoadSaveDataFromServer(Action<bool> callback)
+    {
+        SendSaveMsg(null, GL_DAT_TYPE.DT_DOWNLOAD_SAVE, "4s", d =>
+        {
+            SaveInfoModel model = d == null ? null : JCUtils.Deserialize<SaveInfoModel>((string)d[1]);
+            bool ok = model != null && DataManager.I.LoadNetData(JCUtils.Deserialize<GameData>(model.data));
+            if (ok)
+            {
+                TransferManager.Instance.EnterCurrData(null);
+            }
+            if (callback != null)
+            {
+                callback(ok);
+            }
+        });
+    }
+
+    // A save message with the wait spinner; done gets the answer split by picture when the server
+    // answered 0, else null, and the error tip shows the status (ConnectTips).
+    private void SendSaveMsg(byte[] data, GL_DAT_TYPE type, string picture, Action<System.Collections.Generic.List<object>> done)
+    {
+        if (!NetVerUtil.Instance.isSendInfoToServer)
+        {
+            ErrorTipspanel.Instance.ErrorInfoShow((uint)SIGNIN_CODE.ACCOUNT_NOT_SIGNIN);
+            done(null);
+            return;
         }
+        Panel_NetWait.Instance.StartRotate();
+        RemoteCommunicationMar.Instance.SendGameLogicMsg(data, type, dat =>
+        {
+            Panel_NetWait.Instance.StopRotate();
+            uint st = (uint)SIGNIN_CODE.UNDEFINED_ERROR;
+            if (dat != null)
+            {
+                ByteTool.PullUInt32FromByteArr(dat, 0, out st);
+            }
+            if (st != 0)
+            {
+                ErrorTipspanel.Instance.ErrorInfoShow(st);
+            }
+            done(st == 0 ? ByteTool.SplitData(picture, dat) : null);
+        });
     }
 }

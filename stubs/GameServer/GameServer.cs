@@ -1,7 +1,7 @@
 // Stand-in for the game's server, which is not here: written from what the client
 // (RemoteCommunicationMar, TCPManager, HttpManager) sends and reads. It keeps accounts, sessions and
 // lines in memory, answers each request, pushes chat to the players on the line, keeps system mails,
-// the creatures players offer for rent and friend requests. Loopback only.
+// the creatures players offer for rent, friend requests and one cloud save an account. Loopback only.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,15 +21,19 @@ public class GameServer : IDisposable
         PASSWORD_LEN_ERROR = 5, ACCOUNT_IS_REGISTERED = 6, ACCOUNT_IS_SIGNIN = 8, NOT_REQ_OR_NOT_ACT_OR_PWD_ERROR = 11,
         NOT_REQ_OR_IS_ACT_OR_IN_CD = 12, ACTIVATE_CODE_LEN_ERROR = 13, ACC_ERROR_OR_ACTC_ERROR_OR_ISACT = 14,
         NOT_REQ_OR_IN_CD = 15, CAPTCHA_CODE_LEN_ERROR = 16, NOT_REQ_OR_CAPTCHA_ERROR_OR_IN_CD = 17,
-        USER_NOT_ASSISTPKM = 21, CHANGELINE_FAILURE = 24;
+        ACC_SAVE_NO_DATA = 19, ACC_SAVE_IN_CD = 20, USER_NOT_ASSISTPKM = 21, CHANGELINE_FAILURE = 24;
     //SER_MSG_TYPE, LOGIC_MSG_TYPE and GL_DAT_TYPE of the client
     const int SM_CHAT_WORLD = 0, SM_CHAT_LINE = 1, SM_MAIL_SYSTEM = 2, SM_FRIEND_MODULE = 0, SM_OFF_LINE_COMBIN_DATA = 2;
-    const int DT_CHANGELINE = 0, DT_PUSH_ASSIST_PKM = 1, DT_GET_FRIEND_ASSIST_PKM = 2, DT_GET_SYSTEM_ASSIST_PKM = 3, DT_ADD_FRIEND = 4;
+    const int DT_CHANGELINE = 0, DT_PUSH_ASSIST_PKM = 1, DT_GET_FRIEND_ASSIST_PKM = 2, DT_GET_SYSTEM_ASSIST_PKM = 3, DT_ADD_FRIEND = 4,
+        DT_UPLOAD_SAVE = 5, DT_DOWNLOAD_SAVE = 6;
+    //同一帐号两次上传 (或两次下载) 存档的间隔
+    static readonly TimeSpan SAVE_CD = TimeSpan.FromSeconds(30);
     const int CODE_LEN = 6;
 
     class Account
     {
-        public string user, pwd, id, actCode, captcha, assistPkm;
+        public string user, pwd, id, actCode, captcha, assistPkm, save;
+        public DateTime upAt, downAt;
         public bool activated;
         public HashSet<string> friends = new HashSet<string>();
         //离线时收到的好友请求, pushed at the next sign-in
@@ -374,6 +378,25 @@ public class GameServer : IDisposable
                     if (m_Sessions.TryGetValue(to.id, out online)) Push(online, "RT_LOGIC_MSG", req);
                     else to.offline.Add(req);
                     return ByteTool.CombinData("4", OK);
+                }
+            case DT_UPLOAD_SAVE:
+            case DT_DOWNLOAD_SAVE:
+                {
+                    //云存档: one save an account
+                    bool up = type == DT_UPLOAD_SAVE;
+                    List<object> d = up ? ByteTool.SplitData("s", rest) : null;
+                    DateTime now = DateTime.UtcNow;
+                    if (up && d == null) return ByteTool.CombinData("4", UNDEFINED_ERROR);
+                    if (now - (up ? s.acc.upAt : s.acc.downAt) < SAVE_CD) return ByteTool.CombinData("4", ACC_SAVE_IN_CD);
+                    if (!up && s.acc.save == null) return ByteTool.CombinData("4", ACC_SAVE_NO_DATA);
+                    if (up)
+                    {
+                        s.acc.save = (string)d[0];
+                        s.acc.upAt = now;
+                        return ByteTool.CombinData("4", OK);
+                    }
+                    s.acc.downAt = now;
+                    return ByteTool.CombinData("4s", OK, s.acc.save);
                 }
         }
         return null;
