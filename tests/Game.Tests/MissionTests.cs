@@ -334,20 +334,27 @@ public class MissionTests
         InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Machinery, gameArea = GameAreaType.MA_T1, x = 98, y = 97, roleDir = RoleDir.up }, "k10055");
         Mgr.GetMission(30084).SetState(Mission.State.Ready);
         NPCCData giver = RoleManager.Instance.GetNPCDataInCurrArea("k10055");
-        Assert.Equal(new[] { 30084 }, giver.GetMissions().ConvertAll(m => m.hashId));
         // His exchange waits until his group is done.
         Assert.Empty(giver.GetFunctions());
 
         EngineLoop.Click(Panel_Control.Instance.btnA);
         PlayUntil(() => UIDialogMenu.Instance.GetComponentInChildren<UIMissionTipAnim>() != null);
-
         Assert.True(UIDialogMenu.Instance.GetComponentInChildren<UIMissionTipAnim>().transform.Find("pickup").gameObject.activeSelf);
         Assert.Equal(2, Mgr.GetMission(30084).state);
         Assert.Equal(2, Mgr.GetMission(3024).state);
+
         for (int i = 0; i < 3; i++)
             Mgr.CollectItem(10031);
-        Assert.Equal(3, Mgr.GetMission(30084).state);
         Assert.Equal(2, Mgr.GetMission(30085).state);
+
+        // Now he lists the step to hand in and the next one; the first title hands it in.
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        EngineLoop.Run(5);
+        UIDialogTask[] titles = UIDialogMenu.Instance.GetComponentsInChildren<UIDialogTask>();
+        Assert.Equal(new[] { Mgr.GetMission(30084).GetTitleWithUnderLine(), Mgr.GetMission(30085).GetTitleWithUnderLine() },
+            titles.Select(t => t.transform.Find("labTitle").GetComponent<UILabel>().text));
+        EngineLoop.Click(titles[0].transform.Find("labTitle").gameObject);
+        PlayUntil(() => Mgr.GetMission(30084).state == 4 && Free());
     }
 
     [Fact]
