@@ -299,16 +299,7 @@ public class UITests
 
     static Panel_WindCityPlay OpenTemple(System.Action done)
     {
-        // The panel's prefab as loaded, with the sprites its cubes carry.
-        GameObject go = (GameObject)Serialization.Placeholder("Panel_WindCityPlay");
-        foreach (string part in new[] { "selectList", "iconList" })
-            for (int i = 0; i < 9; i++) go.transform.Find(part + "[" + i + "]").gameObject.AddComponent<UISprite>();
-        go.transform.Find("magic_Panel").gameObject.AddComponent<UISpriteAnimation>().enabled = false;
-        go.transform.Find("magic_Panel").gameObject.AddComponent<UISprite>();
-        go.transform.Find("selectCenter").gameObject.AddComponent<UISprite>();
-        GameUIControl.Instance.AddPanel(go, false);
-        go.SetActive(true);
-        Panel_WindCityPlay temple = go.GetComponent<Panel_WindCityPlay>();
+        Panel_WindCityPlay temple = Load(GameUIType.Panel_WindCityPlay).GetComponent<Panel_WindCityPlay>();
         temple.Show(done);
         EngineLoop.Frame();
         return temple;
