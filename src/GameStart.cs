@@ -12,6 +12,8 @@ public class GameStart : MonoBehaviour
     public PlayerType playerType;
     public string playerName = "";
     public string rivalName = "";
+    /// <summary>The creature (an id of the creature table) that a new game begins with.</summary>
+    public int firstPokemon;
 
     IEnumerator Start()
     {
@@ -24,7 +26,8 @@ public class GameStart : MonoBehaviour
         // MissionManager hooks itself to MapManager, and a loaded save restores the missions' states.
         MissionManager.Instance.Init();
         MonoSingleton<BattleBuffMgr>.Instance.Init();
-        if (DataManager.I.HasData(0))
+        bool newGame = !DataManager.I.HasData(0);
+        if (!newGame)
         {
             DataManager.I.LoadData(0);
         }
@@ -32,11 +35,23 @@ public class GameStart : MonoBehaviour
         {
             DataManager.I.SetDefaultData();
             DataManager.I.InitConfig(playerType, playerName, rivalName);
+            DataManager.I.currData.pokemons.Add(PokemonData.Create(firstPokemon, 5));
         }
         // The gift reset of the loaded game runs once (ResetGift.Start, the next frame).
         gameObject.AddComponent<ResetGift>();
-        TransferManager.Instance.EnterCurrData(null);
+        // A new game, once the player stands in the start room, opens the operation tutorial: its
+        // panel, then its opener, which runs it there and shows the first creature after it.
+        TransferManager.Instance.EnterCurrData(newGame ? (System.Action)OpenTutorial : null);
         // The reward pop-up stays loaded: NPC gifts and menus reach it as Panel_GetAwards.Instance.
         GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_GetAwards, null);
+    }
+
+    void OpenTutorial()
+    {
+        LoadResourceManager.Instance.LoadObject("UIOperationTutorial.unity3d", "UIOperationTutorial", tutorial =>
+        {
+            GameUIControl.Instance.AddPanel(tutorial, false);
+            LoadResourceManager.Instance.LoadObject("Open_Operation_tutorial.unity3d", "Open_Operation_tutorial", null);
+        });
     }
 }

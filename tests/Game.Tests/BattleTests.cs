@@ -13,6 +13,7 @@ public class BattleTests
     {
         Boot.Start();
         GameData gd = DataManager.I.currData;
+        gd.pokemons.Clear();
         foreach (int k in kinds)
             gd.pokemons.Add(PokemonData.Create(k, 12));
         return gd;

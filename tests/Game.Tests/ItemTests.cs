@@ -11,6 +11,7 @@ public class ItemTests
     {
         Boot.Start();
         PokemonData pd = PokemonData.Create(10001, lv);
+        Data.pokemons.Clear();
         Data.pokemons.Add(pd);
         return pd;
     }

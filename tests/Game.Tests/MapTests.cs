@@ -172,16 +172,16 @@ public class MapTests
     public void ANewSaveInTheStartRoomRunsTheOperationTutorialThenTheCaptureTip()
     {
         Boot.Start();
-        PokemonData first = PokemonData.Create(10001, 5);
-        Data.GetPokemons().Add(first);
-
-        // The main screen's tutorial panel comes in with its opener once the player is in the map
-        // (its pages are art: the placeholder panel has none, so it ends as it begins).
-        GameObject[] scene = EngineLoop.LoadScene("UIOperationTutorial", "Open_Operation_tutorial");
-        Assert.Equal(0, scene[0].GetComponent<UIOperationTutorial>().pageIndex);
+        // A new game begins with the start's first creature, and in the start room the main
+        // screen's tutorial comes in with its opener and shows its first page.
+        PokemonData first = Data.GetPokemon(0);
+        UIOperationTutorial tutorial = UISingleton<UIOperationTutorial>.Instance;
+        Assert.Equal(new object[] { 10001, 0, true }, new object[] { first.hashId, tutorial.pageIndex, tutorial.pages[0].activeSelf });
+        for (int i = 0; i < tutorial.pages.Count; i++) EngineLoop.Click(tutorial.btnNext);
         EngineLoop.Run(3);
 
-        Assert.True(scene[0] == null && scene[1] == null);
+        Assert.Null(UISingleton<UIOperationTutorial>.Instance);
+        Assert.Null(Object.FindObjectOfType<Open_Operation_tutorial>());
         UICapturedTip tip = Object.FindObjectOfType<UICapturedTip>();
         Assert.Equal(first.hashId, tip.pokemon.hashId);
         Assert.NotSame(first, tip.pokemon);

@@ -27,6 +27,7 @@ public class MissionTests
     {
         Boot.Start();
         GameData gd = DataManager.I.currData;
+        gd.pokemons.Clear();
         gd.pokemons.Add(PokemonData.Create(10001, 60));
         foreach (string k in npcs)
         {
