@@ -396,6 +396,7 @@ public class MapManager : MonoSingleton<MapManager>
             else if (p.Key.itemId > 0)
             {
                 DataManager.I.currData.UpdateItemAmount(p.Key.itemId, p.Key.itemCount);
+                MissionManager.Instance.CollectItem(p.Key.itemId);
                 RemoveObj(p.Key, ld);
             }
         }

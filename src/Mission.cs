@@ -169,10 +169,14 @@ public class Mission
     }
 
     /// <summary>
-    /// Counts n steps; reaching targetCount completes the mission.
+    /// Counts n steps of a mission in progress; reaching targetCount completes it.
     /// </summary>
     public void AddStep(int n = 1)
     {
+        if (state != State.Proccessing)
+        {
+            return;
+        }
         step += n;
         if (targetCount > 0 && step >= targetCount && state < State.Completed)
         {
@@ -379,7 +383,9 @@ public class Mission
     /// <summary>True when the creature is the one counted and the count is reached.</summary>
     public virtual bool UpdatePkmAmount(int pkmId)
     {
-        return Count(pkmId);
+        // Init names an AI setting of the tables; a battle reports the creature's kind.
+        PokemonAISetting ai = PokemonMgr.Instance.GetPokemonAISettings(targetId);
+        return ai != null && ai.pokemonId == pkmId && Count(targetId);
     }
 
     private bool Count(int id)

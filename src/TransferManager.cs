@@ -80,7 +80,8 @@ public class TransferManager : MonoSingleton<TransferManager>
         MapManager map = MapManager.Instance;
         if (map.currMap == null || map.currMap.mapArea != point.mapArea)
             map.LoadMap(point.mapArea);
-        bool entered = currGameArea != point.gameArea;
+        GameAreaType from = currGameArea;
+        bool entered = from != point.gameArea;
         currMapArea = point.mapArea;
         currGameArea = point.gameArea;
 
@@ -109,8 +110,12 @@ public class TransferManager : MonoSingleton<TransferManager>
             // Entering the tower's floor area builds its state and floor objects.
             if (entered)
                 TSLayerDataMgr.Instance.TryTriggerLoadEvent();
-            if (fl != null)
-                fl();
+            // The area change runs its registered event, if any, which goes on to fl.
+            AreaEventMgr.OnChange(from, point.gameArea, () =>
+            {
+                if (fl != null)
+                    fl();
+            });
         };
         if (roles != null)
             roles.LoadAreaNPC(point.mapArea, point.gameArea, done);

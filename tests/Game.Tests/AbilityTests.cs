@@ -429,7 +429,8 @@ public class AbilityTests
         Assert.Equal(2, TS.inLayer);
         Assert.Equal(2, TS.maxLayer);
         Assert.False(TS.IsCleaned());
-        Assert.Equal(2, MissionManager.Instance.GetMission(30101).step);
+        Assert.Equal(0, MissionManager.Instance.GetMission(30101).step);
+        Assert.Equal(0, MissionManager.Instance.GetMission(3029).state);
     }
 
     [Fact]

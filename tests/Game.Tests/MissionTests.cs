@@ -185,9 +185,9 @@ public class MissionTests
 
         // M_41_2 counts defeated creatures and then marks the NPC who hands the next step.
         Mgr.GetMission(1041).SetState(Mission.State.Accepted);
-        Assert.False(Mgr.DefeatedPkm(10029));
-        Assert.False(Mgr.DefeatedPkm(10029));
-        Assert.True(Mgr.DefeatedPkm(10029));
+        Assert.False(Mgr.DefeatedPkm(10004));
+        Assert.False(Mgr.DefeatedPkm(10004));
+        Assert.True(Mgr.DefeatedPkm(10004));
         Assert.Equal(3, Mgr.GetMission(2093).state);
         Assert.Equal(2094, DataManager.I.currData.GetTaskNPCLoadData("k10053").missionId);
     }
@@ -199,6 +199,7 @@ public class MissionTests
         Boot.Start(folder);
         Mgr.GetMission(1060).SetState(Mission.State.Accepted);
         Mgr.GetMission(2136).SetState(Mission.State.Completed);
+        Mgr.GetMission(3024).SetState(Mission.State.Accepted);
         Mgr.GetMission(30084).AddStep(2);
         Mgr.SetStoryingMission(Mgr.GetMission(2137));
         Assert.True(DataManager.I.SaveData("m"));
@@ -308,6 +309,47 @@ public class MissionTests
         AreaEventMgr.OnChange((GameAreaType)2, (GameAreaType)1, () => arrived++);
         Assert.Equal(new[] { 2 }, opened);
         Assert.Equal(2, arrived);
+    }
+    [Fact]
+    public void OpponentsBeatenInBattleCountForTheDefeatMission()
+    {
+        InFireArea();
+        Mgr.GetMission(1041).SetState(Mission.State.Accepted);
+        BattleMgr.Instance.AddPlayer(BattlePlayer.GenerateSelfPlayer());
+        BattleMgr.Instance.AddPlayer(BattlePlayer.GenerateAIPlayer(new List<int> { 10029, 10029, 10029 }));
+        BattleMgr.Instance.StartBattle(BattleMode.FieldMonster, FightSceneType.Default, null);
+        PlayUntil(() => !BattleMgr.Instance.battling);
+        Assert.Equal(3, Mgr.GetMission(2093).state);
+    }
+
+    [Fact]
+    public void AnItemPickedUpOnTheMapCountsForACollectMission()
+    {
+        InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1, x = 113, y = 62, roleDir = RoleDir.right });
+        Mgr.GetMission(3024).SetState(Mission.State.Accepted);
+        MutableObjBase ball = MapDataMgr.Instance.GetMutObjArea(MapAreaType.TM_Wood, GameAreaType.WO_T1).mutObjList[1];
+        ball.itemId = 10031;
+        try
+        {
+            PlayerControl.Instance.Move(RoleDir.right);
+            EngineLoop.RunUntil(() => !PlayerControl.Instance.bMoving, 100);
+            Assert.Equal(1, Mgr.GetMission(30084).step);
+        }
+        finally
+        {
+            ball.itemId = 3008;
+        }
+    }
+
+    [Fact]
+    public void ATransferIntoANewAreaRunsItsAreaEventBeforeGoingOn()
+    {
+        InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1, x = 110, y = 64 });
+        List<string> calls = new List<string>();
+        AreaEventMgr.Add((from, to) => AreaEventMgr.HasEvent(from, to, new List<int> { (int)GameAreaType.WO_T1 }, new List<int> { (int)GameAreaType.WO_F2_A1 }), next => { calls.Add("event"); next(); });
+        TransferManager.Instance.Transfer(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_F2_A1, x = 42, y = 21 }, false, () => calls.Add("arrived"));
+        EngineLoop.Run(5);
+        Assert.Equal(new[] { "event", "arrived" }, calls);
     }
     #endregion
 
@@ -472,6 +514,18 @@ public class MissionTests
         Mission noCount = Mgr.GetMission(2131);
         noCount.AddStep(10);
         Assert.Equal(0, noCount.state);
+    }
+
+    [Fact]
+    public void OnlyAMissionInProgressCountsItsFloors()
+    {
+        Boot.Start();
+        Mgr.SendParam(new STFloors { hashId = 30101, currentfloor = 5 });
+        Assert.Equal((0, 0), (Mgr.GetMission(30101).step, Mgr.GetMission(3029).state));
+
+        TakeUpPastFirstStep(3029);
+        Mgr.SendParam(new STFloors { hashId = 30101, currentfloor = 5 });
+        Assert.Equal(3, Mgr.GetMission(30101).state);
     }
 
     [Fact]

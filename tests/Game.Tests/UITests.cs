@@ -133,6 +133,7 @@ public class UITests
         Assert.Equal(MissionKind.Accept, m2038.state);
 
         Mission m2050 = MissionManager.Instance.GetMission(2050);
+        m2050.SetState(MissionKind.Accept);
         int step = m2050.step;
         NPCBase fighter = Npc("kB", RoleFunType.Task, new NPCExtendData());
         Data.SetTaskNPCLoadData(new NPCLoadData { key = "kB", missionId = 2050, battleState = NPCBattleState.BattleAndSendMissionParam });
