@@ -9,4 +9,11 @@ public class Buff_ClearModifyRanksAndAddHp : BattleBuff
     {
         this.divisor = divisor;
     }
+
+    /// <summary>Clears the levels and heals a divisor-th of the maximum health.</summary>
+    public override void Affect()
+    {
+        owner.ranks.Clear();
+        Heal(owner, owner.maxHealth / divisor);
+    }
 }

@@ -9,4 +9,11 @@ public class Buff_Groupreply : BattleBuff
     {
         this.scale = scale;
     }
+
+    /// <summary>Every living creature of the side heals scale of its maximum health.</summary>
+    public override void Affect()
+    {
+        foreach (BattlePkm bp in BattlePkm.GetAllPkms(owner.teamLeft, true, false))
+            Heal(bp, bp.maxHealth * scale);
+    }
 }

@@ -9,4 +9,9 @@ public class Buff_reduceSelfHp : BattleBuff
     {
         this.scale = scale;
     }
+
+    public override void Affect()
+    {
+        Hurt(owner, owner.maxHealth * scale);
+    }
 }

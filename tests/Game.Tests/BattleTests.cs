@@ -355,8 +355,8 @@ public class BattleTests
     private static BattlePkm[] BuffBattle(int ai, int lv, params int[] skills)
     {
         GameData gd = Party();
-        gd.pokemons.Add(PokemonData.Create(10001, lv, new List<int>(skills)));
         Random.InitState(3);
+        gd.pokemons.Add(PokemonData.Create(10001, lv, new List<int>(skills)));
         Start(BattleMode.FieldMonster, BattlePlayer.GenerateAIPlayer(new List<int> { ai }));
         return new[] { BattleMgr.Instance.GetCurrentPlayer(true).GetCurrent()[0], BattleMgr.Instance.GetCurrentPlayer(false).GetCurrent()[0] };
     }
@@ -390,7 +390,7 @@ public class BattleTests
     [Fact]
     public void ASleepingCreatureDoesNotActThenWakesThePlayersOneAtItsNextChoice()
     {
-        BattlePkm[] sides = BuffBattle(10082, 12, 1004, 1002);
+        BattlePkm[] sides = BuffBattle(10029, 15, 1004, 1002);
         UseSkill(0);
         Assert.Equal(AbnormalState.Sleep, sides[1].abnormal);
         Assert.False(sides[1].actionAble);
@@ -408,13 +408,29 @@ public class BattleTests
         Assert.False(sides[0].actionAble);
         for (int i = 0; i < 30 && !SkillMissHitDeal.Instance.haxiBOOL; i++)
             UseSkill(0);
-        int dex = sides[1].ranks.DEX;
+        int pp = sides[0].skills[0].times;
         UseSkill(0);
         Assert.Equal("k5066", BattleMsg.messages[0]);
         Assert.True(sides[0].actionAble);
-        Assert.Equal(dex, sides[1].ranks.DEX);
+        Assert.Equal(pp, sides[0].skills[0].times);
         UseSkill(0);
-        Assert.Equal(dex - 1, sides[1].ranks.DEX);
+        Assert.Equal(pp - 1, sides[0].skills[0].times);
+        Drive(FSelectType.Fight);
+    }
+
+    [Fact]
+    public void ALeechSeedTakesAnEighthEachTurnAndTheUserHealsAsMuch()
+    {
+        BattlePkm[] sides = BuffBattle(10029, 15, 1004, 1025, 1002);
+        UseSkill(0);
+        float other = sides[1].health;
+        sides[0].health = 20;
+        int seed = Mathf.RoundToInt(sides[1].maxHealth / 8f);
+        UseSkill(1);
+        Assert.Equal(other - seed, sides[1].health);
+        Assert.Equal(20 + seed, sides[0].health);
+        UseSkill(2);
+        Assert.Equal(other - 2 * seed, sides[1].health);
         Drive(FSelectType.Fight);
     }
 }
