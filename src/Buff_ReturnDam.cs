@@ -9,4 +9,11 @@ public class Buff_ReturnDam : BattleBuff
     {
         this.scale = scale;
     }
+
+    /// <summary>The attacker takes scale of the damage back.</summary>
+    public override void OnHurt(BattlePkm attacker, SkillDataInDB db, ref int dmg)
+    {
+        if (dmg > 0)
+            Hurt(attacker, dmg * scale);
+    }
 }

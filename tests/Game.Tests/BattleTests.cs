@@ -433,4 +433,37 @@ public class BattleTests
         Assert.Equal(other - 2 * seed, sides[1].health);
         Drive(FSelectType.Fight);
     }
+
+    [Fact]
+    public void ReturnedDamageHitsTheAttackerAndAShieldTakesAHit()
+    {
+        BattlePkm[] sides = BuffBattle(10029, 40, 1228, 1189, 1002);
+        float mine = 0, other = 0;
+        for (int i = 0; i < 30 && other == 0; i++)
+        {
+            float m = sides[0].health, o = sides[1].health;
+            UseSkill(0);
+            mine = m - sides[0].health;
+            other = o - sides[1].health;
+        }
+        Assert.True(other > 0);
+        Assert.Equal(Mathf.RoundToInt((mine + other) * 0.6f), other);
+
+        // A turn where the shield (first) goes up and the wild creature hits (skill 1001 or 1004):
+        // the shield takes the hit and ends.
+        bool shielded = false;
+        for (int i = 0; i < 30 && !shielded; i++)
+        {
+            float hp = sides[0].health;
+            int shields = sides[0].GetSkill(1189).times, hits = sides[1].GetSkill(1001).times + sides[1].GetSkill(1004).times;
+            UseSkill(1);
+            if (shields == sides[0].GetSkill(1189).times || hits == sides[1].GetSkill(1001).times + sides[1].GetSkill(1004).times)
+                continue;
+            Assert.Equal(hp, sides[0].health);
+            Assert.DoesNotContain(sides[0].buffs, b => b is Buff_HPShield);
+            shielded = true;
+        }
+        Assert.True(shielded);
+        Drive(FSelectType.Fight);
+    }
 }
