@@ -864,8 +864,8 @@ public partial class RoleManager : MonoBehaviour {
 				bDeleteNPC = true;
 				while(bLoadingNPC) yield return null;
 				
-				// This point is reached only after any running load has finished. The player's
-				// companion goes through the door with him and stays registered.
+				// This point is reached only after any running load has finished.
+				// The player's companion goes through the door with him and stays registered.
 				NPCBase henchman = PlayerControl.Instance != null ? PlayerControl.Instance.henchman : null;
 				foreach (NPCBase npc in rcCurrNPCs.Values)
 				{
