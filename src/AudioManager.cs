@@ -22,11 +22,12 @@ public class AudioManager : ResourceMgr<AudioClip, AudioManager>
         musicSource = gameObject.AddComponent<AudioSource>();
         musicSource.loop = true;
         soundSource = gameObject.AddComponent<AudioSource>();
-        // The settings panel's saved choices (all on, full volume when nothing was saved).
+        // The settings panel's saved choices (all on, half volume when nothing was saved, as the
+        // panel shows).
         SetMusicSwitch(PlayerPrefs.GetInt("BackGround_Music_Switch", 1) == 1);
         SetSoundSwitch(PlayerPrefs.GetInt("BackGround_Sound_Switch", 1) == 1);
-        SetMusicVolume(PlayerPrefs.GetFloat("BackGround_Music", 1f));
-        SetSoundVolume(PlayerPrefs.GetFloat("BackGround_Sound", 1f));
+        SetMusicVolume(PlayerPrefs.GetFloat("BackGround_Music", 0.5f));
+        SetSoundVolume(PlayerPrefs.GetFloat("BackGround_Sound", 0.5f));
     }
 
     /// <summary>

@@ -287,7 +287,7 @@ public class Panel_Equip : MonoBehaviour
                 // This panel is deleted only after the shop has loaded.
                 GameUIControl.Instance.LoadUIToPoolNP (GameUIType.panel_Mall, (GameObject gu) => {
                     GameUIControl.Instance.DeletePanel (gameObject);
-                    Panel_Mall.Instance.Show (Mall.GroupType.Boutique);
+                    Panel_Mall.Instance.Show (Mall.GroupType.Boutique, true);
                 });
             }, null);
         }

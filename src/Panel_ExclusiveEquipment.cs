@@ -233,9 +233,13 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
     {
         Instance = null;
         // Puts the working list back and re-adds the viewed item that UpdateInfomation took out,
-        // so the item is in equipItems again once the panel closes.
+        // so the item is in equipItems again once the panel closes: not when the panel's own
+        // unload has listed it already, nor when its equip has put it on (the destroy comes after).
         DataManager.I.currData.equipItems = itemDataList;
-        DataManager.I.currData.equipItems.Add(itemData);
+        if (!itemDataList.Contains(itemData) && DataManager.I.currData.TryGetEquipTarget(itemData) == null)
+        {
+            DataManager.I.currData.equipItems.Add(itemData);
+        }
         if (Panel_Backpack.Instance != null)
         {
             Panel_Backpack.Instance.gameObject.SetActive(true);

@@ -28,9 +28,10 @@ public class Panel_Mall : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens the mall on a page.
+    /// Opens the mall on a page; pooled tells that the panel was loaded into the UI pool (as
+    /// Panel_Equip loads it).
     /// </summary>
-    public void Show(Mall.GroupType group)
+    public void Show(Mall.GroupType group, bool pooled = false)
     {
         this.group = group;
         root.SetActive(true);

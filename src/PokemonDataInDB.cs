@@ -9,11 +9,13 @@ public class PokemonDataInDB
 {
     public int hashId;
     /// <summary>Localization key of the name.</summary>
-    public string name;
+    public string nameKey;
     public string icon;
     public string image;
-    public int attribute;
+    public int battleAttribute;
     public int attribute2;
+    /// <summary>battleAttribute, under the name that BattlePkm reads.</summary>
+    public int attribute { get { return battleAttribute; } }
     /// <summary>Base stats of the kind.</summary>
     public PokemonAbility race = new PokemonAbility();
     /// <summary>Skills learned by level: skillIds[i] at level skillLevels[i].</summary>
@@ -35,12 +37,12 @@ public class PokemonDataInDB
 
     public string GetName()
     {
-        return Localization.Get(name);
+        return Localization.Get(nameKey);
     }
 
     public string GetBattleAttributeIconName()
     {
-        return BattleAttributeUtil.GetIconName(attribute);
+        return BattleAttributeUtil.GetIconName(battleAttribute);
     }
 
     public string GetBattleAttribute2IconName()

@@ -92,6 +92,6 @@ public class UIAbilityResult : MonoSingleton<UIAbilityResult>
 		{
 			texImage.mainTexture = null;
 		}
-		labName.text = Localization.Get(UIAbilityMenu.current.GetDatabase().name);
+		labName.text = Localization.Get(UIAbilityMenu.current.GetDatabase().nameKey);
 	}
 }

@@ -70,7 +70,7 @@ public class UISelectPkm : MonoBehaviour
                     }
                     break;
             }
-            spAttribute.spriteName = BattleAttributeUtil.GetIconName(database.attribute);
+            spAttribute.spriteName = BattleAttributeUtil.GetIconName(database.battleAttribute);
             spAttribute.alpha = 1;
             // A maxHealth of 0 makes the fill amount undefined. Below 40% the bar turns red, for
             // example 3/10 gives 0.3.

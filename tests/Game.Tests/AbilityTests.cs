@@ -367,6 +367,15 @@ public class AbilityTests
     }
 
     [Fact]
+    public void TheResultPopUpNamesTheCreature()
+    {
+        OpenMenu().individual.attack = 10;
+        Data.UpdateItemAmount(Fruit, 1);
+        Click(Menu, "btns[1]");
+        Assert.Equal("pkm10001", W<UILabel>(UIAbilityResult.Instance, "labName").text);
+    }
+
+    [Fact]
     public void ANewGameEntersTheTowerFromTheFloorMenu()
     {
         Boot.Start();

@@ -181,6 +181,32 @@ public class UITests
         Assert.False(menu.root.activeSelf);
     }
 
+    [Fact]
+    public void ASelectSlotShowsTheKindsNameAndBattleAttribute()
+    {
+        Boot.Start();
+        Data.pokemons.Add(PokemonData.Create(10004, 5));
+        UISelectMenu menu = Scene("UISelectMenu").GetComponent<UISelectMenu>();
+        menu.OpenAndUpdatePanel();
+        EngineLoop.Run(3);
+        UISelectPkm first = Part<UISelectPkm>(menu, "pkms[0]");
+        Assert.Equal("pkm10004", Part<UILabel>(first, "labName").text);
+        Assert.Equal("attribute_" + PokemonMgr.Instance.GetPokemonDataInDB(10004).battleAttribute, Part<UISprite>(first, "spAttribute").spriteName);
+    }
+
+    [Fact]
+    public void WithNoHeldItemsTheEquipButtonOffersTheMallsBoutique()
+    {
+        Boot.Start();
+        Data.pokemons.Add(PokemonData.Create(10001, 5));
+        Panel_Equip equip = Load(GameUIType.Panel_Details).transform.Find("equip").GetComponent<Panel_Equip>();
+        EngineLoop.Frame();
+        Click(equip, "equipbtn[0]");
+        Click(UIConfirmationBox.Instance, "btnOk");
+        EngineLoop.RunUntil(() => Panel_Mall.Instance != null, 30);
+        Assert.Equal(Mall.GroupType.Boutique, Panel_Mall.Instance.group);
+    }
+
     // Job 4: the held item of the details page's creature.
     [Fact]
     public void AHeldItemIsEquippedFromTheBagListLessHeldOnesAndUnequipped()
@@ -298,6 +324,14 @@ public class UITests
         EngineLoop.Frame();
         Assert.Equal(0.3f, Part<UISlider>(setting, "slider_Sound").value);
         Assert.False(setting.transform.Find("sp_Confirm_M").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ANewPlayersVolumesAreTheOnesTheSettingsPanelShows()
+    {
+        Boot.Start();
+        AudioManager audio = ResourceMgr<AudioClip, AudioManager>.Instance;
+        Assert.Equal((0.5f, 0.5f), (audio.musicVolume, audio.soundVolume));
     }
 
     static Panel_WindCityPlay OpenTemple(System.Action done)
@@ -418,6 +452,30 @@ public class UITests
         Assert.Equal(1, gear.lv);
         Assert.Equal(4, gear.abilityList[0]);
         Assert.Empty(Data.equipItems);
+    }
+
+    [Fact]
+    public void WornGearLeavesTheListAndGearTakenOffIsListedOnce()
+    {
+        Boot.Start();
+        Data.pokemons.Clear();
+        PokemonData pd = PokemonData.Create(10001, 5);
+        Data.pokemons.Add(pd);
+        ItemData gear = Gear();
+        Data.equipItems.Add(gear);
+        Panel_EquipmentList list = Load(GameUIType.Panel_Details).transform.Find("equipmentList").GetComponent<Panel_EquipmentList>();
+        EngineLoop.Frame();
+        Click(list, "addEquipBtn");
+        EngineLoop.Click(list.transform.Find("tb").GetChild(0).gameObject);
+        Click(GearPanel(), "btn_equip");
+        EngineLoop.Run(2);
+        Assert.Empty(Data.equipItems);
+
+        Panel_Details.Instance.ChangeShow();
+        Click(list, "equipIcon");
+        Click(GearPanel(), "btn_unload");
+        EngineLoop.Run(2);
+        Assert.Equal(new List<ItemData> { gear }, Data.equipItems);
     }
 
     // Job 5: the upgrade button opens the super-evolution panel on the gear's next grade.
