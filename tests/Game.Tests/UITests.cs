@@ -185,6 +185,7 @@ public class UITests
     public void ASelectSlotShowsTheKindsNameAndBattleAttribute()
     {
         Boot.Start();
+        Data.pokemons.Clear();
         Data.pokemons.Add(PokemonData.Create(10004, 5));
         UISelectMenu menu = Scene("UISelectMenu").GetComponent<UISelectMenu>();
         menu.OpenAndUpdatePanel();
