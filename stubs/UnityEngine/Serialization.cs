@@ -276,11 +276,11 @@ namespace UnityEngine
                 Type ft = f.FieldType;
                 if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && depth < 3)
                     f.SetValue(c, Fill(c, f.Name, ft, depth, chain, made));
-                else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(Component).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
-                {
-                    // A data table the prefab refers to is the one in Resources/<type name>.json when there is one.
-                    f.SetValue(c, typeof(ScriptableObject).IsAssignableFrom(ft) ? Resources.Load(ft.Name, ft) : Activator.CreateInstance(ft));
-                }
+                // Blank art; a data table is only what the component's own data gives (a component that
+                // code adds at run time has none, and loads its table itself).
+                else if (typeof(Object).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(Component).IsAssignableFrom(ft) && !typeof(ScriptableObject).IsAssignableFrom(ft)
+                         && ft.GetConstructor(Type.EmptyTypes) != null)
+                    f.SetValue(c, Activator.CreateInstance(ft));
             }
         }
 
