@@ -235,7 +235,8 @@ public class Panel_Chat : MonoBehaviour
         // row was actually added, so while the ticker is full the message waits.
         if (m_BottomInfoList.Count > 0 && m_BottomInfoType.Count > 0)
         {
-            string[] param = m_BottomInfoList[0].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            // Split at the first comma only: the name is before it, and the text may hold commas.
+            string[] param = m_BottomInfoList[0].Split(new char[] { ',' }, 2);
             AddInfoOfBottom(m_BottomInfoType[0], param[0], param[1]);
         }
 
@@ -470,7 +471,7 @@ public class Panel_Chat : MonoBehaviour
             ConfirmationBoxShow("k2069");
             return;
          }
-        if (System.Convert.ToInt32(m_Btn_CHSEL.value) > NetVerUtil.Instance.maxLineNum || System.Convert.ToInt32(m_Btn_CHSEL.value) < 0)
+        if (System.Convert.ToInt32(m_Btn_CHSEL.value) > NetVerUtil.Instance.maxLineNum || System.Convert.ToInt32(m_Btn_CHSEL.value) < 1)
         {
             ConfirmationBoxShow("k2105");
             return;
@@ -807,12 +808,16 @@ public class Panel_Chat : MonoBehaviour
         // Waiting one frame lets the table's new layout take effect before the scroll bar and
         // position are reset.
         yield return 0;
+        // The Sys tab has no scroll view of its own: a row added while it is chosen scrolls nothing.
+        if (GetUIScrollPnl() == null)
+        {
+            yield break;
+        }
         GetUIScrollPnl().verticalScrollBar.value = 100;
         ResetPosition(table, GetUIScrollPnl());
     }
     /// <summary>
-    /// This returns null for any channel other than Current or World, so huadong must run only
-    /// while one of those two is selected.
+    /// This returns null for any channel other than Current or World.
     /// </summary>
     private UIScrollView GetUIScrollPnl()
     {
