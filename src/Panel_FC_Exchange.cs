@@ -38,6 +38,12 @@ public class Panel_FC_Exchange : MonoBehaviour {
 	public void Show2()
 	{
         List<Exchangedata> exdatalst = MonoSingleton<ExchangeFightDataMgr>.Instance.GetExchangeList();
+        // Shown again, the panel lists the rows anew: the last showing's rows go.
+        foreach (FC_Exchange_Element row in list_Exchange)
+        {
+            Destroy(row.gameObject);
+        }
+        list_Exchange.Clear();
 
         for (int i = 0; i < exdatalst.Count; i++)
         {
