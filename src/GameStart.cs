@@ -4,8 +4,9 @@ using UnityEngine;
 /// <summary>
 /// The game's start. It sits in the boot scene beside GameUIControl, MapManager, RoleManager and
 /// PlayerControl. Once their own Start has run (RoleManager reads its NPC tables there), it sets the
-/// save and mission managers going, loads the newest save or starts a new game when there is none,
-/// and puts the player where the save says.
+/// save and mission managers going, loads the newest save or starts a new game when there is none
+/// (with its first creature, and the operation tutorial once the player is in), and puts the player
+/// where the save says. Its serialized fields are the boot scene's (Resources/GameStart.json).
 /// </summary>
 public class GameStart : MonoBehaviour
 {
