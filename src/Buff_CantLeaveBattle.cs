@@ -11,4 +11,6 @@ public class Buff_CantLeaveBattle : BattleBuff
         this.lifeTime = lifeTime;
         this.buffId = buffId;
     }
+
+    public override bool KeepsOnField { get { return life < lifeTime; } }
 }

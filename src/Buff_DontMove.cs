@@ -3,4 +3,13 @@
 /// </summary>
 public class Buff_DontMove : BattleBuff
 {
+    public override void Affect()
+    {
+        owner.actionAble = false;
+    }
+
+    public override void End()
+    {
+        owner.actionAble = owner.abnormal != AbnormalState.Sleep;
+    }
 }

@@ -9,4 +9,12 @@ public class Buff_Shackles : BattleBuff
     {
         this.divisor = divisor;
     }
+
+    /// <summary>Bound: it loses a divisor-th of its maximum health each turn and can't leave.</summary>
+    public override void Affect()
+    {
+        Hurt(owner, owner.maxHealth / divisor);
+    }
+
+    public override bool KeepsOnField { get { return true; } }
 }

@@ -3,4 +3,14 @@
 /// </summary>
 public class Buff_SkillNotUse : BattleBuff
 {
+    /// <summary>It can't use skills while the buff lasts.</summary>
+    public override void Affect()
+    {
+        owner.skillAble = false;
+    }
+
+    public override void End()
+    {
+        owner.skillAble = true;
+    }
 }

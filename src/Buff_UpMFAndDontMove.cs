@@ -9,4 +9,16 @@ public class Buff_UpMFAndDontMove : BattleBuff
     {
         this.ranks = ranks;
     }
+
+    /// <summary>The levels, and it doesn't act while the buff lasts.</summary>
+    public override void Affect()
+    {
+        owner.ChangeRanks(ranks);
+        owner.actionAble = false;
+    }
+
+    public override void End()
+    {
+        owner.actionAble = owner.abnormal != AbnormalState.Sleep;
+    }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -464,6 +465,57 @@ public class BattleTests
             shielded = true;
         }
         Assert.True(shielded);
+        Drive(FSelectType.Fight);
+    }
+
+    [Fact]
+    public void ACreatureThatCantLeaveDoesNotRunAway()
+    {
+        BattlePkm[] sides = BuffBattle(10029, 40, 1203);
+        UseSkill(0);
+        Assert.False(sides[1].CanLeave());
+        BattleDataMgr.runAWayNum = 1f;
+        MapManager.Instance.rare = true;
+        UseSkill(0);
+        BattleDataMgr.runAWayNum = 0f;
+        Assert.False(MapManager.Instance.rare);
+        Assert.True(BattleMgr.Instance.battling);
+        Drive(FSelectType.Fight);
+    }
+
+    [Fact]
+    public void AContinuingAttackIsForcedOnTheNextTurnAndDroppingAForcedSkillEndsItsBuff()
+    {
+        BattlePkm[] sides = BuffBattle(10044, 15, 1244, 1004, 1002);
+        int pp = sides[0].GetSkill(1244).times;
+        UseSkill(0);
+        Assert.Equal(pp - 2, sides[0].GetSkill(1244).times);
+        Assert.Equal(3, BattleMgr.Instance.turns);
+        Assert.Empty(sides[0].buffs);
+
+        // The wild creature has a forced skill for ten turns but falls asleep: at its next turn the
+        // forced skill is dropped and ends its buff.
+        sides[0].health = sides[0].maxHealth;
+        BattlePlayer wild = BattleMgr.Instance.GetCurrentPlayer(false);
+        sides[1].AddBuff(MonoSingleton<BattleBuffMgr>.Instance.GetRawBuff(1244), sides[1], 0);
+        wild.SetForceSkill(1001, sides[1].inBagIndex, 10, 1244);
+        UseSkill(1);
+        Assert.Equal(AbnormalState.Sleep, sides[1].abnormal);
+        Assert.Equal(-1, wild.GetForceSkillBuffId());
+        Assert.DoesNotContain(sides[1].buffs, b => b.hashId == 1244);
+        Drive(FSelectType.Fight);
+    }
+
+    [Fact]
+    public void ACreatureWhoseSkillsAreBlockedDoesNotUseThemForTheBuffsLife()
+    {
+        BattlePkm[] sides = BuffBattle(10029, 40, 1066, 1002);
+        UseSkill(0);
+        Assert.False(sides[1].skillAble);
+        int pp = sides[1].skills.ConvertAll(sd => sd.times).Sum();
+        UseSkill(1);
+        Assert.Equal(pp, sides[1].skills.ConvertAll(sd => sd.times).Sum());
+        Assert.True(sides[1].skillAble);
         Drive(FSelectType.Fight);
     }
 }
