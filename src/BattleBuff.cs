@@ -66,6 +66,7 @@ public class BattleBuff
     /// <summary>Heals bp by amount, scaled by the field's healing level.</summary>
     protected static void Heal(BattlePkm bp, float amount)
     {
+        amount *= MonoSingleton<BattleMgr>.Instance.site.HpReplyLevel;
         if (bp != null && amount > 0)
             bp.ChangeHealth(Mathf.Max(1, Mathf.RoundToInt(amount)));
     }

@@ -25,6 +25,8 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     public BattlePhase phase { get; private set; }
 
     public readonly EquipmentBuff equipmentBuff = new EquipmentBuff();
+    /// <summary>The field type of the battle, which buffs change: damage and healing scales.</summary>
+    public BattleSiteTypeAttrUp site { get; private set; } = new BattleSiteTypeAttrUp();
 
     private readonly List<BattlePlayer> players = new List<BattlePlayer>();
     private readonly List<BattleAction> pending = new List<BattleAction>();
@@ -106,6 +108,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         this.sceneType = sceneType;
         this.callback = callback;
         result = new BattleResult { mode = mode };
+        site = new BattleSiteTypeAttrUp();
         turns = 0;
         pending.Clear();
         waitingFor.Clear();
@@ -511,8 +514,9 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     /// ((2 lv / 5 + 2) * power * attack / defence) / 50 + 2, with attack and defence of the
     /// skill's kind at their levels; 1.5 times when the skill shares the user's attribute, times the
     /// attribute table's factor against each of the target's attributes, half for a burnt user's
-    /// physical skill, 1.5 times on a critical hit (1/16, doubled per CRI level), times 0.85 to 1.
-    /// A skill without power does no damage; any other does at least 1.
+    /// physical skill, times the field's light and dark scales, 1.5 times on a critical hit (1/16,
+    /// doubled per CRI level), times 0.85 to 1. A skill without power does no damage; any other
+    /// does at least 1.
     /// </summary>
     public static int CalcDamage(BattlePkm actor, BattlePkm target, SkillDataInDB db)
     {
@@ -530,6 +534,8 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             dmg *= table.GetRestraint(db.attribute, target.attribute2);
         if (physical && actor.abnormal == AbnormalState.Burn)
             dmg *= 0.5f;
+        BattleSiteTypeAttrUp site = Instance.site;
+        dmg *= site.LightScale * site.DarkScale;
         float crit = Mathf.Min(1f, (1f / 16f) * Mathf.Pow(2f, Mathf.Max(0, actor.ranks.CRI)));
         if (UnityEngine.Random.value < crit)
             dmg *= 1.5f;
@@ -663,6 +669,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         result.turns = turns;
         foreach (BattlePkm bp in BattlePkm.GetAll())
             bp.TriggerBuffs(BattlePhase.End);
+        site.SiteEnd();
 
         if (leftWinner)
         {

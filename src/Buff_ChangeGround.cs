@@ -11,4 +11,17 @@ public class Buff_ChangeGround : BattleBuff
         this.state = state;
         this.turns = turns;
     }
+
+    /// <summary>The field turns dark and the creature falls into the state for turns turns.</summary>
+    public override void Affect()
+    {
+        MonoSingleton<BattleMgr>.Instance.site.SiteUp(SitetypeEnum.dark);
+        Buff_ToAbnormalState.PutInto(owner, state);
+    }
+
+    public override void End()
+    {
+        if (state == AbnormalState.Sleep)
+            Buff_ToAbnormalState.WakeUp(owner);
+    }
 }

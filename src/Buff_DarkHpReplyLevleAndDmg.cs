@@ -3,4 +3,9 @@
 /// </summary>
 public class Buff_DarkHpReplyLevleAndDmg : BattleBuff
 {
+    /// <summary>The field turns dark.</summary>
+    public override void Affect()
+    {
+        MonoSingleton<BattleMgr>.Instance.site.SiteUp(SitetypeEnum.dark);
+    }
 }

@@ -9,4 +9,13 @@ public class Buff_UpHpReplyLevle : BattleBuff
     {
         this.scale = scale;
     }
+
+    /// <summary>The field turns light, its healing raised by scale.</summary>
+    public override void Affect()
+    {
+        BattleSiteTypeAttrUp site = MonoSingleton<BattleMgr>.Instance.site;
+        site.skill_1296 = true;
+        site.skill_Up1296 = 1 + scale;
+        site.SiteUp(SitetypeEnum.Light);
+    }
 }

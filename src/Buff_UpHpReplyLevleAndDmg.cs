@@ -3,4 +3,9 @@
 /// </summary>
 public class Buff_UpHpReplyLevleAndDmg : BattleBuff
 {
+    /// <summary>The field turns light.</summary>
+    public override void Affect()
+    {
+        MonoSingleton<BattleMgr>.Instance.site.SiteUp(SitetypeEnum.Light);
+    }
 }

@@ -518,4 +518,23 @@ public class BattleTests
         Assert.True(sides[1].skillAble);
         Drive(FSelectType.Fight);
     }
+
+    [Fact]
+    public void ADarkFieldRaisesTheDamageAndLowersTheHealingUntilTheBattleEnds()
+    {
+        BattlePkm[] sides = BuffBattle(10044, 15, 1333, 1001);
+        SkillDataInDB tackle = SkillDataManager.Instance.GetSkillDataInDB(1001);
+        Random.InitState(9);
+        int before = BattleMgr.CalcDamage(sides[0], sides[1], tackle);
+        UseSkill(0);
+        BattleSiteTypeAttrUp site = BattleMgr.Instance.site;
+        Assert.Equal(1.2f, site.DarkScale, 3);
+        Assert.Equal(0.5f, site.HpReplyLevel);
+        sides[0].ranks.Clear();
+        sides[1].ranks.Clear();
+        Random.InitState(9);
+        Assert.InRange(BattleMgr.CalcDamage(sides[0], sides[1], tackle), before * 1.2f - 1, before * 1.2f + 1);
+        Drive(FSelectType.Fight);
+        Assert.Equal(1f, site.DarkScale);
+    }
 }
