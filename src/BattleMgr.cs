@@ -31,6 +31,10 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     private readonly List<BattlePlayer> players = new List<BattlePlayer>();
     private readonly List<BattleAction> pending = new List<BattleAction>();
     private readonly List<BattlePlayer> waitingFor = new List<BattlePlayer>();
+    private readonly List<BattleAction> applying = new List<BattleAction>();
+    private bool firstSkill = true;
+    /// <summary>A skill's effect is playing: the turn goes on at its end.</summary>
+    private bool playingFx = false;
     private bool resetHPAndPP = true;
     private bool deletePanel = true;
     private bool looping = false;
@@ -131,6 +135,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             return;
         }
 
+        LoadEffects();
         Panel_Fighting ui = Panel_Fighting.Open();
         for (int i = 0, imax = players.Count; i < imax; i++)
             if (players[i].mode == PlayerMode.SELF)
@@ -141,6 +146,25 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         EnterFirst(false);
         EnterFirst(true);
         Loop();
+    }
+
+    /// <summary>
+    /// BattleBuffMgr loads the effects of the battle's skills and states; each plays once it is
+    /// loaded.
+    /// </summary>
+    private void LoadEffects()
+    {
+        List<string> names = new List<string>();
+        foreach (BattlePkm bp in BattlePkm.GetAll())
+            foreach (SkillData sd in bp.skills)
+            {
+                SkillDataInDB db = sd.GetDatabase();
+                if (db != null && !string.IsNullOrEmpty(db.fx) && !names.Contains(db.fx))
+                    names.Add(db.fx);
+            }
+        for (AbnormalState st = AbnormalState.Poisoning; st < AbnormalState.All; st++)
+            names.Add(AbnormalStateUtils.GetFxName(st));
+        MonoSingleton<BattleBuffMgr>.Instance.Load(names, null);
     }
 
     private void EnterFirst(bool left)
@@ -245,12 +269,23 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     {
         phase = BattlePhase.ApplyAction;
         // Ordered by SortBattleAction; equal actions keep the order they were given in.
-        List<BattleAction> ordered = pending.OrderBy(a => a, new SortBattleAction()).ToList();
+        applying.Clear();
+        applying.AddRange(pending.OrderBy(a => a, new SortBattleAction()));
         pending.Clear();
-        bool firstSkill = true;
-        for (int i = 0, imax = ordered.Count; i < imax && battling; i++)
+        firstSkill = true;
+        GoOnTurn();
+    }
+
+    /// <summary>
+    /// Applies the turn's actions left in order, then ends the turn; a skill's effect that plays
+    /// stops it until the effect's end (ResumeTurn).
+    /// </summary>
+    private void GoOnTurn()
+    {
+        while (applying.Count > 0 && battling)
         {
-            BattleAction ba = ordered[i];
+            BattleAction ba = applying[0];
+            applying.RemoveAt(0);
             if (ba.mainAction == MainAction.Skill && ba.actioner != null)
             {
                 BattlePkm bp = ba.actioner.GetBattlePokemon();
@@ -261,7 +296,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
                 }
             }
             Apply(ba);
-            if (CheckEnd())
+            if (playingFx || CheckEnd())
                 return;
         }
         if (!battling)
@@ -270,6 +305,14 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         if (CheckEnd())
             return;
         StartForceEnters();
+    }
+
+    private void ResumeTurn()
+    {
+        RefreshPanel();
+        if (battling && !CheckEnd())
+            GoOnTurn();
+        Loop();
     }
 
     private void Apply(BattleAction ba)
@@ -480,6 +523,52 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             return;
         }
 
+        // The skill's effect (its row's fx, once BattleBuffMgr has loaded it) plays first: the hit
+        // is dealt at the effect's hit (at its end for an effect without hits), the turn goes on
+        // at its end.
+        SkillFxAnim anim = string.IsNullOrEmpty(db.fx) ? null : MonoSingleton<BattleBuffMgr>.Instance.GetSkillFxAnim(db.fx);
+        if (anim == null)
+        {
+            Hit(actor, target, db, struggle);
+            return;
+        }
+        bool hit = false, inside = true;
+        playingFx = true;
+        anim.Play(new SkillFxAnimInfo
+        {
+            user = actor,
+            targets = { target },
+            hitTimes = 1,
+            onHit = n =>
+            {
+                if (hit)
+                    return;
+                hit = true;
+                Hit(actor, target, db, struggle);
+                RefreshPanel();
+            },
+            onFinished = () =>
+            {
+                if (!hit)
+                {
+                    hit = true;
+                    Hit(actor, target, db, struggle);
+                }
+                playingFx = false;
+                if (!inside)
+                    ResumeTurn();
+            }
+        });
+        inside = false;
+    }
+
+    /// <summary>
+    /// The skill's hit: its damage, changed by equipment and buffs, then its buff.
+    /// </summary>
+    private void Hit(BattlePkm actor, BattlePkm target, SkillDataInDB db, bool struggle)
+    {
+        if (!battling || actor.deaded || target.deaded || target.inBag)
+            return;
         int dmg = CalcDamage(actor, target, db);
         if (actor.fromParty)
         {

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Puts the creature into an abnormal state, for the skill of the same number.
 /// </summary>
@@ -24,8 +26,8 @@ public class Buff_ToAbnormalState : BattleBuff
     }
 
     /// <summary>
-    /// Puts bp into the state; one asleep can't act (actionAble) until it wakes. False when the
-    /// state did not take hold.
+    /// Puts bp into the state, with the state's effect (BuffFx); one asleep can't act (actionAble)
+    /// until it wakes. False when the state did not take hold.
     /// </summary>
     public static bool PutInto(BattlePkm bp, AbnormalState state)
     {
@@ -33,6 +35,12 @@ public class Buff_ToAbnormalState : BattleBuff
             return false;
         if (state == AbnormalState.Sleep)
             bp.actionAble = false;
+        // The state's effect, once BattleBuffMgr has loaded it.
+        GameObject prefab = MonoSingleton<BattleBuffMgr>.Instance.GetPrefab(AbnormalStateUtils.GetFxName(state));
+        BuffFx fx = prefab == null ? null : Object.Instantiate(prefab).GetComponent<BuffFx>();
+        FightElvesControl view = bp.GetControl();
+        if (fx != null)
+            fx.Play(view == null ? Vector3.zero : view.transform.position, null);
         return true;
     }
 

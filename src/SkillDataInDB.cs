@@ -23,6 +23,8 @@ public class SkillDataInDB
     public int maxTimes;
     /// <summary>Acts before the skills without the flag in the same turn.</summary>
     public bool actionAtFirst;
+    /// <summary>The name of its effect (a SkillFxAnim that BattleBuffMgr loads); none plays without.</summary>
+    public string fx;
 
     public string GetName()
     {

@@ -33,6 +33,10 @@ public class SkillFxAnim : MonoBehaviour
     {
         fxAnimInfo = info ?? new SkillFxAnimInfo();
         maxHitTime = fxAnimInfo.hitTimes;
+        // Reset here as well: the FxAnim_ kinds' own Play does not call the base one, and a loaded
+        // effect is played again for each skill.
+        curHitTimes = 0;
+        finished = false;
         Play();
     }
 

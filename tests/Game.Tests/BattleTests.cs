@@ -28,12 +28,15 @@ public class BattleTests
 
     /// <summary>
     /// Clicks until the battle ends: the first entry of the choice's list (Runaway: its button), or
-    /// a living creature when one must come in.
+    /// a living creature when one must come in; frames run while a skill's effect plays.
     /// </summary>
     private static void Drive(FSelectType choice)
     {
         for (int i = 0; i < 300 && BattleMgr.Instance.battling; i++)
         {
+            EngineLoop.RunUntil(() => BattleMgr.Instance.phase != BattlePhase.ApplyAction, 600);
+            if (!BattleMgr.Instance.battling)
+                break;
             Panel_Fighting ui = Panel_Fighting.Instance;
             FSelectType tab = ui.IsSelectBtnEnabled(FSelectType.Fight) ? choice : FSelectType.Elves;
             if (tab == FSelectType.Runaway)
@@ -536,5 +539,21 @@ public class BattleTests
         Assert.InRange(BattleMgr.CalcDamage(sides[0], sides[1], tackle), before * 1.2f - 1, before * 1.2f + 1);
         Drive(FSelectType.Fight);
         Assert.Equal(1f, site.DarkScale);
+    }
+
+    [Fact]
+    public void ASkillsEffectPlaysItsHitLandsAtTheEffectsHitAndTheTurnGoesOnAtItsEnd()
+    {
+        BattlePkm[] sides = BuffBattle(10044, 15, 1001);
+        EngineLoop.Run(60);
+        float hp = sides[1].health;
+        int turn = BattleMgr.Instance.turns;
+        UseSkill(0);
+        Assert.Equal(BattlePhase.ApplyAction, BattleMgr.Instance.phase);
+        Assert.Equal(hp, sides[1].health);
+        Assert.True(EngineLoop.RunUntil(() => BattleMgr.Instance.phase != BattlePhase.ApplyAction, 600));
+        Assert.True(sides[1].health < hp);
+        Assert.Equal(turn + 1, BattleMgr.Instance.turns);
+        Drive(FSelectType.Fight);
     }
 }
