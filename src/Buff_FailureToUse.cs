@@ -9,4 +9,15 @@ public class Buff_FailureToUse : BattleBuff
     {
         this.turns = turns;
     }
+
+    /// <summary>Its skills fail for turns turns (the buff's life).</summary>
+    public override void Affect()
+    {
+        owner.skillAble = false;
+    }
+
+    public override void End()
+    {
+        owner.skillAble = true;
+    }
 }

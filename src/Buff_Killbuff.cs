@@ -3,4 +3,9 @@
 /// </summary>
 public class Buff_Killbuff : BattleBuff
 {
+    /// <summary>Ends every buff the creature carries.</summary>
+    public override void Affect()
+    {
+        owner.EndAllBuffs();
+    }
 }

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Changes stat levels (ranks) against skills of an attribute, at a rate.
 /// </summary>
@@ -12,5 +14,12 @@ public class Buff_ModifyFilterAttr : BattleBuff
         this.prop = prop;
         this.ranks = ranks;
         this.rate = rate;
+    }
+
+    /// <summary>A hit of the prop attribute changes its levels, with chance rate.</summary>
+    public override void OnHurt(BattlePkm attacker, SkillDataInDB db, ref int dmg)
+    {
+        if ((prop == BattleProp.All || db.attribute == (int)prop) && Random.value < rate)
+            owner.ChangeRanks(ranks);
     }
 }

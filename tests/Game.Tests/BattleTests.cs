@@ -556,4 +556,17 @@ public class BattleTests
         Assert.Equal(turn + 1, BattleMgr.Instance.turns);
         Drive(FSelectType.Fight);
     }
+
+    [Fact]
+    public void APowerBuffRaisesTheDamageOfItsAttributeOnly()
+    {
+        BattlePkm[] sides = BuffBattle(10044, 15, 1089);
+        UseSkill(0);
+        int fire = 100, other = 100;
+        sides[0].BuffsOnAttack(sides[1], SkillDataManager.Instance.GetSkillDataInDB(1003), ref fire);
+        sides[0].BuffsOnAttack(sides[1], SkillDataManager.Instance.GetSkillDataInDB(1001), ref other);
+        Assert.Equal(150, fire);
+        Assert.Equal(100, other);
+        Drive(FSelectType.Fight);
+    }
 }
