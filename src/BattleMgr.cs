@@ -10,7 +10,10 @@ using UnityEngine;
 /// the actions are ordered with SortBattleAction (higher main action first; between skills
 /// actionAtFirst, then speed) and applied; a side whose creature fainted sends the next one in.
 /// When a side has lost (IsLoser), someone ran away or a creature was caught, the callback gets
-/// the BattleResult.
+/// the BattleResult. A skill's buff goes on the side its row names (BattlePkm.AddBuff); the buffs
+/// act at their phases: SelectAction as a turn starts, ApplyAction as their carrier acts,
+/// ForceEnter as the turn ends, End at the battle's end. A skill's effect, once loaded, plays
+/// before the turn goes on.
 /// </summary>
 public class BattleMgr : MonoSingleton<BattleMgr>
 {
@@ -373,6 +376,18 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             Panel_Fighting.Instance.ShowPkm(p, bp);
     }
 
+    /// <summary>
+    /// A buff sends the creature back to the bag when another of its side can come in (at the
+    /// turn's end, as for a fainted one).
+    /// </summary>
+    public void ForceOut(BattlePkm bp)
+    {
+        BattlePlayer p = GetCurrentPlayer(bp.teamLeft);
+        if (p == null || bp.inBag || !p.GetOwned().Exists(o => o.inBag && !o.deaded))
+            return;
+        ExitField(p, bp);
+    }
+
     private void ExitField(BattlePlayer p, BattlePkm bp)
     {
         if (bp.fromParty)
@@ -412,7 +427,8 @@ public class BattleMgr : MonoSingleton<BattleMgr>
 
     /// <summary>
     /// Throws the ball at the opponent: chance (3 max - 2 hp) / (3 max) * catchRate / 255, doubled
-    /// while asleep or frozen and 1.5 times with another state, halved for an immune (rare) one.
+    /// while asleep or frozen and 1.5 times with another state, halved for an immune (rare) one,
+    /// at least the rate of a Buff_CatchGod that it carries.
     /// A catch adds the creature to the party (to storage when the party is full) and wins the battle.
     /// </summary>
     private void ApplyCapture(BattleAction ba)
@@ -434,6 +450,9 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             chance *= 1.5f;
         if (target.immuneState == AbnormalState.All)
             chance *= 0.5f;
+        BattleBuff god = target.buffs.Find(b => b is Buff_CatchGod);
+        if (god != null)
+            chance = Mathf.Max(chance, ((Buff_CatchGod)god).rate);
         if (UnityEngine.Random.value >= chance)
             return;
         PokemonData pd = target.data;
