@@ -116,6 +116,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         this.callback = callback;
         result = new BattleResult { mode = mode };
         site = new BattleSiteTypeAttrUp();
+        SkillMissHitDeal.Instance.haxiBOOL = false;
         turns = 0;
         pending.Clear();
         waitingFor.Clear();
@@ -545,7 +546,9 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         // The skill's effect (its row's fx, once BattleBuffMgr has loaded it) plays first: the hit
         // is dealt at the effect's hit (at its end for an effect without hits), the turn goes on
         // at its end.
-        SkillFxAnim anim = string.IsNullOrEmpty(db.fx) ? null : MonoSingleton<BattleBuffMgr>.Instance.GetSkillFxAnim(db.fx);
+        // The effects move between the two creatures' views.
+        bool shown = actor.GetControl() != null && target.GetControl() != null;
+        SkillFxAnim anim = string.IsNullOrEmpty(db.fx) || !shown ? null : MonoSingleton<BattleBuffMgr>.Instance.GetSkillFxAnim(db.fx);
         if (anim == null)
         {
             Hit(actor, target, db, struggle);
