@@ -637,12 +637,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         float atk = physical ? actor.attack : actor.specificAttack;
         float def = Mathf.Max(1, physical ? target.defence : target.specificDefence);
         float dmg = BaseDamage(actor.lv, db.power, atk, def);
-        if (db.attribute != 0 && (db.attribute == actor.attribute || db.attribute == actor.attribute2))
-            dmg *= 1.5f;
-        SkillDataManager table = SkillDataManager.Instance;
-        dmg *= table.GetRestraint(db.attribute, target.attribute);
-        if (target.attribute2 != 0 && target.attribute2 != target.attribute)
-            dmg *= table.GetRestraint(db.attribute, target.attribute2);
+        dmg *= AttributeFactor(actor, target, db.attribute);
         if (physical && actor.abnormal == AbnormalState.Burn)
             dmg *= 0.5f;
         BattleSiteTypeAttrUp site = Instance.site;
@@ -654,6 +649,22 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         if (dmg <= 0f)
             return 0;
         return Mathf.Max(1, Mathf.FloorToInt(dmg));
+    }
+
+    /// <summary>
+    /// A skill attribute's factor: 1.5 when the user shares it, times the attribute table's factor
+    /// against each of the target's attributes.
+    /// </summary>
+    public static float AttributeFactor(BattlePkm actor, BattlePkm target, int attribute)
+    {
+        float f = 1f;
+        if (attribute != 0 && (attribute == actor.attribute || attribute == actor.attribute2))
+            f *= 1.5f;
+        SkillDataManager table = SkillDataManager.Instance;
+        f *= table.GetRestraint(attribute, target.attribute);
+        if (target.attribute2 != 0 && target.attribute2 != target.attribute)
+            f *= table.GetRestraint(attribute, target.attribute2);
+        return f;
     }
 
     // ((2 lv / 5 + 2) * power * attack / defence) / 50 + 2: a hit before its modifiers.
