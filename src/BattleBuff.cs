@@ -63,11 +63,11 @@ public class BattleBuff
             owner.EndBuff(this);
     }
 
-    /// <summary>Heals bp by amount, scaled by the field's healing level.</summary>
+    /// <summary>Heals a living bp by amount, scaled by the field's healing level.</summary>
     protected static void Heal(BattlePkm bp, float amount)
     {
         amount *= MonoSingleton<BattleMgr>.Instance.site.HpReplyLevel;
-        if (bp != null && amount > 0)
+        if (bp != null && !bp.deaded && amount > 0)
             bp.ChangeHealth(Mathf.Max(1, Mathf.RoundToInt(amount)));
     }
 

@@ -547,8 +547,8 @@ public class BattlePkm
 
     /// <summary>
     /// Puts a copy of the registered buff on, put by caster's hit of dmg: the buffs that its row
-    /// cancels end first and those it covers are dropped. It acts at once when its row names no
-    /// affect phase; such a buff without a life or phases is then done.
+    /// cancels (cures) or covers (those it takes the place of) end first. It acts at once when its
+    /// row names no affect phase; such a buff without a life or phases is then done.
     /// </summary>
     public BattleBuff AddBuff(BattleBuff raw, BattlePkm caster, int dmg)
     {
@@ -559,15 +559,8 @@ public class BattlePkm
         b.caster = caster;
         b.damage = dmg;
         foreach (BattleBuff old in buffs.ToArray())
-        {
-            if (b.database.toCancel.Contains(old.hashId))
+            if (b.database.toCancel.Contains(old.hashId) || b.database.toCover.Contains(old.hashId))
                 EndBuff(old);
-            else if (b.database.toCover.Contains(old.hashId))
-            {
-                old.ended = true;
-                buffs.Remove(old);
-            }
-        }
         buffs.Add(b);
         BattleBuffDataInDB db = b.database;
         if (db.affectTrigger == BattlePhase.None)

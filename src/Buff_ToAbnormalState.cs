@@ -34,7 +34,11 @@ public class Buff_ToAbnormalState : BattleBuff
         if (bp == null || !bp.ChangeAbnormal(state))
             return false;
         if (state == AbnormalState.Sleep)
+        {
             bp.actionAble = false;
+            if (bp.teamLeft)
+                SkillMissHitDeal.Instance.haxiBOOL = false;
+        }
         // The state's effect, once BattleBuffMgr has loaded it.
         GameObject prefab = MonoSingleton<BattleBuffMgr>.Instance.GetPrefab(AbnormalStateUtils.GetFxName(state));
         BuffFx fx = prefab == null ? null : Object.Instantiate(prefab).GetComponent<BuffFx>();
