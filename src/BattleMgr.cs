@@ -10,7 +10,10 @@ using UnityEngine;
 /// the actions are ordered with SortBattleAction (higher main action first; between skills
 /// actionAtFirst, then speed) and applied; a side whose creature fainted sends the next one in.
 /// When a side has lost (IsLoser), someone ran away or a creature was caught, the callback gets
-/// the BattleResult.
+/// the BattleResult. A skill's buff goes on the side its row names (BattlePkm.AddBuff); the buffs
+/// act at their phases: SelectAction as a turn starts, ApplyAction as their carrier acts,
+/// ForceEnter as the turn ends, End at the battle's end. A skill's effect, once loaded, plays
+/// before the turn goes on.
 /// </summary>
 public class BattleMgr : MonoSingleton<BattleMgr>
 {
@@ -31,6 +34,10 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     private readonly List<BattlePlayer> players = new List<BattlePlayer>();
     private readonly List<BattleAction> pending = new List<BattleAction>();
     private readonly List<BattlePlayer> waitingFor = new List<BattlePlayer>();
+    private readonly List<BattleAction> applying = new List<BattleAction>();
+    private bool firstSkill = true;
+    /// <summary>A skill's effect is playing: the turn goes on at its end.</summary>
+    private bool playingFx = false;
     private bool resetHPAndPP = true;
     private bool deletePanel = true;
     private bool looping = false;
@@ -109,6 +116,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         this.callback = callback;
         result = new BattleResult { mode = mode };
         site = new BattleSiteTypeAttrUp();
+        SkillMissHitDeal.Instance.haxiBOOL = false;
         turns = 0;
         pending.Clear();
         waitingFor.Clear();
@@ -131,6 +139,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             return;
         }
 
+        LoadEffects();
         Panel_Fighting ui = Panel_Fighting.Open();
         for (int i = 0, imax = players.Count; i < imax; i++)
             if (players[i].mode == PlayerMode.SELF)
@@ -141,6 +150,25 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         EnterFirst(false);
         EnterFirst(true);
         Loop();
+    }
+
+    /// <summary>
+    /// BattleBuffMgr loads the effects of the battle's skills and states; each plays once it is
+    /// loaded.
+    /// </summary>
+    private void LoadEffects()
+    {
+        List<string> names = new List<string>();
+        foreach (BattlePkm bp in BattlePkm.GetAll())
+            foreach (SkillData sd in bp.skills)
+            {
+                SkillDataInDB db = sd.GetDatabase();
+                if (db != null && !string.IsNullOrEmpty(db.fx) && !names.Contains(db.fx))
+                    names.Add(db.fx);
+            }
+        for (AbnormalState st = AbnormalState.Poisoning; st < AbnormalState.All; st++)
+            names.Add(AbnormalStateUtils.GetFxName(st));
+        MonoSingleton<BattleBuffMgr>.Instance.Load(names, null);
     }
 
     private void EnterFirst(bool left)
@@ -245,12 +273,23 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     {
         phase = BattlePhase.ApplyAction;
         // Ordered by SortBattleAction; equal actions keep the order they were given in.
-        List<BattleAction> ordered = pending.OrderBy(a => a, new SortBattleAction()).ToList();
+        applying.Clear();
+        applying.AddRange(pending.OrderBy(a => a, new SortBattleAction()));
         pending.Clear();
-        bool firstSkill = true;
-        for (int i = 0, imax = ordered.Count; i < imax && battling; i++)
+        firstSkill = true;
+        GoOnTurn();
+    }
+
+    /// <summary>
+    /// Applies the turn's actions left in order, then ends the turn; a skill's effect that plays
+    /// stops it until the effect's end (ResumeTurn).
+    /// </summary>
+    private void GoOnTurn()
+    {
+        while (applying.Count > 0 && battling)
         {
-            BattleAction ba = ordered[i];
+            BattleAction ba = applying[0];
+            applying.RemoveAt(0);
             if (ba.mainAction == MainAction.Skill && ba.actioner != null)
             {
                 BattlePkm bp = ba.actioner.GetBattlePokemon();
@@ -261,7 +300,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
                 }
             }
             Apply(ba);
-            if (CheckEnd())
+            if (playingFx || CheckEnd())
                 return;
         }
         if (!battling)
@@ -270,6 +309,14 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         if (CheckEnd())
             return;
         StartForceEnters();
+    }
+
+    private void ResumeTurn()
+    {
+        RefreshPanel();
+        if (battling && !CheckEnd())
+            GoOnTurn();
+        Loop();
     }
 
     private void Apply(BattleAction ba)
@@ -330,6 +377,18 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             Panel_Fighting.Instance.ShowPkm(p, bp);
     }
 
+    /// <summary>
+    /// A buff sends the creature back to the bag when another of its side can come in (at the
+    /// turn's end, as for a fainted one).
+    /// </summary>
+    public void ForceOut(BattlePkm bp)
+    {
+        BattlePlayer p = GetCurrentPlayer(bp.teamLeft);
+        if (p == null || bp.inBag || !p.GetOwned().Exists(o => o.inBag && !o.deaded))
+            return;
+        ExitField(p, bp);
+    }
+
     private void ExitField(BattlePlayer p, BattlePkm bp)
     {
         if (bp.fromParty)
@@ -369,7 +428,8 @@ public class BattleMgr : MonoSingleton<BattleMgr>
 
     /// <summary>
     /// Throws the ball at the opponent: chance (3 max - 2 hp) / (3 max) * catchRate / 255, doubled
-    /// while asleep or frozen and 1.5 times with another state, halved for an immune (rare) one.
+    /// while asleep or frozen and 1.5 times with another state, halved for an immune (rare) one,
+    /// at least the rate of a Buff_CatchGod that it carries.
     /// A catch adds the creature to the party (to storage when the party is full) and wins the battle.
     /// </summary>
     private void ApplyCapture(BattleAction ba)
@@ -391,6 +451,9 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             chance *= 1.5f;
         if (target.immuneState == AbnormalState.All)
             chance *= 0.5f;
+        BattleBuff god = target.buffs.Find(b => b is Buff_CatchGod);
+        if (god != null)
+            chance = Mathf.Max(chance, ((Buff_CatchGod)god).rate);
         if (UnityEngine.Random.value >= chance)
             return;
         PokemonData pd = target.data;
@@ -480,6 +543,54 @@ public class BattleMgr : MonoSingleton<BattleMgr>
             return;
         }
 
+        // The skill's effect (its row's fx, once BattleBuffMgr has loaded it) plays first: the hit
+        // is dealt at the effect's hit (at its end for an effect without hits), the turn goes on
+        // at its end.
+        // The effects move between the two creatures' views.
+        bool shown = actor.GetControl() != null && target.GetControl() != null;
+        SkillFxAnim anim = string.IsNullOrEmpty(db.fx) || !shown ? null : MonoSingleton<BattleBuffMgr>.Instance.GetSkillFxAnim(db.fx);
+        if (anim == null)
+        {
+            Hit(actor, target, db, struggle);
+            return;
+        }
+        bool hit = false, inside = true;
+        playingFx = true;
+        anim.Play(new SkillFxAnimInfo
+        {
+            user = actor,
+            targets = { target },
+            hitTimes = 1,
+            onHit = n =>
+            {
+                if (hit)
+                    return;
+                hit = true;
+                Hit(actor, target, db, struggle);
+                RefreshPanel();
+            },
+            onFinished = () =>
+            {
+                if (!hit)
+                {
+                    hit = true;
+                    Hit(actor, target, db, struggle);
+                }
+                playingFx = false;
+                if (!inside)
+                    ResumeTurn();
+            }
+        });
+        inside = false;
+    }
+
+    /// <summary>
+    /// The skill's hit: its damage, changed by equipment and buffs, then its buff.
+    /// </summary>
+    private void Hit(BattlePkm actor, BattlePkm target, SkillDataInDB db, bool struggle)
+    {
+        if (!battling || actor.deaded || target.deaded || target.inBag)
+            return;
         int dmg = CalcDamage(actor, target, db);
         if (actor.fromParty)
         {
@@ -526,12 +637,7 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         float atk = physical ? actor.attack : actor.specificAttack;
         float def = Mathf.Max(1, physical ? target.defence : target.specificDefence);
         float dmg = BaseDamage(actor.lv, db.power, atk, def);
-        if (db.attribute != 0 && (db.attribute == actor.attribute || db.attribute == actor.attribute2))
-            dmg *= 1.5f;
-        SkillDataManager table = SkillDataManager.Instance;
-        dmg *= table.GetRestraint(db.attribute, target.attribute);
-        if (target.attribute2 != 0 && target.attribute2 != target.attribute)
-            dmg *= table.GetRestraint(db.attribute, target.attribute2);
+        dmg *= AttributeFactor(actor, target, db.attribute);
         if (physical && actor.abnormal == AbnormalState.Burn)
             dmg *= 0.5f;
         BattleSiteTypeAttrUp site = Instance.site;
@@ -543,6 +649,22 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         if (dmg <= 0f)
             return 0;
         return Mathf.Max(1, Mathf.FloorToInt(dmg));
+    }
+
+    /// <summary>
+    /// A skill attribute's factor: 1.5 when the user shares it, times the attribute table's factor
+    /// against each of the target's attributes.
+    /// </summary>
+    public static float AttributeFactor(BattlePkm actor, BattlePkm target, int attribute)
+    {
+        float f = 1f;
+        if (attribute != 0 && (attribute == actor.attribute || attribute == actor.attribute2))
+            f *= 1.5f;
+        SkillDataManager table = SkillDataManager.Instance;
+        f *= table.GetRestraint(attribute, target.attribute);
+        if (target.attribute2 != 0 && target.attribute2 != target.attribute)
+            f *= table.GetRestraint(attribute, target.attribute2);
+        return f;
     }
 
     // ((2 lv / 5 + 2) * power * attack / defence) / 50 + 2: a hit before its modifiers.
