@@ -70,7 +70,7 @@ public class BattlePkm
         pkmName = db == null ? pd.hashId.ToString() : db.GetName();
         icon = db == null ? string.Empty : db.icon;
         image = db == null ? string.Empty : db.image;
-        attribute = db == null ? 0 : db.attribute;
+        attribute = db == null ? 0 : db.battleAttribute;
         attribute2 = db == null ? 0 : db.attribute2;
         all.Add(this);
     }

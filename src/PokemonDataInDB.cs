@@ -14,8 +14,6 @@ public class PokemonDataInDB
     public string image;
     public int battleAttribute;
     public int attribute2;
-    /// <summary>battleAttribute, under the name that BattlePkm reads.</summary>
-    public int attribute { get { return battleAttribute; } }
     /// <summary>Base stats of the kind.</summary>
     public PokemonAbility race = new PokemonAbility();
     /// <summary>Skills learned by level: skillIds[i] at level skillLevels[i].</summary>

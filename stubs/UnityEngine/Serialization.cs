@@ -178,12 +178,20 @@ namespace UnityEngine
             }
             GameObject go = new GameObject(name);
             go.SetActive(false);
-            Type game = FindGameType(name);
+            Type game = FindGameType(name) ?? PrefabComponent(name);
             if (game != null && typeof(Component).IsAssignableFrom(game) && !game.IsAbstract)
                 Build(go.AddComponent(game), 0, new HashSet<Type> { game });
             if (type != null && typeof(Component).IsAssignableFrom(type))
                 return go.GetComponent(type) ?? go.AddComponent(type);
             return go;
+        }
+
+        /// <summary>The game's component of a prefab that is named otherwise (a state's effect), as
+        /// its Resources/<prefab name>.json names it: {"component": "BuffFx"}.</summary>
+        static Type PrefabComponent(string name)
+        {
+            string file = Path.Combine(Resources.root, "Resources", name + ".json");
+            return File.Exists(file) ? FindGameType((string)JObject.Parse(File.ReadAllText(file))["component"]) : null;
         }
 
         /// <summary>A child of a prefab's layout: its path under the component's object, its

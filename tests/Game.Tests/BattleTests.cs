@@ -556,6 +556,14 @@ public class BattleTests
         Assert.True(sides[1].health < hp);
         Assert.Equal(turn + 1, BattleMgr.Instance.turns);
         Drive(FSelectType.Fight);
+
+        // A state's effect plays through BuffFx.
+        sides = BuffBattle(10029, 15, 1004);
+        EngineLoop.Run(60);
+        UseSkill(0);
+        Assert.True(EngineLoop.RunUntil(() => sides[1].abnormal == AbnormalState.Sleep, 600));
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<BuffFx>(), fx => fx.name == "abfxsleep(Clone)");
+        Drive(FSelectType.Fight);
     }
 
     [Fact]
