@@ -1,19 +1,7 @@
 /// <summary>
-/// Guards the creature's state (registered without settings).
+/// Guards the creature's state (registered without settings): as Buff_SaveAbnormal, no state takes
+/// hold while it lasts.
 /// </summary>
-public class Buff_SaveState : BattleBuff
+public class Buff_SaveState : Buff_SaveAbnormal
 {
-    private AbnormalState before;
-
-    /// <summary>No state takes hold while it lasts.</summary>
-    public override void Affect()
-    {
-        before = owner.immuneState;
-        owner.ImmuneSetCharacteristic(AbnormalState.All, false);
-    }
-
-    public override void End()
-    {
-        owner.ImmuneSetCharacteristic(before, before == AbnormalState.None);
-    }
 }

@@ -371,27 +371,7 @@ public class MapTests
             Step(RoleDir.right);
             Assert.True(MonoSingleton<BattleMgr>.Instance.battling);
             Assert.Equal(BattleMode.FieldMonster, MonoSingleton<BattleMgr>.Instance.mode);
-        }
-        finally
-        {
-            fight.rate = rate;
-        }
-    }
-
-    [Fact]
-    public void AWildBattleHoldsTheMapUntilItEnds()
-    {
-        Boot.Start();
-        Data.GetPokemons().Add(PokemonData.Create(10001, 50));
-        Data.noEncountCount = 0;
-        Travel(GameAreaType.WO_T1, 104, 67, RoleDir.right);
-        FightData fight = MapDataMgr.Instance.GetFight(1);
-        float rate = fight.rate;
-        fight.rate = 1f;
-        try
-        {
-            Step(RoleDir.right);
-            Assert.True(BattleMgr.Instance.battling);
+            // The battle holds the map until it ends.
             Assert.False(GameUIControl.Instance.IsAllowControl());
             Assert.True(Player.bAutomation);
             for (int i = 0; i < 300 && BattleMgr.Instance.battling; i++)

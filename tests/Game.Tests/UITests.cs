@@ -410,12 +410,16 @@ public class UITests
         EngineLoop.Click(rows.GetChild(0).gameObject);
         Click(GearPanel(), "btn_equip");
         Assert.Same(gear, pd.GetEquipItemData_equip());
+        // Worn gear leaves the list, and gear taken off is listed once.
+        EngineLoop.Run(2);
+        Assert.Empty(Data.equipItems);
 
         Panel_Details.Instance.ChangeShow();
         Click(list, "equipIcon");
         Click(GearPanel(), "btn_unload");
         Assert.False(pd.HasEquipItem_equip());
-        Assert.Contains(gear, Data.equipItems);
+        EngineLoop.Run(2);
+        Assert.Equal(new List<ItemData> { gear }, Data.equipItems);
 
         Data.equipItems.Clear();
         Data.equipItems.AddRange(new[] { gear, Gear(1, 1), Gear() });
@@ -435,30 +439,6 @@ public class UITests
         Assert.Equal(1, gear.lv);
         Assert.Equal(4, gear.abilityList[0]);
         Assert.Empty(Data.equipItems);
-    }
-
-    [Fact]
-    public void WornGearLeavesTheListAndGearTakenOffIsListedOnce()
-    {
-        Boot.Start();
-        Data.pokemons.Clear();
-        PokemonData pd = PokemonData.Create(10001, 5);
-        Data.pokemons.Add(pd);
-        ItemData gear = Gear();
-        Data.equipItems.Add(gear);
-        Panel_EquipmentList list = Load(GameUIType.Panel_Details).transform.Find("equipmentList").GetComponent<Panel_EquipmentList>();
-        EngineLoop.Frame();
-        Click(list, "addEquipBtn");
-        EngineLoop.Click(list.transform.Find("tb").GetChild(0).gameObject);
-        Click(GearPanel(), "btn_equip");
-        EngineLoop.Run(2);
-        Assert.Empty(Data.equipItems);
-
-        Panel_Details.Instance.ChangeShow();
-        Click(list, "equipIcon");
-        Click(GearPanel(), "btn_unload");
-        EngineLoop.Run(2);
-        Assert.Equal(new List<ItemData> { gear }, Data.equipItems);
     }
 
     // Job 5: the upgrade button opens the super-evolution panel on the gear's next grade.
