@@ -1,12 +1,6 @@
 /// <summary>
-/// Lapses for some turns.
+/// Lapses for some turns: as Buff_FailureToUse, its skills fail for turns turns (the buff's life).
 /// </summary>
-public class Buff_lapse : BattleBuff
+public class Buff_lapse : Buff_FailureToUse
 {
-    public int turns;
-
-    public void Init(int turns)
-    {
-        this.turns = turns;
-    }
 }

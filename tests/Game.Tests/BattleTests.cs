@@ -578,4 +578,55 @@ public class BattleTests
         Assert.Equal(100, other);
         Drive(FSelectType.Fight);
     }
+
+    [Fact]
+    public void ARisingContinuedAttackARisingStreakALapseAndTheDarkSkills()
+    {
+        // 1196 goes on by itself the next turn; a further use has 20 more power and keeps it in.
+        BattlePkm[] sides = BuffBattle(10026, 12, 1196, 1249, 1232);
+        int pp = sides[0].GetSkill(1196).times;
+        UseSkill(0);
+        Assert.Equal(pp - 2, sides[0].GetSkill(1196).times);
+        Assert.Equal(3, BattleMgr.Instance.turns);
+        Assert.Empty(sides[0].buffs);
+
+        // Each hit of 1249 in a row does a quarter more; a turn without it ends the streak. 1232:
+        // the wild creature's skills lapse.
+        sides[1].health = sides[1].maxHealth;
+        sides[1].ranks.Clear();
+        for (int i = 0; i < 2; i++)
+        {
+            sides[0].health = sides[0].maxHealth;
+            UseSkill(1);
+        }
+        int dmg = 100;
+        sides[0].BuffsOnAttack(sides[1], SkillDataManager.Instance.GetSkillDataInDB(1249), ref dmg);
+        Assert.Equal(150, dmg);
+        UseSkill(2);
+        Assert.DoesNotContain(sides[0].buffs, b => b.hashId == 1249);
+        Assert.False(sides[1].skillAble);
+        sides[0].AddBuff(MonoSingleton<BattleBuffMgr>.Instance.GetRawBuff(1196), sides[0], 0);
+        dmg = 30;
+        sides[0].BuffsOnAttack(sides[1], SkillDataManager.Instance.GetSkillDataInDB(1196), ref dmg);
+        Assert.Equal(50, dmg);
+        Assert.False(sides[0].CanLeave());
+        Drive(FSelectType.Fight);
+
+        // 1334 takes a tenth of the maximum health, a fifth on a dark field (1333); 1335 leaves 1.
+        sides = BuffBattle(10026, 12, 1334, 1333, 1335);
+        float hp = sides[1].health;
+        UseSkill(0);
+        Assert.Equal(hp - Mathf.RoundToInt(sides[1].maxHealth * 0.1f), sides[1].health);
+        UseSkill(1);
+        sides[0].health = sides[0].maxHealth;
+        hp = sides[1].health = sides[1].maxHealth;
+        UseSkill(0);
+        Assert.Equal(hp - Mathf.RoundToInt(sides[1].maxHealth * 0.2f), sides[1].health);
+        sides[0].health = sides[0].maxHealth;
+        sides[1].ranks.Clear();
+        sides[1].health = 2;
+        UseSkill(2);
+        Assert.Equal(1, sides[1].health);
+        Drive(FSelectType.Fight);
+    }
 }
