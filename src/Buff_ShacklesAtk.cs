@@ -1,20 +1,6 @@
 /// <summary>
-/// Shackles on attacking that take a part (1 / divisor) of the health.
+/// Shackles on attacking that take a part (1 / divisor) of the health: bound as Buff_Shackles.
 /// </summary>
-public class Buff_ShacklesAtk : BattleBuff
+public class Buff_ShacklesAtk : Buff_Shackles
 {
-    public int divisor;
-
-    public void Init(int divisor)
-    {
-        this.divisor = divisor;
-    }
-
-    /// <summary>Bound: it loses a divisor-th of its maximum health each turn and can't leave.</summary>
-    public override void Affect()
-    {
-        Hurt(owner, owner.maxHealth / divisor);
-    }
-
-    public override bool KeepsOnField { get { return true; } }
 }
