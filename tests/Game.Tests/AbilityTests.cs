@@ -482,20 +482,9 @@ public class AbilityTests
 
         Assert.Equal(0, Data.GetDiamond());
         Assert.Equal(1, TS.reviveTimes);
+        Assert.Equal("2", UITimeSpaceLayer.Instance.lab_revive.text);
         Assert.Equal(pd.GetMaxHealth(), pd.hp);
         Assert.Equal(1, TS.inLayer);
-    }
-
-    [Fact]
-    public void TheRevivesLeftLabelCountsARevive()
-    {
-        PokemonData pd = EnterFloor(1, 10001, 1);
-        pd.hp = 1;
-        Data.ChangeDiamond(TSLayerDataMgr.DiamondPay);
-        ClickObject(20);
-        Fight();
-        Click(UIConfirmationBox.Instance, "btnOk");
-        Assert.Equal("2", UITimeSpaceLayer.Instance.lab_revive.text);
     }
 
     [Fact]
