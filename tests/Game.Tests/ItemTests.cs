@@ -34,7 +34,7 @@ public class ItemTests
     static void UseOnFirst(ItemData data)
     {
         OpenBackpack().Use(data, 1);
-        EngineLoop.Click(Panel_Backpack_SelectPanel.Instance.transform.Find("grid/pkm0").gameObject);
+        EngineLoop.Click(Panel_Backpack_SelectPanel.Instance.transform.Find("root/grid/pkm0").gameObject);
         EngineLoop.Run(3);
     }
 
@@ -69,7 +69,7 @@ public class ItemTests
         Panel_Backpack_SelectPanel picker = OpenBackpack().GetComponentInChildren<Panel_Backpack_SelectPanel>();
         bool used = false;
         picker.ShowSelectPokemonPanel((p, c) => string.Empty);
-        EngineLoop.Click(picker.transform.Find("grid/pkm0").gameObject);
+        EngineLoop.Click(picker.transform.Find("root/grid/pkm0").gameObject);
 
         Assert.Equal(string.Empty, picker.UseMachine(ItemManager.Instance.GetItem(3108), ref used));
         Assert.False(used);
@@ -92,6 +92,18 @@ public class ItemTests
         picker.UseMachine(ItemManager.Instance.GetItem(3106), ref used);
         Assert.Equal(gold + pd.lv * Panel_Backpack_SelectPanel.GoldPerLevel * 2, GameDataUtil.GetGold());
         Assert.False(Data.HasItem(3106));
+    }
+
+    [Fact]
+    public void AClosedPickerTakesNoClick()
+    {
+        PokemonData pd = StartWithCreature(10);
+        int gold = GameDataUtil.GetGold();
+        UseOnFirst(Give(3106, 2));
+        EngineLoop.Click(Panel_Backpack_SelectPanel.Instance.transform.Find("root/grid/pkm0").gameObject);
+
+        Assert.Equal(gold + pd.lv * Panel_Backpack_SelectPanel.GoldPerLevel * 2, GameDataUtil.GetGold());
+        Assert.Equal(1, Data.GetItemAmount(3106, false));
     }
 
     // Job 2: the CeleStone, through the ability menu.
