@@ -82,7 +82,7 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour, ICount
 
     /// <summary>
     /// CeleStone: the ability menu (loaded when not open), with the tips panel up, raises the picked
-    /// creature's cap; it spends the stone and shows the tip itself.
+    /// creature's cap and shows it; it spends the stone and shows the tip itself.
     /// </summary>
     public void ShowSelectPokemonPanel4()
     {
@@ -95,6 +95,7 @@ public class Panel_Backpack_SelectPanel : MonoBehaviour, ICount
             {
                 UIAbilityMenu.SetCurrent(pd);
                 menu.UseCeleStone(index);
+                menu.UpdatePanel();
             };
             GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_GetAwards, awards =>
             {

@@ -116,6 +116,7 @@ public class ItemTests
         Assert.Equal(1, pd.individual.celeMaxSize);
         Assert.Equal(1, Data.GetItemAmount(3109, false));
         Assert.True(Shown("k1852"));
+        Assert.Equal(pd.individual.health + "/32", UIAbilityMenu.Instance.transform.Find("lab2[0]").GetComponent<UILabel>().text);
 
         pd.individual.celeMaxSize = 30;
         UseOnFirst(Give(3109, 0));
