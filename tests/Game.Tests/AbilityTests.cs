@@ -49,7 +49,7 @@ public class AbilityTests
         Boot.Start();
         PokemonData pd = PokemonData.Create(10001, 20, null, 0);
         Data.pokemons.Add(pd);
-        EngineLoop.LoadScene("UIAbilityMenu", "UIAbilityChange");
+        EngineLoop.LoadScene("UIAbilityMenu");
         UIAbilityMenu.SetCurrent(pd);
         UIAbilityMenu.Instance.UpdatePanel();
         return pd;
@@ -195,13 +195,15 @@ public class AbilityTests
         pd.struggling.health = 10;
         pd.struggling.attack = 4;
         EngineLoop.Run(1);
-        UIAbilityChange ch = UIAbilityChange.Instance;
+        UIAbilityChange ch = Menu.GetComponentInChildren<UIAbilityChange>();
+        Assert.False(ch.root.activeSelf);
         Click(ch, "btn_show");
+        Assert.False(Menu.root.activeSelf);
         for (int i = 0; i < n; i++)
-            Click(ch, "curObjs[0]");
+            Click(ch, "root/curObjs[0]");
         for (int i = 0; i < n; i++)
-            Click(ch, "afterObjs[1]");
-        Click(ch, "btn_change");
+            Click(ch, "root/afterObjs[1]");
+        Click(ch, "root/btn_change");
         return ch;
     }
 
@@ -230,12 +232,12 @@ public class AbilityTests
 
         UIAbilityChange ch = MoveHealthToAttack(pd, 3);
         Assert.Equal("x" + price, W<UILabel>(ch, "lab_pay").text);
-        Click(ch, "btn_Confirm_tips");
+        Click(ch, "root/buytipsPan/btn_Confirm_tips");
         Assert.Equal("k4006", LastTip());
         Assert.Equal(10, pd.struggling.health);
 
         Data.ChangeDiamond(1);
-        Click(ch, "btn_Confirm_tips");
+        Click(ch, "root/buytipsPan/btn_Confirm_tips");
         Assert.Equal(0, Data.GetDiamond());
         Assert.Equal(0, Data.GetItemAmount(Crystal, false));
         Assert.Equal(7, pd.struggling.attack);
@@ -250,8 +252,8 @@ public class AbilityTests
         EngineLoop.Run(1);
         UIAbilityChange ch = UIAbilityChange.Instance;
         Click(ch, "btn_show");
-        Click(ch, "curObjs[0]");
-        Click(ch, "btn_change");
+        Click(ch, "root/curObjs[0]");
+        Click(ch, "root/btn_change");
 
         Assert.Equal("k4057", LastTip());
         Assert.Equal(10, pd.struggling.health);
