@@ -33,6 +33,16 @@ public class Panel_EquipmentList : MonoBehaviour {
 		audioMgr = ResourceMgr<AudioClip, AudioManager>.Instance;
 	}
 
+	// Shown again after the gear panel equipped, took off or closed: the details page shows the
+	// creature's gear as it is now.
+	void OnEnable()
+	{
+		if (pkmData != null && Panel_Details.Instance != null)
+		{
+			Panel_Details.Instance.ChangeShow();
+		}
+	}
+
 	// Use this for initialization
 	void Start () {
 		UIEventListener.Get(closeBtn).onClick = (GameObject go) => {

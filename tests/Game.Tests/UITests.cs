@@ -400,26 +400,28 @@ public class UITests
         Data.pokemons.Clear();
         PokemonData pd = PokemonData.Create(10001, 5);
         Data.pokemons.Add(pd);
-        ItemData gear = Gear();
-        Data.equipItems.Add(gear);
+        ItemData gear = Gear(), second = Gear();
+        Data.equipItems.AddRange(new[] { gear, second });
         Panel_EquipmentList list = Load(GameUIType.Panel_Details).transform.Find("equipmentList").GetComponent<Panel_EquipmentList>();
         EngineLoop.Frame();
         Click(list, "addEquipBtn");
         Transform rows = list.transform.Find("tb");
-        Assert.Equal(1, rows.childCount);
+        Assert.Equal(2, rows.childCount);
         EngineLoop.Click(rows.GetChild(0).gameObject);
         Click(GearPanel(), "btn_equip");
         Assert.Same(gear, pd.GetEquipItemData_equip());
-        // Worn gear leaves the list, and gear taken off is listed once.
+        // Worn gear leaves the list, and gear taken off is listed once; the page shows each change.
         EngineLoop.Run(2);
-        Assert.Empty(Data.equipItems);
+        Assert.Equal(new List<ItemData> { second }, Data.equipItems);
+        Assert.False(list.addEquipBtn.activeInHierarchy);
 
-        Panel_Details.Instance.ChangeShow();
         Click(list, "equipIcon");
         Click(GearPanel(), "btn_unload");
         Assert.False(pd.HasEquipItem_equip());
         EngineLoop.Run(2);
-        Assert.Equal(new List<ItemData> { gear }, Data.equipItems);
+        Assert.Equal(new List<ItemData> { second, gear }, Data.equipItems);
+        Assert.False(list.equipIcon.gameObject.activeInHierarchy);
+        Assert.True(list.addEquipBtn.activeInHierarchy);
 
         Data.equipItems.Clear();
         Data.equipItems.AddRange(new[] { gear, Gear(1, 1), Gear() });
