@@ -16,6 +16,7 @@ public class LoadResourceManager : MonoSingleton<LoadResourceManager>
         { GameUIType.panel_Mall, "Panel_Mall" },
         { GameUIType.Backpack_SelectPanel, "Panel_Backpack_SelectPanel" },
         { GameUIType.pnl_bubbing_dialog, "UIBubbing" },
+        { GameUIType.pnl_timespace, "UITimeSpace" },
         { GameUIType.pnl_timespace_layer, "UITimeSpaceLayer" },
         { GameUIType.Panel_GetCeleMonsterData, "UICapturedTip" },
     };

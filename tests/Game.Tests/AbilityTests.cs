@@ -311,7 +311,7 @@ public class AbilityTests
 
     /// <summary>
     /// A started game with the creature in the party, on the floor: the tower's floor menu in
-    /// MA_T1 opens on event 71; the menu (not part of this project) calls EnterLayer.
+    /// MA_T1 opens on event 71, and its floor button enters.
     /// </summary>
     private static PokemonData EnterFloor(int layer, int kind, int lv)
     {
@@ -320,13 +320,18 @@ public class AbilityTests
         Data.pokemons.Add(pd);
         Travel(GameAreaType.MA_T1_H8_L1, 20, 208, RoleDir.up);
         TS.maxLayer = layer;
+        Click(OpenFloorMenu(), "root/grid/layer" + layer);
+        EngineLoop.Run(20);
+        return pd;
+    }
+
+    /// <summary>The floor menu, opened from the lobby tile (event 71, facing up).</summary>
+    private static UITimeSpace OpenFloorMenu()
+    {
         Travel(GameAreaType.MA_T1, 100, 100, RoleDir.down);
         PlayerControl.Instance.Move(RoleDir.up);
         EngineLoop.Run(5);
-        Assert.NotNull(GameUIControl.Instance.panels.Find("pnl_timespace"));
-        Assert.True(TSLayerDataMgr.Instance.EnterLayer(layer));
-        EngineLoop.Run(20);
-        return pd;
+        return UITimeSpace.Instance;
     }
 
     /// <summary>A in front of the floor's object in column x, and OK.</summary>
@@ -381,13 +386,25 @@ public class AbilityTests
     public void ANewGameEntersTheTowerFromTheFloorMenu()
     {
         Boot.Start();
-        Travel(GameAreaType.MA_T1, 100, 100, RoleDir.down);
-        PlayerControl.Instance.Move(RoleDir.up);
-        EngineLoop.Run(5);
-        Assert.True(TSLayerDataMgr.Instance.EnterLayer(1));
+        UITimeSpace menu = OpenFloorMenu();
+        Assert.False(GameUIControl.Instance.IsAllowControl());
+        Transform floors = menu.transform.Find("root/grid");
+        Assert.Equal(1, floors.childCount);
+        Assert.False(TSLayerDataMgr.Instance.EnterLayer(2));
+        Click(menu, "root/btnClose");
+        EngineLoop.Run(2);
+        Assert.True(GameUIControl.Instance.IsAllowControl());
+        Assert.Null(GameUIControl.Instance.panels.Find("pnl_timespace"));
+
+        TS.maxLayer = 3;
+        menu = OpenFloorMenu();
+        Assert.Equal(3, menu.transform.Find("root/grid").childCount);
+        Click(menu, "root/grid/layer1");
         EngineLoop.Run(20);
         Assert.Equal(1, TS.inLayer);
         Assert.Equal(GameAreaType.MA_T1_H8_L1, TransferManager.Instance.currGameArea);
+        Assert.Null(GameUIControl.Instance.panels.Find("pnl_timespace"));
+        Assert.True(GameUIControl.Instance.IsAllowControl());
     }
 
     [Fact]
