@@ -314,11 +314,11 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 				}
 				else if (DataManager.I.currData.tsLayerData.reviveTimes < 3 && GameDataUtil.GetDiamond() >= 20)
 				{
+					UpdateSceneObjs();
 					UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k5193"), delegate
 					{
 						GameDataUtil.ChangeDiamond(-20);
 						DataManager.I.currData.tsLayerData.reviveTimes++;
-						UpdateSceneObjs();
 						DataManager.I.currData.ResetAllHpAndPP();
 					}, Exit, null);
 				}

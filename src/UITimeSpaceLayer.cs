@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The tower's floor panel (pnl_timespace_layer): the floor stood on and the revives left.
+/// The tower's floor panel (pnl_timespace_layer): the floor stood on and the revives left, which
+/// follow the count as revives are spent.
 /// </summary>
 public class UITimeSpaceLayer : UISingleton<UITimeSpaceLayer>
 {
@@ -12,6 +13,11 @@ public class UITimeSpaceLayer : UISingleton<UITimeSpaceLayer>
     public void UpdatePanel(int layer)
     {
         lab_layer.text = layer.ToString();
+        Update();
+    }
+
+    void Update()
+    {
         TSLayerData data = DataManager.I.currData.tsLayerData;
         int used = data != null ? data.reviveTimes : 0;
         lab_revive.text = (TSLayerDataMgr.MaxReviveTimes - used).ToString();

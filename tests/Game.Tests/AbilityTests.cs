@@ -497,7 +497,9 @@ public class AbilityTests
         ClickObject(20);
         Fight();
         Assert.Equal("k5193", W<UILabel>(UIConfirmationBox.Instance, "labContent").text);
+        Assert.NotNull(TSLayerDataMgr.Instance.transform.Find(new Vector2(20, 214).ToString()));
         Click(UIConfirmationBox.Instance, "btnOk");
+        EngineLoop.Run(1);
 
         Assert.Equal(0, Data.GetDiamond());
         Assert.Equal(1, TS.reviveTimes);
