@@ -388,8 +388,7 @@ public class AbilityTests
         Boot.Start();
         UITimeSpace menu = OpenFloorMenu();
         Assert.False(GameUIControl.Instance.IsAllowControl());
-        Transform floors = menu.transform.Find("root/grid");
-        Assert.Equal(1, floors.childCount);
+        Assert.Equal(1, menu.transform.Find("root/grid").childCount);
         Assert.False(TSLayerDataMgr.Instance.EnterLayer(2));
         Click(menu, "root/btnClose");
         EngineLoop.Run(2);
