@@ -310,11 +310,18 @@ public class MissionTests
         EngineLoop.Click(go.transform.Find("labTitle").gameObject);
         Assert.Equal(2131, clicked);
 
+        // The banner shows the one picture asked for.
+        Func<(bool, bool)> pictures = () =>
+        {
+            Transform tip = UIDialogMenu.Instance.GetComponentInChildren<UIMissionTipAnim>().transform;
+            return (tip.Find("pickup").gameObject.activeSelf, tip.Find("finish").gameObject.activeSelf);
+        };
         UIDialogMenu.Instance.PlayTaskTips(true);
-        UIMissionTipAnim tip = UIDialogMenu.Instance.GetComponentInChildren<UIMissionTipAnim>();
-        Assert.True(tip.transform.Find("pickup").gameObject.activeSelf);
+        Assert.Equal((true, false), pictures());
         EngineLoop.Run(90);
         Assert.Null(UIDialogMenu.Instance.GetComponentInChildren<UIMissionTipAnim>());
+        UIDialogMenu.Instance.PlayTaskTips(false);
+        Assert.Equal((false, true), pictures());
     }
 
     [Fact]
