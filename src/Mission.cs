@@ -106,7 +106,8 @@ public class Mission
     /// <summary>
     /// Sets the state and passes the change on: the parent follows its children (in progress once
     /// one has started, finished with its last one), a group taken up starts its first step, a
-    /// done step opens the next one, a story ends, and reaching Finish grants the awards.
+    /// done step opens the next one, a story ends, and reaching Finish grants the awards and
+    /// leaves no step of the group below done.
     /// </summary>
     public void SetState(int s)
     {
@@ -134,6 +135,11 @@ public class Mission
                     next.SetState(State.Proccessing);
                 }
             }
+        }
+        if (s >= State.Finish && HasChildMissions())
+        {
+            // A finished group leaves none of its steps below done (a tile of a step would replay).
+            childs.ForEach(c => c.state = Math.Max(c.state, (int)State.Completed));
         }
         if (s >= State.Finish && old < State.Finish && awards.Count > 0)
         {

@@ -552,7 +552,7 @@ public class MissionTests
     [InlineData(2168, "tile", "k16002 k10004", "3 2169 FT_T1_H4_L1 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_80_1
     [InlineData(2169, "tile", "k16016 k10004 k16002 k16003", "3 2170 FT_T1_H3_L1 LoadAndActive BattleAndSendMissionParam None")] // M_81_1
     // A hand-over to the next step; talks ending in a save fix and in a task object
-    [InlineData(2138, "tile", "k10070", "2 2140 PS_F1_A1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_61_1
+    [InlineData(2138, "tile", "k10070", "3 2140 PS_F1_A1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_61_1
     [InlineData(2143, "k14023", "k14023", "3 2143 FI_T1 LoadAndActive DoNotBattle None")] // M_64_1
     [InlineData(2146, "k10074", "k10074", "3 2146 FI_T1 LoadAndActive DoNotBattle None")] // M_67_1
     public void EachStoryRunsFromItsTriggerToItsEnd(int id, string trigger, string npcs, string expected)
@@ -574,9 +574,10 @@ public class MissionTests
             sender.loadData.battleState = NPCBattleState.BattleAndSendMissionParam;
             UIDialogMenu.Instance.Open(sender, null);
         }
-        // M_61_1 hands its start to M_61_2 and stays in progress.
-        Mission done = id == 2138 ? Mgr.GetMission(2139) : m;
-        PlayUntil(() => done.state == 3 && Free() && !UIConfirmationBox.Instance.showing);
+        // M_61_1 hands its start to M_61_2 and is done with its group.
+        PlayUntil(() => m.state == 3 && Free() && !UIConfirmationBox.Instance.showing);
+        // A tile plays a story once.
+        Assert.False(trigger == "tile" && MapManager.Instance.taskEventDataCB(new List<int> { id }));
 
         NPCLoadData ld = keys.Length == 0 ? null : gd.GetTaskNPCLoadData(keys[0]);
         string actual = ld == null ? m.state.ToString() : string.Join(" ", m.state, ld.missionId, ld.areaType, ld.loadState, ld.battleState, ld.taskSignType);
