@@ -423,20 +423,13 @@ public class MissionTests
     [Fact]
     public void AnItemPickedUpOnTheMapCountsForACollectMission()
     {
-        InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1, x = 113, y = 62, roleDir = RoleDir.right });
+        GameData gd = InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1, x = 113, y = 61, roleDir = RoleDir.right });
         Mgr.GetMission(3024).SetState(Mission.State.Accepted);
-        MutableObjBase ball = MapDataMgr.Instance.GetMutObjArea(MapAreaType.TM_Wood, GameAreaType.WO_T1).mutObjList[1];
-        ball.itemId = 10031;
-        try
-        {
-            PlayerControl.Instance.Move(RoleDir.right);
-            EngineLoop.RunUntil(() => !PlayerControl.Instance.bMoving, 100);
-            Assert.Equal(1, Mgr.GetMission(30084).step);
-        }
-        finally
-        {
-            ball.itemId = 3008;
-        }
+        PlayerControl.Instance.Move(RoleDir.right);
+        EngineLoop.RunUntil(() => !PlayerControl.Instance.bMoving, 100);
+        Assert.Equal(1, Mgr.GetMission(30084).step);
+        Assert.Equal(1, gd.GetItemAmount(10031, false));
+        Assert.NotNull(MonoSingleton<ItemManager>.Instance.GetItem(10031));
     }
 
     [Fact]
