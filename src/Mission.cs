@@ -106,8 +106,8 @@ public class Mission
     /// <summary>
     /// Sets the state and passes the change on: the parent follows its children (in progress once
     /// one has started, finished with its last one), a group taken up starts its first step, a
-    /// done step opens the next one, a story ends, and reaching Finish grants the awards and
-    /// leaves no step of the group below done.
+    /// done step opens the next one, a story ends, and reaching Finish grants the awards, leaves
+    /// no step of the group below done and opens the side missions that wait for it.
     /// </summary>
     public void SetState(int s)
     {
@@ -144,6 +144,10 @@ public class Mission
         if (s >= State.Finish && old < State.Finish && awards.Count > 0)
         {
             MonoSingleton<MissionManager>.Instance.ApplyAwards(awards, awardsAmount);
+        }
+        if (s >= State.Finish && old < State.Finish)
+        {
+            Mission_S_29_1.Open(hashId);
         }
         if (parent != null)
         {

@@ -40,4 +40,25 @@ public class Mission_S_29_1 : Mission
 			}
 		}
 	}
+	/// <summary>
+	/// In play, what Upgrade_2_1_0 gives an old save: a finished 1024 opens 30103, a finished 1052
+	/// opens 30100, and the NPC who lists it shows the side-mission sign.
+	/// </summary>
+	public static void Open(int finishedId)
+	{
+		Mission m = MonoSingleton<MissionManager>.Instance.GetMission(finishedId == 1024 ? 30103 : finishedId == 1052 ? 30100 : -1);
+		if(m == null || m.state >= Mission.State.UnLocked)
+		{
+			return;
+		}
+		m.SetState(Mission.State.UnLocked);
+		if(finishedId == 1024)
+		{
+			UnifiedChange.To_V_2_1_C4();
+		}
+		else
+		{
+			UnifiedChange.To_V_2_1_C5();
+		}
+	}
 }

@@ -433,6 +433,30 @@ public class MissionTests
     }
 
     [Fact]
+    public void AfterM52KaerTakesUpTheMuseumGroupAndKarenOffersHers()
+    {
+        GameData gd = InFireArea("k10059", "k10061", "k10062");
+        NPCBase karen = RoleManager.Instance.GetNPCByNameKey("k10062");
+        Assert.Empty(karen.fixedData.GetMissions());
+        NPCBase manlin = RoleManager.Instance.GetNPCByNameKey("k10059");
+        manlin.loadData.missionId = 2122;
+        manlin.loadData.battleState = NPCBattleState.BattleAndSendMissionParam;
+        TakeUpPastFirstStep(1052);
+        UIDialogMenu.Instance.Open(manlin, null);
+        PlayUntil(() => Mgr.GetMission(1052).state == 4 && Free());
+
+        UIDialogMenu.Instance.Open(RoleManager.Instance.GetNPCByNameKey("k10061"), null);
+        PlayUntil(() => Mgr.GetMission(3028).state == 2 && Free());
+        Assert.Equal(2, Mgr.GetMission(30097).state);
+        Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10061").battleState);
+
+        Assert.Equal(TaskSignType.AcceptS, gd.GetTaskNPCLoadData("k10062").taskSignType);
+        UIDialogMenu.Instance.Open(karen, null);
+        PlayUntil(() => Mgr.GetMission(3029).state == 2 && Free());
+        Assert.Equal(2, Mgr.GetMission(30100).state);
+    }
+
+    [Fact]
     public void ATransferIntoANewAreaRunsItsAreaEventBeforeGoingOn()
     {
         InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1, x = 110, y = 64 });
