@@ -310,11 +310,18 @@ public class MissionTests
         EngineLoop.Click(go.transform.Find("labTitle").gameObject);
         Assert.Equal(2131, clicked);
 
+        // The banner shows the one picture asked for.
+        Func<(bool, bool)> pictures = () =>
+        {
+            Transform tip = UIDialogMenu.Instance.GetComponentInChildren<UIMissionTipAnim>().transform;
+            return (tip.Find("pickup").gameObject.activeSelf, tip.Find("finish").gameObject.activeSelf);
+        };
         UIDialogMenu.Instance.PlayTaskTips(true);
-        UIMissionTipAnim tip = UIDialogMenu.Instance.GetComponentInChildren<UIMissionTipAnim>();
-        Assert.True(tip.transform.Find("pickup").gameObject.activeSelf);
+        Assert.Equal((true, false), pictures());
         EngineLoop.Run(90);
         Assert.Null(UIDialogMenu.Instance.GetComponentInChildren<UIMissionTipAnim>());
+        UIDialogMenu.Instance.PlayTaskTips(false);
+        Assert.Equal((false, true), pictures());
     }
 
     [Fact]
@@ -416,20 +423,37 @@ public class MissionTests
     [Fact]
     public void AnItemPickedUpOnTheMapCountsForACollectMission()
     {
-        InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1, x = 113, y = 62, roleDir = RoleDir.right });
+        GameData gd = InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1, x = 113, y = 61, roleDir = RoleDir.right });
         Mgr.GetMission(3024).SetState(Mission.State.Accepted);
-        MutableObjBase ball = MapDataMgr.Instance.GetMutObjArea(MapAreaType.TM_Wood, GameAreaType.WO_T1).mutObjList[1];
-        ball.itemId = 10031;
-        try
-        {
-            PlayerControl.Instance.Move(RoleDir.right);
-            EngineLoop.RunUntil(() => !PlayerControl.Instance.bMoving, 100);
-            Assert.Equal(1, Mgr.GetMission(30084).step);
-        }
-        finally
-        {
-            ball.itemId = 3008;
-        }
+        PlayerControl.Instance.Move(RoleDir.right);
+        EngineLoop.RunUntil(() => !PlayerControl.Instance.bMoving, 100);
+        Assert.Equal(1, Mgr.GetMission(30084).step);
+        Assert.Equal(1, gd.GetItemAmount(10031, false));
+        Assert.NotNull(MonoSingleton<ItemManager>.Instance.GetItem(10031));
+    }
+
+    [Fact]
+    public void AfterM52KaerTakesUpTheMuseumGroupAndKarenOffersHers()
+    {
+        GameData gd = InFireArea("k10059", "k10061", "k10062");
+        NPCBase karen = RoleManager.Instance.GetNPCByNameKey("k10062");
+        Assert.Empty(karen.fixedData.GetMissions());
+        NPCBase manlin = RoleManager.Instance.GetNPCByNameKey("k10059");
+        manlin.loadData.missionId = 2122;
+        manlin.loadData.battleState = NPCBattleState.BattleAndSendMissionParam;
+        TakeUpPastFirstStep(1052);
+        UIDialogMenu.Instance.Open(manlin, null);
+        PlayUntil(() => Mgr.GetMission(1052).state == 4 && Free());
+
+        UIDialogMenu.Instance.Open(RoleManager.Instance.GetNPCByNameKey("k10061"), null);
+        PlayUntil(() => Mgr.GetMission(3028).state == 2 && Free());
+        Assert.Equal(2, Mgr.GetMission(30097).state);
+        Assert.Equal(NPCBattleState.DoNotBattle, gd.GetTaskNPCLoadData("k10061").battleState);
+
+        Assert.Equal(TaskSignType.AcceptS, gd.GetTaskNPCLoadData("k10062").taskSignType);
+        UIDialogMenu.Instance.Open(karen, null);
+        PlayUntil(() => Mgr.GetMission(3029).state == 2 && Free());
+        Assert.Equal(2, Mgr.GetMission(30100).state);
     }
 
     [Fact]
@@ -545,7 +569,7 @@ public class MissionTests
     [InlineData(2168, "tile", "k16002 k10004", "3 2169 FT_T1_H4_L1 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_80_1
     [InlineData(2169, "tile", "k16016 k10004 k16002 k16003", "3 2170 FT_T1_H3_L1 LoadAndActive BattleAndSendMissionParam None")] // M_81_1
     // A hand-over to the next step; talks ending in a save fix and in a task object
-    [InlineData(2138, "tile", "k10070", "2 2140 PS_F1_A1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_61_1
+    [InlineData(2138, "tile", "k10070", "3 2140 PS_F1_A1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_61_1
     [InlineData(2143, "k14023", "k14023", "3 2143 FI_T1 LoadAndActive DoNotBattle None")] // M_64_1
     [InlineData(2146, "k10074", "k10074", "3 2146 FI_T1 LoadAndActive DoNotBattle None")] // M_67_1
     public void EachStoryRunsFromItsTriggerToItsEnd(int id, string trigger, string npcs, string expected)
@@ -567,9 +591,10 @@ public class MissionTests
             sender.loadData.battleState = NPCBattleState.BattleAndSendMissionParam;
             UIDialogMenu.Instance.Open(sender, null);
         }
-        // M_61_1 hands its start to M_61_2 and stays in progress.
-        Mission done = id == 2138 ? Mgr.GetMission(2139) : m;
-        PlayUntil(() => done.state == 3 && Free() && !UIConfirmationBox.Instance.showing);
+        // M_61_1 hands its start to M_61_2 and is done with its group.
+        PlayUntil(() => m.state == 3 && Free() && !UIConfirmationBox.Instance.showing);
+        // A tile plays a story once.
+        Assert.False(trigger == "tile" && MapManager.Instance.taskEventDataCB(new List<int> { id }));
 
         NPCLoadData ld = keys.Length == 0 ? null : gd.GetTaskNPCLoadData(keys[0]);
         string actual = ld == null ? m.state.ToString() : string.Join(" ", m.state, ld.missionId, ld.areaType, ld.loadState, ld.battleState, ld.taskSignType);
