@@ -13,4 +13,5 @@ public enum MapAreaType
     TM_weizi,
     TM_Thunder,
     TM_Wind,
+    TM_Water,
 }

@@ -5,7 +5,7 @@ namespace Framework.RPGMap
     /// <summary>
     /// A transfer tile of an area: stepping onto it (push false), or pushing on from it toward dir
     /// (push true: stairs, doors), takes the player to target. A crossing (cross true) joins two
-    /// neighbouring areas of one map without a fade.
+    /// neighbouring areas, towns of two maps too, without a fade.
     /// </summary>
     [Serializable]
     public class TransferData
