@@ -7,8 +7,8 @@ public partial class RoleManager
 {
     /// <summary>
     /// Spawns an area's NPCs by their load state: its own non-task NPCs, and the task NPCs whose
-    /// load data places them in this area. Waits for a running teardown first; fl runs once every
-    /// NPC is in place.
+    /// load data places them in this area, each once, by the area's own row where it has one.
+    /// Waits for a running teardown first; fl runs once every NPC is in place.
     /// </summary>
     IEnumerator HandleAreaNPCLoad(NPCArea area, Action fl)
     {
@@ -22,10 +22,12 @@ public partial class RoleManager
             if (d.roleFunType != RoleFunType.Task)
                 list.Add(d);
         }
-        foreach (NPCCData d in GetTaskNPCData())
+        List<NPCCData> tasks = new List<NPCCData>(area.npccDatas);
+        tasks.AddRange(GetTaskNPCData());
+        foreach (NPCCData d in tasks)
         {
             NPCLoadData ld = data.GetTaskNPCLoadData(d.nameKey);
-            if (ld != null && ld.areaType == area.gameArea)
+            if (d.roleFunType == RoleFunType.Task && ld != null && ld.areaType == area.gameArea && !list.Exists(o => o.nameKey == d.nameKey))
                 list.Add(d);
         }
 

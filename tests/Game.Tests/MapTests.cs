@@ -5,7 +5,8 @@ using Xunit;
 
 /// <summary>
 /// The map (issue 5): the player walks from the start's room, the areas' NPCs come and go with the
-/// transfers, scripted moves, fast travel, the "!" mark, the operation tutorial, the tile helpers.
+/// transfers, scripted moves, fast travel, the "!" mark, the operation tutorial, the tile helpers;
+/// (issue 21) the crossings from town to town, and the NPCs that story scripts place, on foot.
 /// </summary>
 public class MapTests
 {
@@ -25,9 +26,28 @@ public class MapTests
     static void Travel(GameAreaType area, int x, int y, RoleDir dir = RoleDir.down)
     {
         bool done = false;
-        MapManager.Instance.FastTravel(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = area, x = x, y = y, roleDir = dir }, () => done = true, null);
+        MapManager.Instance.FastTravel(new FastTravelPoint { mapArea = MapDataMgr.Instance.GetArea(area).mapArea, gameArea = area, x = x, y = y, roleDir = dir }, () => done = true, null);
         Assert.True(EngineLoop.RunUntil(() => done, 300));
         EngineLoop.Run(2);
+    }
+
+    /// <summary>Presses of the cross key, one a letter (L, R, U, D); spaces only group them.</summary>
+    static void Go(string keys)
+    {
+        foreach (char k in keys.Replace(" ", ""))
+            Step(k == 'L' ? RoleDir.left : k == 'R' ? RoleDir.right : k == 'U' ? RoleDir.up : RoleDir.down);
+    }
+
+    /// <summary>Plays frames, clicking through the dialogs, until done.</summary>
+    static void TalkThrough(System.Func<bool> done)
+    {
+        for (int i = 0; i < 100 && !done(); i++)
+        {
+            EngineLoop.Run(5);
+            if (UIDialogMenu.Instance.opening)
+                EngineLoop.Click(UIDialogMenu.Instance.transform.Find("btnNext").gameObject);
+        }
+        Assert.True(done());
     }
 
     static void AssertAt(int x, int y)
@@ -276,6 +296,69 @@ public class MapTests
         Step(RoleDir.down);
         Assert.Equal(GameAreaType.WO_T1, Area);
         AssertAt(118, 69);
+    }
+
+    [Fact]
+    public void OnFootTheStartReachesTheFireTownTheTowerLobbyAndTheFightingTownsRival()
+    {
+        Boot.Start();
+        Data.noEncountCount = 1000;
+        NPCLoadData rival = Data.GetTaskNPCLoadData("k10004");
+        rival.areaType = GameAreaType.FT_T1;
+        rival.loadState = LoadState.LoadAndActive;
+        // The start room, its stairs, the house's door, the wood town to its crossing.
+        Go("LURRR LLLDDDD RRRRURRRU");
+        Assert.Equal((MapAreaType.TM_Fire, GameAreaType.FI_T1), (MapManager.Instance.currMap.mapArea, Area));
+        AssertAt(131, 53);
+
+        Go("RRRRRRR");
+        Assert.False(Step(RoleDir.right));       // a wall
+        Go("UUR");
+        Assert.Equal(GameAreaType.MA_T1, Area);
+        AssertAt(97, 99);
+        Assert.True(Step(RoleDir.right));        // off a crossing
+        Go("RRU");
+        Assert.Equal(GameAreaType.MA_T1, Area);
+        Assert.False(Step(RoleDir.up));
+        Assert.NotNull(GameUIControl.Instance.panels.Find("pnl_timespace"));
+
+        GameUIControl.Instance.AllowControl();
+        Go("DLLLL");
+        Assert.Equal(GameAreaType.FI_T1, Area);
+        AssertAt(138, 55);
+        Go("DDLLLLDDD DDD RRRRR");
+        Assert.Equal(GameAreaType.FT_T1, Area);
+        NPCBase npc = RoleManager.Instance.GetNPCByNameKey("k10004");
+        Assert.Equal((123, 80, 1), (npc.tX, npc.tY, Copies("k10004")));
+    }
+
+    [Fact]
+    public void AnNPCThatAStoryScriptPlacesStandsWhereThePlayerWalksToHim()
+    {
+        Boot.Start();
+        Data.noEncountCount = 1000;
+        MissionManager missions = MissionManager.Instance;
+        Mission m = missions.GetMission(2119);
+        m.parent.SetState(Mission.State.Accepted);
+        NPCLoadData kim = Data.GetTaskNPCLoadData("k10059");
+        kim.areaType = GameAreaType.MA_T1_H2_L1;
+        kim.loadState = LoadState.LoadAndActive;
+        kim.missionId = 2119;
+        kim.battleState = NPCBattleState.BattleAndSendMissionParam;
+        Travel(GameAreaType.MA_T1, 97, 98);
+
+        // Kim's room, and a talk with him: Mission_M_51_1 puts k10060 in the other room.
+        Go("DD R");
+        Assert.Equal(GameAreaType.MA_T1_H2_L1, Area);
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        TalkThrough(() => m.state == 3 && GameUIControl.Instance.IsAllowControl());
+        Assert.Equal(GameAreaType.MA_T1_H5_L1, Data.GetTaskNPCLoadData("k10060").areaType);
+
+        Go("LUU RRRRRR DD");
+        Assert.Equal(GameAreaType.MA_T1_H5_L1, Area);
+        Assert.False(Step(RoleDir.right));
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        TalkThrough(() => missions.GetMission(2120).state == 3 && GameUIControl.Instance.IsAllowControl());
     }
 
     [Fact]

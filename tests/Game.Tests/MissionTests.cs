@@ -497,7 +497,7 @@ public class MissionTests
     /// Every other story script, from its trigger (an NPC sending its mission, a map tile, item
     /// pick-ups) to its end: control given back, the step's state and the saved data of the first NPC
     /// named (mission, area, load and battle state, task sign). The NPCs named stand in the fire area;
-    /// M_81_1's in the tower hall where it looks up the dancer's double.
+    /// M_80_1's on its tile in FT_T1, M_81_1's in the tower hall where it looks up the dancer's double.
     /// </summary>
     [Theory]
     // Talk and hand on
@@ -551,7 +551,8 @@ public class MissionTests
     public void EachStoryRunsFromItsTriggerToItsEnd(int id, string trigger, string npcs, string expected)
     {
         string[] keys = npcs.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        GameData gd = id != 2169 ? InFireArea(keys) : InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Fighting, gameArea = GameAreaType.FT_T1_H4_L1, x = 158, y = 183, roleDir = RoleDir.left }, keys);
+        GameData gd = id == 2168 ? InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Fighting, gameArea = GameAreaType.FT_T1, x = 123, y = 100, roleDir = RoleDir.down }, keys)
+            : id != 2169 ? InFireArea(keys) : InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Fighting, gameArea = GameAreaType.FT_T1_H4_L1, x = 158, y = 183, roleDir = RoleDir.left }, keys);
         Mission m = Mgr.GetMission(id);
         m.parent.SetState(Mission.State.Accepted);
         foreach (Mission c in m.parent.childs.TakeWhile(c => c != m))
