@@ -1,7 +1,8 @@
 // Stand-in for the game's server, which is not here: written from what the client
 // (RemoteCommunicationMar, TCPManager, HttpManager) sends and reads. It keeps accounts, sessions and
 // lines in memory, answers each request, pushes chat to the players on the line, keeps system mails,
-// the creatures players offer for rent, friend requests and one cloud save an account. Loopback only.
+// the creatures offered for rent (by players, and those shipped in offers.txt beside it, read at the
+// start), friend requests and one cloud save an account. Loopback only.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,8 +62,6 @@ public class GameServer : IDisposable
     public int LineCount { get; private set; }
     public int TcpPort { get; private set; }
     public int HttpPort { get; private set; }
-    /// <summary>系统出借的妖怪, in the client's record form (player id "0").</summary>
-    public List<string> SystemAssistPkms = new List<string>();
 
     public GameServer(int tPort, int hPort, int lineCount = 3)
     {
@@ -71,6 +70,7 @@ public class GameServer : IDisposable
         m_Tcp.Start();
         TcpPort = ((IPEndPoint)m_Tcp.LocalEndpoint).Port;
         HttpPort = hPort;
+        LoadOffers(Path.Combine(AppContext.BaseDirectory, "offers.txt"));
         m_Http.Prefixes.Add("http://127.0.0.1:" + hPort + "/");
         m_Http.Start();
         new Thread(AcceptLoop) { IsBackground = true }.Start();
@@ -84,6 +84,18 @@ public class GameServer : IDisposable
         lock (m_Lock)
         {
             foreach (Session s in m_Sessions.Values) s.stream.Close();
+        }
+    }
+
+    //随服务器出借的妖怪: one offer a line, in the server's record form, its first field the id of
+    //the lender's own account (which no one signs in to)
+    void LoadOffers(string file)
+    {
+        if (!File.Exists(file)) return;
+        foreach (string rec in File.ReadAllLines(file).Where(l => l.Trim() != ""))
+        {
+            string id = rec.Split(',')[0];
+            m_Accounts[id] = new Account { user = id, id = id, assistPkm = rec.Trim() };
         }
     }
 
@@ -363,8 +375,9 @@ public class GameServer : IDisposable
             case DT_GET_FRIEND_ASSIST_PKM:
             case DT_GET_SYSTEM_ASSIST_PKM:
                 {
-                    List<string> recs = type == DT_GET_SYSTEM_ASSIST_PKM ? SystemAssistPkms
-                        : m_Accounts.Values.Where(a => s.acc.friends.Contains(a.id) && a.assistPkm != null).Select(a => a.assistPkm).ToList();
+                    //系统的: the offers of the accounts that are not the player's friends
+                    List<string> recs = m_Accounts.Values.Where(a => a.assistPkm != null && a != s.acc
+                        && s.acc.friends.Contains(a.id) == (type == DT_GET_FRIEND_ASSIST_PKM)).Select(a => a.assistPkm).ToList();
                     return ByteTool.CombinData("4s", OK, recs.Count == 0 ? "0" : string.Join("$", recs));
                 }
             case DT_ADD_FRIEND:
