@@ -30,7 +30,7 @@ public class NetVerUtil
     public Panel_NetVerSaveOrLoad.SaveInfoModel localSaveModel;
 
     /// <summary>
-    /// 当前线路 (from 0), as the sign-in answered.
+    /// 当前线路 (from 0), as the sign-in answered, then the last line change.
     /// </summary>
     public uint currLineNum
     {

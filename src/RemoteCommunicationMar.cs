@@ -544,6 +544,16 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	public void SendGameLogicMsg(byte[] sendData, GL_DAT_TYPE dt_type, Action<byte[]> cb){
 		// The frame is a 4-byte dt_type followed by the payload. A 10-byte payload gives 14 bytes
 		// before encryption, and a null payload gives just the 4-byte type.
+		if (dt_type == GL_DAT_TYPE.DT_CHANGELINE && sendData != null) {
+			//切线成功 (answer 0,0): the line asked (from, to) becomes the current line
+			Action<byte[]> answered = cb;
+			int toLine = (int)ByteTool.SplitData("ii", sendData)[1];
+			cb = dat => {
+				System.Collections.Generic.List<object> d = dat == null ? null : ByteTool.SplitData("ii", dat);
+				if (d != null && (int)d[0] == 0 && (int)d[1] == 0) currLine = (uint)toLine;
+				if (answered != null) answered(dat);
+			};
+		}
 		if (sendData != null) {//如果数据不为空
 			byte[] temp = new byte[sizeof(int) + sendData.Length];
 			int index = ByteTool.PushInt32ToByteArr(temp, 0, (int)dt_type);
