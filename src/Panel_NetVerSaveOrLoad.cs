@@ -82,13 +82,19 @@ public class Panel_NetVerSaveOrLoad : UISingleton<Panel_NetVerSaveOrLoad>
         });
     }
 
+    // The wait panel's error tip: hidden, and so not yet awake, until an error shows it.
+    private static ErrorTipspanel Tips
+    {
+        get { return Panel_NetWait.Instance.GetComponentInChildren<ErrorTipspanel>(true); }
+    }
+
     // A save message with the wait spinner; done gets the answer split by picture when the server
     // answered 0, else null, and the error tip shows the status (ConnectTips).
     private void SendSaveMsg(byte[] data, GL_DAT_TYPE type, string picture, Action<System.Collections.Generic.List<object>> done)
     {
         if (!NetVerUtil.Instance.isSendInfoToServer)
         {
-            ErrorTipspanel.Instance.ErrorInfoShow((uint)SIGNIN_CODE.ACCOUNT_NOT_SIGNIN);
+            Tips.ErrorInfoShow((uint)SIGNIN_CODE.ACCOUNT_NOT_SIGNIN);
             done(null);
             return;
         }
@@ -103,7 +109,7 @@ public class Panel_NetVerSaveOrLoad : UISingleton<Panel_NetVerSaveOrLoad>
             }
             if (st != 0)
             {
-                ErrorTipspanel.Instance.ErrorInfoShow(st);
+                Tips.ErrorInfoShow(st);
             }
             done(st == 0 ? ByteTool.SplitData(picture, dat) : null);
         });
