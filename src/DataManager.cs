@@ -296,7 +296,7 @@ public class DataManager
         currData = gdata;
 
         CheckLoadData(currData);
-        // The upload runs after the merge and before AfterLoad, so it sends the merged data.
+        // The upload is asked for here; its model is made a frame later, once AfterLoad has run.
         if (!isNotAuto)
             UpLoadToServer();   //自动上传
         currData.AfterLoad();

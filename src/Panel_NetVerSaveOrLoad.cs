@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -45,10 +46,17 @@ public class Panel_NetVerSaveOrLoad : UISingleton<Panel_NetVerSaveOrLoad>
 
     /// <summary>
     /// Uploads the current save as saveName: the local save model (NetVerUtil's), made afresh, goes
-    /// to the account's save on the server. callback gets whether the server took it.
+    /// to the account's save on the server. callback gets whether the server took it. The model is
+    /// made a frame later, once a save that is being taken in (ReplaceNetData) has loaded.
     /// </summary>
     public void UpLoadSaveDataToServer(Action<bool> callback, string saveName)
     {
+        StartCoroutine(UpLoadNextFrame(callback, saveName));
+    }
+
+    private IEnumerator UpLoadNextFrame(Action<bool> callback, string saveName)
+    {
+        yield return null;
         DataManager.I.SaveCurrentData();
         SaveInfoModel model = NetVerUtil.Instance.localSaveModel;
         model.name = saveName;
