@@ -322,7 +322,8 @@ public class MapTests
         Assert.False(Step(RoleDir.up));
         Assert.NotNull(GameUIControl.Instance.panels.Find("pnl_timespace"));
 
-        GameUIControl.Instance.AllowControl();
+        EngineLoop.Click(UITimeSpace.Instance.transform.Find("root/btnClose").gameObject);
+        EngineLoop.Run(2);
         Go("DLLLL");
         Assert.Equal(GameAreaType.FI_T1, Area);
         AssertAt(138, 55);
