@@ -1013,7 +1013,7 @@ public class BattlePlayer
                                 }
                             case BattleMode.FieldMonster:
                                 {
-                                    if (MapManager.Instance.rare && !RareElvesRunAway())
+                                    if (MapManager.Instance.rare && RareElvesRunAway())
                                     {
                                         AI1 = false;
                                     }

@@ -181,10 +181,28 @@ public class BattleTests
         BattleDataMgr.runAWayNum = 1f;
         MapManager.Instance.rare = true;
         BattleResult res = Start(BattleMode.FieldMonster, BattlePlayer.GenerateAIPlayer(new List<int> { 4 }, true));
+        List<SkillData> skills = BattleMgr.Instance.GetCurrentPlayer(false).GetCurrent()[0].skills;
+        int pp = skills.Sum(sd => sd.times);
         Drive(FSelectType.Fight);
         BattleDataMgr.runAWayNum = 0f;
         Assert.True(res.runAway);
         Assert.Equal(1, res.turns);
+        Assert.Equal(pp, skills.Sum(sd => sd.times));
+    }
+
+    [Fact]
+    public void ARareWildCreatureThatStaysActsEachTurnUntilTheBattleEnds()
+    {
+        Party(10001);
+        MapManager.Instance.rare = true;
+        BattleResult res = Start(BattleMode.FieldMonster, BattlePlayer.GenerateAIPlayer(new List<int> { 4 }, true));
+        List<SkillData> skills = BattleMgr.Instance.GetCurrentPlayer(false).GetCurrent()[0].skills;
+        int pp = skills.Sum(sd => sd.times);
+        Drive(FSelectType.Fight);
+        Assert.False(res.runAway);
+        Assert.True(res.leftWinner);
+        // It may faint before its move in the last turn.
+        Assert.InRange(pp - skills.Sum(sd => sd.times), res.turns - 1, res.turns);
     }
 
     [Fact]
