@@ -647,4 +647,43 @@ public class BattleTests
         Assert.Equal(1, sides[1].health);
         Drive(FSelectType.Fight);
     }
+
+    [Fact]
+    public void HealthDownWithADefenceDownAStateAStateWithHealthTakenAndRecoveryWhenHurt()
+    {
+        // 1329: the wild creature loses a tenth of its maximum health and a level of defence; 1330
+        // poisons it; each ends at once.
+        BattlePkm[] sides = BuffBattle(10026, 12, 1329, 1330, 1331, 1271);
+        BattlePkm other = sides[1];
+        float hp = other.health;
+        UseSkill(0);
+        Assert.Equal(hp - Mathf.RoundToInt(other.maxHealth * 0.1f), other.health);
+        Assert.Equal(-1, other.ranks.DEF);
+        sides[0].health = sides[0].maxHealth;
+        UseSkill(1);
+        Assert.Equal(AbnormalState.Poisoning, other.abnormal);
+        Assert.Empty(other.buffs);
+
+        // 1331 burns it and takes a tenth (the burn an eighth more at the turn's end).
+        other.ChangeAbnormal(AbnormalState.None);
+        hp = other.health = other.maxHealth;
+        sides[0].health = sides[0].maxHealth;
+        UseSkill(2);
+        Assert.Equal(AbnormalState.Burn, other.abnormal);
+        Assert.Equal(hp - Mathf.RoundToInt(other.maxHealth * 0.1f) - Mathf.FloorToInt(other.maxHealth / 8f), other.health);
+        Assert.Empty(other.buffs);
+
+        // 1271: for three turns the user heals, at a turn's end, half of what it was hurt by.
+        sides[0].health = sides[0].maxHealth;
+        UseSkill(3);
+        sides[0].health = 10;
+        int hit = 8;
+        sides[0].BuffsOnHurt(other, SkillDataManager.Instance.GetSkillDataInDB(1001), ref hit);
+        sides[0].TriggerBuffs(BattlePhase.ForceEnter);
+        Assert.Equal(14, sides[0].health);
+        sides[0].health = sides[0].maxHealth;
+        UseSkill(0);
+        Assert.DoesNotContain(sides[0].buffs, b => b is Buff_RecoveryInHurt);
+        Drive(FSelectType.Fight);
+    }
 }
