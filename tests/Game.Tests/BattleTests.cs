@@ -686,4 +686,26 @@ public class BattleTests
         Assert.DoesNotContain(sides[0].buffs, b => b is Buff_RecoveryInHurt);
         Drive(FSelectType.Fight);
     }
+
+    [Fact]
+    public void TheTrainersFieldSkillsTurnTheFieldUntilTheBattleEnds()
+    {
+        // k14023's 10056 knows 1165 (a dark field, the player's creature asleep), its 10060 1301 (a
+        // light field), k10007's 10062 1296 (a light field whose healing is half as much again).
+        foreach (float[] c in new[] { new[] { 10056, 1165, 1, 1.2f, 0.5f }, new[] { 10060, 1301, 1.2f, 1, 1.5f }, new[] { 10062, 1296, 1.2f, 1, 2.25f } })
+        {
+            BattlePkm[] sides = BuffBattle((int)c[0], 20, 1001, 1007);
+            BattleSiteTypeAttrUp site = BattleMgr.Instance.site;
+            SkillData field = sides[1].GetSkill((int)c[1]);
+            foreach (SkillData sd in sides[1].skills)
+                sd.times = sd == field ? sd.times : 0;
+            for (int i = 0; i < 5 && field.times == field.MaxTimes(); i++)
+                UseSkill(1);
+            Assert.Equal(c[2], site.LightScale, 3);
+            Assert.Equal(c[3], site.DarkScale, 3);
+            Assert.Equal(c[4], site.HpReplyLevel, 3);
+            Drive(FSelectType.Fight);
+            Assert.Equal(1f, site.LightScale * site.DarkScale);
+        }
+    }
 }
