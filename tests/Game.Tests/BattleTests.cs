@@ -600,12 +600,14 @@ public class BattleTests
     [Fact]
     public void ARisingContinuedAttackARisingStreakALapseAndTheDarkSkills()
     {
-        // 1196 goes on by itself the next turn; a further use has 20 more power and keeps it in.
+        // 1196 goes on by itself the next two turns; a further use has 20 more power and keeps it in.
+        // Both sides stand the three turns' hits at their highest defence.
         BattlePkm[] sides = BuffBattle(10026, 12, 1196, 1249, 1232);
+        sides[0].ranks.DEF = sides[1].ranks.DEF = ModifyRanks.Max;
         int pp = sides[0].GetSkill(1196).times;
         UseSkill(0);
-        Assert.Equal(pp - 2, sides[0].GetSkill(1196).times);
-        Assert.Equal(3, BattleMgr.Instance.turns);
+        Assert.Equal(pp - 3, sides[0].GetSkill(1196).times);
+        Assert.Equal(4, BattleMgr.Instance.turns);
         Assert.Empty(sides[0].buffs);
 
         // Each hit of 1249 in a row does a quarter more; a turn without it ends the streak. 1232:
@@ -707,5 +709,41 @@ public class BattleTests
             Drive(FSelectType.Fight);
             Assert.Equal(1f, site.LightScale * site.DarkScale);
         }
+    }
+
+    [Fact]
+    public void AFoesContinuedAttackGoesOnOverItsTurnsAndEndsWhenItFallsAsleep()
+    {
+        // k10004's 10033 knows 1196: once it has used it, its next two turns use it again.
+        BattlePkm[] sides = BuffBattle(10033, 12, 1004, 1007);
+        BattlePlayer foe = BattleMgr.Instance.GetCurrentPlayer(false);
+        SkillData attack = sides[1].GetSkill(1196);
+        for (int i = 0; i < 30 && foe.GetForceSkillBuffId() != 1196; i++)
+        {
+            sides[0].health = sides[0].maxHealth;
+            UseSkill(1);
+        }
+        int pp = attack.times, others = sides[1].skills.Sum(sd => sd.times) - pp;
+        for (int i = 0; i < 2; i++)
+        {
+            sides[0].health = sides[0].maxHealth;
+            UseSkill(1);
+        }
+        Assert.Equal(pp - 2, attack.times);
+        Assert.Equal(others, sides[1].skills.Sum(sd => sd.times) - attack.times);
+
+        // Put to sleep in the turn that it begins it, it drops the forced skill at its next turn and
+        // ForceEndBuffs ends the buff.
+        for (int i = 0; i < 30 && !(attack.times < pp && sides[1].abnormal == AbnormalState.Sleep); i++)
+        {
+            pp = attack.times;
+            sides[0].health = sides[0].maxHealth;
+            sides[1].health = sides[1].maxHealth;
+            UseSkill(sides[1].abnormal == AbnormalState.Sleep ? 1 : 0);
+        }
+        Assert.True(attack.times < pp && sides[1].abnormal == AbnormalState.Sleep);
+        Assert.Equal(-1, foe.GetForceSkillBuffId());
+        Assert.DoesNotContain(sides[1].buffs, b => b.hashId == 1196);
+        Drive(FSelectType.Fight);
     }
 }
