@@ -194,6 +194,8 @@ public class BattleTests
     public void ARareWildCreatureThatStaysActsEachTurnUntilTheBattleEnds()
     {
         Party(10001);
+        // A seed where it stays (an area without a row: a chance of 0.1 to run, 0.05 more each turn).
+        Random.InitState(2);
         MapManager.Instance.rare = true;
         BattleResult res = Start(BattleMode.FieldMonster, BattlePlayer.GenerateAIPlayer(new List<int> { 4 }, true));
         List<SkillData> skills = BattleMgr.Instance.GetCurrentPlayer(false).GetCurrent()[0].skills;
