@@ -181,10 +181,30 @@ public class BattleTests
         BattleDataMgr.runAWayNum = 1f;
         MapManager.Instance.rare = true;
         BattleResult res = Start(BattleMode.FieldMonster, BattlePlayer.GenerateAIPlayer(new List<int> { 4 }, true));
+        List<SkillData> skills = BattleMgr.Instance.GetCurrentPlayer(false).GetCurrent()[0].skills;
+        int pp = skills.Sum(sd => sd.times);
         Drive(FSelectType.Fight);
         BattleDataMgr.runAWayNum = 0f;
         Assert.True(res.runAway);
         Assert.Equal(1, res.turns);
+        Assert.Equal(pp, skills.Sum(sd => sd.times));
+    }
+
+    [Fact]
+    public void ARareWildCreatureThatStaysActsEachTurnUntilTheBattleEnds()
+    {
+        Party(10001);
+        // A seed where it stays (an area without a row: a chance of 0.1 to run, 0.05 more each turn).
+        Random.InitState(2);
+        MapManager.Instance.rare = true;
+        BattleResult res = Start(BattleMode.FieldMonster, BattlePlayer.GenerateAIPlayer(new List<int> { 4 }, true));
+        List<SkillData> skills = BattleMgr.Instance.GetCurrentPlayer(false).GetCurrent()[0].skills;
+        int pp = skills.Sum(sd => sd.times);
+        Drive(FSelectType.Fight);
+        Assert.False(res.runAway);
+        Assert.True(res.leftWinner);
+        // It may faint before its move in the last turn.
+        Assert.InRange(pp - skills.Sum(sd => sd.times), res.turns - 1, res.turns);
     }
 
     [Fact]
@@ -582,12 +602,14 @@ public class BattleTests
     [Fact]
     public void ARisingContinuedAttackARisingStreakALapseAndTheDarkSkills()
     {
-        // 1196 goes on by itself the next turn; a further use has 20 more power and keeps it in.
+        // 1196 goes on by itself the next two turns; a further use has 20 more power and keeps it in.
+        // Both sides stand the three turns' hits at their highest defence.
         BattlePkm[] sides = BuffBattle(10026, 12, 1196, 1249, 1232);
+        sides[0].ranks.DEF = sides[1].ranks.DEF = ModifyRanks.Max;
         int pp = sides[0].GetSkill(1196).times;
         UseSkill(0);
-        Assert.Equal(pp - 2, sides[0].GetSkill(1196).times);
-        Assert.Equal(3, BattleMgr.Instance.turns);
+        Assert.Equal(pp - 3, sides[0].GetSkill(1196).times);
+        Assert.Equal(4, BattleMgr.Instance.turns);
         Assert.Empty(sides[0].buffs);
 
         // Each hit of 1249 in a row does a quarter more; a turn without it ends the streak. 1232:
@@ -627,6 +649,103 @@ public class BattleTests
         sides[1].health = 2;
         UseSkill(2);
         Assert.Equal(1, sides[1].health);
+        Drive(FSelectType.Fight);
+    }
+
+    [Fact]
+    public void HealthDownWithADefenceDownAStateAStateWithHealthTakenAndRecoveryWhenHurt()
+    {
+        // 1329: the wild creature loses a tenth of its maximum health and a level of defence; 1330
+        // poisons it; each ends at once.
+        BattlePkm[] sides = BuffBattle(10026, 12, 1329, 1330, 1331, 1271);
+        BattlePkm other = sides[1];
+        float hp = other.health;
+        UseSkill(0);
+        Assert.Equal(hp - Mathf.RoundToInt(other.maxHealth * 0.1f), other.health);
+        Assert.Equal(-1, other.ranks.DEF);
+        sides[0].health = sides[0].maxHealth;
+        UseSkill(1);
+        Assert.Equal(AbnormalState.Poisoning, other.abnormal);
+        Assert.Empty(other.buffs);
+
+        // 1331 burns it and takes a tenth (the burn an eighth more at the turn's end).
+        other.ChangeAbnormal(AbnormalState.None);
+        hp = other.health = other.maxHealth;
+        sides[0].health = sides[0].maxHealth;
+        UseSkill(2);
+        Assert.Equal(AbnormalState.Burn, other.abnormal);
+        Assert.Equal(hp - Mathf.RoundToInt(other.maxHealth * 0.1f) - Mathf.FloorToInt(other.maxHealth / 8f), other.health);
+        Assert.Empty(other.buffs);
+
+        // 1271: for three turns the user heals, at a turn's end, half of what it was hurt by.
+        sides[0].health = sides[0].maxHealth;
+        UseSkill(3);
+        sides[0].health = 10;
+        int hit = 8;
+        sides[0].BuffsOnHurt(other, SkillDataManager.Instance.GetSkillDataInDB(1001), ref hit);
+        sides[0].TriggerBuffs(BattlePhase.ForceEnter);
+        Assert.Equal(14, sides[0].health);
+        sides[0].health = sides[0].maxHealth;
+        UseSkill(0);
+        Assert.DoesNotContain(sides[0].buffs, b => b is Buff_RecoveryInHurt);
+        Drive(FSelectType.Fight);
+    }
+
+    [Fact]
+    public void TheTrainersFieldSkillsTurnTheFieldUntilTheBattleEnds()
+    {
+        // k14023's 10056 knows 1165 (a dark field, the player's creature asleep), its 10060 1301 (a
+        // light field), k10007's 10062 1296 (a light field whose healing is half as much again).
+        foreach (float[] c in new[] { new[] { 10056, 1165, 1, 1.2f, 0.5f }, new[] { 10060, 1301, 1.2f, 1, 1.5f }, new[] { 10062, 1296, 1.2f, 1, 2.25f } })
+        {
+            BattlePkm[] sides = BuffBattle((int)c[0], 20, 1001, 1007);
+            BattleSiteTypeAttrUp site = BattleMgr.Instance.site;
+            SkillData field = sides[1].GetSkill((int)c[1]);
+            foreach (SkillData sd in sides[1].skills)
+                sd.times = sd == field ? sd.times : 0;
+            for (int i = 0; i < 5 && field.times == field.MaxTimes(); i++)
+                UseSkill(1);
+            Assert.Equal(c[2], site.LightScale, 3);
+            Assert.Equal(c[3], site.DarkScale, 3);
+            Assert.Equal(c[4], site.HpReplyLevel, 3);
+            Drive(FSelectType.Fight);
+            Assert.Equal(1f, site.LightScale * site.DarkScale);
+        }
+    }
+
+    [Fact]
+    public void AFoesContinuedAttackGoesOnOverItsTurnsAndEndsWhenItFallsAsleep()
+    {
+        // k10004's 10033 knows 1196: once it has used it, its next two turns use it again.
+        BattlePkm[] sides = BuffBattle(10033, 12, 1004, 1007);
+        BattlePlayer foe = BattleMgr.Instance.GetCurrentPlayer(false);
+        SkillData attack = sides[1].GetSkill(1196);
+        for (int i = 0; i < 30 && foe.GetForceSkillBuffId() != 1196; i++)
+        {
+            sides[0].health = sides[0].maxHealth;
+            UseSkill(1);
+        }
+        int pp = attack.times, others = sides[1].skills.Sum(sd => sd.times) - pp;
+        for (int i = 0; i < 2; i++)
+        {
+            sides[0].health = sides[0].maxHealth;
+            UseSkill(1);
+        }
+        Assert.Equal(pp - 2, attack.times);
+        Assert.Equal(others, sides[1].skills.Sum(sd => sd.times) - attack.times);
+
+        // Put to sleep in the turn that it begins it, it drops the forced skill at its next turn and
+        // ForceEndBuffs ends the buff.
+        for (int i = 0; i < 30 && !(attack.times < pp && sides[1].abnormal == AbnormalState.Sleep); i++)
+        {
+            pp = attack.times;
+            sides[0].health = sides[0].maxHealth;
+            sides[1].health = sides[1].maxHealth;
+            UseSkill(sides[1].abnormal == AbnormalState.Sleep ? 1 : 0);
+        }
+        Assert.True(attack.times < pp && sides[1].abnormal == AbnormalState.Sleep);
+        Assert.Equal(-1, foe.GetForceSkillBuffId());
+        Assert.DoesNotContain(sides[1].buffs, b => b.hashId == 1196);
         Drive(FSelectType.Fight);
     }
 }
