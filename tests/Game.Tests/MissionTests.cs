@@ -577,6 +577,7 @@ public class MissionTests
         string[] keys = npcs.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         GameData gd = id == 2168 ? InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Fighting, gameArea = GameAreaType.FT_T1, x = 123, y = 100, roleDir = RoleDir.down }, keys)
             : id != 2169 ? InFireArea(keys) : InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Fighting, gameArea = GameAreaType.FT_T1_H4_L1, x = 158, y = 183, roleDir = RoleDir.left }, keys);
+        UnityEngine.Random.InitState(1);    // the story battles roll the same each run
         Mission m = Mgr.GetMission(id);
         m.parent.SetState(Mission.State.Accepted);
         foreach (Mission c in m.parent.childs.TakeWhile(c => c != m))
