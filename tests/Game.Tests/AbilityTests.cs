@@ -102,7 +102,7 @@ public class AbilityTests
     [Fact]
     public void PlusWithoutAFruitOpensTheBuyPanelAndBuyingNeedsTheWholePrice()
     {
-        OpenMenu();
+        OpenMenu().individual.defence = 10;     // below the cap (a rolled 31 offers no purchase)
         Data.ChangeDiamond(UIBuyPanel.price - 1);
         Click(Menu, "btns[2]");
         UIBuyPanel buy = UIBuyPanel.Instance;
