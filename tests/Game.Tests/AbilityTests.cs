@@ -68,13 +68,13 @@ public class AbilityTests
         pd.struggling.attack = 8;
         Menu.UpdatePanel();
 
-        Assert.Equal(pd.GetAbility().speed.ToString(), W<UILabel>(Menu, "lab0[5]").text);
-        Assert.Equal("8", W<UILabel>(Menu, "lab1[1]").text);
-        Assert.Equal("20/36", W<UILabel>(Menu, "lab2[0]").text);
-        Assert.True(Go(Menu, "lab3[3]").activeSelf);
-        Assert.False(Go(Menu, "lab3[0]").activeSelf);
-        Assert.Equal("temper0(temper0_desc)", W<UILabel>(Menu, "labTemper").text);
-        Assert.Equal("temper13(temper13_desc)", W<UILabel>(Menu, "lab_Temper_tuijian").text);
+        Assert.Equal(pd.GetAbility().speed.ToString(), W<UILabel>(Menu, "root/lab0[5]").text);
+        Assert.Equal("8", W<UILabel>(Menu, "root/lab1[1]").text);
+        Assert.Equal("20/36", W<UILabel>(Menu, "root/lab2[0]").text);
+        Assert.True(Go(Menu, "root/lab3[3]").activeSelf);
+        Assert.False(Go(Menu, "root/lab3[0]").activeSelf);
+        Assert.Equal("temper0(temper0_desc)", W<UILabel>(Menu, "root/labTemper").text);
+        Assert.Equal("temper13(temper13_desc)", W<UILabel>(Menu, "root/lab_Temper_tuijian").text);
     }
 
     [Fact]
@@ -84,7 +84,7 @@ public class AbilityTests
         pd.individual.attack = 10;
         Data.UpdateItemAmount(Fruit, 1);
 
-        Click(Menu, "btns[1]");
+        Click(Menu, "root/btns[1]");
 
         int now = pd.individual.attack;
         Assert.InRange(now, 11, 10 + UIAbilityUp.MaxGain);
@@ -96,7 +96,7 @@ public class AbilityTests
         Assert.Equal(now.ToString(), W<UILabel>(result, "labNew").text);
         Assert.Equal((now - 10).ToString(), W<UILabel>(result, "labUp").text);
         Click(result, "btnAccept");
-        Assert.Equal(now + "/31", W<UILabel>(Menu, "lab2[1]").text);
+        Assert.Equal(now + "/31", W<UILabel>(Menu, "root/lab2[1]").text);
     }
 
     [Fact]
@@ -104,7 +104,7 @@ public class AbilityTests
     {
         OpenMenu().individual.defence = 10;     // below the cap (a rolled 31 offers no purchase)
         Data.ChangeDiamond(UIBuyPanel.price - 1);
-        Click(Menu, "btns[2]");
+        Click(Menu, "root/btns[2]");
         UIBuyPanel buy = UIBuyPanel.Instance;
         Assert.True(Go(buy, "root").activeSelf);
 
@@ -113,7 +113,7 @@ public class AbilityTests
         Assert.Equal(0, Data.GetItemAmount(Fruit, false));
 
         Data.ChangeDiamond(1);
-        Click(Menu, "btns[2]");
+        Click(Menu, "root/btns[2]");
         Click(buy, "btnAccept");
         Assert.Equal(0, Data.GetDiamond());
         Assert.Equal(UIAbilityMenu.BuyFruitNum, Data.GetItemAmount(Fruit, false));
@@ -126,12 +126,12 @@ public class AbilityTests
         pd.individual.celeMaxSize = 2;
         pd.individual.speed = 33;
 
-        Click(Menu, "btns[5]");
+        Click(Menu, "root/btns[5]");
         Assert.Equal("k4063", LastTip());
         Assert.False(Go(UIBuyPanel.Instance, "root").activeSelf);
 
         Data.UpdateItemAmount(Fruit, 1);
-        Click(Menu, "btns[5]");
+        Click(Menu, "root/btns[5]");
         Assert.True(UIConfirmationBox.Instance.showing);
         Assert.Equal("k1853", W<UILabel>(UIConfirmationBox.Instance, "labContent").text);
         Assert.Equal(33, pd.individual.speed);
@@ -144,21 +144,21 @@ public class AbilityTests
         PokemonData pd = OpenMenu();
         Data.UpdateItemAmount(TemperItem, 1);
 
-        Click(Menu, "btnTemper");
+        Click(Menu, "root/btnTemper");
         UITemperBlock block = UITemperBlock.Instance;
         Assert.True(Go(block, "root").activeSelf);
         Click(block, "blocks[13]");
 
         Assert.Equal(13, pd.temper);
         Assert.Equal(0, Data.GetItemAmount(TemperItem, false));
-        Assert.Equal("temper13(temper13_desc)", W<UILabel>(Menu, "labTemper").text);
+        Assert.Equal("temper13(temper13_desc)", W<UILabel>(Menu, "root/labTemper").text);
     }
 
     [Fact]
     public void TheTemperButtonWithoutATemperItemLeadsToTheMall()
     {
         OpenMenu();
-        Click(Menu, "btnTemper");
+        Click(Menu, "root/btnTemper");
         Assert.Equal("k8061", W<UILabel>(UIConfirmationBox.Instance, "labContent").text);
 
         Click(UIConfirmationBox.Instance, "btnOk");
@@ -219,7 +219,7 @@ public class AbilityTests
         Assert.Equal(7, pd.struggling.attack);
         Assert.Equal(2, Data.GetItemAmount(Crystal, false));
         Assert.False(Go(ch, "root").activeSelf);
-        Assert.Equal("7", W<UILabel>(Menu, "lab1[1]").text);
+        Assert.Equal("7", W<UILabel>(Menu, "root/lab1[1]").text);
     }
 
     [Fact]
@@ -231,7 +231,7 @@ public class AbilityTests
         Data.ChangeDiamond(price - 1);
 
         UIAbilityChange ch = MoveHealthToAttack(pd, 3);
-        Assert.Equal("x" + price, W<UILabel>(ch, "lab_pay").text);
+        Assert.Equal("x" + price, W<UILabel>(ch, "root/buytipsPan/lab_pay").text);
         Click(ch, "root/buytipsPan/btn_Confirm_tips");
         Assert.Equal("k4006", LastTip());
         Assert.Equal(10, pd.struggling.health);
@@ -258,6 +258,23 @@ public class AbilityTests
         Assert.Equal("k4057", LastTip());
         Assert.Equal(10, pd.struggling.health);
         Assert.Equal(5, Data.GetItemAmount(Crystal, false));
+    }
+
+    [Fact]
+    public void TheMoveScreenHidesTheMenusPageAndShowsItsNumbersOnlyWhenOpen()
+    {
+        PokemonData pd = OpenMenu();
+        Data.UpdateItemAmount(Fruit, 1);
+        EngineLoop.Run(1);
+        UIAbilityChange ch = UIAbilityChange.Instance;
+        Assert.False(Go(ch, "root/CurNumerial_list[0]").activeInHierarchy);
+
+        Click(ch, "btn_show");
+        Click(Menu, "root/btns[1]");
+
+        Assert.Equal(1, Data.GetItemAmount(Fruit, false));
+        Assert.False(Go(Menu, "root/lab1[0]").activeInHierarchy);
+        Assert.True(Go(ch, "root/CurNumerial_list[0]").activeInHierarchy);
     }
     #endregion
 
@@ -378,7 +395,7 @@ public class AbilityTests
     {
         OpenMenu().individual.attack = 10;
         Data.UpdateItemAmount(Fruit, 1);
-        Click(Menu, "btns[1]");
+        Click(Menu, "root/btns[1]");
         Assert.Equal("pkm10001", W<UILabel>(UIAbilityResult.Instance, "labName").text);
     }
 

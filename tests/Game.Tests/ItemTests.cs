@@ -116,7 +116,7 @@ public class ItemTests
         Assert.Equal(1, pd.individual.celeMaxSize);
         Assert.Equal(1, Data.GetItemAmount(3109, false));
         Assert.True(Shown("k1852"));
-        Assert.Equal(pd.individual.health + "/32", UIAbilityMenu.Instance.transform.Find("lab2[0]").GetComponent<UILabel>().text);
+        Assert.Equal(pd.individual.health + "/32", UIAbilityMenu.Instance.transform.Find("root/lab2[0]").GetComponent<UILabel>().text);
 
         pd.individual.celeMaxSize = 30;
         UseOnFirst(Give(3109, 0));
@@ -132,7 +132,7 @@ public class ItemTests
         StartWithCreature(5);
         UseOnFirst(Give(3109, 1));
         EngineLoop.Run(5);
-        EngineLoop.Click(UIAbilityMenu.Instance.transform.Find("btnBack").gameObject);
+        EngineLoop.Click(UIAbilityMenu.Instance.transform.Find("root/btnBack").gameObject);
         EngineLoop.Run(5);
 
         Assert.True(UIAbilityMenu.Instance == null);
