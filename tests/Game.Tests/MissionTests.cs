@@ -409,6 +409,28 @@ public class MissionTests
     }
 
     [Fact]
+    public void TheElderOffers3006AndItsEndPutsTheOwnerInTheWaterHouse()
+    {
+        GameData gd = InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Fire, gameArea = GameAreaType.FI_T1, x = 133, y = 55, roleDir = RoleDir.up }, "k10036");
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        PlayUntil(() => Mgr.GetMission(3006).state == 2 && Free());
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        PlayUntil(() => Mgr.GetMission(3006).state == 4 && Free());
+        Assert.Equal(30026, gd.GetTaskNPCLoadData("k10020").missionId);
+
+        // Out of the fire town to the north and west along FI_T2 to the water house.
+        foreach (RoleDir dir in new[] { RoleDir.down, RoleDir.down, RoleDir.down, RoleDir.down, RoleDir.right, RoleDir.down,
+            RoleDir.down, RoleDir.down, RoleDir.down, RoleDir.left, RoleDir.left, RoleDir.left, RoleDir.left })
+        {
+            Assert.True(PlayerControl.Instance.Move(dir));
+            PlayUntil(() => !PlayerControl.Instance.bMoving && !TransferManager.Instance.bTransfering);
+        }
+        Assert.Equal(GameAreaType.WA_T1_H4_L1, TransferManager.Instance.currGameArea);
+        NPCBase owner = RoleManager.Instance.GetNPCByNameKey("k10020");
+        Assert.Equal((143, 73), (owner.tX, owner.tY));
+    }
+
+    [Fact]
     public void OpponentsBeatenInBattleCountForTheDefeatMission()
     {
         InFireArea();
