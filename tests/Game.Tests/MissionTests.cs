@@ -431,6 +431,24 @@ public class MissionTests
     }
 
     [Fact]
+    public void After2050The1024StepsPlayOnTheFireTownTileAndItsEndOpens30103()
+    {
+        InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Fire, gameArea = GameAreaType.FI_T1, x = 131, y = 52, roleDir = RoleDir.right });
+        TakeUpPastFirstStep(1022);
+        Assert.Equal(2, Mgr.GetMission(2054).state);
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.True(PlayerControl.Instance.Move(RoleDir.right));
+            PlayUntil(() => Mgr.GetMission(2054 + i).state == 3 && !PlayerControl.Instance.bMoving && Free());
+            Assert.True(PlayerControl.Instance.Move(RoleDir.left));
+            PlayUntil(() => !PlayerControl.Instance.bMoving);
+        }
+        Assert.Equal(4, Mgr.GetMission(1024).state);
+        Assert.Equal(1, Mgr.GetMission(30103).state);
+        Assert.Equal(2, Mgr.GetMission(2084).state);
+    }
+
+    [Fact]
     public void OpponentsBeatenInBattleCountForTheDefeatMission()
     {
         InFireArea();
