@@ -409,6 +409,46 @@ public class MissionTests
     }
 
     [Fact]
+    public void TheElderOffers3006AndItsEndPutsTheOwnerInTheWaterHouse()
+    {
+        GameData gd = InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Fire, gameArea = GameAreaType.FI_T1, x = 133, y = 55, roleDir = RoleDir.up }, "k10036");
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        PlayUntil(() => Mgr.GetMission(3006).state == 2 && Free());
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        PlayUntil(() => Mgr.GetMission(3006).state == 4 && Free());
+        Assert.Equal(30026, gd.GetTaskNPCLoadData("k10020").missionId);
+
+        // Out of the fire town to the north and west along FI_T2 to the water house.
+        foreach (RoleDir dir in new[] { RoleDir.down, RoleDir.down, RoleDir.down, RoleDir.down, RoleDir.right, RoleDir.down,
+            RoleDir.down, RoleDir.down, RoleDir.down, RoleDir.left, RoleDir.left, RoleDir.left, RoleDir.left })
+        {
+            Assert.True(PlayerControl.Instance.Move(dir));
+            PlayUntil(() => !PlayerControl.Instance.bMoving && !TransferManager.Instance.bTransfering);
+        }
+        Assert.Equal(GameAreaType.WA_T1_H4_L1, TransferManager.Instance.currGameArea);
+        NPCBase owner = RoleManager.Instance.GetNPCByNameKey("k10020");
+        Assert.Equal((143, 73), (owner.tX, owner.tY));
+    }
+
+    [Fact]
+    public void After2050The1024StepsPlayOnTheFireTownTileAndItsEndOpens30103()
+    {
+        InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Fire, gameArea = GameAreaType.FI_T1, x = 131, y = 52, roleDir = RoleDir.right });
+        TakeUpPastFirstStep(1022);
+        Assert.Equal(2, Mgr.GetMission(2054).state);
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.True(PlayerControl.Instance.Move(RoleDir.right));
+            PlayUntil(() => Mgr.GetMission(2054 + i).state == 3 && !PlayerControl.Instance.bMoving && Free());
+            Assert.True(PlayerControl.Instance.Move(RoleDir.left));
+            PlayUntil(() => !PlayerControl.Instance.bMoving);
+        }
+        Assert.Equal(4, Mgr.GetMission(1024).state);
+        Assert.Equal(1, Mgr.GetMission(30103).state);
+        Assert.Equal(2, Mgr.GetMission(2084).state);
+    }
+
+    [Fact]
     public void OpponentsBeatenInBattleCountForTheDefeatMission()
     {
         InFireArea();
