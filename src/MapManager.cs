@@ -424,7 +424,7 @@ public class MapManager : MonoSingleton<MapManager>
         triggerObj = null;
     }
 
-    /// <summary>Shows the task objects of an area, each carrying the mission it starts.</summary>
+    /// <summary>Shows the task objects of an area, less those whose rows name another mission, each carrying the mission it starts.</summary>
     public void ActiveTaskMutObj(MapAreaType mapArea, GameAreaType gameArea, int missionId)
     {
         MutableObjArea objs = table.GetMutObjArea(mapArea, gameArea);
@@ -433,7 +433,7 @@ public class MapManager : MonoSingleton<MapManager>
             return;
         foreach (MutableObjBase obj in objs.mutObjList)
         {
-            if (obj.mType != MutObjType.Task)
+            if (obj.mType != MutObjType.Task || (obj.missionId > 0 && obj.missionId != missionId))
                 continue;
             ItemLoadData ld = data.GetItemLoadData(obj.idInArea, mapArea, gameArea);
             if (ld == null)
@@ -443,6 +443,16 @@ public class MapManager : MonoSingleton<MapManager>
         }
         if (currArea != null && currArea.gameArea == gameArea)
             SetArea(gameArea);
+    }
+
+    /// <summary>Shows the task objects whose rows name the mission, in each area that holds them.</summary>
+    public void ActiveTaskMutObj(int missionId)
+    {
+        foreach (MutableObjArea objs in table.mutObjAreas)
+        {
+            if (objs.mutObjList.Exists(o => o.missionId == missionId))
+                ActiveTaskMutObj(objs.mapArea, objs.gameArea, missionId);
+        }
     }
 
     public List<MutableObjArea> GetAllMutObjArea()

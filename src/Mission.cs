@@ -118,6 +118,11 @@ public class Mission
         }
         int old = state;
         state = s;
+        if (s == State.Proccessing && old < State.Proccessing)
+        {
+            // A step becoming in progress shows the task objects tied to it.
+            MonoSingleton<MapManager>.Instance.ActiveTaskMutObj(hashId);
+        }
 
         // A group taken up starts its first step.
         if (s == State.Proccessing && HasChildMissions() && !childs.Exists(c => c.state >= State.Proccessing))

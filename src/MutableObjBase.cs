@@ -17,4 +17,6 @@ public class MutableObjBase
     /// <summary>The item picked up on its tile (0: none; on a task object, its mission's item), and how many.</summary>
     public int itemId;
     public int itemCount = 1;
+    /// <summary>The mission step that shows it as it becomes in progress (0: shown by a script's call).</summary>
+    public int missionId;
 }

@@ -134,11 +134,11 @@ public class MissionTests
     [Fact]
     public void StepOnATaskItemAndItsPickUpScriptRuns()
     {
-        GameData gd = InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Wood, gameArea = GameAreaType.WO_T1, x = 118, y = 61, roleDir = RoleDir.up });
+        // The token of 2084 lies by k10030, its giver, once the step is in progress.
+        GameData gd = InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Fire, gameArea = GameAreaType.FI_T1, x = 136, y = 54, roleDir = RoleDir.down });
         Mgr.GetMission(1037).SetState(Mission.State.Accepted);
-        MapManager.Instance.ActiveTaskMutObj(MapAreaType.TM_Wood, GameAreaType.WO_T1, 2084);
 
-        PlayerControl.Instance.Move(RoleDir.up);
+        PlayerControl.Instance.Move(RoleDir.down);
         PlayUntil(() => Mgr.GetMission(2084).state == 3 && Free() && !UIConfirmationBox.Instance.showing);
 
         // M_37_2 took the token, and on confirmation sent the player to the NPC of the next step.
@@ -146,6 +146,24 @@ public class MissionTests
         NPCLoadData ld = gd.GetTaskNPCLoadData("k10030");
         Assert.Equal(2085, ld.missionId);
         Assert.Equal(NPCBattleState.BattleAndSendMissionParam, ld.battleState);
+    }
+
+    [Fact]
+    public void APickUpStepShowsItsObjectsInTheGiversRoomAndWalkingOntoThemFinishesIt()
+    {
+        GameData gd = InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Wind, gameArea = GameAreaType.WI_T2_H5_L1, x = 37, y = 10, roleDir = RoleDir.up });
+        Assert.Null(GameObject.Find("TaskItem"));
+        TakeUpPastFirstStep(3015);
+        Assert.Equal(3, GameObject.FindObjectsOfType<Transform>().Count(t => t.name == "TaskItem"));
+        foreach (RoleDir dir in new[] { RoleDir.up, RoleDir.left, RoleDir.left })
+        {
+            Assert.True(PlayerControl.Instance.Move(dir));
+            PlayUntil(() => !PlayerControl.Instance.bMoving && Free() && !UIConfirmationBox.Instance.showing);
+        }
+        Assert.Equal(3, Mgr.GetMission(30052).state);
+        Assert.Equal(2, Mgr.GetMission(30053).state);
+        Assert.Equal(TaskSignType.AcceptS, gd.GetTaskNPCLoadData("k10044").taskSignType);
+        Assert.Null(GameObject.Find("TaskItem"));
     }
 
     [Fact]
