@@ -6,7 +6,8 @@ using Xunit;
 /// <summary>
 /// The map (issue 5): the player walks from the start's room, the areas' NPCs come and go with the
 /// transfers, scripted moves, fast travel, the "!" mark, the operation tutorial, the tile helpers;
-/// (issue 21) the crossings from town to town, and the NPCs that story scripts place, on foot.
+/// (issue 21) the crossings from town to town, and the NPCs that story scripts place, on foot;
+/// (issue 28) the machinery town beyond M_54_2's walk, and the fighting town's two rooms.
 /// </summary>
 public class MapTests
 {
@@ -381,6 +382,62 @@ public class MapTests
             Assert.Equal(1, Data.GetItemAmount(3110, false));
         }
         Assert.True(villager.loadData.presentedsBool);
+    }
+
+    [Fact]
+    public void AfterM54ThePlayerWalksOnFromTheGreenBeltToKarenFor2127()
+    {
+        Boot.Start();
+        Data.pokemons[0] = PokemonData.Create(10001, 60);
+        Random.InitState(1);
+        MissionManager missions = MissionManager.Instance;
+        // As M_52_2 leaves the town: its NPCs loaded there, the rival with 2123.
+        UnifiedChange.FixNPCLoadState_2122();
+        NPCLoadData rival = Data.GetTaskNPCLoadData("k10004");
+        rival.missionId = 2123;
+        rival.battleState = NPCBattleState.BattleAndSendMissionParam;
+        missions.GetMission(1053).SetState(Mission.State.Accepted);
+        Travel(GameAreaType.MA_T1, 97, 101, RoleDir.up);
+
+        // M_53_1 walks both out of the town; M_54_1 and M_54_2 follow the next talk.
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        MissionTests.PlayUntil(() => missions.GetMission(2123).state == 3 && MissionTests.Free());
+        Step(RoleDir.down);                      // turns to the rival below
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        MissionTests.PlayUntil(() => missions.GetMission(2126).state == 3 && MissionTests.Free());
+        AssertAt(80, 103);
+
+        // Into the town, out at its crossing and back: Karen now stands where M_54_2 put her.
+        Go("DD" + new string('R', 17) + "DDL");
+        Assert.Equal(GameAreaType.FI_T1, Area);
+        Go("R UU LL UUU" + new string('R', 45) + new string('U', 18));
+        AssertAt(140, 122);
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        TalkThrough(() => missions.GetMission(2127).state == 3 && GameUIControl.Instance.IsAllowControl());
+    }
+
+    [Fact]
+    public void TheFightingTownsDoorsLeadIntoItsTwoRoomsWhere2169And2170Play()
+    {
+        Boot.Start();
+        Data.pokemons[0] = PokemonData.Create(10001, 60);
+        Random.InitState(1);
+        MissionManager missions = MissionManager.Instance;
+        // As M_80_1 leaves it: the dancer waits in FT_T1_H4_L1 with 2169.
+        missions.GetMission(1081).SetState(Mission.State.Accepted);
+        NPCLoadData dancer = Data.GetTaskNPCLoadData("k16002");
+        dancer.areaType = GameAreaType.FT_T1_H4_L1;
+        dancer.loadState = LoadState.LoadAndActive;
+        Travel(GameAreaType.FT_T1, 125, 101);
+
+        Go("UUU");
+        Assert.Equal(GameAreaType.FT_T1_H4_L1, Area);
+        MissionTests.PlayUntil(() => missions.GetMission(2169).state == 3 && MissionTests.Free());
+        Go("DDDDDD RRRRRRRR D");
+        Assert.Equal(GameAreaType.FT_T1, Area);
+        Go("LLLLL UU R");
+        Assert.Equal(GameAreaType.FT_T1_H3_L1, Area);
+        MissionTests.PlayUntil(() => missions.GetMission(2170).state == 3 && MissionTests.Free());
     }
 
     // ---- The rules the jobs rest on ----

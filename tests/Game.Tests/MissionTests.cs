@@ -42,7 +42,7 @@ public class MissionTests
     }
 
     /// <summary>Plays frames, clicking through dialogs and confirmations, until done.</summary>
-    private static void PlayUntil(Func<bool> done)
+    internal static void PlayUntil(Func<bool> done)
     {
         for (int i = 0; i < 400 && !done(); i++)
         {
@@ -73,7 +73,7 @@ public class MissionTests
         Mgr.GetMission(group).childs[0].SetState(Mission.State.Completed);
     }
 
-    private static bool Free()
+    internal static bool Free()
     {
         return GameUIControl.Instance.IsAllowControl() && Mission.storying == null;
     }
