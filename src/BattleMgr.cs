@@ -430,7 +430,8 @@ public class BattleMgr : MonoSingleton<BattleMgr>
     /// Throws the ball at the opponent: chance (3 max - 2 hp) / (3 max) * catchRate / 255, doubled
     /// while asleep or frozen and 1.5 times with another state, halved for an immune (rare) one,
     /// at least the rate of a Buff_CatchGod that it carries.
-    /// A catch adds the creature to the party (to storage when the party is full) and wins the battle.
+    /// A catch adds the creature to the party (to storage when the party is full), is sent to the
+    /// catch missions and wins the battle.
     /// </summary>
     private void ApplyCapture(BattleAction ba)
     {
@@ -465,6 +466,8 @@ public class BattleMgr : MonoSingleton<BattleMgr>
         else
             gd.pokemons.Add(pd);
         result.caught = pd;
+        foreach (CatchMission m in MonoSingleton<MissionManager>.Instance.GetMissions<CatchMission>())
+            MonoSingleton<MissionManager>.Instance.SendParam(new PokemonTrans { hashId = m.hashId, pokemon = pd });
         EndBattle(true);
     }
 

@@ -452,7 +452,7 @@ public class Mission
     /// <summary>
     /// True, with its dialog, when talking to the NPC of the key is a hidden step of this mission.
     /// </summary>
-    public bool CheckHideTaskDialog(string npcKey, out int hideId)
+    public virtual bool CheckHideTaskDialog(string npcKey, out int hideId)
     {
         int i = database.hideNpcKeys.IndexOf(npcKey);
         hideId = i >= 0 && i < database.hideDialogIds.Count ? database.hideDialogIds[i] : -1;

@@ -169,7 +169,6 @@ public class Mission_S_15_1 : Mission { }
 public class Mission_S_19_1 : Mission { }
 public class Mission_S_22_1 : Mission { }
 public class Mission_S_24_1 : Mission { }
-public class Mission_S_24_3 : Mission { }
 public class Mission_S_27_1 : Mission { }
 public class Mission_S_28_2 : Mission { }
 public class Mission_S_28_3 : Mission { }

@@ -78,6 +78,61 @@ public class MissionTests
         return GameUIControl.Instance.IsAllowControl() && Mission.storying == null;
     }
 
+    private static void GoTo(GameAreaType area, int x, int y, RoleDir dir)
+    {
+        bool there = false;
+        TransferManager.Instance.Transfer(new FastTravelPoint { mapArea = MapDataMgr.Instance.GetArea(area).mapArea, gameArea = area, x = x, y = y, roleDir = dir }, false, () => there = true);
+        EngineLoop.RunUntil(() => there);
+    }
+
+    /// <summary>Talks to the NPC ahead and clicks the mission's title in his menu.</summary>
+    private static void ClickTitleInTalk(int id)
+    {
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        EngineLoop.Run(5);
+        Transform title = UIDialogMenu.Instance.GetComponentsInChildren<UIDialogTask>().Select(t => t.transform.Find("labTitle"))
+            .First(t => t.GetComponent<UILabel>().text == Mgr.GetMission(id).GetTitleWithUnderLine());
+        EngineLoop.Click(title.gameObject);
+    }
+
+    /// <summary>
+    /// Steps to and fro on the fire town's grass until a creature of the kind comes out (others are
+    /// beaten), then clicks the choice (Catch or Fight) until it is caught or beaten: Fight while the
+    /// party's creature sleeps, since only a skill's click wakes it, and away when it is low.
+    /// </summary>
+    private static void MeetInTheGrass(int kind, FSelectType choice)
+    {
+        GameData gd = DataManager.I.currData;
+        GoTo(GameAreaType.FI_T1, 137, 52, RoleDir.right);
+        for (int i = 0; i < 500; i++)
+        {
+            PlayerControl.Instance.Move(i % 2 == 0 ? RoleDir.right : RoleDir.left);
+            EngineLoop.RunUntil(() => BattleMgr.Instance.battling || !PlayerControl.Instance.bMoving, 100);
+            if (!BattleMgr.Instance.battling)
+                continue;
+            EngineLoop.RunUntil(() => BattleMgr.Instance.GetOpponent(true) != null, 100);
+            bool wanted = BattleMgr.Instance.GetOpponent(true).hashId == kind;
+            int had = gd.pokemons.Count + gd.store.Count;
+            for (int k = 0; k < 300 && BattleMgr.Instance.battling; k++)
+            {
+                EngineLoop.RunUntil(() => BattleMgr.Instance.phase != BattlePhase.ApplyAction, 600);
+                Panel_Fighting ui = Panel_Fighting.Instance;
+                BattlePkm mine = BattleMgr.Instance.GetOpponent(false);
+                if (ui == null)
+                    break;
+                FSelectType tab = mine == null ? FSelectType.Elves : !wanted ? FSelectType.Fight : mine.health < 60 ? FSelectType.Runaway : mine.actionAble ? choice : FSelectType.Fight;
+                if (ui.currentTab != tab)
+                    EngineLoop.Click(ui.GetSelectBtn(tab));
+                if (tab != FSelectType.Runaway)
+                    EngineLoop.Click(ui.GetListItem(tab, tab == FSelectType.Elves ? ui.elvesList.FindIndex(p => !p.deaded) : 0));
+            }
+            EngineLoop.RunUntil(Free, 100);
+            if (wanted && (choice == FSelectType.Fight || gd.pokemons.Count + gd.store.Count > had))
+                return;
+        }
+        Assert.Fail("no " + kind);
+    }
+
     #region Jobs
     [Fact]
     public void TheStartRegistersTheScriptsAndLinksEachStepToItsGroup()
@@ -454,6 +509,70 @@ public class MissionTests
         UIDialogMenu.Instance.Open(karen, null);
         PlayUntil(() => Mgr.GetMission(3029).state == 2 && Free());
         Assert.Equal(2, Mgr.GetMission(30100).state);
+    }
+
+    [Fact]
+    public void K10055sGroupIsPlayedToItsEndAndHisTalkThenListsHisExchange()
+    {
+        GameData gd = InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Machinery, gameArea = GameAreaType.MA_T1, x = 98, y = 97, roleDir = RoleDir.up }, "k10055");
+        gd.pokemons[0] = PokemonData.Create(10001, 100);
+        gd.UpdateItemAmount(3001, 99);
+        UnityEngine.Random.InitState(1);
+        Mgr.GetMission(30084).SetState(Mission.State.Ready);
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        PlayUntil(() => Mgr.GetMission(30084).state == 2 && Free());
+
+        // The wood town's three pick-ups, then three of 10031 caught in the fire town's grass.
+        GoTo(GameAreaType.WO_T1, 113, 61, RoleDir.right);
+        for (int x = 114; x <= 116; x++)
+        {
+            PlayerControl.Instance.Move(RoleDir.right);
+            PlayUntil(() => PlayerControl.Instance.tX == x && !PlayerControl.Instance.bMoving);
+        }
+        Assert.Equal(3, Mgr.GetMission(30084).state);
+        for (int i = 0; i < 3; i++)
+            MeetInTheGrass(10031, FSelectType.Catch);
+        Assert.Equal(3, Mgr.GetMission(30085).state);
+
+        // He is shown a 10037 only once one is in the party; that ends his group.
+        GoTo(GameAreaType.MA_T1, 98, 97, RoleDir.up);
+        ClickTitleInTalk(30086);
+        PlayUntil(Free);
+        Assert.Equal(2, Mgr.GetMission(30086).state);
+        MeetInTheGrass(10037, FSelectType.Catch);
+        GoTo(GameAreaType.MA_T1, 98, 97, RoleDir.up);
+        ClickTitleInTalk(30086);
+        PlayUntil(() => Mgr.GetMission(3024).state == 4 && Free());
+
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        EngineLoop.Run(5);
+        Assert.Single(UIDialogMenu.Instance.GetComponentsInChildren<UIDialogFunc>());
+    }
+
+    [Fact]
+    public void KaersGroupIsPlayedToItsEndAndHisTalkThenListsHisExchange()
+    {
+        // As M_52_2 leaves him in the machinery town, sending 30097.
+        GameData gd = InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Machinery, gameArea = GameAreaType.MA_T1, x = 99, y = 101, roleDir = RoleDir.up }, "k10061");
+        gd.GetTaskNPCLoadData("k10061").missionId = 30097;
+        gd.GetTaskNPCLoadData("k10061").battleState = NPCBattleState.BattleAndSendMissionParam;
+        UnityEngine.Random.InitState(1);
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        PlayUntil(() => Mgr.GetMission(30097).state == 2 && Free());
+
+        // A 10031 beaten in the grass, a talk with him, a 10037 beaten.
+        MeetInTheGrass(10031, FSelectType.Fight);
+        Assert.Equal(3, Mgr.GetMission(30097).state);
+        GoTo(GameAreaType.MA_T1, 99, 101, RoleDir.up);
+        ClickTitleInTalk(30098);
+        PlayUntil(() => Mgr.GetMission(30098).state == 3 && Free());
+        MeetInTheGrass(10037, FSelectType.Fight);
+        Assert.Equal(4, Mgr.GetMission(3028).state);
+
+        GoTo(GameAreaType.MA_T1, 99, 101, RoleDir.up);
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        EngineLoop.Run(5);
+        Assert.Single(UIDialogMenu.Instance.GetComponentsInChildren<UIDialogFunc>());
     }
 
     [Fact]
