@@ -78,6 +78,7 @@ public class MissionTests
         return GameUIControl.Instance.IsAllowControl() && Mission.storying == null;
     }
 
+    /// <summary>To the tile, by the game's transfer.</summary>
     private static void GoTo(GameAreaType area, int x, int y, RoleDir dir)
     {
         bool there = false;
@@ -514,6 +515,7 @@ public class MissionTests
     [Fact]
     public void K10055sGroupIsPlayedToItsEndAndHisTalkThenListsHisExchange()
     {
+        // k10055 in the machinery town with his group open; a party that lasts through the throws.
         GameData gd = InArea(new FastTravelPoint { mapArea = MapAreaType.TM_Machinery, gameArea = GameAreaType.MA_T1, x = 98, y = 97, roleDir = RoleDir.up }, "k10055");
         gd.pokemons[0] = PokemonData.Create(10001, 100);
         gd.UpdateItemAmount(3001, 99);
