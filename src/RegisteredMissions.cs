@@ -163,7 +163,6 @@ public class Mission_M_103_3 : Mission { }
 public class Mission_S_5_1 : Mission { }
 public class Mission_S_5_2 : Mission { }
 public class Mission_S_5_3 : Mission { }
-public class Mission_S_8_1 : Mission { }
 public class Mission_S_11_1 : Mission { }
 public class Mission_S_15_1 : Mission { }
 public class Mission_S_19_1 : Mission { }

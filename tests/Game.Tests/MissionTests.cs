@@ -502,6 +502,21 @@ public class MissionTests
         Assert.Equal(GameAreaType.WA_T1_H4_L1, TransferManager.Instance.currGameArea);
         NPCBase owner = RoleManager.Instance.GetNPCByNameKey("k10020");
         Assert.Equal((143, 73), (owner.tX, owner.tY));
+
+        // His talk takes up 3008 past 30026; its pick-ups lie below him.
+        foreach (RoleDir dir in new[] { RoleDir.right, RoleDir.right, RoleDir.up })
+        {
+            PlayerControl.Instance.Move(dir);
+            PlayUntil(() => !PlayerControl.Instance.bMoving);
+        }
+        EngineLoop.Click(Panel_Control.Instance.btnA);
+        PlayUntil(() => Mgr.GetMission(30027).state == 2 && Free());
+        foreach (RoleDir dir in new[] { RoleDir.down, RoleDir.left, RoleDir.right, RoleDir.right })
+        {
+            Assert.True(PlayerControl.Instance.Move(dir));
+            PlayUntil(() => !PlayerControl.Instance.bMoving && Free() && !UIConfirmationBox.Instance.showing);
+        }
+        Assert.Equal(3, Mgr.GetMission(30027).state);
     }
 
     [Fact]
