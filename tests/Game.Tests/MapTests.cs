@@ -24,7 +24,7 @@ public class MapTests
         return set;
     }
 
-    static void Travel(GameAreaType area, int x, int y, RoleDir dir = RoleDir.down)
+    internal static void Travel(GameAreaType area, int x, int y, RoleDir dir = RoleDir.down)
     {
         bool done = false;
         MapManager.Instance.FastTravel(new FastTravelPoint { mapArea = MapDataMgr.Instance.GetArea(area).mapArea, gameArea = area, x = x, y = y, roleDir = dir }, () => done = true, null);

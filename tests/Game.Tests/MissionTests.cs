@@ -78,14 +78,6 @@ public class MissionTests
         return GameUIControl.Instance.IsAllowControl() && Mission.storying == null;
     }
 
-    /// <summary>To the tile, by the game's transfer.</summary>
-    private static void GoTo(GameAreaType area, int x, int y, RoleDir dir)
-    {
-        bool there = false;
-        TransferManager.Instance.Transfer(new FastTravelPoint { mapArea = MapDataMgr.Instance.GetArea(area).mapArea, gameArea = area, x = x, y = y, roleDir = dir }, false, () => there = true);
-        EngineLoop.RunUntil(() => there);
-    }
-
     /// <summary>Talks to the NPC ahead and clicks the mission's title in his menu.</summary>
     private static void ClickTitleInTalk(int id)
     {
@@ -104,7 +96,7 @@ public class MissionTests
     private static void MeetInTheGrass(int kind, FSelectType choice)
     {
         GameData gd = DataManager.I.currData;
-        GoTo(GameAreaType.FI_T1, 137, 52, RoleDir.right);
+        MapTests.Travel(GameAreaType.FI_T1, 137, 52, RoleDir.right);
         for (int i = 0; i < 500; i++)
         {
             PlayerControl.Instance.Move(i % 2 == 0 ? RoleDir.right : RoleDir.left);
@@ -598,7 +590,7 @@ public class MissionTests
         PlayUntil(() => Mgr.GetMission(30084).state == 2 && Free());
 
         // The wood town's three pick-ups, then three of 10031 caught in the fire town's grass.
-        GoTo(GameAreaType.WO_T1, 113, 61, RoleDir.right);
+        MapTests.Travel(GameAreaType.WO_T1, 113, 61, RoleDir.right);
         for (int x = 114; x <= 116; x++)
         {
             PlayerControl.Instance.Move(RoleDir.right);
@@ -610,12 +602,12 @@ public class MissionTests
         Assert.Equal(3, Mgr.GetMission(30085).state);
 
         // He is shown a 10037 only once one is in the party; that ends his group.
-        GoTo(GameAreaType.MA_T1, 98, 97, RoleDir.up);
+        MapTests.Travel(GameAreaType.MA_T1, 98, 97, RoleDir.up);
         ClickTitleInTalk(30086);
         PlayUntil(Free);
         Assert.Equal(2, Mgr.GetMission(30086).state);
         MeetInTheGrass(10037, FSelectType.Catch);
-        GoTo(GameAreaType.MA_T1, 98, 97, RoleDir.up);
+        MapTests.Travel(GameAreaType.MA_T1, 98, 97, RoleDir.up);
         ClickTitleInTalk(30086);
         PlayUntil(() => Mgr.GetMission(3024).state == 4 && Free());
 
@@ -638,13 +630,13 @@ public class MissionTests
         // A 10031 beaten in the grass, a talk with him, a 10037 beaten.
         MeetInTheGrass(10031, FSelectType.Fight);
         Assert.Equal(3, Mgr.GetMission(30097).state);
-        GoTo(GameAreaType.MA_T1, 99, 101, RoleDir.up);
+        MapTests.Travel(GameAreaType.MA_T1, 99, 101, RoleDir.up);
         ClickTitleInTalk(30098);
         PlayUntil(() => Mgr.GetMission(30098).state == 3 && Free());
         MeetInTheGrass(10037, FSelectType.Fight);
         Assert.Equal(4, Mgr.GetMission(3028).state);
 
-        GoTo(GameAreaType.MA_T1, 99, 101, RoleDir.up);
+        MapTests.Travel(GameAreaType.MA_T1, 99, 101, RoleDir.up);
         EngineLoop.Click(Panel_Control.Instance.btnA);
         EngineLoop.Run(5);
         Assert.Single(UIDialogMenu.Instance.GetComponentsInChildren<UIDialogFunc>());
