@@ -437,6 +437,10 @@ public class MapTests
         Assert.Equal(GameAreaType.FT_T1, Area);
         Go("LLLLL UU R");
         Assert.Equal(GameAreaType.FT_T1_H3_L1, Area);
+        // 2170's story battle is fought against the rival, by his row in this room.
+        MissionTests.PlayUntil(() => BattleMgr.Instance.battling);
+        BattlePlayer foe = BattleMgr.Instance.GetCurrentPlayer(false);
+        Assert.Equal((PlayerMode.NPC, "k10004", "icon_k10004"), (foe.mode, foe.npcKey, foe.icon));
         MissionTests.PlayUntil(() => missions.GetMission(2170).state == 3 && MissionTests.Free());
     }
 
