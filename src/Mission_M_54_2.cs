@@ -107,9 +107,8 @@ public class Mission_M_54_2 : Mission
 
         // 让Karen接任务
         NPCLoadData ld2 = DataManager.I.currData.GetTaskNPCLoadData("k10062");
-        // The mission completes and control returns only when both Karen's load data and the live
-        // k10062 NPC exist. In every other case the code logs the warning and returns without
-        // completing.
+        // The mission completes and control returns whenever Karen's load data exists, whether or
+        // not she is loaded in this area. Without it the code logs the warning and returns.
         if (ld2 != null)
         {
             ld2.battleState = NPCBattleState.BattleAndSendMissionParam;
@@ -128,10 +127,10 @@ public class Mission_M_54_2 : Mission
                 // The live NPC gets the sign now. taskSignType in the load data covers later
                 // loads.
                 k10062.SetTaskSign(TaskSignType.FinishM);
-                SetState(Mission.State.Completed);
-                GameUIControl.Instance.AllowControl();
-                return;
             }
+            SetState(Mission.State.Completed);
+            GameUIControl.Instance.AllowControl();
+            return;
         }
         // [Bug#N2-019 Idea#2-006] Resolved: 增加了一个问题上报
         Debug.LogWarning("[Error] Not find task npc load data, key = k10062");
