@@ -24,10 +24,10 @@ public class Mission_M_61_2 : Mission
 
         MoveCtrlNode node = new MoveCtrlNode();
         // The up and right distances are computed once, from the tile the player stands on before
-        // any of the moves start.
+        // any of the moves start; the second right move takes off the three tiles of the first.
         node.moveDatas.Add(new MoveCtrlData(RoleDir.right, 3, 0.1f));
         node.moveDatas.Add(new MoveCtrlData(RoleDir.up, toY - player.tY, 0.1f));
-        node.moveDatas.Add(new MoveCtrlData(RoleDir.right, toX - player.tX, 0.1f));
+        node.moveDatas.Add(new MoveCtrlData(RoleDir.right, toX - player.tX - 3, 0.1f));
         player.StartMove(node, Procedure02);
     }
 

@@ -751,6 +751,7 @@ public class MissionTests
     [InlineData(2121, "k10060", "k10059 k10060", "3 2122 MA_T1_H2_L1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_52_1
     [InlineData(2125, "k10004", "k10062 k10004", "3 2127 MA_T1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_54_1
     [InlineData(2126, "k10004", "k10062 k10004", "3 2127 MA_T1 LoadAndActive BattleAndSendMissionParam FinishM")] // M_54_2
+    [InlineData(2126, "k10004", "k10004", "3 2126 FI_T1 LoadAndActive DoNotBattle None")] // M_54_2, Karen in another area
     [InlineData(2167, "tile", "k10004 k16001", "3 2168 FT_T1 LoadAndInactive BattleAndSendMissionParam ContinueM")] // M_79_2
     [InlineData(2168, "tile", "k16002 k10004", "3 2169 FT_T1_H4_L1 LoadAndActive BattleAndSendMissionParam ContinueM")] // M_80_1
     [InlineData(2169, "tile", "k16016 k10004 k16002 k16003", "3 2170 FT_T1_H3_L1 LoadAndActive BattleAndSendMissionParam None")] // M_81_1
@@ -781,6 +782,8 @@ public class MissionTests
         }
         // M_61_1 hands its start to M_61_2 and is done with its group.
         PlayUntil(() => m.state == 3 && Free() && !UIConfirmationBox.Instance.showing);
+        if (id == 2138 || id == 2139)   // M_61_2's walk ends on its target tile
+            Assert.Equal((111, 64), (PlayerControl.Instance.tX, PlayerControl.Instance.tY));
         // A tile plays a story once.
         Assert.False(trigger == "tile" && MapManager.Instance.taskEventDataCB(new List<int> { id }));
 
