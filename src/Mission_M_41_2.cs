@@ -20,6 +20,7 @@ public class Mission_M_41_2 : BattleMission
         else
         {
             g = DataManager.I.currData.GetTaskNPCLoadData("k10053");
+            g.taskSignType = TaskSignType.FinishM;
         }
         
         // Runs on both paths, so a missing spawned NPC still gets the next mission id in its

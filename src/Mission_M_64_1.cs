@@ -16,6 +16,7 @@ public class Mission_M_64_1 : Mission
         GameUIControl.Instance.NotAllowControl();
 
         lani = ((BattleMissionParam)mp).npc;
+        lani.RemoveTaskSign();
         
         Procedure01();
     }
