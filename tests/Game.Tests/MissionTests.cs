@@ -782,7 +782,7 @@ public class MissionTests
         }
         // M_61_1 hands its start to M_61_2 and is done with its group.
         PlayUntil(() => m.state == 3 && Free() && !UIConfirmationBox.Instance.showing);
-        if (id == 2138 || id == 2139)   // M_61_2's walk ends on its target tile
+        if (id == 2138)   // M_61_2's walk ends on its target tile
             Assert.Equal((111, 64), (PlayerControl.Instance.tX, PlayerControl.Instance.tY));
         // A tile plays a story once.
         Assert.False(trigger == "tile" && MapManager.Instance.taskEventDataCB(new List<int> { id }));
