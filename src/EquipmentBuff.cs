@@ -617,11 +617,13 @@ public class EquipmentBuff {
     //火焰机械台（命中的攻击会使带有烧伤印记的敌人进入“恐惧印记”状态，否则激活“烧伤”印记）
     private void AttackBuff_4151(ItemData itemData, BattlePkm defencer, int dmg)
     {
-        // Order matters. A burned target is first switched to Afraid, and then a positive hit sets
-        // Burn again, so it ends on Burn. With zero damage a burned target stays Afraid.
+        // Order matters. A burned target is first cleared and switched to Afraid; a state does not
+        // take hold over another, so the Burn below then leaves it Afraid. A positive hit burns a
+        // target without a state.
         if (defencer.abnormal == AbnormalState.Burn)
         {
             Debug.Log($"敌方状态 = {defencer.abnormal}");
+            defencer.ChangeAbnormal(AbnormalState.None);
             defencer.ChangeAbnormal(AbnormalState.Afraid);
             Debug.Log($"————敌方状态 = {defencer.abnormal}");
         }

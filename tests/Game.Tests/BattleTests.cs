@@ -319,6 +319,12 @@ public class BattleTests
         eb.DefenseBuff(other, mine, ref dmg, tackle);
         Assert.Equal(70, dmg);
 
+        // 4151: a hit on a burned creature makes it afraid.
+        pd.EquipItem_equip(new ItemData { hashId = 4151, grade = 1, amount = 1 });
+        other.ChangeAbnormal(AbnormalState.Burn);
+        eb.AttackBuff(mine, other, ref dmg, tackle);
+        Assert.Equal(AbnormalState.Afraid, other.abnormal);
+
         pd.UnEquipItem_equip();
         dmg = 100;
         eb.AttackBuff(mine, other, ref dmg, tackle);
