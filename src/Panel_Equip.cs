@@ -152,7 +152,7 @@ public class Panel_Equip : MonoBehaviour
         equip_table.Reposition();
         equip_sv.ResetPosition();
         // equipitemid is filled only in the load callback. Until the icons arrive,
-        // ClickEquipBtnUse has no ids to read.
+        // ClickEquipBtnUse has no ids to read and a click on a row does nothing.
         LoadIcon(_equipInBag);
     }
 
@@ -163,7 +163,7 @@ public class Panel_Equip : MonoBehaviour
     {
         UIEquipItem equipItem = go.transform.parent.GetComponent<UIEquipItem>();
         selected = equipitem.IndexOf(equipItem);
-        int index = equipitemid[selected];
+        int index = selected < equipitemid.Count ? equipitemid[selected] : 0;
         if (index > 0)
         {
             if (!pmdata.HasEquipItem())
@@ -367,7 +367,7 @@ public class Panel_Equip : MonoBehaviour
                     equList.Add(allEquip[i]);
                     // allequip and allEquip are the same list when called from UpdateEquipPanel,
                     // so this removal also shrinks the list being scanned. After each match, the
-                    // scan restarts through recursion on the shortened lists.
+                    // scan restarts through recursion on the shortened lists and this pass ends.
                     allEquip.Remove(allEquip[i]);
                     pokemonname.Add(pokedata[j].GetDatabase().GetName());
                     int index = pokemondata.IndexOf(pokedata[j]);
@@ -388,6 +388,7 @@ public class Panel_Equip : MonoBehaviour
                     // here as well.
                     pokedata.Remove(pokedata[j]);
                     GetEquipedData(allequip, pokedata, pkdata_in_store);
+                    return;
                 }
             }
 

@@ -286,6 +286,28 @@ public class ItemTests
         Assert.Equal(new List<ItemData> { worn }, Data.equipItems);
     }
 
+    // Held items: the list opens with a creature holding a bag item and a later one holding an
+    // item that the bag's entries are not (as loaded with a save).
+    [Fact]
+    public void TheHeldItemListOpensWhileTwoCreaturesHoldItems()
+    {
+        StartWithCreature(5);
+        ItemData free = new ItemData { hashId = 4101, amount = 1 }, held = new ItemData { hashId = 4101, amount = 1 };
+        Data.items.AddRange(new[] { free, held });
+        PokemonData a = PokemonData.Create(10004, 5), b = PokemonData.Create(10007, 5);
+        a.EquipItem(held);
+        b.EquipItem(new ItemData { hashId = 4101, amount = 1 });
+        Data.store.AddRange(new[] { a, PokemonData.Create(10004, 3), b });
+        GameObject details = null;
+        GameUIControl.Instance.LoadUINP(GameUIType.Panel_Details, go => details = go);
+        EngineLoop.RunUntil(() => details != null, 30);
+        EngineLoop.Frame();
+        Transform equip = details.transform.Find("equip");
+        EngineLoop.Click(equip.Find("equipbtn[0]").gameObject);
+        EngineLoop.Run(3);
+        Assert.Equal(1, equip.Find("equip_table").childCount);
+    }
+
     // Job 6: exclusive equipment stats.
     static ItemData Equip(int lv, params int[] index)
     {
