@@ -455,8 +455,8 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         // recursive call levels up again while the total still reaches the next threshold. For
         // example, 14000 exp at level 0 passes 3000, 7500 and 13500, then stops below 21000 at
         // level 3. The innermost call also consumes the chosen materials and clears isUseItemData,
-        // so the outer passes find nothing left to remove.
-        if(itemData.exp >= GetNeedExp(itemData.lv))
+        // so the outer passes find nothing left to remove. Level 12 is the highest.
+        if(itemData.exp >= GetNeedExp(itemData.lv) && itemData.lv < 12)
         {
             itemData.lv++;
             itemData.ChangeEquipAbility();

@@ -333,6 +333,29 @@ public class ItemTests
     }
 
     [Fact]
+    public void StrengtheningStopsAtLevel12()
+    {
+        Boot.Start();
+        ItemData gear = Equip(11, 0), material = Equip(5, 0);
+        gear.grade = material.grade = 1;
+        gear.exp = 134000;
+        material.exp = 1;
+        Data.equipItems.AddRange(new[] { gear, material });
+        Data.ChangeGold(100000 - Data.GetGold());
+        Panel_ExclusiveEquipment panel = null;
+        GameUIControl.Instance.LoadUIToPoolNP(GameUIType.Panel_ExclusiveEquipment, go => (panel = go.GetComponent<Panel_ExclusiveEquipment>()).UpdateInfomation(gear));
+        EngineLoop.RunUntil(() => panel != null, 30);
+        foreach (string button in new[] { "btn_qianghua", "equipItemList[0]", "chooseBtn_choose", "qianghuaBtn2" })
+        {
+            EngineLoop.Frame();
+            EngineLoop.Click(panel.transform.Find(button).gameObject);
+        }
+        // 24000 exp from the level 5 material passes 135000 (level 12) and 156000.
+        Assert.Equal(158000, gear.exp);
+        Assert.Equal(12, gear.lv);
+    }
+
+    [Fact]
     public void EvenLevelsAddThreeToAnotherSlotThanTheSingleChosenOne()
     {
         for (int seed = 0; seed < 20; seed++)
