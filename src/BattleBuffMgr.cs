@@ -1094,7 +1094,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
                 // A failed download is skipped without a log entry, and the callback below still
                 // fires. A caller cannot tell success from failure except by checking GetPrefab
                 // for null.
-                if (!string.IsNullOrEmpty(www.error)) continue;        //出错跳过此次循环
+                if (!string.IsNullOrEmpty(www.error)) { www.Dispose(); continue; }        //出错跳过此次循环
                
                 ab = www.assetBundle;
 
@@ -1111,6 +1111,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
                     if (rq.asset == null)
                     {
                         Debug.LogError("[Error] not find asset in assetbundle, url = " + url);
+                        ab.Unload(false);
                     }
                     else
                     {
@@ -1136,6 +1137,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
                         ab.Unload(false);//释放assetbunle包卸载
                     }
                 }
+                www.Dispose();
             }
         }
 

@@ -72,6 +72,7 @@ public class ExclusiveEquipmentItem : MonoBehaviour
             {
                 star[i].gameObject.SetActive(false);
             }
+            lab_lv.gameObject.SetActive(false);
         }
         else
         {
