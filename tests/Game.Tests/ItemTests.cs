@@ -286,8 +286,8 @@ public class ItemTests
         Assert.Equal(new List<ItemData> { worn }, Data.equipItems);
     }
 
-    // Held items: the list opens with a creature holding a bag item and a later one holding an
-    // item that the bag's entries are not (as loaded with a save).
+    // Held items: the list opens with a creature holding a bag item and a later one holding a
+    // copy that is not the bag's own entry (as after loading a save).
     [Fact]
     public void TheHeldItemListOpensWhileTwoCreaturesHoldItems()
     {
