@@ -286,6 +286,28 @@ public class ItemTests
         Assert.Equal(new List<ItemData> { worn }, Data.equipItems);
     }
 
+    // Held items: the list opens with a creature holding a bag item and a later one holding a
+    // copy that is not the bag's own entry (as after loading a save).
+    [Fact]
+    public void TheHeldItemListOpensWhileTwoCreaturesHoldItems()
+    {
+        StartWithCreature(5);
+        ItemData free = new ItemData { hashId = 4101, amount = 1 }, held = new ItemData { hashId = 4101, amount = 1 };
+        Data.items.AddRange(new[] { free, held });
+        PokemonData a = PokemonData.Create(10004, 5), b = PokemonData.Create(10007, 5);
+        a.EquipItem(held);
+        b.EquipItem(new ItemData { hashId = 4101, amount = 1 });
+        Data.store.AddRange(new[] { a, PokemonData.Create(10004, 3), b });
+        GameObject details = null;
+        GameUIControl.Instance.LoadUINP(GameUIType.Panel_Details, go => details = go);
+        EngineLoop.RunUntil(() => details != null, 30);
+        EngineLoop.Frame();
+        Transform equip = details.transform.Find("equip");
+        EngineLoop.Click(equip.Find("equipbtn[0]").gameObject);
+        EngineLoop.Run(3);
+        Assert.Equal(1, equip.Find("equip_table").childCount);
+    }
+
     // Job 6: exclusive equipment stats.
     static ItemData Equip(int lv, params int[] index)
     {
@@ -308,6 +330,29 @@ public class ItemTests
         e.ChangeEquipAbility();
         Assert.InRange(e.abilityList[3], 6, 10);
         Assert.Equal(e.abilityList[3], e.abilityList.Sum());
+    }
+
+    [Fact]
+    public void StrengtheningStopsAtLevel12()
+    {
+        Boot.Start();
+        ItemData gear = Equip(11, 0), material = Equip(5, 0);
+        gear.grade = material.grade = 1;
+        gear.exp = 134000;
+        material.exp = 1;
+        Data.equipItems.AddRange(new[] { gear, material });
+        Data.ChangeGold(100000 - Data.GetGold());
+        Panel_ExclusiveEquipment panel = null;
+        GameUIControl.Instance.LoadUIToPoolNP(GameUIType.Panel_ExclusiveEquipment, go => (panel = go.GetComponent<Panel_ExclusiveEquipment>()).UpdateInfomation(gear));
+        EngineLoop.RunUntil(() => panel != null, 30);
+        foreach (string button in new[] { "btn_qianghua", "equipItemList[0]", "chooseBtn_choose", "qianghuaBtn2" })
+        {
+            EngineLoop.Frame();
+            EngineLoop.Click(panel.transform.Find(button).gameObject);
+        }
+        // 24000 exp from the level 5 material passes 135000 (level 12) and 156000.
+        Assert.Equal(158000, gear.exp);
+        Assert.Equal(12, gear.lv);
     }
 
     [Fact]
