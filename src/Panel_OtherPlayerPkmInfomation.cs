@@ -103,7 +103,7 @@ public class Panel_OtherPlayerPkmInfomation : MonoBehaviour {
 		lab_pkmName.text = pdInDB.GetName();
 		spr_att1.spriteName = pdInDB.GetBattleAttributeIconName();
 		spr_att2.spriteName = pdInDB.GetBattleAttribute2IconName();
-		lab_character.text = pd.GetTemperName();
+		lab_character.text = pd == null ? "-" : pd.GetTemperName();
 		// Only the four listed grades set the sprite. Any other value leaves whatever sprite name
 		// was there before.
 		switch (pdInDB.rare) {
