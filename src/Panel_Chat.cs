@@ -674,6 +674,11 @@ public class Panel_Chat : MonoBehaviour
                m_InputChat.value = string.Empty;
            });
         }
+        else
+        {
+            // The Sys tab has no channel to send on: nothing is sent, and the button is free again.
+            callBack();
+        }
     }
     /// <summary>
     /// 接受来的信息
