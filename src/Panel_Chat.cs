@@ -155,7 +155,7 @@ public class Panel_Chat : MonoBehaviour
     /// <summary>
     /// 底部需要消息数据
     /// </summary>
-    List<string> m_BottomInfoList = new List<string>();
+    List<string[]> m_BottomInfoList = new List<string[]>();
     /// <summary>
     /// 底部需要消息数据频道类型
     /// </summary>
@@ -235,8 +235,8 @@ public class Panel_Chat : MonoBehaviour
         // row was actually added, so while the ticker is full the message waits.
         if (m_BottomInfoList.Count > 0 && m_BottomInfoType.Count > 0)
         {
-            // Split at the first comma only: the name is before it, and the text may hold commas.
-            string[] param = m_BottomInfoList[0].Split(new char[] { ',' }, 2);
+            // Each entry is the sender's name and the text, kept apart since either may hold commas.
+            string[] param = m_BottomInfoList[0];
             AddInfoOfBottom(m_BottomInfoType[0], param[0], param[1]);
         }
 
@@ -724,14 +724,14 @@ public class Panel_Chat : MonoBehaviour
         }
 
         // A sender with an empty name is shown by id, so the ticker entry always has a non-empty
-        // name before the comma.
+        // name.
         if (infoUSERNAME == string.Empty)
         {
             infoUSERNAME = infoUSERID;
         }
         // These two lists form one queue. Index i of each belongs to the same message, so items
         // must be added and removed in pairs.
-        m_BottomInfoList.Add(infoUSERNAME + ',' + infoSTRING);
+        m_BottomInfoList.Add(new string[] { infoUSERNAME, infoSTRING });
         m_BottomInfoType.Add(chatFrequency);
         if (chatFrequency == InfoType.Current)
         {
