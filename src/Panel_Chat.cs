@@ -976,7 +976,7 @@ public class Panel_Chat : MonoBehaviour
         ActiveComponent(false);
         if (!isShow)
         {
-            m_RowForeground.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            m_RowForeground.transform.localRotation = Quaternion.identity;
             TweenPosition.Begin(m_Panel_Info_Left, 0.2f, new Vector3(5, 0, 0)).AddOnFinished(new EventDelegate.Callback(delegate()
             {
                 ActiveComponent(true);
