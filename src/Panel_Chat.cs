@@ -316,34 +316,31 @@ public class Panel_Chat : MonoBehaviour
     /// <param name="index"></param>
     private void AddCHSELTableList(int index)
     {
+        Transform parentTrans = m_pnl_InfoLeftUIScrollView.transform;
+        for (int i = 0; i < parentTrans.childCount; i++)
+        {
+            // m_CurrentCHSELIndex still holds the previous line here, so the old line's tables
+            // are removed before the index is moved to the new line.
+            if (parentTrans.GetChild(i).name.EndsWith(m_CurrentCHSELIndex + string.Empty))
+            {
+                GameObject.Destroy(parentTrans.GetChild(i).gameObject);
+            }
+        }
+        UITable table = NGUITools.AddChild(m_pnl_InfoLeftUIScrollView.gameObject, m_TabLeftCurrentTemp).GetComponent<UITable>();
         if (m_InfoType == InfoType.Current)
         {
-            Transform parentTrans = m_pnl_InfoLeftUIScrollView.transform;
-            for (int i = 0; i < parentTrans.childCount; i++)
-            {
-                // m_CurrentCHSELIndex still holds the previous line here, so the old line's tables
-                // are removed before the index is moved to the new line.
-                if (parentTrans.GetChild(i).name.EndsWith(m_CurrentCHSELIndex + string.Empty))
-                {
-                    GameObject.Destroy(parentTrans.GetChild(i).gameObject);
-                }
-            }
-            UITable table = NGUITools.AddChild(m_pnl_InfoLeftUIScrollView.gameObject, m_TabLeftCurrentTemp).GetComponent<UITable>();
-            if (m_InfoType == InfoType.Current)
-            {
-                table.transform.parent = m_pnl_InfoLeftUIScrollView.transform;
-            }
-            table.name = "table_lcurrent_" + index;
-            table.transform.localPosition = m_TabLeftCurrent.transform.localPosition;
-            table.gameObject.SetActive(true);
-            m_CurrentCHSELIndex = index;
-            m_TabLeftCurrent = table.gameObject;
-            // Slot 0 of m_LeftTableList is the current-line tab, which matches GetChatType and
-            // TableChildRest. Replacing it keeps tab switching pointed at the new table.
-            m_LeftTableList[0] = m_TabLeftCurrent;
-            TipsRoomId(index, m_TabLeftCurrent);
+            table.transform.parent = m_pnl_InfoLeftUIScrollView.transform;
         }
-
+        table.name = "table_lcurrent_" + index;
+        table.transform.localPosition = m_TabLeftCurrent.transform.localPosition;
+        // The new line's table is made whichever tab is chosen, and shown only while the line tab is.
+        table.gameObject.SetActive(m_ChooseLIndex == 0);
+        m_CurrentCHSELIndex = index;
+        m_TabLeftCurrent = table.gameObject;
+        // Slot 0 of m_LeftTableList is the current-line tab, which matches GetChatType and
+        // TableChildRest. Replacing it keeps tab switching pointed at the new table.
+        m_LeftTableList[0] = m_TabLeftCurrent;
+        TipsRoomId(index, m_TabLeftCurrent);
     }
 
     /// <summary>
