@@ -155,7 +155,7 @@ public class Panel_Chat : MonoBehaviour
     /// <summary>
     /// 底部需要消息数据
     /// </summary>
-    List<string> m_BottomInfoList = new List<string>();
+    List<string[]> m_BottomInfoList = new List<string[]>();
     /// <summary>
     /// 底部需要消息数据频道类型
     /// </summary>
@@ -235,8 +235,8 @@ public class Panel_Chat : MonoBehaviour
         // row was actually added, so while the ticker is full the message waits.
         if (m_BottomInfoList.Count > 0 && m_BottomInfoType.Count > 0)
         {
-            // Split at the first comma only: the name is before it, and the text may hold commas.
-            string[] param = m_BottomInfoList[0].Split(new char[] { ',' }, 2);
+            // Each entry is the sender's name and the text, kept apart since either may hold commas.
+            string[] param = m_BottomInfoList[0];
             AddInfoOfBottom(m_BottomInfoType[0], param[0], param[1]);
         }
 
@@ -316,34 +316,31 @@ public class Panel_Chat : MonoBehaviour
     /// <param name="index"></param>
     private void AddCHSELTableList(int index)
     {
+        Transform parentTrans = m_pnl_InfoLeftUIScrollView.transform;
+        for (int i = 0; i < parentTrans.childCount; i++)
+        {
+            // m_CurrentCHSELIndex still holds the previous line here, so the old line's tables
+            // are removed before the index is moved to the new line.
+            if (parentTrans.GetChild(i).name.EndsWith(m_CurrentCHSELIndex + string.Empty))
+            {
+                GameObject.Destroy(parentTrans.GetChild(i).gameObject);
+            }
+        }
+        UITable table = NGUITools.AddChild(m_pnl_InfoLeftUIScrollView.gameObject, m_TabLeftCurrentTemp).GetComponent<UITable>();
         if (m_InfoType == InfoType.Current)
         {
-            Transform parentTrans = m_pnl_InfoLeftUIScrollView.transform;
-            for (int i = 0; i < parentTrans.childCount; i++)
-            {
-                // m_CurrentCHSELIndex still holds the previous line here, so the old line's tables
-                // are removed before the index is moved to the new line.
-                if (parentTrans.GetChild(i).name.EndsWith(m_CurrentCHSELIndex + string.Empty))
-                {
-                    GameObject.Destroy(parentTrans.GetChild(i).gameObject);
-                }
-            }
-            UITable table = NGUITools.AddChild(m_pnl_InfoLeftUIScrollView.gameObject, m_TabLeftCurrentTemp).GetComponent<UITable>();
-            if (m_InfoType == InfoType.Current)
-            {
-                table.transform.parent = m_pnl_InfoLeftUIScrollView.transform;
-            }
-            table.name = "table_lcurrent_" + index;
-            table.transform.localPosition = m_TabLeftCurrent.transform.localPosition;
-            table.gameObject.SetActive(true);
-            m_CurrentCHSELIndex = index;
-            m_TabLeftCurrent = table.gameObject;
-            // Slot 0 of m_LeftTableList is the current-line tab, which matches GetChatType and
-            // TableChildRest. Replacing it keeps tab switching pointed at the new table.
-            m_LeftTableList[0] = m_TabLeftCurrent;
-            TipsRoomId(index, m_TabLeftCurrent);
+            table.transform.parent = m_pnl_InfoLeftUIScrollView.transform;
         }
-
+        table.name = "table_lcurrent_" + index;
+        table.transform.localPosition = m_TabLeftCurrent.transform.localPosition;
+        // The new line's table is made whichever tab is chosen, and shown only while the line tab is.
+        table.gameObject.SetActive(m_ChooseLIndex == 0);
+        m_CurrentCHSELIndex = index;
+        m_TabLeftCurrent = table.gameObject;
+        // Slot 0 of m_LeftTableList is the current-line tab, which matches GetChatType and
+        // TableChildRest. Replacing it keeps tab switching pointed at the new table.
+        m_LeftTableList[0] = m_TabLeftCurrent;
+        TipsRoomId(index, m_TabLeftCurrent);
     }
 
     /// <summary>
@@ -674,6 +671,11 @@ public class Panel_Chat : MonoBehaviour
                m_InputChat.value = string.Empty;
            });
         }
+        else
+        {
+            // The Sys tab has no channel to send on: nothing is sent, and the button is free again.
+            callBack();
+        }
     }
     /// <summary>
     /// 接受来的信息
@@ -719,14 +721,14 @@ public class Panel_Chat : MonoBehaviour
         }
 
         // A sender with an empty name is shown by id, so the ticker entry always has a non-empty
-        // name before the comma.
+        // name.
         if (infoUSERNAME == string.Empty)
         {
             infoUSERNAME = infoUSERID;
         }
         // These two lists form one queue. Index i of each belongs to the same message, so items
         // must be added and removed in pairs.
-        m_BottomInfoList.Add(infoUSERNAME + ',' + infoSTRING);
+        m_BottomInfoList.Add(new string[] { infoUSERNAME, infoSTRING });
         m_BottomInfoType.Add(chatFrequency);
         if (chatFrequency == InfoType.Current)
         {
@@ -971,7 +973,7 @@ public class Panel_Chat : MonoBehaviour
         ActiveComponent(false);
         if (!isShow)
         {
-            m_RowForeground.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            m_RowForeground.transform.localRotation = Quaternion.identity;
             TweenPosition.Begin(m_Panel_Info_Left, 0.2f, new Vector3(5, 0, 0)).AddOnFinished(new EventDelegate.Callback(delegate()
             {
                 ActiveComponent(true);
