@@ -27,6 +27,7 @@ public class Panel_Loading : MonoBehaviour
         }
         else
         {
+            isPlaying = false;
             playElvesImg.Stop();
         }
     }
@@ -45,8 +46,9 @@ public class Panel_Loading : MonoBehaviour
     public void PlayLoading(float v)
     {
         // Stops any earlier animation. The bar only moves forward, so a target at or below the
-        // current value leaves both the bar and isPlaying unchanged.
+        // current value leaves the bar unchanged and isPlaying false.
         StopAllCoroutines();
+        isPlaying = false;
         float len = v - loadingCount.value;
         if (len > 0)
         {
