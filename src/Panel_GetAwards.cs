@@ -150,11 +150,11 @@ public class Panel_GetAwards : MonoBehaviour {
 	
 	IEnumerator ShowItem()
     {
+		isBeginCoroutine=true;		
 		// Rewards wait until the battle ends, checked once a second.
 		while(MonoSingleton<BattleMgr>.Instance.battling){
 			yield return new WaitForSeconds(1f);
 		}
-		isBeginCoroutine=true;		
 		currentUseCount++;
 		root.SetActive (true);
 		// i never changes. Each pass shows and removes the front item, so items added during the
