@@ -359,7 +359,7 @@ public class Panel_WindCityPlay : MonoBehaviour
     /// <summary>
     /// The choices are hidden for the 2 s wait so they cannot be pressed twice. The floor then
     /// changes and the panel closes, saving the new floor. Reaching floor 5 delays the close by
-    /// another 0.8 s.
+    /// another 0.8 s; reaching floor 1 shows a tip instead, whose confirm closes the panel.
     /// </summary>
     IEnumerator OperateFloor2(int i)
     {
@@ -396,6 +396,7 @@ public class Panel_WindCityPlay : MonoBehaviour
             btn_confirm2.SetActive(true);
             btn_Cancel2.SetActive(true);
             btn_Centre2.SetActive(false);
+            yield break;
         }
         else if (currentFloor == 5)
         {
