@@ -136,7 +136,7 @@ public class UIAbilityMenu : UISingleton<UIAbilityMenu>
         lab3[recommendIndex].SetActive(true);
 
         TextureManager tm = ResourceMgr<Texture, TextureManager>.Instance;
-        if (tm != null)
+        if (tm != null && current.GetDatabase() != null)
         {
             string key = current.GetDatabase().icon;
             // The icon is reused from texture group 201 when cached. Otherwise it loads
