@@ -197,6 +197,15 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 		{
 			data = RoleManager.Instance.GetNPCDataInCurrArea(_npc.nameKey);
 		}
+		if (data == null)
+		{
+			// No data, no window: the callback gets false, as for a battle.
+			if (_callback != null)
+			{
+				_callback(false);
+			}
+			return;
+		}
 
 
 		if (data.roleFunType == RoleFunType.Task)
@@ -448,17 +457,20 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 										root.SetActive(true);
 
 										// The menu greeting shows only the first item of the
-										// default dialog.
+										// default dialog, and none without one.
 										DialogDataInDB d2 = data.GetDialog(NPCDialogType.Default);
-										DialogItem item1 = d2.GetDialogItem(0);
+										DialogItem item1 = d2 == null ? null : d2.GetDialogItem(0);
 
 										texLeftImage.mainTexture = ResourceMgr<Texture, TextureManager>.Instance.Get2("bust_" + data.type, TexGroupId);
 										if (texLeftImage.mainTexture != null)
 										{
 											texLeftImage.MakePixelPerfect();
 										}
-										labLeftName.text = item1.GetNameWithColon();
-										labLeftDialog.text = string.Format("[3f2a2a]{0}[-]", item1.GetContent());
+										if (item1 != null)
+										{
+											labLeftName.text = item1.GetNameWithColon();
+											labLeftDialog.text = string.Format("[3f2a2a]{0}[-]", item1.GetContent());
+										}
 
 										leftRoot.SetActive(true);
 
@@ -642,11 +654,11 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 												Panel_GetAwards.Instance.Show(presented[i].hdDat, MonoSingleton<ItemManager>.Instance.GetItem(presented[i].hdID).database.icon, MonoSingleton<ItemManager>.Instance.GetItem(presented[i].hdID).GetName(), null);
 												DataManager.I.currData.UpdateItemAmount(presented[i].hdID, presented[i].hdDat);
 											}
-											_npc.loadData.presentedsBool = true;
-											if (_callback != null)
-											{
-												_callback(true);
-											}
+										}
+										_npc.loadData.presentedsBool = true;
+										if (_callback != null)
+										{
+											_callback(true);
 										}
 									});
 								}
@@ -688,15 +700,18 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 										root.SetActive(true);
 
 										DialogDataInDB d2 = data.GetDialog(NPCDialogType.Default);
-										DialogItem item1 = d2.GetDialogItem(0);
+										DialogItem item1 = d2 == null ? null : d2.GetDialogItem(0);
 
 										texLeftImage.mainTexture = ResourceMgr<Texture, TextureManager>.Instance.Get2("bust_" + data.type, TexGroupId);
 										if (texLeftImage.mainTexture != null)
 										{
 											texLeftImage.MakePixelPerfect();
 										}
-										labLeftName.text = item1.GetNameWithColon();
-										labLeftDialog.text = string.Format("[3f2a2a]{0}[-]", item1.GetContent());
+										if (item1 != null)
+										{
+											labLeftName.text = item1.GetNameWithColon();
+											labLeftDialog.text = string.Format("[3f2a2a]{0}[-]", item1.GetContent());
+										}
 
 										leftRoot.SetActive(true);
 
