@@ -489,11 +489,12 @@ public class GameUIControl : MonoBehaviour
         yield return new WaitForSeconds(1f);
         Instance.DeletePanel(GameUIType.Panel_Neting);
     }
-    public IEnumerator timeing(bool a){
+    public IEnumerator timeing(Func<bool> a){
         yield return 0;
 		float timeSTOP = 0;
-        while (a == false && timeSTOP  < 5 ){
+        while (a() == false && timeSTOP  < 5 ){
             timeSTOP += 0.1f;
+            yield return new WaitForSeconds(0.1f);
         }
        StartCoroutine(delayclose());
     }

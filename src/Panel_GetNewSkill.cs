@@ -225,6 +225,7 @@ public class Panel_GetNewSkill : MonoBehaviour {
 			btn_Confirm.SetActive (false);
 			btn_Cancel.SetActive (false);
 			btn_OK.SetActive (true);
+			lab_tips.gameObject.SetActive(false);
 			lab_tipsContent.gameObject.SetActive(false);
 			lab_tipsContent2.gameObject.SetActive(true);
 		}
