@@ -75,6 +75,12 @@ public class AbilityTests
         Assert.False(Go(Menu, "root/lab3[0]").activeSelf);
         Assert.Equal("temper0(temper0_desc)", W<UILabel>(Menu, "root/labTemper").text);
         Assert.Equal("temper13(temper13_desc)", W<UILabel>(Menu, "root/lab_Temper_tuijian").text);
+
+        // A kind without a table row still fills the natures.
+        pd.hashId = 99999;
+        UIAbilityMenu.SetCurrent(pd);
+        Menu.UpdatePanel();
+        Assert.Equal("temper0(temper0_desc)", W<UILabel>(Menu, "root/lab_Temper_tuijian").text);
     }
 
     [Fact]

@@ -72,8 +72,14 @@ public class UITests
         Assert.Equal(0.5f, ui.ldPanel.loadingCount.value, 3);
         Assert.False(ui.IsLdPlaying);
         Assert.Equal("k3000", Part<UILabel>(ui.ldPanel.playElvesImg, "showText").text.Substring(0, 5));
+        ui.PlayLoading(0.9f);
+        EngineLoop.Frame();
+        ui.PlayLoading(0.2f);
+        Assert.False(ui.IsLdPlaying);
+        ui.PlayLoading(0.9f);
         ui.ShowLoading(false);
         Assert.False(ui.ldPanel.gameObject.activeSelf);
+        Assert.False(ui.IsLdPlaying);
     }
 
     // Job 2: a dialog types out, a click completes a line, the next advances, the last closes.
@@ -153,6 +159,31 @@ public class UITests
             Assert.True(talked);
         }
         Assert.Equal(had + 2, Data.GetItemAmount(3001, false));
+
+        // An empty gift list, an NPC without data, and menus without a default dialog.
+        NPCBase empty = Npc("kE", RoleFunType.Normal, new NPCExtendData { _default = 20381, _beforePresented = 20391, _presenteds = new List<HdData>(), _afterTaskDats = new List<HdData>() });
+        Data.SetNPCLoadData(new NPCLoadData { key = "kE", areaType = Data.areaType });
+        menu.Open(empty, r => talked = r);
+        EngineLoop.Run(3);
+        for (int i = 0; i < 4; i++) Click(menu, "btnNext");
+        Assert.True(talked == true && empty.loadData.presentedsBool);
+        NPCBase stranger = new GameObject("kX").AddComponent<NPCBase>();
+        stranger.nameKey = "kX";
+        stranger.fixedData = null;
+        menu.Open(stranger, r => talked = r);
+        Assert.False(talked);
+        foreach (RoleFunType fun in new[] { RoleFunType.Task, RoleFunType.Normal })
+        {
+            NPCBase shop = Npc("kS" + fun, fun, new NPCExtendData { _functions = { 6 }, _afterTaskDats = new List<HdData>() });
+            Data.SetTaskNPCLoadData(new NPCLoadData { key = shop.nameKey });
+            Data.SetNPCLoadData(new NPCLoadData { key = shop.nameKey, areaType = Data.areaType });
+            talked = null;
+            menu.Open(shop, r => talked = r);
+            EngineLoop.Run(3);
+            Assert.Equal(1, tab.childCount);
+            Click(menu, "btnNext");
+            Assert.True(talked);
+        }
     }
 
     // Job 3: a party slot swapped with the creature picked in the box.
@@ -267,6 +298,22 @@ public class UITests
         Assert.Equal("icon_pkm_10001", tb.GetChild(0).GetComponent<UISprite>().spriteName);
         Assert.True(tb.GetChild(0).Find("lab_tips").gameObject.activeSelf);
         Assert.False(tb.GetChild(1).Find("lab_tips").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void RewardsThatComeDuringABattleShowOneByOneAfterIt()
+    {
+        Boot.Start();
+        Data.pokemons.Add(PokemonData.Create(10001, 12));
+        BattleMgr.Instance.AddPlayer(BattlePlayer.GenerateSelfPlayer());
+        BattleMgr.Instance.AddPlayer(BattlePlayer.GenerateAIPlayer(new List<int> { 1 }, false, false));
+        BattleMgr.Instance.StartBattle(BattleMode.FieldMonster, FightSceneType.Default, null);
+        for (int i = 0; i < 2; i++) MonoSingleton<GetAwardsManager>.Instance.SetAwardsItem(1, "icon_item_3001", "item3001");
+        EngineLoop.RunUntil(() => BattleMgr.Instance.phase != BattlePhase.ApplyAction, 600);
+        EngineLoop.Click(Panel_Fighting.Instance.GetSelectBtn(FSelectType.Runaway));
+        EngineLoop.Run(40);
+        Assert.False(BattleMgr.Instance.battling);
+        Assert.Single(Panel_GetAwards.Instance.root.GetComponentsInChildren<AwardsItem>(true), a => a.isPlay);
     }
 
     // Job 6: a new skill in the place of an old one, a level-up that evolves.
@@ -555,6 +602,13 @@ public class UITests
         Click(Panel_WindCityPlay.Instance, "selectLeft");
         EngineLoop.Run(90);
         Assert.Equal(3, Data.currentFloor_windCity);
+        Data.currentFloor_windCity = 2;
+        temple = OpenTemple(null);
+        Click(temple, "selectRight");
+        EngineLoop.Run(90);
+        Assert.True(temple.gameObject.activeSelf && temple.transform.Find("tips_panel2").gameObject.activeSelf);
+        Click(temple, "btn_confirm2");
+        Assert.Equal(1, Data.currentFloor_windCity);
 
         Data.currentFloor_windCity = 5;
         Data.isPassWindCity = false;
