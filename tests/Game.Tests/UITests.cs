@@ -309,6 +309,8 @@ public class UITests
         BattleMgr.Instance.AddPlayer(BattlePlayer.GenerateAIPlayer(new List<int> { 1 }, false, false));
         BattleMgr.Instance.StartBattle(BattleMode.FieldMonster, FightSceneType.Default, null);
         for (int i = 0; i < 2; i++) MonoSingleton<GetAwardsManager>.Instance.SetAwardsItem(1, "icon_item_3001", "item3001");
+        EngineLoop.Run(40);
+        Assert.True(BattleMgr.Instance.battling);
         EngineLoop.RunUntil(() => BattleMgr.Instance.phase != BattlePhase.ApplyAction, 600);
         EngineLoop.Click(Panel_Fighting.Instance.GetSelectBtn(FSelectType.Runaway));
         EngineLoop.Run(40);
