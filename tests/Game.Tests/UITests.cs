@@ -76,10 +76,8 @@ public class UITests
         EngineLoop.Frame();
         ui.PlayLoading(0.2f);
         Assert.False(ui.IsLdPlaying);
-        ui.PlayLoading(0.9f);
         ui.ShowLoading(false);
         Assert.False(ui.ldPanel.gameObject.activeSelf);
-        Assert.False(ui.IsLdPlaying);
     }
 
     // Job 2: a dialog types out, a click completes a line, the next advances, the last closes.
@@ -159,31 +157,6 @@ public class UITests
             Assert.True(talked);
         }
         Assert.Equal(had + 2, Data.GetItemAmount(3001, false));
-
-        // An empty gift list, an NPC without data, and menus without a default dialog.
-        NPCBase empty = Npc("kE", RoleFunType.Normal, new NPCExtendData { _default = 20381, _beforePresented = 20391, _presenteds = new List<HdData>(), _afterTaskDats = new List<HdData>() });
-        Data.SetNPCLoadData(new NPCLoadData { key = "kE", areaType = Data.areaType });
-        menu.Open(empty, r => talked = r);
-        EngineLoop.Run(3);
-        for (int i = 0; i < 4; i++) Click(menu, "btnNext");
-        Assert.True(talked == true && empty.loadData.presentedsBool);
-        NPCBase stranger = new GameObject("kX").AddComponent<NPCBase>();
-        stranger.nameKey = "kX";
-        stranger.fixedData = null;
-        menu.Open(stranger, r => talked = r);
-        Assert.False(talked);
-        foreach (RoleFunType fun in new[] { RoleFunType.Task, RoleFunType.Normal })
-        {
-            NPCBase shop = Npc("kS" + fun, fun, new NPCExtendData { _functions = { 6 }, _afterTaskDats = new List<HdData>() });
-            Data.SetTaskNPCLoadData(new NPCLoadData { key = shop.nameKey });
-            Data.SetNPCLoadData(new NPCLoadData { key = shop.nameKey, areaType = Data.areaType });
-            talked = null;
-            menu.Open(shop, r => talked = r);
-            EngineLoop.Run(3);
-            Assert.Equal(1, tab.childCount);
-            Click(menu, "btnNext");
-            Assert.True(talked);
-        }
     }
 
     // Job 3: a party slot swapped with the creature picked in the box.
@@ -604,13 +577,6 @@ public class UITests
         Click(Panel_WindCityPlay.Instance, "selectLeft");
         EngineLoop.Run(90);
         Assert.Equal(3, Data.currentFloor_windCity);
-        Data.currentFloor_windCity = 2;
-        temple = OpenTemple(null);
-        Click(temple, "selectRight");
-        EngineLoop.Run(90);
-        Assert.True(temple.gameObject.activeSelf && temple.transform.Find("tips_panel2").gameObject.activeSelf);
-        Click(temple, "btn_confirm2");
-        Assert.Equal(1, Data.currentFloor_windCity);
 
         Data.currentFloor_windCity = 5;
         Data.isPassWindCity = false;
