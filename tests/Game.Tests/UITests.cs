@@ -72,6 +72,10 @@ public class UITests
         Assert.Equal(0.5f, ui.ldPanel.loadingCount.value, 3);
         Assert.False(ui.IsLdPlaying);
         Assert.Equal("k3000", Part<UILabel>(ui.ldPanel.playElvesImg, "showText").text.Substring(0, 5));
+        ui.PlayLoading(0.9f);
+        EngineLoop.Frame();
+        ui.PlayLoading(0.2f);
+        Assert.False(ui.IsLdPlaying);
         ui.ShowLoading(false);
         Assert.False(ui.ldPanel.gameObject.activeSelf);
     }
@@ -267,6 +271,24 @@ public class UITests
         Assert.Equal("icon_pkm_10001", tb.GetChild(0).GetComponent<UISprite>().spriteName);
         Assert.True(tb.GetChild(0).Find("lab_tips").gameObject.activeSelf);
         Assert.False(tb.GetChild(1).Find("lab_tips").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void RewardsThatComeDuringABattleShowOneByOneAfterIt()
+    {
+        Boot.Start();
+        Data.pokemons.Add(PokemonData.Create(10001, 12));
+        BattleMgr.Instance.AddPlayer(BattlePlayer.GenerateSelfPlayer());
+        BattleMgr.Instance.AddPlayer(BattlePlayer.GenerateAIPlayer(new List<int> { 1 }, false, false));
+        BattleMgr.Instance.StartBattle(BattleMode.FieldMonster, FightSceneType.Default, null);
+        for (int i = 0; i < 2; i++) MonoSingleton<GetAwardsManager>.Instance.SetAwardsItem(1, "icon_item_3001", "item3001");
+        EngineLoop.Run(40);
+        Assert.True(BattleMgr.Instance.battling);
+        EngineLoop.RunUntil(() => BattleMgr.Instance.phase != BattlePhase.ApplyAction, 600);
+        EngineLoop.Click(Panel_Fighting.Instance.GetSelectBtn(FSelectType.Runaway));
+        EngineLoop.Run(40);
+        Assert.False(BattleMgr.Instance.battling);
+        Assert.Single(Panel_GetAwards.Instance.root.GetComponentsInChildren<AwardsItem>(true), a => a.isPlay);
     }
 
     // Job 6: a new skill in the place of an old one, a level-up that evolves.
