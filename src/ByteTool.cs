@@ -354,7 +354,7 @@ public class ByteTool
         int clen = bvals.Length;
         
         pos = PushInt32ToByteArr(arr, pos, clen);
-        if (!MyPushDataCheck(pos, clen, arr.Length)) {
+        if (pos == 0 || !MyPushDataCheck(pos, clen, arr.Length)) {
             return 0;
         }
         
@@ -398,7 +398,7 @@ public class ByteTool
         // len may be smaller than vals.Length to write only a prefix of vals; the stored count is
         // len.
         pos = PushInt32ToByteArr(arr, pos, len);
-        if (!MyPushDataCheck(pos, len, arr.Length)) {
+        if (pos == 0 || !MyPushDataCheck(pos, len, arr.Length)) {
             return 0;
         }
         
