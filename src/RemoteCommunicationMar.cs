@@ -460,7 +460,9 @@ public class RemoteCommunicationMar : MonoBehaviour {
 				currIndex = ByteTool.PullBytesFromByteArr(bts, currIndex, out mail);
 				mails.Add(mail);
 			}
-			recvSystemMailCB(mails);
+			if (recvSystemMailCB != null) {
+				recvSystemMailCB(mails);
+			}
 			break;
 		}
 		};
