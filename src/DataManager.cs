@@ -109,15 +109,6 @@ public class DataManager
         string url = MakeDataURL(info._index);
         FileUtils.DeleteFile(url);
         infoList.RemoveAt(index);
-		try
-		{
-			FileUtils.WriteAllText(indexURL, JsonConvert.SerializeObject(infoList));
-		}
-		catch (Exception e)
-		{
-			Debug.LogWarning(e.Message);
-			return false;
-		}
         // currIndex is a list position, so removing an earlier entry shifts the loaded save down
         // by one. For example, current 3, delete 1, current becomes 2. Deleting the loaded entry
         // itself leaves no current slot.
@@ -129,6 +120,15 @@ public class DataManager
         {
             currIndex--;
         }
+		try
+		{
+			FileUtils.WriteAllText(indexURL, JsonConvert.SerializeObject(infoList));
+		}
+		catch (Exception e)
+		{
+			Debug.LogWarning(e.Message);
+			return false;
+		}
         return true;
     }
 
@@ -178,15 +178,12 @@ public class DataManager
 
         currData.BeforeSave();
 
-        // currIndex is set to 0 before the writes, so it points at the front even if a write
-        // fails.
-        currIndex = 0;
         int newIndex = MakeDataIndex();
 
         bool fileStoreDone = true;
 		try
 		{
-			FileUtils.WriteAllText(MakeDataURL(newIndex), JCUtils.Serialize(currData));
+			fileStoreDone = FileUtils.WriteAllText(MakeDataURL(newIndex), JCUtils.Serialize(currData));
 		}
 		catch (Exception e)
 		{
@@ -202,6 +199,9 @@ public class DataManager
         // New saves go to the front, so the index lists saves newest first and every other list
         // position moves up by one.
         infoList.Insert(0, GameDataInfo.CreateInstance(currData, newIndex));
+        // currIndex moves to the front only with the new entry; a failed write leaves it on the
+        // save that was loaded.
+        currIndex = 0;
 		try
 		{
 			FileUtils.WriteAllText(indexURL, JsonConvert.SerializeObject(infoList));
@@ -235,7 +235,7 @@ public class DataManager
         bool fileWriteDone = true;
 		try
 		{
-			FileUtils.WriteAllText(MakeDataURL(info._index), JCUtils.Serialize(currData));
+			fileWriteDone = FileUtils.WriteAllText(MakeDataURL(info._index), JCUtils.Serialize(currData));
 		}
 		catch (Exception e)
 		{

@@ -295,6 +295,28 @@ public class SaveTests
     }
 
     [Fact]
+    public void AFailedSaveOrDeleteKeepsTheCurrentSlotOnTheLoadedSave()
+    {
+        Boot.Start();
+        DataManager dm = DataManager.I;
+        dm.SaveData("a");
+        dm.SaveData("b");
+        Assert.True(dm.LoadData(1));
+        // The new save's file can't be written (a folder holds its name).
+        Directory.CreateDirectory(SaveFile(3));
+        Assert.False(dm.SaveData("c"));
+        Assert.Equal(1, dm.currIndex);
+        // Nothing can be written in the save folder (a file holds its name).
+        string folder = Paths.savePath + "Save";
+        Directory.Move(folder, folder + "_");
+        File.WriteAllText(folder, "");
+        Assert.False(dm.SaveData("c"));
+        Assert.Equal(1, dm.currIndex);
+        Assert.False(dm.DeleteData(0));
+        Assert.Equal(0, dm.currIndex);
+    }
+
+    [Fact]
     public void TheNextResetIsTheFirstTimeAfterTheOldOneNextDayWhenNoneIsLeft()
     {
         List<int[]> times = new List<int[]> { new[] { 5, 0, 0 }, new[] { 20, 0, 0 } };
