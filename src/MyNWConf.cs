@@ -62,7 +62,7 @@ public class CacheRoom {
 	#region IEquatable implementation
 	public override int GetHashCode ()
 	{
-		return base.GetHashCode ();
+		return HashCode.Combine (IP, port);
 	}
 	
 	public static bool operator == (CacheRoom x , SearchNode y){
