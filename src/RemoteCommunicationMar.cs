@@ -181,6 +181,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		float timeOut = 0;
 		while (!isOut && timeOut < time) {
 			timeOut += 0.1f;
+			yield return new WaitForSeconds (0.1f);
 		}
 	}
 
