@@ -181,6 +181,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		float timeOut = 0;
 		while (!isOut && timeOut < time) {
 			timeOut += 0.1f;
+			yield return new WaitForSeconds (0.1f);
 		}
 	}
 
@@ -460,7 +461,9 @@ public class RemoteCommunicationMar : MonoBehaviour {
 				currIndex = ByteTool.PullBytesFromByteArr(bts, currIndex, out mail);
 				mails.Add(mail);
 			}
-			recvSystemMailCB(mails);
+			if (recvSystemMailCB != null) {
+				recvSystemMailCB(mails);
+			}
 			break;
 		}
 		};
