@@ -122,7 +122,10 @@ public class DataManager
         }
 		try
 		{
-			FileUtils.WriteAllText(indexURL, JsonConvert.SerializeObject(infoList));
+			if (!FileUtils.WriteAllText(indexURL, JsonConvert.SerializeObject(infoList)))
+			{
+				return false;
+			}
 		}
 		catch (Exception e)
 		{
@@ -204,7 +207,10 @@ public class DataManager
         currIndex = 0;
 		try
 		{
-			FileUtils.WriteAllText(indexURL, JsonConvert.SerializeObject(infoList));
+			if (!FileUtils.WriteAllText(indexURL, JsonConvert.SerializeObject(infoList)))
+			{
+				return false;
+			}
 		}
 		catch (Exception e)
 		{
@@ -249,7 +255,10 @@ public class DataManager
         }
 		try
 		{
-			FileUtils.WriteAllText(indexURL, JsonConvert.SerializeObject(infoList));
+			if (!FileUtils.WriteAllText(indexURL, JsonConvert.SerializeObject(infoList)))
+			{
+				return false;
+			}
 		}
 		catch (Exception e)
 		{

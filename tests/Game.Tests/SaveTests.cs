@@ -314,6 +314,12 @@ public class SaveTests
         Assert.Equal(1, dm.currIndex);
         Assert.False(dm.DeleteData(0));
         Assert.Equal(0, dm.currIndex);
+        // The index can't be written (a folder holds its name).
+        File.Delete(folder);
+        Directory.Move(folder + "_", folder);
+        File.Delete(folder + "/index.unity3d");
+        Directory.CreateDirectory(folder + "/index.unity3d");
+        Assert.False(dm.SaveData("d"));
     }
 
     [Fact]
