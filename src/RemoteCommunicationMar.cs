@@ -176,10 +176,10 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	}
 
 	//自定义的超时
-	public IEnumerator TimeOut(bool isOut, float time){
+	public IEnumerator TimeOut(Func<bool> isOut, float time){
 		yield return 0;
 		float timeOut = 0;
-		while (!isOut && timeOut < time) {
+		while (!isOut() && timeOut < time) {
 			timeOut += 0.1f;
 			yield return new WaitForSeconds (0.1f);
 		}
