@@ -10,7 +10,7 @@ public class ExpMachine : Item
 
 	public override void ApplyUsingInPanel(int useAmount)
 	{
-		Panel_Backpack_SelectPanel.Instance.ShowSelectPokemonPanel(new Func<PokemonData, ICount, string>(this.EndSelect));
+		Panel_Backpack_SelectPanel.Instance.ShowSelectPokemonPanel(this.EndSelect);
 	}
 
 	/// <summary>
@@ -20,8 +20,7 @@ public class ExpMachine : Item
 	private string EndSelect(PokemonData pokeData, ICount icount)
 	{
 		icount.count = 0;
-		bool flag = false;
-		string result = Panel_Backpack_SelectPanel.Instance.UseMachine(this, ref flag);
-		return result;
+		bool used = false;
+		return Panel_Backpack_SelectPanel.Instance.UseMachine(this, ref used);
 	}
 }

@@ -8,7 +8,7 @@ public class GoldMachine : Item
 
 	public override void ApplyUsingInPanel(int useAmount)
 	{
-		Panel_Backpack_SelectPanel.Instance.ShowSelectPokemonPanel(new Func<PokemonData, ICount, string>(this.EndSelect));
+		Panel_Backpack_SelectPanel.Instance.ShowSelectPokemonPanel(this.EndSelect);
 	}
 
 	/// <summary>
@@ -18,8 +18,7 @@ public class GoldMachine : Item
 	private string EndSelect(PokemonData pokeData, ICount icount)
 	{
 		icount.count = 0;
-		bool flag = false;
-		string result = Panel_Backpack_SelectPanel.Instance.UseMachine(this, ref flag);
-		return result;
+		bool used = false;
+		return Panel_Backpack_SelectPanel.Instance.UseMachine(this, ref used);
 	}
 }

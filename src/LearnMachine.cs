@@ -20,9 +20,7 @@ public class LearnMachine : Item
         // Zeroing the count means selecting a creature consumes nothing here; any spending is left
         // to UseMachine.
         icount.count = 0;
-        bool learn = false;
-        string tip = Panel_Backpack_SelectPanel.Instance.UseMachine(this, ref learn);
-
-        return tip;
+        bool used = false;
+        return Panel_Backpack_SelectPanel.Instance.UseMachine(this, ref used);
     }
 }

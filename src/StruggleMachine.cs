@@ -18,7 +18,6 @@
 			// Count is zeroed before the machine is applied; the used flag is ignored.
 			icount.count = 0;
 			bool used = false;
-			string result = Panel_Backpack_SelectPanel.Instance.UseMachine(this, ref used);
-			return result;
+			return Panel_Backpack_SelectPanel.Instance.UseMachine(this, ref used);
 		}
 	}
