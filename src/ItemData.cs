@@ -85,12 +85,12 @@ public class ItemData
         // index 2 and roll 2 give slot 3.
         if (this.lv > 0 && this.lv % 2 == 0)
         {
-            int num = UnityEngine.Random.Range(0, 5);
-            if (this.indexList.Count == 1 && num >= this.indexList[0])
+            int slot = UnityEngine.Random.Range(0, 5);
+            if (this.indexList.Count == 1 && slot >= this.indexList[0])
             {
-                num++;
+                slot++;
             }
-            this.abilityList[num] += 3;
+            this.abilityList[slot] += 3;
         }
     }
 
@@ -104,21 +104,21 @@ public class ItemData
         {
             DataManager.I.currData.randomTimes = UnityEngine.Random.Range(1, 5);
         }
-        int num = DataManager.I.currData.dazaoTimes.Count + 1;
-        DataManager.I.currData.dazaoTimes.Add(num);
+        int attempt = DataManager.I.currData.dazaoTimes.Count + 1;
+        DataManager.I.currData.dazaoTimes.Add(attempt);
         this.indexList = new List<int>();
-        if (num == DataManager.I.currData.randomTimes)
+        if (attempt == DataManager.I.currData.randomTimes)
         {
             // Draws two distinct slots from 0 to 5, then sorts them so indexList[0] is the lower
             // one.
-            int item = UnityEngine.Random.Range(0, 6);
-            this.indexList.Add(item);
-            int num2 = UnityEngine.Random.Range(0, 5);
-            if (num2 >= item)
+            int first = UnityEngine.Random.Range(0, 6);
+            this.indexList.Add(first);
+            int second = UnityEngine.Random.Range(0, 5);
+            if (second >= first)
             {
-                num2++;
+                second++;
             }
-            this.indexList.Add(num2);
+            this.indexList.Add(second);
             if (this.indexList[0] > this.indexList[1])
             {
                 int value = this.indexList[0];
@@ -127,8 +127,8 @@ public class ItemData
             }
             return true;
         }
-        int item2 = UnityEngine.Random.Range(0, 6);
-        this.indexList.Add(item2);
+        int slot = UnityEngine.Random.Range(0, 6);
+        this.indexList.Add(slot);
         return false;
     }
 }
