@@ -85,8 +85,8 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
 
     private List<string> gradeList = new List<string>() { "k1878", "k1879", "k1880", "k1881", "k1882" };//装备等级列表
     private Item item;
-    private Vector3 scroll_vec3;
-    private Vector3 scroll_vec2;
+    private Vector3 scrollPosition;
+    private Vector3 scrollClipOffset;
     /// <summary>
     /// Pending exp: itemData.exp plus exp from materials confirmed but not yet applied.
     /// UpdateInfomation resets it to itemData.exp.
@@ -152,8 +152,8 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
     {
         // Initial scroll position and clip offset, restored by AdjustNodes each time the material
         // list is rebuilt.
-        scroll_vec3 = sv.transform.position;
-        scroll_vec2 = (Vector3)sv.GetComponent<UIPanel>().clipOffset;
+        scrollPosition = sv.transform.position;
+        scrollClipOffset = sv.GetComponent<UIPanel>().clipOffset;
         UIEventListener.Get(btn_equip).onClick = go =>
         {
             audioMgr.PlaySound(SoundType.Click);
@@ -476,15 +476,15 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
             } 
         }
         /* 排序：判断数组大小：大的右移 */
-        for (int iii = 0; iii < indexList.Count; iii++)
+        for (int pass = 0; pass < indexList.Count; pass++)
         {
-            for (int ii = 0; ii < indexList.Count - 1; ii++)
+            for (int i = 0; i < indexList.Count - 1; i++)
             {
-                if (indexList[ii] > indexList[ii + 1])
+                if (indexList[i] > indexList[i + 1])
                 {
-                    int a = indexList[ii];
-                    indexList[ii] = indexList[ii + 1];
-                    indexList[ii + 1] = a;
+                    int larger = indexList[i];
+                    indexList[i] = indexList[i + 1];
+                    indexList[i + 1] = larger;
                 }
             }
         }
@@ -594,16 +594,16 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         // Nine nodes form the base pool. Above nine items, the list grows or shrinks to exactly
         // num. At nine or fewer, nodes past the ninth are destroyed and InitItem hides the unused
         // ones.
-        var Nums = equipItemList.Count;
+        var nodeCount = equipItemList.Count;
         var temp = new List<ExclusiveEquipmentItem>();
 
         if (num > 9)
         {
-            int distvalue = num - Nums;
+            int distvalue = num - nodeCount;
             if (distvalue > 0)
             {
                 //当前显示的数量 小于 需要显示的数量
-                for (int i = Nums; i < num; i++)
+                for (int i = nodeCount; i < num; i++)
                 {
                     equipItemList.Add(CreateNode(i));
                 }
@@ -611,7 +611,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
             else if (distvalue < 0)
             {
                 //删除多余的item
-                for (int i = num; i < Nums; i++)
+                for (int i = num; i < nodeCount; i++)
                 {
                     // Nodes are collected first and removed afterwards, so the removal does not
                     // shift the indices this loop reads.
@@ -627,7 +627,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         }
         else
         {
-            for (int i = 9; i < Nums; i++)
+            for (int i = 9; i < nodeCount; i++)
             {
                 temp.Add(equipItemList[i]);
             }
@@ -647,8 +647,8 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         }
         else
         {
-            sv.transform.position = scroll_vec3;
-            sv.GetComponent<UIPanel>().clipOffset = scroll_vec2;
+            sv.transform.position = scrollPosition;
+            sv.GetComponent<UIPanel>().clipOffset = scrollClipOffset;
         }
         sv.ResetPosition();
         tb.GetComponent<UITable>().Reposition();
@@ -658,7 +658,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
     {
         // Clones the first node, so equipItemList must already hold at least one node from the
         // scene. The clone is named after its position in the list.
-        Transform node = Instantiate(equipItemList[0].transform) as Transform;
+        Transform node = Instantiate(equipItemList[0].transform);
         node.parent = tb;
         node.localScale = Vector3.one;
         node.gameObject.name = num.ToString();
@@ -790,8 +790,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
             audioMgr.PlaySound(SoundType.Click);
             panel1.SetActive(true);
             panel2.SetActive(false);
-            int confirmExp = equipItemList[index].SetConfirmHide(index);
-            exp += confirmExp;
+            exp += equipItemList[index].SetConfirmHide(index);
             Debug.Log("111exp = " + exp);
             SetQianghuaBtn2();
         };
