@@ -48,7 +48,7 @@ public class Panel_Equip : MonoBehaviour
 
     List<ItemData> allEquip = new List<ItemData>();
     List<ItemData> equipInBag = new List<ItemData>();
-    List<ItemData> _equipInBag = new List<ItemData>();
+    List<ItemData> rowItems = new List<ItemData>();
     List<ItemData> equList = new List<ItemData>();
     List<PokemonData> pokemondata;
     PokemonData pmdata;
@@ -120,40 +120,39 @@ public class Panel_Equip : MonoBehaviour
                 allEquip.Add(equipInBag[i]);
             }
         }
-        List<PokemonData> tmpdata = new List<PokemonData>();
-        List<PokemonData> tmpdata1 = DataManager.I.currData.GetStore();
+        List<PokemonData> partyAndStored = new List<PokemonData>();
+        List<PokemonData> stored = DataManager.I.currData.GetStore();
         for (int i = 0, imax = pokemondata.Count; i < imax; i++)
         {
-            tmpdata.Add(pokemondata[i]);
+            partyAndStored.Add(pokemondata[i]);
         }
-        for (int j = 0, jmax = tmpdata1.Count; j < jmax; j++)
+        for (int j = 0, jmax = stored.Count; j < jmax; j++)
         {
-            tmpdata.Add(tmpdata1[j]);
+            partyAndStored.Add(stored[j]);
         }
-        GetEquipedData(allEquip, tmpdata, tmpdata1);
+        GetEquipedData(allEquip, partyAndStored, stored);
         for (int k = 0, kmax = allEquip.Count; k < kmax; k++)
         {
             // Rows are built after equipped items are removed, so row k matches allEquip[k] and
-            // _equipInBag[k].
+            // rowItems[k].
             equipitem.Add(NGUITools.AddChild(equip_table.gameObject, equip_prefab).GetComponent<UIEquipItem>());
-            UIEquipItem tmpEuipitem = equipitem[k].GetComponent<UIEquipItem>();
-            UIEventListener.Get(tmpEuipitem.equip).onClick = ClickEquipBtnUse;
-            UIEventListener.Get(tmpEuipitem.unload).onClick = ClickEquipBtnUnload;
-            UIEquipItem euip = equipitem[k].GetComponent<UIEquipItem>();
-            euip.equipname.text = allEquip[k].Get().GetName();
-            euip.equipdescript.text = allEquip[k].Get().GetDesc();
-            euip.equip.SetActive(true);
-            euip.unload.SetActive(false);
-            euip.pokemonindex = -1;
-            euip.equippokemonname.text = null;
-            euip.groupType = -1;
-            _equipInBag.Add(allEquip[k]);
+            UIEquipItem row = equipitem[k].GetComponent<UIEquipItem>();
+            UIEventListener.Get(row.equip).onClick = ClickEquipBtnUse;
+            UIEventListener.Get(row.unload).onClick = ClickEquipBtnUnload;
+            row.equipname.text = allEquip[k].Get().GetName();
+            row.equipdescript.text = allEquip[k].Get().GetDesc();
+            row.equip.SetActive(true);
+            row.unload.SetActive(false);
+            row.pokemonindex = -1;
+            row.equippokemonname.text = null;
+            row.groupType = -1;
+            rowItems.Add(allEquip[k]);
         }
         equip_table.Reposition();
         equip_sv.ResetPosition();
         // equipitemid is filled only in the load callback. Until the icons arrive,
         // ClickEquipBtnUse has no ids to read and a click on a row does nothing.
-        LoadIcon(_equipInBag);
+        LoadIcon(rowItems);
     }
 
     /// <summary>
@@ -163,8 +162,8 @@ public class Panel_Equip : MonoBehaviour
     {
         UIEquipItem equipItem = go.transform.parent.GetComponent<UIEquipItem>();
         selected = equipitem.IndexOf(equipItem);
-        int index = selected < equipitemid.Count ? equipitemid[selected] : 0;
-        if (index > 0)
+        int itemId = selected < equipitemid.Count ? equipitemid[selected] : 0;
+        if (itemId > 0)
         {
             if (!pmdata.HasEquipItem())
             {
@@ -173,7 +172,7 @@ public class Panel_Equip : MonoBehaviour
                 equipItem.groupType = 0;
                 equipItem.equip.SetActive(false);
                 equipItem.unload.SetActive(true);
-                pmdata.EquipItem(_equipInBag[selected]);
+                pmdata.EquipItem(rowItems[selected]);
                 logEquipIndex = selected;
                 audioMgr.PlaySound(SoundType.PutOnEuqip);
             }
@@ -189,7 +188,7 @@ public class Panel_Equip : MonoBehaviour
                 equipItem.groupType = 0;
                 equipItem.equip.SetActive(false);
                 equipItem.unload.SetActive(true);
-                pmdata.EquipItem(_equipInBag[selected]);
+                pmdata.EquipItem(rowItems[selected]);
                 audioMgr.PlaySound(SoundType.PutOnEuqip);
             }
         }
@@ -204,7 +203,7 @@ public class Panel_Equip : MonoBehaviour
     {
         audioMgr.PlaySound(SoundType.RemoveEuquip);
         UIEquipItem equipItem = go.GetComponentInParent<UIEquipItem>();
-        List<PokemonData> tmpdata = DataManager.I.currData.GetStore();
+        List<PokemonData> stored = DataManager.I.currData.GetStore();
         int pmIndex = equipItem.pokemonindex;
 
         if (equipItem.groupType == 0)
@@ -213,7 +212,7 @@ public class Panel_Equip : MonoBehaviour
         }
         if (equipItem.groupType == 1)
         {
-            tmpdata[pmIndex].UnEquipItem();
+            stored[pmIndex].UnEquipItem();
         }
 
         equipItem.equippokemonname.text = null;
@@ -304,7 +303,7 @@ public class Panel_Equip : MonoBehaviour
         }
         ResourceMgr<Texture, TextureManager>.Instance.UnLoad(ItemIconGroup);
         equipInBag.Clear();
-        _equipInBag.Clear();
+        rowItems.Clear();
         equipitem.Clear();
         equipitemid.Clear();
         allEquip.Clear();
@@ -370,18 +369,18 @@ public class Panel_Equip : MonoBehaviour
                     // scan restarts through recursion on the shortened lists and this pass ends.
                     allEquip.Remove(allEquip[i]);
                     pokemonname.Add(pokedata[j].GetDatabase().GetName());
-                    int index = pokemondata.IndexOf(pokedata[j]);
-                    int index2 = pkdata_in_store.IndexOf(pokedata[j]);
+                    int partyIndex = pokemondata.IndexOf(pokedata[j]);
+                    int storeIndex = pkdata_in_store.IndexOf(pokedata[j]);
                     // Group 0 means pokemonindex points into the party list (pokemondata). Group 1
                     // means it points into the storage list.
-                    if (index >= 0)
+                    if (partyIndex >= 0)
                     {
-                        pokemonindex.Add(index);
+                        pokemonindex.Add(partyIndex);
                         pokemongrouptype.Add(0);
                     }
-                    if (index2 >= 0)
+                    if (storeIndex >= 0)
                     {
-                        pokemonindex.Add(index2);
+                        pokemonindex.Add(storeIndex);
                         pokemongrouptype.Add(1);
                     }
                     // pokedata is the caller's combined party-plus-storage list, and it is shrunk
