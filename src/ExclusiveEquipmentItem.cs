@@ -32,7 +32,7 @@ public class ExclusiveEquipmentItem : MonoBehaviour
     //item数据
     private ItemData data;
     //item做强化材料提供的经验
-    private int num;
+    private int expSum;
     //item计算后的经验
     private int exp;
     //是否显示被选中状态
@@ -108,8 +108,8 @@ public class ExclusiveEquipmentItem : MonoBehaviour
             itemBg.spriteName = "ee- itemBg";
         }
 
-        // num must be zeroed before GetExp, because GetExp only adds to it.
-        num = 0;
+        // expSum must be zeroed before GetExp, because GetExp only adds to it.
+        expSum = 0;
         exp = GetExp(data.lv);
     }
 
@@ -168,13 +168,13 @@ public class ExclusiveEquipmentItem : MonoBehaviour
                     {
                         level -= 1;
                         // Adds 3000 + 1500 * (level - 1) for each level down to 1, keeping the
-                        // running sum in num across the recursive calls. For lv 3 this gives 6000
+                        // running sum in expSum across the recursive calls. For lv 3 this gives 6000
                         // + 4500 + 3000 = 13500, and 13500 * 0.8 = 10800 is returned.
-                        num += 3000 + 1500 * (level);
+                        expSum += 3000 + 1500 * (level);
                         GetExp(level);
                     }
 
-                    return (int)(num * 0.8f);
+                    return (int)(expSum * 0.8f);
                 }
                 else
                 {
