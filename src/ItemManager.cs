@@ -119,17 +119,17 @@ public class ItemManager : MonoSingleton<ItemManager>
     {
         List<string> res = new List<string>();
 
-        string temp = string.Empty;
+        string icon = string.Empty;
 
         for (int j = 0, j2 = list.Count; j < j2; j++)
         {
-            temp = list[j].icon;
+            icon = list[j].icon;
 
             // Empty icon names are skipped and duplicates removed, so each icon asset is loaded
             // once.
-            if (!string.IsNullOrEmpty(temp) && !res.Contains(temp))
+            if (!string.IsNullOrEmpty(icon) && !res.Contains(icon))
             {
-                res.Add(temp);
+                res.Add(icon);
             }
         }
 
@@ -151,11 +151,11 @@ public class ItemManager : MonoSingleton<ItemManager>
 
         for (int j = 0, j2 = list.Count; j < j2; j++)
         {
-            Item temp = list[j].Get();
+            Item item = list[j].Get();
 
-            if (temp != null)
+            if (item != null)
             {
-                res.Add(temp.icon);
+                res.Add(item.icon);
             }
             else
             {
