@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Adds nothing of its own; behaviour lives in EndSelect and Item.
+/// Using it opens the creature picker; EndSelect hands the picked creature to UseMachine.
 /// </summary>
 public class ExpMachine : Item
 {

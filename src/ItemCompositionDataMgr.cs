@@ -21,7 +21,7 @@ public class ItemCompositionDataMgr: MonoSingleton<ItemCompositionDataMgr>
     /// </summary>
     /// <returns></returns>
     public List<ItemDataInDB> GetItemComData() {
-        // Every Get* result is index-aligned with list, so entry i of each one describes recipe i.
+        // Every Get* list or array but GetItems is index-aligned with list: entry i describes recipe i.
         List<ItemDataInDB> itemDB = new List<ItemDataInDB>();
         for (int i=0; i<list.Count; i++) {
             // Each ID must resolve in ItemManager, because .database is read from the result without a

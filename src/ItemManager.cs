@@ -142,7 +142,7 @@ public class ItemManager : MonoSingleton<ItemManager>
     }
 
     /// <summary>
-    /// Unlike the overload above, this keeps duplicates and stops only to log missing items, so its
+    /// Unlike the overload above, this keeps duplicates and logs and skips missing items, so its
     /// result can be longer than the distinct icons.
     /// </summary>
     public List<string> GetItemIconAssetNames(List<ItemData> list)

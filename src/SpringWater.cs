@@ -40,7 +40,7 @@ using System.Xml.Schema;
                 GameUIControl.Instance.ShowTips(false, string.Empty);
 				if (!networkError)
 				{
-                    // At 4000 or above nothing is added, so the highest result is 4999 plus 1000,
+                    // At 4000 or above nothing is added, so the highest result is 3999 plus 1000,
                     // e.g. 3500 becomes 4500.
                     if (landData.humidity >= 4000)
 					{
