@@ -316,7 +316,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         lab_lvExp.text = itemData.exp.ToString() + "/" + GetNeedExp(itemData.lv);
         // The fill is exp over the cumulative threshold. For example, 3750 exp at level 1 gives
         // 3750 / 7500 = 0.5.
-        slider.fillAmount = (float)itemData.exp / (float)GetNeedExp(itemData.lv);
+        slider.fillAmount = (float)itemData.exp / GetNeedExp(itemData.lv);
         //属性类型
         for (int i = 0; i < lab_attType.Count; i++)
         {
@@ -464,7 +464,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         }
         lab_lv.text = itemData.lv.ToString();
         lab_lvExp.text = itemData.exp.ToString() + "/" + GetNeedExp(itemData.lv);
-        slider.fillAmount = (float)itemData.exp / (float)GetNeedExp(itemData.lv);
+        slider.fillAmount = (float)itemData.exp / GetNeedExp(itemData.lv);
         ChangeQianghua();
 
         foreach (KeyValuePair<int, bool> item in isUseItemData)
@@ -568,18 +568,17 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
             sv.gameObject.SetActive(true);
             int dataLength = itemDataList.Count;
             AdjustNodes(dataLength);
-            int dataCount = equipItemList.Count;
-            for (int i = 0; i < dataCount; i++)
+            int nodeCount = equipItemList.Count;
+            for (int i = 0; i < nodeCount; i++)
             {
-                ExclusiveEquipmentItem item = equipItemList[i];
+                ExclusiveEquipmentItem node = equipItemList[i];
                 if (i < dataLength)
                 {
-                    ItemData itemData = itemDataList[i];
-                    item.Show(itemData);
+                    node.Show(itemDataList[i]);
                 }
                 else
                 {
-                    item.Hide();
+                    node.Hide();
                 }
             }
         }
@@ -701,7 +700,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         spr_item_choose.spriteName = item.database.icon;
         lab_lv_choose.text = itemData.lv.ToString();
         lab_lvExp_choose.text = itemData.exp.ToString() + "/" + GetNeedExp(itemData.lv);
-        slider_choose.fillAmount = (float)itemData.exp / (float)GetNeedExp(itemData.lv);
+        slider_choose.fillAmount = (float)itemData.exp / GetNeedExp(itemData.lv);
         lab_des_choose.text = item.GetDesc();
         //属性类型
         for (int i = 0; i < lab_attType_choose.Count; i++)
