@@ -226,12 +226,12 @@ public class Panel_Equip : MonoBehaviour
         {
             noequipicon.SetActive(false);
             haveequipicon.gameObject.SetActive(true);
-            string equip = _pmdata.GetEquipItem().database.icon;
+            string icon = _pmdata.GetEquipItem().database.icon;
 
             nowequipdes.text = _pmdata.GetEquipItem().GetDesc();
 
             // The load group is released as soon as the texture is assigned.
-            ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(equip, _itemicongroup, (Texture tex) =>
+            ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(icon, _itemicongroup, (Texture tex) =>
             {
                 haveequipicon.mainTexture = tex;
                 ResourceMgr<Texture, TextureManager>.Instance.UnLoad(_itemicongroup);

@@ -78,9 +78,9 @@ public class Panel_EquipmentList : MonoBehaviour {
         {
             addEquipBtn.SetActive(false);
             equipIcon.gameObject.SetActive(true);
-            string equip = _pmdata.GetEquipItem_equip().database.icon;
+            string icon = _pmdata.GetEquipItem_equip().database.icon;
             
-            ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(equip, _itemicongroup, (Texture tex) =>
+            ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(icon, _itemicongroup, (Texture tex) =>
             {
                 equipIcon.mainTexture = tex;
                 ResourceMgr<Texture, TextureManager>.Instance.UnLoad(_itemicongroup);
