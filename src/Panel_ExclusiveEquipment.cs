@@ -653,16 +653,16 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         tb.GetComponent<UITable>().Reposition();
     }
 
-    ExclusiveEquipmentItem CreateNode(int num)
+    ExclusiveEquipmentItem CreateNode(int index)
     {
         // Clones the first node, so equipItemList must already hold at least one node from the
         // scene. The clone is named after its position in the list.
         Transform node = Instantiate(equipItemList[0].transform);
         node.parent = tb;
         node.localScale = Vector3.one;
-        node.gameObject.name = num.ToString();
+        node.gameObject.name = index.ToString();
         UIEventListener.Get(node.gameObject).onClick = ClickEquipItem;
-        node.GetComponent<ExclusiveEquipmentItem>().Show(itemDataList[num]);
+        node.GetComponent<ExclusiveEquipmentItem>().Show(itemDataList[index]);
         return node.GetComponent<ExclusiveEquipmentItem>();
     }
 
