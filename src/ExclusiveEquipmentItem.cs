@@ -36,7 +36,7 @@ public class ExclusiveEquipmentItem : MonoBehaviour
     //item计算后的经验
     private int exp;
     //是否显示被选中状态
-    private bool isShow = true;
+    private bool isUnselected = true;
 
     public void Hide()
     {
@@ -63,7 +63,7 @@ public class ExclusiveEquipmentItem : MonoBehaviour
         itemIcon.GetComponentInParent<BoxCollider>().enabled = true;
         spr_confirm.SetActive(false);
         // A newly shown slot always starts unselected, whatever it held before.
-        isShow = true;
+        isUnselected = true;
 
         //是否是未使用过的装备，如果是的，星级不显示
         if (itemData.grade == -1)
@@ -123,18 +123,18 @@ public class ExclusiveEquipmentItem : MonoBehaviour
         // Stores the state this call switches to, where true means the item is now selected.
         if (Panel_ExclusiveEquipment.Instance.isUseItemData.ContainsKey(index) == true)
         {
-            Panel_ExclusiveEquipment.Instance.isUseItemData[index] = isShow;
+            Panel_ExclusiveEquipment.Instance.isUseItemData[index] = isUnselected;
         }
         else
         {
-            Panel_ExclusiveEquipment.Instance.isUseItemData.Add(index, isShow);
+            Panel_ExclusiveEquipment.Instance.isUseItemData.Add(index, isUnselected);
         }
 
-        // isShow true means not yet selected, so this branch selects the item and adds its exp.
-        if (isShow)
+        // An unselected item: this branch selects the item and adds its exp.
+        if (isUnselected)
         {
             spr_confirm.SetActive(true);
-            isShow = false;
+            isUnselected = false;
             //已选中的切片数
             Panel_ExclusiveEquipment.Instance.chooseCount++;
             return exp;
@@ -142,7 +142,7 @@ public class ExclusiveEquipmentItem : MonoBehaviour
         else
         {
             spr_confirm.SetActive(false);
-            isShow = true;
+            isUnselected = true;
             //已选中的切片数
             Panel_ExclusiveEquipment.Instance.chooseCount--;
             return -exp;
