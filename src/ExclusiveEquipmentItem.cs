@@ -32,11 +32,11 @@ public class ExclusiveEquipmentItem : MonoBehaviour
     //item数据
     private ItemData data;
     //item做强化材料提供的经验
-    private int num;
+    private int expSum;
     //item计算后的经验
     private int exp;
     //是否显示被选中状态
-    private bool isShow = true;
+    private bool isUnselected = true;
 
     public void Hide()
     {
@@ -63,7 +63,7 @@ public class ExclusiveEquipmentItem : MonoBehaviour
         itemIcon.GetComponentInParent<BoxCollider>().enabled = true;
         spr_confirm.SetActive(false);
         // A newly shown slot always starts unselected, whatever it held before.
-        isShow = true;
+        isUnselected = true;
 
         //是否是未使用过的装备，如果是的，星级不显示
         if (itemData.grade == -1)
@@ -108,8 +108,8 @@ public class ExclusiveEquipmentItem : MonoBehaviour
             itemBg.spriteName = "ee- itemBg";
         }
 
-        // num must be zeroed before GetExp, because GetExp only adds to it.
-        num = 0;
+        // expSum must be zeroed before GetExp, because GetExp only adds to it.
+        expSum = 0;
         exp = GetExp(data.lv);
     }
 
@@ -123,18 +123,18 @@ public class ExclusiveEquipmentItem : MonoBehaviour
         // Stores the state this call switches to, where true means the item is now selected.
         if (Panel_ExclusiveEquipment.Instance.isUseItemData.ContainsKey(index) == true)
         {
-            Panel_ExclusiveEquipment.Instance.isUseItemData[index] = isShow;
+            Panel_ExclusiveEquipment.Instance.isUseItemData[index] = isUnselected;
         }
         else
         {
-            Panel_ExclusiveEquipment.Instance.isUseItemData.Add(index, isShow);
+            Panel_ExclusiveEquipment.Instance.isUseItemData.Add(index, isUnselected);
         }
 
-        // isShow true means not yet selected, so this branch selects the item and adds its exp.
-        if (isShow)
+        // An unselected item: this branch selects the item and adds its exp.
+        if (isUnselected)
         {
             spr_confirm.SetActive(true);
-            isShow = false;
+            isUnselected = false;
             //已选中的切片数
             Panel_ExclusiveEquipment.Instance.chooseCount++;
             return exp;
@@ -142,7 +142,7 @@ public class ExclusiveEquipmentItem : MonoBehaviour
         else
         {
             spr_confirm.SetActive(false);
-            isShow = true;
+            isUnselected = true;
             //已选中的切片数
             Panel_ExclusiveEquipment.Instance.chooseCount--;
             return -exp;
@@ -168,13 +168,13 @@ public class ExclusiveEquipmentItem : MonoBehaviour
                     {
                         level -= 1;
                         // Adds 3000 + 1500 * (level - 1) for each level down to 1, keeping the
-                        // running sum in num across the recursive calls. For lv 3 this gives 6000
+                        // running sum in expSum across the recursive calls. For lv 3 this gives 6000
                         // + 4500 + 3000 = 13500, and 13500 * 0.8 = 10800 is returned.
-                        num += 3000 + 1500 * (level);
+                        expSum += 3000 + 1500 * (level);
                         GetExp(level);
                     }
 
-                    return (int)(num * 0.8f);
+                    return (int)(expSum * 0.8f);
                 }
                 else
                 {

@@ -85,8 +85,8 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
 
     private List<string> gradeList = new List<string>() { "k1878", "k1879", "k1880", "k1881", "k1882" };//装备等级列表
     private Item item;
-    private Vector3 scroll_vec3;
-    private Vector3 scroll_vec2;
+    private Vector3 scrollPosition;
+    private Vector3 scrollClipOffset;
     /// <summary>
     /// Pending exp: itemData.exp plus exp from materials confirmed but not yet applied.
     /// UpdateInfomation resets it to itemData.exp.
@@ -152,8 +152,8 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
     {
         // Initial scroll position and clip offset, restored by AdjustNodes each time the material
         // list is rebuilt.
-        scroll_vec3 = sv.transform.position;
-        scroll_vec2 = (Vector3)sv.GetComponent<UIPanel>().clipOffset;
+        scrollPosition = sv.transform.position;
+        scrollClipOffset = sv.GetComponent<UIPanel>().clipOffset;
         UIEventListener.Get(btn_equip).onClick = go =>
         {
             audioMgr.PlaySound(SoundType.Click);
@@ -316,7 +316,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         lab_lvExp.text = itemData.exp.ToString() + "/" + GetNeedExp(itemData.lv);
         // The fill is exp over the cumulative threshold. For example, 3750 exp at level 1 gives
         // 3750 / 7500 = 0.5.
-        slider.fillAmount = (float)itemData.exp / (float)GetNeedExp(itemData.lv);
+        slider.fillAmount = (float)itemData.exp / GetNeedExp(itemData.lv);
         //属性类型
         for (int i = 0; i < lab_attType.Count; i++)
         {
@@ -464,7 +464,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         }
         lab_lv.text = itemData.lv.ToString();
         lab_lvExp.text = itemData.exp.ToString() + "/" + GetNeedExp(itemData.lv);
-        slider.fillAmount = (float)itemData.exp / (float)GetNeedExp(itemData.lv);
+        slider.fillAmount = (float)itemData.exp / GetNeedExp(itemData.lv);
         ChangeQianghua();
 
         foreach (KeyValuePair<int, bool> item in isUseItemData)
@@ -476,15 +476,15 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
             } 
         }
         /* 排序：判断数组大小：大的右移 */
-        for (int iii = 0; iii < indexList.Count; iii++)
+        for (int pass = 0; pass < indexList.Count; pass++)
         {
-            for (int ii = 0; ii < indexList.Count - 1; ii++)
+            for (int i = 0; i < indexList.Count - 1; i++)
             {
-                if (indexList[ii] > indexList[ii + 1])
+                if (indexList[i] > indexList[i + 1])
                 {
-                    int a = indexList[ii];
-                    indexList[ii] = indexList[ii + 1];
-                    indexList[ii + 1] = a;
+                    int larger = indexList[i];
+                    indexList[i] = indexList[i + 1];
+                    indexList[i + 1] = larger;
                 }
             }
         }
@@ -568,18 +568,17 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
             sv.gameObject.SetActive(true);
             int dataLength = itemDataList.Count;
             AdjustNodes(dataLength);
-            int dataCount = equipItemList.Count;
-            for (int i = 0; i < dataCount; i++)
+            int nodeCount = equipItemList.Count;
+            for (int i = 0; i < nodeCount; i++)
             {
-                ExclusiveEquipmentItem item = equipItemList[i];
+                ExclusiveEquipmentItem node = equipItemList[i];
                 if (i < dataLength)
                 {
-                    ItemData itemData = itemDataList[i];
-                    item.Show(itemData);
+                    node.Show(itemDataList[i]);
                 }
                 else
                 {
-                    item.Hide();
+                    node.Hide();
                 }
             }
         }
@@ -594,16 +593,16 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         // Nine nodes form the base pool. Above nine items, the list grows or shrinks to exactly
         // num. At nine or fewer, nodes past the ninth are destroyed and InitItem hides the unused
         // ones.
-        var Nums = equipItemList.Count;
+        var nodeCount = equipItemList.Count;
         var temp = new List<ExclusiveEquipmentItem>();
 
         if (num > 9)
         {
-            int distvalue = num - Nums;
+            int distvalue = num - nodeCount;
             if (distvalue > 0)
             {
                 //当前显示的数量 小于 需要显示的数量
-                for (int i = Nums; i < num; i++)
+                for (int i = nodeCount; i < num; i++)
                 {
                     equipItemList.Add(CreateNode(i));
                 }
@@ -611,7 +610,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
             else if (distvalue < 0)
             {
                 //删除多余的item
-                for (int i = num; i < Nums; i++)
+                for (int i = num; i < nodeCount; i++)
                 {
                     // Nodes are collected first and removed afterwards, so the removal does not
                     // shift the indices this loop reads.
@@ -627,7 +626,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         }
         else
         {
-            for (int i = 9; i < Nums; i++)
+            for (int i = 9; i < nodeCount; i++)
             {
                 temp.Add(equipItemList[i]);
             }
@@ -647,23 +646,23 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         }
         else
         {
-            sv.transform.position = scroll_vec3;
-            sv.GetComponent<UIPanel>().clipOffset = scroll_vec2;
+            sv.transform.position = scrollPosition;
+            sv.GetComponent<UIPanel>().clipOffset = scrollClipOffset;
         }
         sv.ResetPosition();
         tb.GetComponent<UITable>().Reposition();
     }
 
-    ExclusiveEquipmentItem CreateNode(int num)
+    ExclusiveEquipmentItem CreateNode(int index)
     {
         // Clones the first node, so equipItemList must already hold at least one node from the
         // scene. The clone is named after its position in the list.
-        Transform node = Instantiate(equipItemList[0].transform) as Transform;
+        Transform node = Instantiate(equipItemList[0].transform);
         node.parent = tb;
         node.localScale = Vector3.one;
-        node.gameObject.name = num.ToString();
+        node.gameObject.name = index.ToString();
         UIEventListener.Get(node.gameObject).onClick = ClickEquipItem;
-        node.GetComponent<ExclusiveEquipmentItem>().Show(itemDataList[num]);
+        node.GetComponent<ExclusiveEquipmentItem>().Show(itemDataList[index]);
         return node.GetComponent<ExclusiveEquipmentItem>();
     }
 
@@ -701,7 +700,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         spr_item_choose.spriteName = item.database.icon;
         lab_lv_choose.text = itemData.lv.ToString();
         lab_lvExp_choose.text = itemData.exp.ToString() + "/" + GetNeedExp(itemData.lv);
-        slider_choose.fillAmount = (float)itemData.exp / (float)GetNeedExp(itemData.lv);
+        slider_choose.fillAmount = (float)itemData.exp / GetNeedExp(itemData.lv);
         lab_des_choose.text = item.GetDesc();
         //属性类型
         for (int i = 0; i < lab_attType_choose.Count; i++)
@@ -790,8 +789,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
             audioMgr.PlaySound(SoundType.Click);
             panel1.SetActive(true);
             panel2.SetActive(false);
-            int confirmExp = equipItemList[index].SetConfirmHide(index);
-            exp += confirmExp;
+            exp += equipItemList[index].SetConfirmHide(index);
             Debug.Log("111exp = " + exp);
             SetQianghuaBtn2();
         };
