@@ -41,7 +41,7 @@ public class Mission_M_18_1 : Mission
         // mission parameter.
         t_npc.AddTaskSign(TaskSignType.FinishM);
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 

@@ -35,7 +35,7 @@ public class Mission_M_18_2 : Mission
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;
         billy.AddTaskSign(TaskSignType.AcceptM);
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 }

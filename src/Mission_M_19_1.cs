@@ -41,7 +41,7 @@ public class Mission_M_19_1 : Mission
         npcdata = billy.loadData;
         npcdata.battleState = NPCBattleState.DoNotBattle;
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 }

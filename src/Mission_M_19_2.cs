@@ -64,7 +64,7 @@ public class Mission_M_19_2 : Mission
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;
         t_npc.AddTaskSign(TaskSignType.FinishM);
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 }

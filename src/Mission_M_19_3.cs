@@ -35,7 +35,7 @@ public class Mission_M_19_3 : Mission
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;
         billy.AddTaskSign(TaskSignType.AcceptM);
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 }

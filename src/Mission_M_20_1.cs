@@ -38,7 +38,7 @@ public class Mission_M_20_1 : Mission
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;
         t_npc.AddTaskSign(TaskSignType.FinishM);
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 

@@ -35,7 +35,7 @@ public class Mission_M_20_2 : Mission
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;
         eall.AddTaskSign(TaskSignType.AcceptM);
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 }

@@ -45,7 +45,7 @@ public class Mission_M_21_2 : Mission
         npcdata.areaType = (GameAreaType)nextAreaID;
         npcdata.taskSignType = TaskSignType.ContinueM;
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 

@@ -38,7 +38,7 @@ public class Mission_M_21_4 : Mission
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;        
         npcdata.taskSignType = TaskSignType.FinishM;
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 

@@ -34,7 +34,7 @@ public class Mission_M_21_5 : Mission
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;        
         eall.AddTaskSign(TaskSignType.AcceptM);
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 

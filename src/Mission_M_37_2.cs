@@ -51,6 +51,6 @@ public class Mission_M_37_2 : Mission
         g1.battleState = NPCBattleState.BattleAndSendMissionParam;
         g1.missionId = GetNextMainMissionId();
         g1.taskSignType = TaskSignType.FinishM;
-        SetState(3);
+        SetState(Mission.State.Completed);
     }
 }

@@ -24,7 +24,7 @@ public class Mission_M_57_1 : Mission
 
 		// 打开对话框
 		UIDialogMenu.Instance.Open(pickUpDialogId, () => {
-			SetState(3);
+			SetState(Mission.State.Completed);
 			// 可以控制主角
 			GameUIControl.Instance.AllowControl();
 		});

@@ -58,7 +58,7 @@ public class Mission_M_58_1 : Mission
                 npc.SetTaskSign(TaskSignType.FinishM);
                 // State advances and control returns only if both the load data and the live NPC
                 // are found; otherwise the player stays locked.
-                SetState(3);
+                SetState(Mission.State.Completed);
 
                 // 可以控制主角
                 GameUIControl.Instance.AllowControl();

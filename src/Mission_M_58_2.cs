@@ -44,7 +44,7 @@ public class Mission_M_58_2 : Mission
 				{
 					// 添加完成任务标记
 					hanNPC.SetTaskSign(TaskSignType.FinishM);
-					SetState(3);
+					SetState(Mission.State.Completed);
 
 					// 可以控制主角
 					GameUIControl.Instance.AllowControl();

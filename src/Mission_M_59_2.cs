@@ -99,7 +99,7 @@ public class Mission_M_59_2 : Mission
             data.usePositionSettings = true;
 
 
-            SetState(3);
+            SetState(Mission.State.Completed);
             GameUIControl.Instance.AllowControl();
         }
         else

@@ -45,7 +45,7 @@ public class Mission_M_60_1 : Mission
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;
         fisher.AddTaskSign(TaskSignType.FinishM);
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
 
         // The NPC dialog opens after control is restored.

@@ -31,7 +31,7 @@ public class Mission_M_60_2 : Mission
         // Clears the BattleAndSendMissionParam state set by the previous step.
         fisher.loadData.battleState = NPCBattleState.DoNotBattle;
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 }

@@ -50,7 +50,7 @@ public class Mission_M_61_2 : Mission
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;
         npcdata.taskSignType = TaskSignType.FinishM;
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 }

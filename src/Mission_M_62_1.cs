@@ -39,7 +39,7 @@ public class Mission_M_62_1 : Mission
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;
         npcdata.taskSignType = TaskSignType.AcceptM;
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 

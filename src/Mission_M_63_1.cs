@@ -66,7 +66,7 @@ public class Mission_M_63_1 : Mission
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;
         npcdata.taskSignType = TaskSignType.FinishM;
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 }

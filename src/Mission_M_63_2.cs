@@ -37,7 +37,7 @@ public class Mission_M_63_2 : Mission
     {
         lani.loadData.missionId = GetNextMainMissionId();
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
         // Runs after SetState and AllowControl and before the dialog opens.
         MapManager.Instance.AbolishTriggerObj();

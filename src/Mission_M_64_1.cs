@@ -37,7 +37,7 @@ public class Mission_M_64_1 : Mission
         // through the upgrade methods below.
         UnifiedChange.To_V_2_3_C2();
 
-        SetState(3);
+        SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
     }
 

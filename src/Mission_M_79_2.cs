@@ -84,7 +84,7 @@ public class Mission_M_79_2 : Mission
     void Procedur05()
     {
         //设置任务节点
-        SetState(3);
+        SetState(Mission.State.Completed);
         // Reuses the path built in Procedure02, so node must still hold it here. It is cleared
         // only after StartMove has been given it.
         node.Reverse();

@@ -64,7 +64,7 @@ public class Mission_M_80_1 : Mission
             loadData.mapType = MapAreaType.TM_Fighting;
             loadData.taskSignType = TaskSignType.FinishM;
         }
-        // SetState(3) is only reached when k16002's load data exists; otherwise only a log line is
+        // Completion is only reached when k16002's load data exists; otherwise only a log line is
         // written.
         loadData = DataManager.I.currData.GetTaskNPCLoadData("k16002");
         if (loadData != null)
@@ -77,7 +77,7 @@ public class Mission_M_80_1 : Mission
             loadData.taskSignType = TaskSignType.ContinueM;
 
             //设置任务节点
-            SetState(3);
+            SetState(Mission.State.Completed);
         }else   
         Debug.Log("NPC不存在！！！");
         // k16105 is set to load inactive in k16002's area; Mission_M_83_1 later switches it to

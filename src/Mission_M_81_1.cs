@@ -225,7 +225,7 @@ public class Mission_M_81_1 : Mission
     
 
     /// <summary>
-    /// Stages k10004, k16016 and k16003 in FT_T1_H3_L1 for the contest. SetState(3) and the return
+    /// Stages k10004, k16016 and k16003 in FT_T1_H3_L1 for the contest. Completion and the return
     /// of control happen only when k16003's data exists.
     /// </summary>
     void Procedure06()
@@ -264,7 +264,7 @@ public class Mission_M_81_1 : Mission
             loadData.taskSignType = TaskSignType.ContinueM;
 
             //设置任务节点
-            SetState(3);
+            SetState(Mission.State.Completed);
             GameUIControl.Instance.AllowControl();          
 
             

@@ -43,7 +43,7 @@ public class Mission_M_82_1 : Mission {
             loadData.mapType = MapAreaType.TM_Fighting;
             loadData.taskSignType = TaskSignType.FinishM;
             //设置任务节点
-            SetState(3);
+            SetState(Mission.State.Completed);
         }
         // This prompt asks whether to join the contest.
         UISingleton< UIConfirmationBox> .Instance.Show( "是否參加競技大賽", () => {
@@ -110,7 +110,7 @@ public class Mission_M_82_1 : Mission {
             loadMData.mapType = MapAreaType.TM_Fighting;
 
             //设置任务节点
-            SetState(3);
+            SetState(Mission.State.Completed);
         }
         if (loadData != null)
         {

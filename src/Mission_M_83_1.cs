@@ -208,7 +208,7 @@ public class Mission_M_83_1 : Mission
             loadData.mapType = MapAreaType.TM_Fighting;
 
             //设置任务节点
-            SetState(2);
+            SetState(Mission.State.Accepted);
         }        
         MoveCtrlNode node1 = new MoveCtrlNode();
         MoveCtrlNode node2 = new MoveCtrlNode();
@@ -255,6 +255,6 @@ public class Mission_M_83_1 : Mission
             loadMData.mapType = MapAreaType.TM_Fighting;
         }
         
-        SetState(3);
+        SetState(Mission.State.Completed);
     }
 }
