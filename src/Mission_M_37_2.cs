@@ -31,7 +31,7 @@ public class Mission_M_37_2 : Mission
         
         // Checked after a pick is handled, so a pick that raises the step reaches the prompt in
         // the same call; later params at this step show it again.
-        if (state>=3)
+        if (state >= Mission.State.Completed)
         {
             // Player control stays blocked until the prompt's callback restores it.
             GameUIControl.Instance.NotAllowControl();

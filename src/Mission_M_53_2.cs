@@ -61,7 +61,7 @@ public class Mission_M_53_2 : Mission
             MissionData ms = missions[i];
             if (ms.hashId == 2124)
             {
-                if (ms.state == (int)Mission.State.Completed || ms.state == 4)
+                if (ms.state == (int)Mission.State.Completed || ms.state == Mission.State.Finish)
                 {
                     {
                         IdPairState idPair = new IdPairState
@@ -77,7 +77,7 @@ public class Mission_M_53_2 : Mission
                     break;
                 }
             }
-            else if (ms.hashId == 2002 && ms.state == 2)
+            else if (ms.hashId == 2002 && ms.state == Mission.State.Accepted)
             {
                 MapManager.LetPlayerGoHome(DataManager.I.currData);
                 UnifiedChange.To_V_2_1_C1();

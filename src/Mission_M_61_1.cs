@@ -29,7 +29,7 @@ public class Mission_M_61_1 : Mission
             {
                 case 2138:
                     {
-                        if (m.state >= 3)
+                        if (m.state >= Mission.State.Completed)
                         {
                             s02Ok = true;
                         }
@@ -37,7 +37,7 @@ public class Mission_M_61_1 : Mission
                     break;
                 case 2139:
                     {
-                        if (m.state >= 3)
+                        if (m.state >= Mission.State.Completed)
                         {
                             s03Ok = true;
                         }
@@ -55,7 +55,7 @@ public class Mission_M_61_1 : Mission
                 MissionData m = missions[i];
                 if (m.hashId == 2138)
                 {
-                    m.state = 2;
+                    m.state = Mission.State.Accepted;
                     break;
                 }
             }

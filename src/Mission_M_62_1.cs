@@ -56,7 +56,7 @@ public class Mission_M_62_1 : Mission
             MissionData md = list[i];
             if (md.hashId == 1062)
             {
-                if (md.state >= 3)
+                if (md.state >= Mission.State.Completed)
                 {
                     IdPairState idstate = new IdPairState();
                     idstate.id = 3031;

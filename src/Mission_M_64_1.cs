@@ -54,7 +54,7 @@ public class Mission_M_64_1 : Mission
             MissionData md = list[i];
             if (md.hashId == 2143)
             {
-                if (md.state >= 3)
+                if (md.state >= Mission.State.Completed)
                 {
                     UnifiedChange.To_V_2_3_C1();
                 }
@@ -75,7 +75,7 @@ public class Mission_M_64_1 : Mission
             MissionData md = list[i];
             if (md.hashId == 2143)
             {
-                if (md.state >= 3)
+                if (md.state >= Mission.State.Completed)
                 {
                     UnifiedChange.To_V_2_3_C1();
                 }
@@ -83,14 +83,14 @@ public class Mission_M_64_1 : Mission
             }
             else if (md.hashId == 2122)
             {
-                if (md.state >= 3)
+                if (md.state >= Mission.State.Completed)
                 {
                     UnifiedChange.FixNPCLoadState_2122();
                 }
             }
             else if (md.hashId == 2126)
             {
-                if (md.state >= 3)
+                if (md.state >= Mission.State.Completed)
                 {
                     UnifiedChange.FixNPCLoadState_2126();
                 }

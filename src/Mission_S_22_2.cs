@@ -23,8 +23,8 @@ public class Mission_S_22_2 : Mission
 			}
 		}
 		// Checked outside the pickup branch, so any param, even a non-pickup one, reopens the box
-		// once three steps are reached.
-		if (this.state >= 3)
+		// once the mission is completed.
+		if (this.state >= Mission.State.Completed)
 		{
 			UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k130006"), new Action(this.Step1));
 		}

@@ -20,7 +20,7 @@ public class Mission_S_27_2 : Mission
 		}
 		// The state check runs for every param, not only a valid pickup, so any call at state 3 or
 		// higher reopens the confirmation box.
-		if(this.state >= 3)
+		if(this.state >= Mission.State.Completed)
 		{
 			UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k130006"),Step1);
 		}

@@ -15,7 +15,7 @@ public class Mission_S_29_1 : Mission
 			{
 				// Only quests in state 3 or 4 for this id get the follow-up unlocked; other states
 				// are left as they are.
-				if(data.state == 3 || data.state == 4)
+				if(data.state == Mission.State.Completed || data.state == Mission.State.Finish)
 				{
 					IdPairState ips = new IdPairState();
 					ips.id = 30103;
@@ -28,7 +28,7 @@ public class Mission_S_29_1 : Mission
 			}
 			else if(data.hashId == 1052)
 			{
-				if(data.state == 3 || data.state == 4)
+				if(data.state == Mission.State.Completed || data.state == Mission.State.Finish)
 				{
 				// Same upgrade rule as above, applied to the other finished quest.
 				IdPairState ips = new IdPairState();

@@ -19,7 +19,7 @@ public class Mission_S_8_2 : Mission
 			}
 		}
 		// Any call at state 3 or higher shows the confirmation again, even without a valid pickup.
-		if(this.state >= 3)
+		if(this.state >= Mission.State.Completed)
 		{
 			UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k130002"),Step1);
 		}

@@ -45,7 +45,7 @@ public class UIMissionItem : MonoBehaviour
             {
                 // State 2 or higher shows the picked-up background. A lower state, or a missing
                 // mission, shows the unlocked one.
-                spBg.spriteName = mission.state >= 2 ? PICKUPED : UNLOCKED;
+                spBg.spriteName = mission.state >= Mission.State.PickUped ? PICKUPED : UNLOCKED;
             }
         }
     }
