@@ -123,7 +123,7 @@ public class Mission_M_52_2 : Mission
             if (ms.hashId == 2122)
             {
                 // The comparison is on int, so any state ordered after Completed also qualifies.
-                if (ms.state >= (int)Mission.State.Completed)
+                if (ms.state >= Mission.State.Completed)
                 {
                     NPCLoadData ld = DataManager.I.currData.GetNPCLoadData("k10080", GameAreaType.WO_F2_A1);
                     if (ld != null)

@@ -61,7 +61,7 @@ public class Mission_M_53_2 : Mission
             MissionData ms = missions[i];
             if (ms.hashId == 2124)
             {
-                if (ms.state == (int)Mission.State.Completed || ms.state == Mission.State.Finish)
+                if (ms.state == Mission.State.Completed || ms.state == Mission.State.Finish)
                 {
                     {
                         IdPairState idPair = new IdPairState

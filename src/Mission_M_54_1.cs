@@ -53,7 +53,7 @@ public class Mission_M_54_1 : Mission
             MissionData ms = missions[i];
             if (ms.hashId == 2125)
             {
-                if (ms.state == (int)Mission.State.Accepted)
+                if (ms.state == Mission.State.Accepted)
                 {
                     NPCLoadData ld = DataManager.I.currData.GetTaskNPCLoadData("k10004");
                     if (ld != null)

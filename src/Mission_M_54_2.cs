@@ -151,7 +151,7 @@ public class Mission_M_54_2 : Mission
             MissionData ms = missions[i];
             if (ms.hashId == 2126)
             {
-                if (ms.state >= (int)Mission.State.Completed)
+                if (ms.state >= Mission.State.Completed)
                 {
                     {
                         IdPairState idPair = new IdPairState
@@ -206,7 +206,7 @@ public class Mission_M_54_2 : Mission
             MissionData ms = missions[i];
             if (ms.hashId == 2126)
             {
-                if (ms.state >= (int)Mission.State.Completed)
+                if (ms.state >= Mission.State.Completed)
                 {
                     UnifiedChange.To_V_2_2_1_C1();
                 }

@@ -57,7 +57,7 @@ public class Mission_M_65_1 : Mission
             MissionData ms = missions[i];
             if (ms.hashId == 2144)
             {
-                if (ms.state == (int)Mission.State.Accepted)
+                if (ms.state == Mission.State.Accepted)
                 {
                     {
                         IdPairState idPair = new IdPairState

@@ -19,9 +19,9 @@ public class Mission_S_30_3 : Mission
 		// is not restored.
 		GameUIControl.Instance.NotAllowControl();
 		// A quest still in Show is moved to Enable when handled; other states are kept.
-		if(state == (int)State.Show)
+		if(state == State.Show)
 		{
-			state = (int)State.Enable;
+			state = State.Enable;
 		}
 		MonoSingleton<UIDialogMenu>.Instance.Open(pickUpDialogId, Step01);
 	}
