@@ -6,9 +6,9 @@ public class Mission_M_21_1 : Mission
     PlayerControl player;
 
     /// <summary>
-    /// Cast to GameAreaType when the next NPC is placed. The number has to match an enum value.
+    /// The area where the next NPC is placed.
     /// </summary>
-    private int nextAreaID = 209;
+    private GameAreaType nextArea = GameAreaType.FI_T1_H9_L2;
 
     public override void HandleParam(MissionParam mp)
     {
@@ -35,14 +35,14 @@ public class Mission_M_21_1 : Mission
         NPCLoadData npcdata = eall.loadData;
         npcdata.battleState = NPCBattleState.DoNotBattle;
 
-        // Only the saved data of k10017 is set. It appears in area 209, and its sign goes into
+        // Only the saved data of k10017 is set. It appears in FI_T1_H9_L2, and its sign goes into
         // taskSignType.
         npcdata = DataManager.I.currData.GetTaskNPCLoadData("k10017"); //炎刃大師
 
         npcdata.loadState = LoadState.LoadAndActive;
         npcdata.missionId = GetNextMainMissionId();
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;        
-        npcdata.areaType = (GameAreaType)nextAreaID;
+        npcdata.areaType = nextArea;
         npcdata.taskSignType = TaskSignType.ContinueM;
 
         SetState(Mission.State.Completed);

@@ -6,9 +6,9 @@ public class Mission_M_21_2 : Mission
     PlayerControl player;
 
     /// <summary>
-    /// Cast to GameAreaType when the next NPC is placed. The number has to match an enum value.
+    /// The area where the next NPC is placed.
     /// </summary>
-    private int nextAreaID = 203;
+    private GameAreaType nextArea = GameAreaType.FI_T1_H3_L1;
 
     public override void HandleParam(MissionParam mp)
     {
@@ -35,14 +35,14 @@ public class Mission_M_21_2 : Mission
         NPCLoadData npcdata = mondo.loadData;
         npcdata.battleState = NPCBattleState.DoNotBattle;
 
-        // Only the saved data of k10019 is set. It appears in area 203, and its sign goes into
+        // Only the saved data of k10019 is set. It appears in FI_T1_H3_L1, and its sign goes into
         // taskSignType.
         npcdata = DataManager.I.currData.GetTaskNPCLoadData("k10019"); //龍鱗騎士·蒙多
 
         npcdata.loadState = LoadState.LoadAndActive;
         npcdata.missionId = GetNextMainMissionId();
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;        
-        npcdata.areaType = (GameAreaType)nextAreaID;
+        npcdata.areaType = nextArea;
         npcdata.taskSignType = TaskSignType.ContinueM;
 
         SetState(Mission.State.Completed);

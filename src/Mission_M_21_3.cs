@@ -6,9 +6,9 @@ public class Mission_M_21_3 : Mission
     PlayerControl player;
 
     /// <summary>
-    /// Cast to GameAreaType when the next NPC is placed. The number has to match an enum value.
+    /// The area where the next NPC is placed.
     /// </summary>
-    private int nextAreaID = 207;
+    private GameAreaType nextArea = GameAreaType.FI_T1_H7_L1;
 
     public override void HandleParam(MissionParam mp)
     {
@@ -35,14 +35,14 @@ public class Mission_M_21_3 : Mission
         NPCLoadData npcdata = yiyi.loadData;
         npcdata.battleState = NPCBattleState.DoNotBattle;
 
-        // Only the saved data of k10020 is set. It appears in area 207, and its sign goes into
+        // Only the saved data of k10020 is set. It appears in FI_T1_H7_L1, and its sign goes into
         // taskSignType.
         npcdata = DataManager.I.currData.GetTaskNPCLoadData("k10020"); //隋伊伊
 
         npcdata.loadState = LoadState.LoadAndActive;
         npcdata.missionId = GetNextMainMissionId();
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;        
-        npcdata.areaType = (GameAreaType)nextAreaID;
+        npcdata.areaType = nextArea;
         npcdata.taskSignType = TaskSignType.ContinueM;
 
         SetState(Mission.State.Completed);
