@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -26,7 +25,7 @@ public class Mission_S_11_2 : Mission
 		// once the mission is completed.
 		if (this.state >= Mission.State.Completed)
 		{
-			UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k130003"), new Action(this.Step1));
+			UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k130003"), this.Step1);
 		}
 	}
 
