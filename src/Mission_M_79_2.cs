@@ -78,21 +78,21 @@ public class Mission_M_79_2 : Mission
             loadData.areaType = GameAreaType.WZ_F1_A1;
             loadData.mapType = MapAreaType.TM_weizi;           
         }
-        Procedur05();
+        Procedure05();
     }
 
-    void Procedur05()
+    void Procedure05()
     {
         //设置任务节点
         SetState(Mission.State.Completed);
         // Reuses the path built in Procedure02, so node must still hold it here. It is cleared
         // only after StartMove has been given it.
         node.Reverse();
-        m_DoctorAssistant.StartMove(node, Procedur06);
+        m_DoctorAssistant.StartMove(node, Procedure06);
         node = null;
     }
 
-    void Procedur06()
+    void Procedure06()
     {
         m_DoctorAssistant.gameObject.SetActive(false);
         NPCLoadData loadData = DataManager.I.currData.GetTaskNPCLoadData("k10004");

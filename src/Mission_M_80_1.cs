@@ -49,10 +49,10 @@ public class Mission_M_80_1 : Mission
         m_DeputyChara.TowardToRole(player);
         player.TowardToRole(m_DeputyChara);
 
-        UIDialogMenu.Instance.Open(pickUpDialogId, Procedur03);
+        UIDialogMenu.Instance.Open(pickUpDialogId, Procedure03);
     }
 
-    void Procedur03()
+    void Procedure03()
     {
         NPCLoadData loadData = DataManager.I.currData.GetTaskNPCLoadData("k10004");
         if (loadData != null)
@@ -90,11 +90,11 @@ public class Mission_M_80_1 : Mission
             loadData.mapType = MapAreaType.TM_Fighting;    
         }
         
-        Procedur04();
+        Procedure04();
     }
 
     
-    void Procedur04()
+    void Procedure04()
     {
         m_DeputyChara.RemoveTaskSign();
         node = new MoveCtrlNode();
