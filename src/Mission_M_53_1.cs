@@ -38,21 +38,21 @@ public class Mission_M_53_1 : Mission
     }
     private void Procedure03()
     {
-        MoveCtrlNode right_down = new MoveCtrlNode();
+        MoveCtrlNode rivalMove = new MoveCtrlNode();
         // Both branches end 3 tiles left and 1 tile down from the rival's start. Only the order of
         // the steps differs.
         if (player.tY < rival.tY)
         {
-            right_down.moveDatas.Add(new MoveCtrlData(RoleDir.left, 2));
-            right_down.moveDatas.Add(new MoveCtrlData(RoleDir.down, 1));
-            right_down.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 2));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.down, 1));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
         }
         else
         {
-            right_down.moveDatas.Add(new MoveCtrlData(RoleDir.down, 1));
-            right_down.moveDatas.Add(new MoveCtrlData(RoleDir.left, 3));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.down, 1));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 3));
         }
-        rival.StartMove(right_down, Procedure04);
+        rival.StartMove(rivalMove, Procedure04);
     }
 
     private void Procedure04()
@@ -61,21 +61,21 @@ public class Mission_M_53_1 : Mission
         Panel_Control.Instance.ResetBicycleBtn(false);
         Panel_Control.Instance.ResetRunBtn(false);
         player.ChangePlayState(PlayState.idle);
-        MoveCtrlNode dislef = new MoveCtrlNode();
-        dislef.moveDatas.Add(new MoveCtrlData(RoleDir.left, 6));
-        dislef.moveDatas.Add(new MoveCtrlData(RoleDir.down, 9));
-        dislef.moveDatas.Add(new MoveCtrlData(RoleDir.left, 3));
-        rival.StartMove(dislef);
-        MoveCtrlNode move2 = new MoveCtrlNode();
+        MoveCtrlNode rivalMove = new MoveCtrlNode();
+        rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 6));
+        rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.down, 9));
+        rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 3));
+        rival.StartMove(rivalMove);
+        MoveCtrlNode playerMove = new MoveCtrlNode();
         // Steps are computed from positions read just after the rival's walk starts. With the
         // player at (140,130) and the rival at (137,127), the player goes down 3 and left 2 to
         // (138,127). The rival ends at (128,118) and the player at (129,119).
-        move2.moveDatas.Add(new MoveCtrlData(RoleDir.down, player.tY - rival.tY));
-        move2.moveDatas.Add(new MoveCtrlData(RoleDir.left, player.tX - rival.tX - 1));
-        move2.moveDatas.Add(new MoveCtrlData(RoleDir.left, 6));
-        move2.moveDatas.Add(new MoveCtrlData(RoleDir.down, 8));
-        move2.moveDatas.Add(new MoveCtrlData(RoleDir.left, 3));
-        player.StartMove(move2, Procedure05);
+        playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.down, player.tY - rival.tY));
+        playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, player.tX - rival.tX - 1));
+        playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 6));
+        playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.down, 8));
+        playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 3));
+        player.StartMove(playerMove, Procedure05);
     }
     private void Procedure05()
     {

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class Mission_M_68_2 : Mission
 {
-    private NPCBase dkl;
+    private NPCBase darkelu;
     private PlayerControl player;
 
     public override void HandleParam(MissionParam mp)
@@ -16,14 +16,14 @@ public class Mission_M_68_2 : Mission
         // Procedure01 runs only after Darkelu has been found.
         FindNPCInCurrArea((npc) =>
          {
-             dkl = npc; //Darkelu
+             darkelu = npc;
          }, "k10007", Procedure01, null);
     }
     private void Procedure01()
     {
-        MoveCtrlNode jinguang = new MoveCtrlNode();
-        jinguang.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
-        player.StartMove(jinguang, Procedure03);
+        MoveCtrlNode playerMove = new MoveCtrlNode();
+        playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
+        player.StartMove(playerMove, Procedure03);
 
     }
     private void Procedure03()
@@ -34,11 +34,11 @@ public class Mission_M_68_2 : Mission
     {
         // Darkelu appears 6 tiles along y from the player and walks down 5, stopping one tile
         // away. With the player at (50,20), Darkelu appears at (50,26) and stops at (50,21).
-        dkl.SetRolePoint(player.tX, player.tY + 6);
-        dkl.gameObject.SetActive(true);
-        MoveCtrlNode dkldown = new MoveCtrlNode();
-        dkldown.moveDatas.Add(new MoveCtrlData(RoleDir.down, 5));
-        dkl.StartMove(dkldown, Procedure05);
+        darkelu.SetRolePoint(player.tX, player.tY + 6);
+        darkelu.gameObject.SetActive(true);
+        MoveCtrlNode darkeluMove = new MoveCtrlNode();
+        darkeluMove.moveDatas.Add(new MoveCtrlData(RoleDir.down, 5));
+        darkelu.StartMove(darkeluMove, Procedure05);
     }
     private void Procedure05()
     {
@@ -57,15 +57,15 @@ public class Mission_M_68_2 : Mission
     }
     private void Procedure07()
     {
-        MoveCtrlNode jinguang = new MoveCtrlNode();
-        jinguang.moveDatas.Add(new MoveCtrlData(RoleDir.right, 9));
-        dkl.StartMove(jinguang, Procedure08);
+        MoveCtrlNode darkeluMove = new MoveCtrlNode();
+        darkeluMove.moveDatas.Add(new MoveCtrlData(RoleDir.right, 9));
+        darkelu.StartMove(darkeluMove, Procedure08);
     }
     private void Procedure08()
     {
-        dkl.gameObject.SetActive(false);
+        darkelu.gameObject.SetActive(false);
         // Hidden now and no longer loaded in later visits.
-        dkl.loadData.loadState = LoadState.DoNotLoad;
+        darkelu.loadData.loadState = LoadState.DoNotLoad;
         NPCLoadData ld = DataManager.I.currData.GetTaskNPCLoadData("k10074");
         ld.missionId = GetNextMainMissionId();
         ld.battleState = NPCBattleState.BattleAndSendMissionParam;
