@@ -44,13 +44,13 @@ public class Mission_M_37_2 : Mission
     private void Procedure01()
     {
         GameUIControl.Instance.AllowControl();
-        NPCLoadData g1 = DataManager.I.currData.GetTaskNPCLoadData("k10030");
+        NPCLoadData ld = DataManager.I.currData.GetTaskNPCLoadData("k10030");
         // The stored load data for this NPC is marked to load active, fight, and mark the next
         // main mission to be handed in.
-        g1.loadState = LoadState.LoadAndActive;
-        g1.battleState = NPCBattleState.BattleAndSendMissionParam;
-        g1.missionId = GetNextMainMissionId();
-        g1.taskSignType = TaskSignType.FinishM;
+        ld.loadState = LoadState.LoadAndActive;
+        ld.battleState = NPCBattleState.BattleAndSendMissionParam;
+        ld.missionId = GetNextMainMissionId();
+        ld.taskSignType = TaskSignType.FinishM;
         SetState(Mission.State.Completed);
     }
 }

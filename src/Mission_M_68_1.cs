@@ -10,13 +10,13 @@ public class Mission_M_68_1 : Mission
     {
         // The state check below runs for any param. An unknown item hash only logs a warning and
         // adds no step.
-        PickItem item = mp as PickItem;
-        if (item != null)
+        PickItem pi = mp as PickItem;
+        if (pi != null)
         {
-            Item i = MonoSingleton<ItemManager>.Instance.GetItem(item.item_hashId);
-            if (i != null)
+            Item item = MonoSingleton<ItemManager>.Instance.GetItem(pi.item_hashId);
+            if (item != null)
             {
-                MonoSingleton<GetAwardsManager>.Instance.SetAwardsItem(1, i.database.icon, i.GetName());
+                MonoSingleton<GetAwardsManager>.Instance.SetAwardsItem(1, item.database.icon, item.GetName());
                 AddStep();
             }
             else

@@ -90,15 +90,15 @@ public class Mission_M_82_1 : Mission {
         m_GoldGirl.SetDirection(RoleDir.right);
         NPCLoadData loadData = DataManager.I.currData.GetTaskNPCLoadData("k16003");
         NPCLoadData loadMData = DataManager.I.currData.GetTaskNPCLoadData("k16016");
-        NPCLoadData loadPlayer = DataManager.I.currData.GetTaskNPCLoadData("k10004");
-        if (loadPlayer != null)
+        NPCLoadData loadRival = DataManager.I.currData.GetTaskNPCLoadData("k10004");
+        if (loadRival != null)
         {
-            loadPlayer.battleState = NPCBattleState.BattleAndSendMissionParam;
-            loadPlayer.missionId = GetNextMainMissionId();
-            Debug.Log("ldr " + loadPlayer.missionId);
-            loadPlayer.loadState = LoadState.LoadAndInactive;
-            loadPlayer.areaType = GameAreaType.FT_T1_H3_L1;
-            loadPlayer.mapType = MapAreaType.TM_Fighting;
+            loadRival.battleState = NPCBattleState.BattleAndSendMissionParam;
+            loadRival.missionId = GetNextMainMissionId();
+            Debug.Log("ldr " + loadRival.missionId);
+            loadRival.loadState = LoadState.LoadAndInactive;
+            loadRival.areaType = GameAreaType.FT_T1_H3_L1;
+            loadRival.mapType = MapAreaType.TM_Fighting;
         }
         if (loadMData != null)
         {
