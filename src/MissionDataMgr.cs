@@ -24,9 +24,9 @@ public class MissionDataMgr : ScriptableObject {
         int i = 0,k = awards.Count;
 
         for (; i<k; i++) {
-            var ms = awards[i];
-            if (ms.hashId == awardId) {
-                return ms;
+            var award = awards[i];
+            if (award.hashId == awardId) {
+                return award;
             }
         }
         return null;

@@ -740,8 +740,8 @@ public class MissionManager : MonoSingleton<MissionManager>
             m.SetUpDefaultData();
             if (m.database == null)
                 continue;
-            var childIndexs = m.database.childs;
-            if(childIndexs == null || childIndexs.Count == 0)
+            var childIds = m.database.childs;
+            if(childIds == null || childIds.Count == 0)
             {
                 continue;
             }
@@ -749,10 +749,10 @@ public class MissionManager : MonoSingleton<MissionManager>
             // children. Missions with no child ids skip this step and keep whatever childs value
             // they had.
             m.childs = new List<Mission>();
-            int n = childIndexs.Count;
+            int n = childIds.Count;
             for(int i = 0; i < n; ++i)
             {
-                var child = GetMission(childIndexs[i]);
+                var child = GetMission(childIds[i]);
                 if(child != null)
                 {
                     m.childs.Add(child);
@@ -763,7 +763,7 @@ public class MissionManager : MonoSingleton<MissionManager>
                 {
                     // A child id is missing when it was never passed to AddMission or had no
                     // database entry. The parent still links its other children.
-                    Debug.LogWarning("[Error] 查找不到子任务，任务Id = " + childIndexs[i]);
+                    Debug.LogWarning("[Error] 查找不到子任务，任务Id = " + childIds[i]);
                 }
             }
         }

@@ -19,14 +19,14 @@ public class Mission_M_59_2 : Mission
         MapManager.Instance.GetExcalmatoryMark().Play(PlayerControl.Instance, LoadFx);
 
     }
-    Vector3 GetFxPos2()
+    Vector3 GetFxEndPos()
     {           
         // Tile (122,58) on the event map is where the wind effect ends its 4-second tween.
         int x = 122;
         int y = 58;
         return tk2dTileMapExtend.GetTilePosition(MapManager.Instance.currMap.eventMap, x, y, 9);
     }
-    Vector3 GetFxPos()
+    Vector3 GetFxStartPos()
     {
         // Start tile of the effect; CameraCome places the effect here before the camera moves.
         int x = 156;
@@ -42,7 +42,7 @@ public class Mission_M_59_2 : Mission
     void CameraCome(GameObject go)
     {
         fx = go;
-        fx.transform.position = GetFxPos();
+        fx.transform.position = GetFxStartPos();
         //然后摄像头移动就的相应位置
         MapCameraControl.Instance.Come(135, 62, PlayFx);
     }
@@ -52,7 +52,7 @@ public class Mission_M_59_2 : Mission
         // OnComplete runs.
         DOTween.To(() =>{return fx.transform.position;}, v => {
                                                                 fx.transform.position = v;
-                                                              }, GetFxPos2(), 4F)
+                                                              }, GetFxEndPos(), 4F)
                .OnComplete(CameraBack);
 
 

@@ -17,8 +17,8 @@ public class Mission_M_61_1 : Mission
     public static void FixBugs_2_7_0(GameData gd)
     {
         List<MissionData> missions = gd.missions;
-        bool s02Ok = false;
-        bool s03Ok = false;
+        bool done2138 = false;
+        bool done2139 = false;
 
         // A duplicate hashId sets a flag if any copy has state 3 or more.
         int n = missions.Count;
@@ -31,7 +31,7 @@ public class Mission_M_61_1 : Mission
                     {
                         if (m.state >= Mission.State.Completed)
                         {
-                            s02Ok = true;
+                            done2138 = true;
                         }
                     }
                     break;
@@ -39,7 +39,7 @@ public class Mission_M_61_1 : Mission
                     {
                         if (m.state >= Mission.State.Completed)
                         {
-                            s03Ok = true;
+                            done2139 = true;
                         }
                     }
                     break;
@@ -47,7 +47,7 @@ public class Mission_M_61_1 : Mission
         }
         // Repair case: 2138 is done but 2139 is not. Roll 2138 back to 2 and point 1061's panel
         // target at 2139. Only the first match is changed.
-        if (!s03Ok && s02Ok)
+        if (!done2139 && done2138)
         {
             // 修复任务状态
             for (int i = 0; i < n; ++i)

@@ -17,17 +17,17 @@ public class Mission_M_81_1 : Mission
     /// This is the mission step read at start. Below 1 means the first visit, with the mark and the
     /// walk-up; otherwise the talk starts at once.
     /// </summary>
-    int m_St;
+    int m_StartStep;
 
     public override void HandleParam(MissionParam mp)
     {
-        m_St = GetCurentStep();
+        m_StartStep = GetCurentStep();
 
         player = PlayerControl.Instance;
         GameUIControl.Instance.NotAllowControl();
 
         FindNPCInCurrArea((npc) => { m_GoldGirl = npc; m_GoldGirl.gameObject.SetActive(true); }, "k16002", ()=>{
-            if (m_St < 1) 
+            if (m_StartStep < 1) 
                 Procedure00();
             else
                 Procedure02();
@@ -125,7 +125,7 @@ public class Mission_M_81_1 : Mission
     void Procedure04C()
     {
         // The first visit walks back along disX and disY. A revisit uses a fixed path of up 2.
-        if (m_St < 1)
+        if (m_StartStep < 1)
         {
             node = new MoveCtrlNode();
             if (player.tX == m_GoldGirl.tX)
@@ -167,7 +167,7 @@ public class Mission_M_81_1 : Mission
 
     void Procedure04CF()
     {
-        if (m_St < 1)
+        if (m_StartStep < 1)
         {
             node = new MoveCtrlNode();
 
@@ -274,12 +274,12 @@ public class Mission_M_81_1 : Mission
     }
 
     /// <summary>
-    /// After a refusal the facing and sign depend on m_St: a first visit shows ContinueM, a revisit
-    /// FinishM.
+    /// After a refusal the facing and sign depend on m_StartStep: a first visit shows ContinueM, a
+    /// revisit FinishM.
     /// </summary>
     void Procedure07()
     {
-        if (m_St < 1)
+        if (m_StartStep < 1)
         {
             m_GoldGirl.SetDirection(RoleDir.down);
             m_GoldGirl.AddTaskSign(TaskSignType.ContinueM);
