@@ -68,13 +68,13 @@ public class Mission_M_83_1 : Mission
         List<NPCLoadData> list = DataManager.I.currData.FightClub.npcList;
         if (list.Count == 0)
         {
-            string[] temp = { "k16019", "k16020", "k16021", "k16022", "k16023", "k16024" };
-            for (int i = 0; i < temp.Length; i++)
+            string[] keys = { "k16019", "k16020", "k16021", "k16022", "k16023", "k16024" };
+            for (int i = 0; i < keys.Length; i++)
             {
               
-                if (RoleManager.Instance.GetNPCByNameKey(temp[i]) != null)
+                if (RoleManager.Instance.GetNPCByNameKey(keys[i]) != null)
                 {
-                    RoleManager.Instance.GetNPCByNameKey(temp[i]).gameObject.SetActive(false);
+                    RoleManager.Instance.GetNPCByNameKey(keys[i]).gameObject.SetActive(false);
                 }
             }
 
@@ -106,14 +106,14 @@ public class Mission_M_83_1 : Mission
 
     void Procedure02()
     {
-        NPCLoadData LoadData = DataManager.I.currData.GetTaskNPCLoadData("k16003");
-        if(LoadData!=null)
+        NPCLoadData loadData = DataManager.I.currData.GetTaskNPCLoadData("k16003");
+        if(loadData!=null)
         {
-            LoadData.battleState = NPCBattleState.DoNotBattle;
-            LoadData.missionId = GetNextMainMissionId();
-            LoadData.loadState = LoadState.LoadAndActive;
-            LoadData.areaType = GameAreaType.FT_T1_H3_L1;
-            LoadData.mapType = MapAreaType.TM_Fighting;
+            loadData.battleState = NPCBattleState.DoNotBattle;
+            loadData.missionId = GetNextMainMissionId();
+            loadData.loadState = LoadState.LoadAndActive;
+            loadData.areaType = GameAreaType.FT_T1_H3_L1;
+            loadData.mapType = MapAreaType.TM_Fighting;
         }
 
         m_LegionMember.SetDirection(RoleDir.right);
@@ -179,18 +179,18 @@ public class Mission_M_83_1 : Mission
     {
         // This undoes the staging from Mission_M_80_1 and Mission_M_81_1: k16105 becomes active
         // and k16002 inactive.
-        NPCLoadData loade = DataManager.I.currData.GetNPCLoadData("k16105", GameAreaType.FT_T1_H4_L1);
-        if (loade != null)
+        NPCLoadData loadData = DataManager.I.currData.GetNPCLoadData("k16105", GameAreaType.FT_T1_H4_L1);
+        if (loadData != null)
         {
-            loade.loadState = LoadState.LoadAndActive;
+            loadData.loadState = LoadState.LoadAndActive;
         }
-        loade = DataManager.I.currData.GetTaskNPCLoadData("k16002");
-        if(loade!=null)
+        loadData = DataManager.I.currData.GetTaskNPCLoadData("k16002");
+        if(loadData!=null)
         {
-            loade.battleState = NPCBattleState.DoNotBattle;
-            loade.loadState = LoadState.LoadAndInactive;
-            loade.areaType = GameAreaType.FT_T1_H4_L1;
-            loade.mapType = MapAreaType.TM_Fighting;
+            loadData.battleState = NPCBattleState.DoNotBattle;
+            loadData.loadState = LoadState.LoadAndInactive;
+            loadData.areaType = GameAreaType.FT_T1_H4_L1;
+            loadData.mapType = MapAreaType.TM_Fighting;
         }
 
         Procedure08();
