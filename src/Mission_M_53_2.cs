@@ -48,9 +48,9 @@ public class Mission_M_53_2 : Mission
 
 
     /// <summary>
-    /// Only the first record with hash 2124 or 2002 is acted on. If 2124 is Completed or raw state
-    /// 4, mission 2125 is queued as PickUped and To_V_2_1_C2 is applied. If 2124 has any other
-    /// state, the scan goes on. If 2002 is in state 2, the player is sent home and To_V_2_1_C1 is
+    /// Only the first record with hash 2124 or 2002 is acted on. If 2124 is Completed or Finish,
+    /// mission 2125 is queued as PickUped and To_V_2_1_C2 is applied. If 2124 has any other
+    /// state, the scan goes on. If 2002 is Accepted, the player is sent home and To_V_2_1_C1 is
     /// applied.
     /// </summary>
     public static void Upgrade_2_1_0()
