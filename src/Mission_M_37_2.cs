@@ -31,7 +31,7 @@ public class Mission_M_37_2 : Mission
         
         // Checked after a pick is handled, so a pick that raises the step reaches the prompt in
         // the same call; later params at this step show it again.
-        if (state>=3)
+        if (state >= Mission.State.Completed)
         {
             // Player control stays blocked until the prompt's callback restores it.
             GameUIControl.Instance.NotAllowControl();
@@ -44,13 +44,13 @@ public class Mission_M_37_2 : Mission
     private void Procedure01()
     {
         GameUIControl.Instance.AllowControl();
-        NPCLoadData g1 = DataManager.I.currData.GetTaskNPCLoadData("k10030");
+        NPCLoadData ld = DataManager.I.currData.GetTaskNPCLoadData("k10030");
         // The stored load data for this NPC is marked to load active, fight, and mark the next
         // main mission to be handed in.
-        g1.loadState = LoadState.LoadAndActive;
-        g1.battleState = NPCBattleState.BattleAndSendMissionParam;
-        g1.missionId = GetNextMainMissionId();
-        g1.taskSignType = TaskSignType.FinishM;
-        SetState(3);
+        ld.loadState = LoadState.LoadAndActive;
+        ld.battleState = NPCBattleState.BattleAndSendMissionParam;
+        ld.missionId = GetNextMainMissionId();
+        ld.taskSignType = TaskSignType.FinishM;
+        SetState(Mission.State.Completed);
     }
 }

@@ -17,17 +17,17 @@ public class Mission_M_81_1 : Mission
     /// This is the mission step read at start. Below 1 means the first visit, with the mark and the
     /// walk-up; otherwise the talk starts at once.
     /// </summary>
-    int m_St;
+    int m_StartStep;
 
     public override void HandleParam(MissionParam mp)
     {
-        m_St = GetCurentStep();
+        m_StartStep = GetCurentStep();
 
         player = PlayerControl.Instance;
         GameUIControl.Instance.NotAllowControl();
 
         FindNPCInCurrArea((npc) => { m_GoldGirl = npc; m_GoldGirl.gameObject.SetActive(true); }, "k16002", ()=>{
-            if (m_St < 1) 
+            if (m_StartStep < 1) 
                 Procedure00();
             else
                 Procedure02();
@@ -125,7 +125,7 @@ public class Mission_M_81_1 : Mission
     void Procedure04C()
     {
         // The first visit walks back along disX and disY. A revisit uses a fixed path of up 2.
-        if (m_St < 1)
+        if (m_StartStep < 1)
         {
             node = new MoveCtrlNode();
             if (player.tX == m_GoldGirl.tX)
@@ -167,7 +167,7 @@ public class Mission_M_81_1 : Mission
 
     void Procedure04CF()
     {
-        if (m_St < 1)
+        if (m_StartStep < 1)
         {
             node = new MoveCtrlNode();
 
@@ -225,7 +225,7 @@ public class Mission_M_81_1 : Mission
     
 
     /// <summary>
-    /// Stages k10004, k16016 and k16003 in FT_T1_H3_L1 for the contest. SetState(3) and the return
+    /// Stages k10004, k16016 and k16003 in FT_T1_H3_L1 for the contest. Completion and the return
     /// of control happen only when k16003's data exists.
     /// </summary>
     void Procedure06()
@@ -233,15 +233,15 @@ public class Mission_M_81_1 : Mission
         m_GoldGirl.SetDirection(RoleDir.down);
         NPCLoadData loadData = DataManager.I.currData.GetTaskNPCLoadData("k16003");
         NPCLoadData loadMData = DataManager.I.currData.GetTaskNPCLoadData("k16016");
-        NPCLoadData loadPlayer = DataManager.I.currData.GetTaskNPCLoadData("k10004");
-        if (loadPlayer != null)
+        NPCLoadData loadRival = DataManager.I.currData.GetTaskNPCLoadData("k10004");
+        if (loadRival != null)
         {
-            loadPlayer.battleState = NPCBattleState.BattleAndSendMissionParam;
-            loadPlayer.missionId = GetNextMainMissionId();
+            loadRival.battleState = NPCBattleState.BattleAndSendMissionParam;
+            loadRival.missionId = GetNextMainMissionId();
 
-            loadPlayer.loadState = LoadState.LoadAndInactive;
-            loadPlayer.areaType = GameAreaType.FT_T1_H3_L1;
-            loadPlayer.mapType = MapAreaType.TM_Fighting;
+            loadRival.loadState = LoadState.LoadAndInactive;
+            loadRival.areaType = GameAreaType.FT_T1_H3_L1;
+            loadRival.mapType = MapAreaType.TM_Fighting;
         }
         if (loadMData != null)
         {
@@ -264,7 +264,7 @@ public class Mission_M_81_1 : Mission
             loadData.taskSignType = TaskSignType.ContinueM;
 
             //设置任务节点
-            SetState(3);
+            SetState(Mission.State.Completed);
             GameUIControl.Instance.AllowControl();          
 
             
@@ -274,12 +274,12 @@ public class Mission_M_81_1 : Mission
     }
 
     /// <summary>
-    /// After a refusal the facing and sign depend on m_St: a first visit shows ContinueM, a revisit
-    /// FinishM.
+    /// After a refusal the facing and sign depend on m_StartStep: a first visit shows ContinueM, a
+    /// revisit FinishM.
     /// </summary>
     void Procedure07()
     {
-        if (m_St < 1)
+        if (m_StartStep < 1)
         {
             m_GoldGirl.SetDirection(RoleDir.down);
             m_GoldGirl.AddTaskSign(TaskSignType.ContinueM);
