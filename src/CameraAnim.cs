@@ -4,9 +4,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
 
-using TFDictionary = System.Collections.Generic.Dictionary<string, object>;
-
-
 /// <summary>
 /// Test helper that moves the battle camera onto the skill background once, when the object starts.
 /// </summary>

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
-using TFDictionary = System.Collections.Generic.Dictionary<string, object>;
 
 public class FxAnim_XDS : SkillFxAnim
 {
