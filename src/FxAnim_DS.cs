@@ -7,14 +7,14 @@ public class FxAnim_DS : SkillFxAnim
 {
     public override void Play()
     {
-        StartCoroutine(Test());
+        StartCoroutine(CPlay());
     }
 
     /// <summary>
     /// The attacker strikes first, then each effect must stop before the next starts, then the hits
     /// land.
     /// </summary>
-    IEnumerator Test()
+    IEnumerator CPlay()
     {
         // Only the first target drives the strike motion.
         fxAnimInfo.user.GetControl().PlayAtkAnim(GetTarget()[0].GetControl());

@@ -13,10 +13,10 @@ public class FxAnim_S : SkillFxAnim
 
     public override void Play()
     {
-        StartCoroutine(ModelOne());
+        StartCoroutine(CPlay());
     }
 
-    IEnumerator ModelOne()
+    IEnumerator CPlay()
     {
         // The name must match exactly; clones named otherwise still get the strike motion.
         if (notAtkSkill.IndexOf(gameObject.name) == -1)

@@ -7,10 +7,10 @@ public class FxAnim_XD : SkillFxAnim
 {
     public override void Play()
     {
-        StartCoroutine(Test());
+        StartCoroutine(CPlay());
     }
 
-    IEnumerator Test()
+    IEnumerator CPlay()
     {
         // The opening effect must finish before the attacker strikes.
         SetPsOne();

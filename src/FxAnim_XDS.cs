@@ -7,13 +7,13 @@ public class FxAnim_XDS : SkillFxAnim
 {
     public override void Play()
     {
-        StartCoroutine(Test());
+        StartCoroutine(CPlay());
     }
 
     /// <summary>
     /// Full chain: the three effects in order, with the strike motion between the first and second.
     /// </summary>
-    IEnumerator Test()
+    IEnumerator CPlay()
     {
         SetPsOne();
         while (psXL.isPlaying) yield return 1;

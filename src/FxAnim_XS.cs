@@ -7,13 +7,13 @@ public class FxAnim_XS : SkillFxAnim
 {
     public override void Play()
     {
-        StartCoroutine(ModelOne());
+        StartCoroutine(CPlay());
     }
 
     /// <summary>
     /// Opening effect, strike motion, then the third effect; the second effect is skipped.
     /// </summary>
-    IEnumerator ModelOne()
+    IEnumerator CPlay()
     {
         SetPsOne();
         while (psXL.isPlaying) yield return 1;
