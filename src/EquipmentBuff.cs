@@ -13,7 +13,7 @@ public class EquipmentBuff {
     /// Shared by every pokemon and every battle. The first qualifying low-health hit under item
     /// 4106 consumes it, and it is only restored when AfterDamage_4106 runs with battling false.
     /// </summary>
-    static bool isCanMianyi = true;
+    static bool canGrantInvincibility = true;
     /// <summary>
     /// Cleared by AfterDamage_4106 on the second qualifying low-health hit while bout is still at
     /// least 1. Nothing in this class sets it back to true.
@@ -1175,10 +1175,10 @@ public class EquipmentBuff {
         // one-time fight-button lock. The pattern repeats only after a reset.
         System.Action func = new System.Action(() =>
         {
-            if (isCanMianyi)
+            if (canGrantInvincibility)
             {
                 bpm.invincibility = true;
-                isCanMianyi = false;
+                canGrantInvincibility = false;
             }
             else
             {
@@ -1235,7 +1235,7 @@ public class EquipmentBuff {
         }
         else
         {
-            isCanMianyi = true;
+            canGrantInvincibility = true;
             bpm.invincibility = false;
             bout = 1;
         }
