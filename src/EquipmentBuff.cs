@@ -15,7 +15,7 @@ public class EquipmentBuff {
     /// </summary>
     static bool canGrantInvincibility = true;
     /// <summary>
-    /// Cleared by AfterDamage_4106 on the second qualifying low-health hit while bout is still at
+    /// Cleared by AfterDamage_4106 on the second qualifying low-health hit while locksLeft is still at
     /// least 1. Nothing in this class sets it back to true.
     /// </summary>
     public static bool isCanClickFightBtn = true;
@@ -23,7 +23,7 @@ public class EquipmentBuff {
     /// Limits the fight-button lock to one use. It drops from 1 to 0 on the first lock and is reset
     /// to 1 only by the battling-false path of AfterDamage_4106.
     /// </summary>
-    private static int bout = 1;
+    private static int locksLeft = 1;
 
     #region 攻击时buff
     
@@ -1183,9 +1183,9 @@ public class EquipmentBuff {
             else
             {
                 bpm.invincibility = false;
-                if (bout >= 1)
+                if (locksLeft >= 1)
                 {
-                    bout--;
+                    locksLeft--;
                     isCanClickFightBtn = false;
                 }
             }
@@ -1237,7 +1237,7 @@ public class EquipmentBuff {
         {
             canGrantInvincibility = true;
             bpm.invincibility = false;
-            bout = 1;
+            locksLeft = 1;
         }
     }
 
