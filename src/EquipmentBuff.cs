@@ -1111,7 +1111,7 @@ public class EquipmentBuff {
             }
             else
             {
-                bpm.ChangeHealth((int)(num1));
+                bpm.ChangeHealth(num1);
             }
         }
     }
@@ -1130,7 +1130,7 @@ public class EquipmentBuff {
             }
             else
             {
-                bpm.ChangeHealth((int)(num1));
+                bpm.ChangeHealth(num1);
             }
         }
     }
@@ -1155,10 +1155,9 @@ public class EquipmentBuff {
         if (po.HasEquipItem_equip())
         {
             ItemData itemData = po.GetEquipItemData_equip();
-            int hashId = itemData.hashId;
             // This dispatcher switches on itemData.hashId, not po.itemId_equip, so only an item
             // whose hashId is 4106 reaches the handler.
-            switch (hashId)
+            switch (itemData.hashId)
             {
                 case 4106:
                     AfterDamage_4106(itemData, bpm,battling);
@@ -1194,7 +1193,7 @@ public class EquipmentBuff {
         // invincibility is removed and the lock counter is restored to 1.
         if (battling)
         {
-            float rate = (float)(bpm.health / bpm.maxHealth);
+            float rate = bpm.health / bpm.maxHealth;
             // The health-ratio threshold rises with grade: 15%, 18%, 21%, 25% and 30% for grades 1
             // to 5. Any other grade never triggers.
             if (itemData.grade == 1)
@@ -1254,9 +1253,8 @@ public class EquipmentBuff {
         if (po.HasEquipItem_equip())
         {
             ItemData itemData = po.GetEquipItemData_equip();
-            int hashId = itemData.hashId;
             // Like AfterDamage, this switches on itemData.hashId rather than po.itemId_equip.
-            switch (hashId)
+            switch (itemData.hashId)
             {
                 case 4104:
                     ChangeHealth_4104(itemData, bpm);
