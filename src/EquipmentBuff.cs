@@ -774,8 +774,8 @@ public class EquipmentBuff {
     private void DefenseBuff_4130(ItemData itemData, BattlePkm attacker, BattlePkm defencer, int dmg)
     {
         // The cast drops any fraction toward zero, so a remaining 0.5 counts as lethal.
-        int i = (int)(defencer.health - dmg);
-        if (i <= 0)
+        int hpLeft = (int)(defencer.health - dmg);
+        if (hpLeft <= 0)
         {
             //如果伤害将会使己方濒死
             PokemonAbility ab = defencer.GetPkmAbilty();
@@ -828,10 +828,10 @@ public class EquipmentBuff {
         {
             // Caps a positive hit at 20% of current health, rounded up. At health 101 the cap is
             // 21.
-            int dmg1 = Mathf.CeilToInt(defencer.health * 0.2f);
-            if (dmg > dmg1)
+            int maxDmg = Mathf.CeilToInt(defencer.health * 0.2f);
+            if (dmg > maxDmg)
             {
-                dmg = dmg1;
+                dmg = maxDmg;
             }
         }
     }
@@ -873,10 +873,10 @@ public class EquipmentBuff {
             {
                 // Reflects 10% of the physical hit, rounded up, so 101 reflects 11. The holder
                 // still takes the full hit.
-                int dmg1 = Mathf.CeilToInt(dmg * 0.1f);
+                int reflectDmg = Mathf.CeilToInt(dmg * 0.1f);
 
                 Debug.Log(attacker.health);
-                attacker.ChangeHealth(-dmg1);//敌方收到的伤害
+                attacker.ChangeHealth(-reflectDmg);//敌方收到的伤害
                 Debug.Log(attacker.health);
             }
         }
@@ -1104,14 +1104,14 @@ public class EquipmentBuff {
         {
             // Heals up to 10 but never past max. Missing 7 heals 7, and at full health nothing
             // happens.
-            int num1 = (int)(bpm.maxHealth - bpm.health);
-            if (num1 >= 10)//满足回复
+            int missingHp = (int)(bpm.maxHealth - bpm.health);
+            if (missingHp >= 10)//满足回复
             {
                 bpm.ChangeHealth(10);
             }
             else
             {
-                bpm.ChangeHealth(num1);
+                bpm.ChangeHealth(missingHp);
             }
         }
     }
@@ -1121,16 +1121,16 @@ public class EquipmentBuff {
     {
         if (bpm.health < bpm.maxHealth)
         {
-            int num1 = (int)(bpm.maxHealth - bpm.health);
+            int missingHp = (int)(bpm.maxHealth - bpm.health);
             // 30% of max health, rounded up, capped at the missing amount. Max 101 heals up to 31.
-            int num2 = Mathf.CeilToInt(bpm.maxHealth * 0.3f);
-            if (num1 >= num2)//可回复30%
+            int healHp = Mathf.CeilToInt(bpm.maxHealth * 0.3f);
+            if (missingHp >= healHp)//可回复30%
             {
-                bpm.ChangeHealth(num2);
+                bpm.ChangeHealth(healHp);
             }
             else
             {
-                bpm.ChangeHealth(num1);
+                bpm.ChangeHealth(missingHp);
             }
         }
     }
