@@ -871,7 +871,6 @@ public class BattlePlayer
                     }
 
                     bool notTrainer = MonoSingleton<BattleMgr>.Instance.mode == BattleMode.FieldMonster;
-                    bool tempBool = notTrainer;
 
                     // canCatchBtn enables capture in any mode; otherwise only field-monster
                     // battles allow it.
@@ -881,7 +880,7 @@ public class BattlePlayer
                     }
                     else
                     {
-                        ui.SetSelectBtnState(FSelectType.Catch, tempBool, false);
+                        ui.SetSelectBtnState(FSelectType.Catch, notTrainer, false);
                     }
 
                     // When the flag is off, fighting is disabled for this one turn with Recover
