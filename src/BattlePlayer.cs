@@ -1051,9 +1051,9 @@ public class BattlePlayer
         // The escape chance is the area's rate for the current turn plus runAWayNum. Random.value
         // lies in [0, 1], so a sum of 1 or more always escapes. For example, 0.10 + 0.05 escapes
         // about 15% of the time.
-        float paoqu = pkmMgr.ElvesRunWayRate(gameArea, MonoSingleton<BattleMgr>.Instance.turns) + BattleDataMgr.runAWayNum;//回合数 sn2555 VIP特权 
+        float escapeRate = pkmMgr.ElvesRunWayRate(gameArea, MonoSingleton<BattleMgr>.Instance.turns) + BattleDataMgr.runAWayNum;//回合数 sn2555 VIP特权 
         float randnum = Random.value;
-        if (paoqu >= randnum)
+        if (escapeRate >= randnum)
         {
             SendAction(new BattleAction()
             {
