@@ -991,7 +991,7 @@ public class BattlePlayer
                     }
                     else
                     {
-                        bool AI1 = true;
+                        bool useAISkill = true;
                         switch (MonoSingleton<BattleMgr>.Instance.mode)
                         {
                             case BattleMode.GodMonster:
@@ -1000,7 +1000,7 @@ public class BattlePlayer
                                     if (actioner.needUseSkill_1160)
                                     {
                                         ApplySkill_1160();
-                                        AI1 = false;
+                                        useAISkill = false;
                                     }
                                     // Applied on every turn this creature starts, in addition to
                                     // its action.
@@ -1014,7 +1014,7 @@ public class BattlePlayer
                                 {
                                     if (MapManager.Instance.rare && RareElvesRunAway())
                                     {
-                                        AI1 = false;
+                                        useAISkill = false;
                                     }
                                     break;
                                 }
@@ -1024,12 +1024,12 @@ public class BattlePlayer
                                     if (actioner.needUseHpItem)
                                     {
                                         ApplyUseItem_3008();
-                                        AI1 = false;
+                                        useAISkill = false;
                                     }
                                     break;
                                 }
                         }
-                        if (AI1)
+                        if (useAISkill)
                         {
                             SendAction(GenerateSkillAction(null, actioner.SelectNextSkill().hashId));
                         }
