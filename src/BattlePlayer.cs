@@ -567,7 +567,7 @@ public class BattlePlayer
                     BattleMsg.Log(string.Format(Localization.Get("k5120") + itemId), null);
                     return -1;
                 case AbnormalState.All:
-                    if ((int)allPkms[Panel_Fighting.PkmIndex].abnormal == 0)
+                    if (allPkms[Panel_Fighting.PkmIndex].abnormal == AbnormalState.None)
                     {
                         BattleMsg.Log(string.Format(Localization.Get("k5121")), null); //"当前精灵没有状态无需使用"
                         return -1;
