@@ -11,7 +11,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 
 	private BattleBuffDataMgr dataMgr;                          //Buff信息数据库
 	//初始化buff表数据存储key=id,value是指向database的引用值,一个buff可以被多个database表数据共用不需要使用表数据copy回避存储占用内存
-	private Dictionary<int, BattleBuff> dic = new Dictionary<int, BattleBuff>();				
+	private Dictionary<int, BattleBuff> rawBuffs = new Dictionary<int, BattleBuff>();				
 
 	/// <summary>
 	/// A plain bool is enough as a lock because coroutines run on Unity's main thread. Only
@@ -32,7 +32,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
         // The table must be loaded before the first AddBuff below, because AddBuff reads it. If
         // the asset is missing, dataMgr stays null and the first AddBuff throws a
         // NullReferenceException. The null check means a second Init call does not reload the
-        // asset. In that case every id is already in dic, so each AddBuff only logs a duplicate
+        // asset. In that case every id is already in rawBuffs, so each AddBuff only logs a duplicate
         // warning.
         if (dataMgr == null) dataMgr = Resources.Load<BattleBuffDataMgr>("BattleBuffDataMgr");
         
@@ -896,7 +896,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
     {
         // Duplicate ids keep the first registration. The later object is dropped with a warning
         // and is not stamped with hashId or database.
-        if (dic.ContainsKey(id))
+        if (rawBuffs.ContainsKey(id))
         {
             Debug.LogWarning("[Error] buff的Id重复，id = " + id);
             return;
@@ -915,7 +915,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
         rawBuff.hashId = id;
         rawBuff.database = db;
 
-        dic.Add(id, rawBuff);
+        rawBuffs.Add(id, rawBuff);
     }
 
     /// <summary>
@@ -924,7 +924,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
     public BattleBuff GetRawBuff(int buffId)
     {
         // Returns the instance registered in Init, or null if the id was rejected or never added.
-        foreach (var item in dic)
+        foreach (var item in rawBuffs)
         {
             if (item.Key == buffId)
             {
