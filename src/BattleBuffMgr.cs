@@ -1006,7 +1006,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
         {
             // Clones the template so the loaded original stays under this manager, unchanged and
             // reusable.
-            GameObject go = Instantiate(tf.gameObject) as GameObject;     //实例化一个复制方便回收
+            GameObject go = Instantiate(tf.gameObject);     //实例化一个复制方便回收
             // Instantiate adds "(Clone)" to the name. Restoring the template name lets callers
             // look the clone up by the bundle name.
             go.name = tf.name;
@@ -1020,8 +1020,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
                 child.gameObject.SetActive(true);
             }
 
-            T ani = go.GetComponent<T>();
-            return ani;
+            return go.GetComponent<T>();
         }
 
         return null; 
