@@ -25,10 +25,10 @@ public class SortBattleAc : IComparer<LBattleAction>
                 // 在场双方精灵。
                 if (x.actioner != null && y.actioner != null)
                 {
-                    LBattlePkm x_attr = x.actioner.GetBattlePkmInTeam();
-                    LBattlePkm y_attr = y.actioner.GetBattlePkmInTeam();
+                    LBattlePkm x_pkm = x.actioner.GetBattlePkmInTeam();
+                    LBattlePkm y_pkm = y.actioner.GetBattlePkmInTeam();
 
-                    if (x_attr != null && y_attr != null)
+                    if (x_pkm != null && y_pkm != null)
                     {
                         SkillDataManager manager = SkillDataManager.Instance;
                         SkillDataInDB x_skill = manager.GetSkillDataInDB(x.skillId);
@@ -44,8 +44,8 @@ public class SortBattleAc : IComparer<LBattleAction>
                                 {
                                     // When both skills have the same flag, the faster Pokémon goes
                                     // first. For example, speed 60 against 60 falls through to 0.
-                                    worth1 = x_attr.speed;
-                                    worth2 = y_attr.speed;
+                                    worth1 = x_pkm.speed;
+                                    worth2 = y_pkm.speed;
 
                                     if (worth1 < worth2)
                                     {
@@ -69,8 +69,8 @@ public class SortBattleAc : IComparer<LBattleAction>
                                 }
                                 else
                                 {
-                                    worth1 = x_attr.speed;
-                                    worth2 = y_attr.speed;
+                                    worth1 = x_pkm.speed;
+                                    worth2 = y_pkm.speed;
 
                                     if (worth1 < worth2)
                                     {

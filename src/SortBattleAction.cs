@@ -30,10 +30,10 @@ public class SortBattleAction : IComparer<BattleAction>
                 // 在场双方精灵。
                 if (x.actioner != null && y.actioner != null)
                 {
-                    BattlePkm x_attr = x.actioner.GetBattlePokemon();
-                    BattlePkm y_attr = y.actioner.GetBattlePokemon();
+                    BattlePkm x_pkm = x.actioner.GetBattlePokemon();
+                    BattlePkm y_pkm = y.actioner.GetBattlePokemon();
 
-                    if (x_attr != null && y_attr != null)
+                    if (x_pkm != null && y_pkm != null)
                     {
                         SkillDataManager manager = SkillDataManager.Instance;
                         SkillDataInDB x_skill = manager.GetSkillDataInDB(x.skillId);
@@ -51,8 +51,8 @@ public class SortBattleAction : IComparer<BattleAction>
                                     // When both skills have the same flag, the faster Pokémon acts
                                     // first. For example, speed 80 against 95 returns 1, so y goes
                                     // ahead.
-                                    worth1 = x_attr.speed;
-                                    worth2 = y_attr.speed;
+                                    worth1 = x_pkm.speed;
+                                    worth2 = y_pkm.speed;
 
                                     if (worth1 < worth2)
                                     {
@@ -76,8 +76,8 @@ public class SortBattleAction : IComparer<BattleAction>
                                 }
                                 else
                                 {
-                                    worth1 = x_attr.speed;
-                                    worth2 = y_attr.speed;
+                                    worth1 = x_pkm.speed;
+                                    worth2 = y_pkm.speed;
 
                                     if (worth1 < worth2)
                                     {
