@@ -16,27 +16,27 @@ public class RoleBfx : MonoBehaviour {
         {
             case RankTypeCount.SmallAtkSatk:
                 //攻击 、特攻 小提升
-                GoLoadFoXian("3603");
+                LoadAuraFx("3603");
                 break;
             case RankTypeCount.BigAtkSatk:
                 //攻击 、特攻 大提升
-                GoLoadFoXian("3604");
+                LoadAuraFx("3604");
                 break;
             case RankTypeCount.SmallDefSdef:
                 //防御 、特防 小提升
-                GoLoadFoXian("3605");
+                LoadAuraFx("3605");
                 break;
             case RankTypeCount.BigDefSdef:
                 //防御 、特防 大提升
-                GoLoadFoXian("3606");
+                LoadAuraFx("3606");
                 break;
             case RankTypeCount.SmallExp:
                 //经验 小提升
-                GoLoadFoXian("3607");
+                LoadAuraFx("3607");
                 break;
             case RankTypeCount.BigExp:
                 //经验 大提升
-                GoLoadFoXian("3608");
+                LoadAuraFx("3608");
                 break;
 
         }
@@ -46,7 +46,7 @@ public class RoleBfx : MonoBehaviour {
     /// The effect is loaded asynchronously, and the callback runs once BattleBuffMgr has loaded the
     /// buff. If GetPrefab still returns null, nothing is shown.
     /// </summary>
-    void GoLoadFoXian(string buffID)
+    void LoadAuraFx(string buffID)
     {
         MonoSingleton<BattleBuffMgr>.Instance.Load(buffID, () =>
         {
