@@ -1052,8 +1052,7 @@ public class BattlePlayer
         // lies in [0, 1], so a sum of 1 or more always escapes. For example, 0.10 + 0.05 escapes
         // about 15% of the time.
         float escapeRate = pkmMgr.ElvesRunWayRate(gameArea, MonoSingleton<BattleMgr>.Instance.turns) + BattleDataMgr.runAWayNum;//回合数 sn2555 VIP特权 
-        float randnum = Random.value;
-        if (escapeRate >= randnum)
+        if (escapeRate >= Random.value)
         {
             SendAction(new BattleAction()
             {
