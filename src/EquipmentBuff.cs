@@ -329,7 +329,7 @@ public class EquipmentBuff {
             }
             else if (itemData.grade == 2)
             {
-                dmg = Mathf.CeilToInt(dmg * 1.04f); ;
+                dmg = Mathf.CeilToInt(dmg * 1.04f);
             }
             else if (itemData.grade == 3)
             {
