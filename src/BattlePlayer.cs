@@ -1206,11 +1206,11 @@ public class BattlePlayer
     {
         // Always six slots; owned creatures past the sixth are not shown. For example, four owned
         // with the second fainted gives [1, 2, 1, 1, 3, 3].
-        int[] states = new int[6];
+        int[] states = new int[GameData.MaxPokemonInBag];
         List<BattlePkm> bps = GetOwned();
         int i = 0;
         int imax = bps.Count;
-        for (; i < 6; i++)
+        for (; i < GameData.MaxPokemonInBag; i++)
             states[i] = i < imax ? (bps[i].deaded ? 2 : 1) : 3;
         return states;
     }
