@@ -567,7 +567,7 @@ public class BattlePlayer
                     BattleMsg.Log(string.Format(Localization.Get("k5120") + itemId), null);
                     return -1;
                 case AbnormalState.All:
-                    if ((int)allPkms[Panel_Fighting.PkmIndex].abnormal == 0)
+                    if (allPkms[Panel_Fighting.PkmIndex].abnormal == AbnormalState.None)
                     {
                         BattleMsg.Log(string.Format(Localization.Get("k5121")), null); //"当前精灵没有状态无需使用"
                         return -1;
@@ -871,7 +871,6 @@ public class BattlePlayer
                     }
 
                     bool notTrainer = MonoSingleton<BattleMgr>.Instance.mode == BattleMode.FieldMonster;
-                    bool tempBool = notTrainer;
 
                     // canCatchBtn enables capture in any mode; otherwise only field-monster
                     // battles allow it.
@@ -881,7 +880,7 @@ public class BattlePlayer
                     }
                     else
                     {
-                        ui.SetSelectBtnState(FSelectType.Catch, tempBool, false);
+                        ui.SetSelectBtnState(FSelectType.Catch, notTrainer, false);
                     }
 
                     // When the flag is off, fighting is disabled for this one turn with Recover
@@ -992,7 +991,7 @@ public class BattlePlayer
                     }
                     else
                     {
-                        bool AI1 = true;
+                        bool useAISkill = true;
                         switch (MonoSingleton<BattleMgr>.Instance.mode)
                         {
                             case BattleMode.GodMonster:
@@ -1001,7 +1000,7 @@ public class BattlePlayer
                                     if (actioner.needUseSkill_1160)
                                     {
                                         ApplySkill_1160();
-                                        AI1 = false;
+                                        useAISkill = false;
                                     }
                                     // Applied on every turn this creature starts, in addition to
                                     // its action.
@@ -1015,7 +1014,7 @@ public class BattlePlayer
                                 {
                                     if (MapManager.Instance.rare && RareElvesRunAway())
                                     {
-                                        AI1 = false;
+                                        useAISkill = false;
                                     }
                                     break;
                                 }
@@ -1025,12 +1024,12 @@ public class BattlePlayer
                                     if (actioner.needUseHpItem)
                                     {
                                         ApplyUseItem_3008();
-                                        AI1 = false;
+                                        useAISkill = false;
                                     }
                                     break;
                                 }
                         }
-                        if (AI1)
+                        if (useAISkill)
                         {
                             SendAction(GenerateSkillAction(null, actioner.SelectNextSkill().hashId));
                         }
@@ -1052,9 +1051,8 @@ public class BattlePlayer
         // The escape chance is the area's rate for the current turn plus runAWayNum. Random.value
         // lies in [0, 1], so a sum of 1 or more always escapes. For example, 0.10 + 0.05 escapes
         // about 15% of the time.
-        float paoqu = pkmMgr.ElvesRunWayRate(gameArea, MonoSingleton<BattleMgr>.Instance.turns) + BattleDataMgr.runAWayNum;//回合数 sn2555 VIP特权 
-        float randnum = Random.value;
-        if (paoqu >= randnum)
+        float escapeRate = pkmMgr.ElvesRunWayRate(gameArea, MonoSingleton<BattleMgr>.Instance.turns) + BattleDataMgr.runAWayNum;//回合数 sn2555 VIP特权 
+        if (escapeRate >= Random.value)
         {
             SendAction(new BattleAction()
             {
@@ -1208,11 +1206,11 @@ public class BattlePlayer
     {
         // Always six slots; owned creatures past the sixth are not shown. For example, four owned
         // with the second fainted gives [1, 2, 1, 1, 3, 3].
-        int[] states = new int[6];
+        int[] states = new int[GameData.MaxPokemonInBag];
         List<BattlePkm> bps = GetOwned();
         int i = 0;
         int imax = bps.Count;
-        for (; i < 6; i++)
+        for (; i < GameData.MaxPokemonInBag; i++)
             states[i] = i < imax ? (bps[i].deaded ? 2 : 1) : 3;
         return states;
     }

@@ -13,9 +13,9 @@ public class EquipmentBuff {
     /// Shared by every pokemon and every battle. The first qualifying low-health hit under item
     /// 4106 consumes it, and it is only restored when AfterDamage_4106 runs with battling false.
     /// </summary>
-    static bool isCanMianyi = true;
+    static bool canGrantInvincibility = true;
     /// <summary>
-    /// Cleared by AfterDamage_4106 on the second qualifying low-health hit while bout is still at
+    /// Cleared by AfterDamage_4106 on the second qualifying low-health hit while locksLeft is still at
     /// least 1. Nothing in this class sets it back to true.
     /// </summary>
     public static bool isCanClickFightBtn = true;
@@ -23,7 +23,7 @@ public class EquipmentBuff {
     /// Limits the fight-button lock to one use. It drops from 1 to 0 on the first lock and is reset
     /// to 1 only by the battling-false path of AfterDamage_4106.
     /// </summary>
-    private static int bout = 1;
+    private static int locksLeft = 1;
 
     #region 攻击时buff
     
@@ -329,7 +329,7 @@ public class EquipmentBuff {
             }
             else if (itemData.grade == 2)
             {
-                dmg = Mathf.CeilToInt(dmg * 1.04f); ;
+                dmg = Mathf.CeilToInt(dmg * 1.04f);
             }
             else if (itemData.grade == 3)
             {
@@ -774,8 +774,8 @@ public class EquipmentBuff {
     private void DefenseBuff_4130(ItemData itemData, BattlePkm attacker, BattlePkm defencer, int dmg)
     {
         // The cast drops any fraction toward zero, so a remaining 0.5 counts as lethal.
-        int i = (int)(defencer.health - dmg);
-        if (i <= 0)
+        int hpLeft = (int)(defencer.health - dmg);
+        if (hpLeft <= 0)
         {
             //如果伤害将会使己方濒死
             PokemonAbility ab = defencer.GetPkmAbilty();
@@ -828,10 +828,10 @@ public class EquipmentBuff {
         {
             // Caps a positive hit at 20% of current health, rounded up. At health 101 the cap is
             // 21.
-            int dmg1 = Mathf.CeilToInt(defencer.health * 0.2f);
-            if (dmg > dmg1)
+            int maxDmg = Mathf.CeilToInt(defencer.health * 0.2f);
+            if (dmg > maxDmg)
             {
-                dmg = dmg1;
+                dmg = maxDmg;
             }
         }
     }
@@ -873,10 +873,10 @@ public class EquipmentBuff {
             {
                 // Reflects 10% of the physical hit, rounded up, so 101 reflects 11. The holder
                 // still takes the full hit.
-                int dmg1 = Mathf.CeilToInt(dmg * 0.1f);
+                int reflectDmg = Mathf.CeilToInt(dmg * 0.1f);
 
                 Debug.Log(attacker.health);
-                attacker.ChangeHealth(-dmg1);//敌方收到的伤害
+                attacker.ChangeHealth(-reflectDmg);//敌方收到的伤害
                 Debug.Log(attacker.health);
             }
         }
@@ -1104,14 +1104,14 @@ public class EquipmentBuff {
         {
             // Heals up to 10 but never past max. Missing 7 heals 7, and at full health nothing
             // happens.
-            int num1 = (int)(bpm.maxHealth - bpm.health);
-            if (num1 >= 10)//满足回复
+            int missingHp = (int)(bpm.maxHealth - bpm.health);
+            if (missingHp >= 10)//满足回复
             {
                 bpm.ChangeHealth(10);
             }
             else
             {
-                bpm.ChangeHealth((int)(num1));
+                bpm.ChangeHealth(missingHp);
             }
         }
     }
@@ -1121,16 +1121,16 @@ public class EquipmentBuff {
     {
         if (bpm.health < bpm.maxHealth)
         {
-            int num1 = (int)(bpm.maxHealth - bpm.health);
+            int missingHp = (int)(bpm.maxHealth - bpm.health);
             // 30% of max health, rounded up, capped at the missing amount. Max 101 heals up to 31.
-            int num2 = Mathf.CeilToInt(bpm.maxHealth * 0.3f);
-            if (num1 >= num2)//可回复30%
+            int healHp = Mathf.CeilToInt(bpm.maxHealth * 0.3f);
+            if (missingHp >= healHp)//可回复30%
             {
-                bpm.ChangeHealth(num2);
+                bpm.ChangeHealth(healHp);
             }
             else
             {
-                bpm.ChangeHealth((int)(num1));
+                bpm.ChangeHealth(missingHp);
             }
         }
     }
@@ -1155,10 +1155,9 @@ public class EquipmentBuff {
         if (po.HasEquipItem_equip())
         {
             ItemData itemData = po.GetEquipItemData_equip();
-            int hashId = itemData.hashId;
             // This dispatcher switches on itemData.hashId, not po.itemId_equip, so only an item
             // whose hashId is 4106 reaches the handler.
-            switch (hashId)
+            switch (itemData.hashId)
             {
                 case 4106:
                     AfterDamage_4106(itemData, bpm,battling);
@@ -1175,17 +1174,17 @@ public class EquipmentBuff {
         // one-time fight-button lock. The pattern repeats only after a reset.
         System.Action func = new System.Action(() =>
         {
-            if (isCanMianyi)
+            if (canGrantInvincibility)
             {
                 bpm.invincibility = true;
-                isCanMianyi = false;
+                canGrantInvincibility = false;
             }
             else
             {
                 bpm.invincibility = false;
-                if (bout >= 1)
+                if (locksLeft >= 1)
                 {
-                    bout--;
+                    locksLeft--;
                     isCanClickFightBtn = false;
                 }
             }
@@ -1194,7 +1193,7 @@ public class EquipmentBuff {
         // invincibility is removed and the lock counter is restored to 1.
         if (battling)
         {
-            float rate = (float)(bpm.health / bpm.maxHealth);
+            float rate = bpm.health / bpm.maxHealth;
             // The health-ratio threshold rises with grade: 15%, 18%, 21%, 25% and 30% for grades 1
             // to 5. Any other grade never triggers.
             if (itemData.grade == 1)
@@ -1235,9 +1234,9 @@ public class EquipmentBuff {
         }
         else
         {
-            isCanMianyi = true;
+            canGrantInvincibility = true;
             bpm.invincibility = false;
-            bout = 1;
+            locksLeft = 1;
         }
     }
 
@@ -1254,9 +1253,8 @@ public class EquipmentBuff {
         if (po.HasEquipItem_equip())
         {
             ItemData itemData = po.GetEquipItemData_equip();
-            int hashId = itemData.hashId;
             // Like AfterDamage, this switches on itemData.hashId rather than po.itemId_equip.
-            switch (hashId)
+            switch (itemData.hashId)
             {
                 case 4104:
                     ChangeHealth_4104(itemData, bpm);

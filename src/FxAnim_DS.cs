@@ -2,20 +2,19 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
-using TFDictionary = System.Collections.Generic.Dictionary<string, object>;
 
 public class FxAnim_DS : SkillFxAnim
 {
     public override void Play()
     {
-        StartCoroutine(Test());
+        StartCoroutine(CPlay());
     }
 
     /// <summary>
     /// The attacker strikes first, then each effect must stop before the next starts, then the hits
     /// land.
     /// </summary>
-    IEnumerator Test()
+    IEnumerator CPlay()
     {
         // Only the first target drives the strike motion.
         fxAnimInfo.user.GetControl().PlayAtkAnim(GetTarget()[0].GetControl());

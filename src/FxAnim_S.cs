@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
-using TFDictionary = System.Collections.Generic.Dictionary<string, object>;
 
 public class FxAnim_S : SkillFxAnim
 {
@@ -14,10 +13,10 @@ public class FxAnim_S : SkillFxAnim
 
     public override void Play()
     {
-        StartCoroutine(ModelOne());
+        StartCoroutine(CPlay());
     }
 
-    IEnumerator ModelOne()
+    IEnumerator CPlay()
     {
         // The name must match exactly; clones named otherwise still get the strike motion.
         if (notAtkSkill.IndexOf(gameObject.name) == -1)

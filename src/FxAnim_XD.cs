@@ -2,16 +2,15 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
-using TFDictionary = System.Collections.Generic.Dictionary<string, object>;
 
 public class FxAnim_XD : SkillFxAnim
 {
     public override void Play()
     {
-        StartCoroutine(Test());
+        StartCoroutine(CPlay());
     }
 
-    IEnumerator Test()
+    IEnumerator CPlay()
     {
         // The opening effect must finish before the attacker strikes.
         SetPsOne();

@@ -2,19 +2,18 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
-using TFDictionary = System.Collections.Generic.Dictionary<string, object>;
 
 public class FxAnim_XDS : SkillFxAnim
 {
     public override void Play()
     {
-        StartCoroutine(Test());
+        StartCoroutine(CPlay());
     }
 
     /// <summary>
     /// Full chain: the three effects in order, with the strike motion between the first and second.
     /// </summary>
-    IEnumerator Test()
+    IEnumerator CPlay()
     {
         SetPsOne();
         while (psXL.isPlaying) yield return 1;

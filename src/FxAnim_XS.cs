@@ -2,19 +2,18 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
-using TFDictionary = System.Collections.Generic.Dictionary<string, object>;
 
 public class FxAnim_XS : SkillFxAnim
 {
     public override void Play()
     {
-        StartCoroutine(ModelOne());
+        StartCoroutine(CPlay());
     }
 
     /// <summary>
     /// Opening effect, strike motion, then the third effect; the second effect is skipped.
     /// </summary>
-    IEnumerator ModelOne()
+    IEnumerator CPlay()
     {
         SetPsOne();
         while (psXL.isPlaying) yield return 1;
