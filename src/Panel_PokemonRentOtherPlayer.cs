@@ -78,7 +78,7 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 
 	void Start () {
 		// The page label uses the friend count because isClickFriendBtn starts true.
-		lab_page.text = "1/" +  CurPage(pkmIdList_friend.Count);
+		lab_page.text = "1/" +  PageCount(pkmIdList_friend.Count);
 
 		// Closing hides the gold bar and brings the challenge panel back.
 		UIEventListener.Get(closeBtn).onClick = delegate(GameObject go) {
@@ -132,14 +132,14 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 		// Each source is clamped to its own page count. Moving past the last page leaves the page
 		// as it is.
 		if (isClickFriendBtn) {
-			if (curPage > CurPage(pkmIdList_friend.Count)) {
-				curPage = CurPage(pkmIdList_friend.Count);
+			if (curPage > PageCount(pkmIdList_friend.Count)) {
+				curPage = PageCount(pkmIdList_friend.Count);
 			} else {
 				UpdatePanel(curPage);
 			}
 		} else {
-			if (curPage > CurPage(pkmIdList_system.Count)) {
-				curPage = CurPage(pkmIdList_system.Count);
+			if (curPage > PageCount(pkmIdList_system.Count)) {
+				curPage = PageCount(pkmIdList_system.Count);
 			} else {
 				UpdatePanel(curPage);
 			}
@@ -159,7 +159,7 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 		if (isClickFriendBtn) {		//点击了好友按钮1
 			friendBtn.spriteName = "op- chooseBg";
 			systemBtn.spriteName = "op- unchooseBg";
-			lab_page.text = (page) + "/" +  CurPage(pkmIdList_friend.Count);
+			lab_page.text = (page) + "/" +  PageCount(pkmIdList_friend.Count);
 			for (int i=0; i<6; i++) {
 				// This maps a slot to its record, e.g. page 2, slot 0 gives index 6. The first
 				// index past the end returns early, so the remaining slots stay hidden.
@@ -216,7 +216,7 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 		} else {		//点击了系统按钮2
 			friendBtn.spriteName = "op- unchooseBg";
 			systemBtn.spriteName = "op- chooseBg";
-			lab_page.text = (page) + "/" +  CurPage(pkmIdList_system.Count);
+			lab_page.text = (page) + "/" +  PageCount(pkmIdList_system.Count);
 			for (int i=0; i<6; i++) {
 				int index = i + ((page-1)*6);
 				if (index > pkmIdList_system.Count - 1) {
@@ -280,7 +280,7 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 	/// Returns ceil(num / 6) with a minimum of 1, e.g. 13 gives 3, 12 gives 2, 0 gives 1. It also
 	/// stores the result in pageCount.
 	/// </summary>
-	private int CurPage (int num) {
+	private int PageCount (int num) {
 		if (num % 6 > 0) {
 			pageCount = (num / 6) + 1;
 		} else {
