@@ -170,9 +170,9 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 				int playerId = playerIdList_friend[index];
 				PokemonData pkmData = new PokemonData();
 				pkmData.hashId = pkmIdList_friend[index];
-				pkmData.lv = (HideValue)pkmLvList_friend[index];
-				pkmData.exp = (HideValue)pkmExpList_friend[index];
-				pkmData.fExp = (HideValue)pkmIntimacyList_friend[index];
+				pkmData.lv = pkmLvList_friend[index];
+				pkmData.exp = pkmExpList_friend[index];
+				pkmData.fExp = pkmIntimacyList_friend[index];
 				pkmData.temper = pkmPersonalityList_friend[index];
 				// Skill ids are separated by '#'. Each borrowed skill starts at its full use count
 				// from MaxTimes.
@@ -209,7 +209,7 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 
 				// hp is set last, once level and both stat sets are filled, so the creature starts
 				// at full health.
-				pkmData.hp = (HideValue)pkmData.GetMaxHealth();
+				pkmData.hp = pkmData.GetMaxHealth();
 
 				InstancePkm(pkmIdList_friend[index], playerId, pkmData, i);
 			}
@@ -225,9 +225,9 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 				int playerId = playerIdList_system[index];
 				PokemonData pkmData = new PokemonData();
 				pkmData.hashId = pkmIdList_system[index];
-				pkmData.lv = (HideValue)pkmLvList_system[index];
-				pkmData.exp = (HideValue)pkmExpList_system[index];
-				pkmData.fExp = (HideValue)pkmIntimacyList_system[index];
+				pkmData.lv = pkmLvList_system[index];
+				pkmData.exp = pkmExpList_system[index];
+				pkmData.fExp = pkmIntimacyList_system[index];
 				pkmData.temper = pkmPersonalityList_system[index];
 				string[] str = pkmSkillList_system[index].Split(new char[]{'#'});
 				pkmData.skillEquiped = new List<SkillData>();
@@ -256,7 +256,7 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 				pkmData.individual.specificDefence 	= System.Convert.ToInt32(str[4]);
 				pkmData.individual.speed 			= System.Convert.ToInt32(str[5]);
 
-				pkmData.hp = (HideValue)pkmData.GetMaxHealth();
+				pkmData.hp = pkmData.GetMaxHealth();
 
 				InstancePkm(pkmIdList_system[index], playerId, pkmData, i);
 			}
