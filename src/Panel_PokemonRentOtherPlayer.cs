@@ -296,8 +296,7 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 	/// Returns the highest level in the bag, or 0 for an empty bag.
 	/// </summary>
 	private int GetBagPkmLevel () {
-		List<PokemonData> pkmList = new List<PokemonData>();
-		pkmList = DataManager.I.currData.pokemons;
+		List<PokemonData> pkmList = DataManager.I.currData.pokemons;
 		int pkmLv = 0;
 		for (int i=0; i<pkmList.Count; i++) {
 			if (pkmLv < pkmList[i].lv) {
