@@ -690,16 +690,16 @@ public class Panel_Chat : MonoBehaviour
         }
        Debug.Log("返回来的信息 =" + byteData.Length);
         List<object> dataList = ByteTool.SplitData("4siss", byteData);
-        int frequency = System.Convert.ToInt32(dataList[0]);
+        int channel = System.Convert.ToInt32(dataList[0]);
         // The channel value from the server is shifted up by one to line up with InfoType.
-        LeftInfo(dataList, (InfoType)(frequency + 1));
+        LeftInfo(dataList, (InfoType)(channel + 1));
     }
     /// <summary>
     /// 左边信息显示
     /// </summary>
     /// <param name="dataList"></param>
-    /// <param name="chatFrequency"></param>
-    private void LeftInfo(List<object> dataList, InfoType chatFrequency = InfoType.None)
+    /// <param name="channel"></param>
+    private void LeftInfo(List<object> dataList, InfoType channel = InfoType.None)
     {
         // The fields are read by position from the split reply: [1] sender id, [2] icon, [3] name,
         // [4] text.
@@ -709,10 +709,10 @@ public class Panel_Chat : MonoBehaviour
         string infoSTRING = dataList[4].ToString();
         Debug.Log("发送信息的人的名子 =" + infoUSERNAME);
 
-        Dictionary<string, bool> userId = NetVerUtil.Instance.shieldDic;
+        Dictionary<string, bool> shielded = NetVerUtil.Instance.shieldDic;
         // A sender is ignored if its id is any key in shieldDic, whatever bool it maps to. Such
         // messages reach neither the ticker nor the tables.
-        foreach (string key in userId.Keys)
+        foreach (string key in shielded.Keys)
         {
             if (key == infoUSERID)
             {
@@ -729,14 +729,14 @@ public class Panel_Chat : MonoBehaviour
         // These two lists form one queue. Index i of each belongs to the same message, so items
         // must be added and removed in pairs.
         m_BottomInfoList.Add(new string[] { infoUSERNAME, infoSTRING });
-        m_BottomInfoType.Add(chatFrequency);
-        if (chatFrequency == InfoType.Current)
+        m_BottomInfoType.Add(channel);
+        if (channel == InfoType.Current)
         {
             // A line message goes only to the current-line table. A world message goes to both
             // tables.
             AddChat_Item(infoUSERID, infoUSERNAME, infoUSERICON, infoSTRING, GetInfoLeftTab(InfoType.Current));
         }
-        else if (chatFrequency == InfoType.World|| m_InfoType==InfoType.Sys)
+        else if (channel == InfoType.World|| m_InfoType==InfoType.Sys)
         {
             AddChat_Item(infoUSERID, infoUSERNAME, infoUSERICON, infoSTRING, GetInfoLeftTab(InfoType.Current));
             AddChat_Item(infoUSERID, infoUSERNAME, infoUSERICON, infoSTRING, GetInfoLeftTab(InfoType.World));
