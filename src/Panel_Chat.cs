@@ -602,18 +602,18 @@ public class Panel_Chat : MonoBehaviour
             return;
         }
         byte[] strArray = System.Text.Encoding.UTF8.GetBytes(m_InputChat.value);
-        int index = 0;
+        int lineBreaks = 0;
         for (int i = 0; i < strArray.Length; i++)
         {
             // UTF-8 never uses the byte 0x0A inside a multi-byte character, so counting bytes
             // gives the exact number of line breaks. More than five are refused.
             if (strArray[i] == '\n')
             {
-                index++;
+                lineBreaks++;
             }
         }
 
-        if (index > 5)
+        if (lineBreaks > 5)
         {
             UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k2044"), callBack);
             return;
