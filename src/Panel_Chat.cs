@@ -280,8 +280,8 @@ public class Panel_Chat : MonoBehaviour
         }
         else if (m_Pnl_InfoBottomTab.childCount > 1)
         {
-            Transform m_Trans = m_Pnl_InfoBottomTab.GetChild(0);
-            m_Trans.GetComponent<TweenPosition>().enabled = true;
+            Transform firstRow = m_Pnl_InfoBottomTab.GetChild(0);
+            firstRow.GetComponent<TweenPosition>().enabled = true;
         }
         #endregion
     }
@@ -862,8 +862,8 @@ public class Panel_Chat : MonoBehaviour
     /// <param name="str"></param>
     private void AddInfoOfBottom(InfoType type, string name, string str)
     {
-        int m_BottomSum = m_Pnl_InfoBottomTab.childCount;
-        if (m_BottomSum < m_BottomMaxNum)
+        int rowCount = m_Pnl_InfoBottomTab.childCount;
+        if (rowCount < m_BottomMaxNum)
         {
             Info_Item item = NGUITools.AddChild(m_Pnl_InfoBottomTab.gameObject, m_Info_item).GetComponent<Info_Item>();
             item.BottomInfoShow(type, name, str, () =>
@@ -873,11 +873,11 @@ public class Panel_Chat : MonoBehaviour
             // A new row is placed under the last one, by the last row's label height plus a 5-unit
             // gap. With the last row at -85 and a 30-high label, the new row goes to -120. The
             // first row starts at -85.
-            if (m_BottomSum >= 1)
+            if (rowCount >= 1)
             {
-                Transform m_BlockTrans = m_Pnl_InfoBottomTab.GetChild(m_BottomSum - 1);
-                float block = m_BlockTrans.GetComponentInChildren<UILabel>().height;
-                float blockY = m_BlockTrans.transform.localPosition.y;
+                Transform lastRow = m_Pnl_InfoBottomTab.GetChild(rowCount - 1);
+                float block = lastRow.GetComponentInChildren<UILabel>().height;
+                float blockY = lastRow.transform.localPosition.y;
                 item.transform.localPosition = new Vector3(0, blockY - block - 5, 0);
             }
             else
