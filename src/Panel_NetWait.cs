@@ -55,7 +55,7 @@ public class Panel_NetWait : MonoBehaviour
     /// </summary>
     public void StartRotate(string str = "", System.Action action = null)
     {
-        GetPanelName(str);
+        SetPanelName(str);
         if (m_PanelStartName != null && m_PanelStartName.Equals("start"))
         {
             m_bErrorShow = true;
@@ -104,7 +104,7 @@ public class Panel_NetWait : MonoBehaviour
         });
     }
 
-    private void GetPanelName(string panelName)
+    private void SetPanelName(string panelName)
     {
         m_PanelStartName = panelName;
     }
