@@ -51,9 +51,9 @@ public class ErrorTipspanel : MonoBehaviour
     private void Start()
     {
         // All three button references must be assigned, or Start fails here.
-        UIEventListener.Get(this.m_TipsConfirmBtn).onClick = new UIEventListener.VoidDelegate(this.BtnConfirmCick);
-        UIEventListener.Get(this.m_TipsCanelBtn).onClick = new UIEventListener.VoidDelegate(this.BtnCanelCick);
-        UIEventListener.Get(this.m_TipsMidBtn).onClick = new UIEventListener.VoidDelegate(this.BtnMidCick);
+        UIEventListener.Get(this.m_TipsConfirmBtn).onClick = this.BtnConfirmClick;
+        UIEventListener.Get(this.m_TipsCanelBtn).onClick = this.BtnCancelClick;
+        UIEventListener.Get(this.m_TipsMidBtn).onClick = this.BtnMidClick;
     }
 
     private void Update()
@@ -63,7 +63,7 @@ public class ErrorTipspanel : MonoBehaviour
     /// <summary>
     /// The callback runs before the panel is hidden and the callback cleared.
     /// </summary>
-    private void BtnConfirmCick(GameObject go)
+    private void BtnConfirmClick(GameObject go)
     {
         if (this.m_ErrorEvent != null)
         {
@@ -72,7 +72,7 @@ public class ErrorTipspanel : MonoBehaviour
         this.ClearAndRelease();
     }
 
-    private void BtnCanelCick(GameObject go)
+    private void BtnCancelClick(GameObject go)
     {
         this.ClearAndRelease();
     }
@@ -80,7 +80,7 @@ public class ErrorTipspanel : MonoBehaviour
     /// <summary>
     /// Hides first and keeps m_ErrorEvent, so the callback can reopen the panel with a new message.
     /// </summary>
-    private void BtnMidCick(GameObject go)
+    private void BtnMidClick(GameObject go)
     {
         Debug.Log("go.name =" + go.name);
         base.gameObject.SetActive(false);
