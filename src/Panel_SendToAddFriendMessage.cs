@@ -69,7 +69,7 @@ public class Panel_SendToAddFriendMessage : MonoBehaviour
                 DataManager.I.currData.ResetPokemonBag(true);
             }
 
-            Action<string> action1 = str => {
+            Action<string> onSent = str => {
                 MonoSingleton<GetAwardsManager>.Instance.SetMallTips("好友请求发送成功");
                 root.SetActive(false);
                 isUseSystemPkm = false;
@@ -79,7 +79,7 @@ public class Panel_SendToAddFriendMessage : MonoBehaviour
 
             // On failure the panel stays open until the confirmation box is acknowledged. It then
             // closes the same way as on success.
-            Action<int> action2 = flag => {
+            Action<int> onFailed = flag => {
                 UISingleton<UIConfirmationBox>.Instance.Show("好友请求失败", () => {
                     root.SetActive(false);
                     isUseSystemPkm = false;
@@ -88,7 +88,7 @@ public class Panel_SendToAddFriendMessage : MonoBehaviour
                 });
             };
 
-            NetVerUtil.Instance.AddFriendAfterAssist(action1, action2, null, usrId);
+            NetVerUtil.Instance.AddFriendAfterAssist(onSent, onFailed, null, usrId);
 
         });
 
