@@ -45,8 +45,7 @@ public class DataManager
 
         // A missing, empty or unreadable index gives an empty slot list; any save files already on
         // disk are then not listed.
-        bool done = File.Exists(indexURL);
-        if (!done)
+        if (!File.Exists(indexURL))
             return;
 
         string idxJson = FileUtils.ReadAllText(indexURL);
