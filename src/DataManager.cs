@@ -377,29 +377,29 @@ public class DataManager
         List<NPCLoadData> tempTList = new List<NPCLoadData>();
         // Saved entries for task NPCs that no longer exist in the definitions are dropped. Task
         // NPCs match by key alone.
-        foreach (NPCLoadData item in allTNPCLoad)
+        foreach (NPCLoadData saved in allTNPCLoad)
         {
-            foreach (NPCCData item2 in allTNPC)
+            foreach (NPCCData npc in allTNPC)
             {
-                if (item2.nameKey == item.key)
+                if (npc.nameKey == saved.key)
                 {
-                    tempTList.Add(item);
+                    tempTList.Add(saved);
                     break;
                 }
             }
         }
         data.taskNpcLoadData = tempTList;
-        foreach (NPCCData item3 in allTNPC)
+        foreach (NPCCData npc in allTNPC)
         {
-            if (data.GetTaskNPCLoadData(item3.nameKey) == null)
+            if (data.GetTaskNPCLoadData(npc.nameKey) == null)
             {
-                NPCLoadData nPCLoadData3 = new NPCLoadData();
-                nPCLoadData3.key = item3.nameKey;
-                nPCLoadData3.mapType = item3.mapArea;
+                NPCLoadData npcll = new NPCLoadData();
+                npcll.key = npc.nameKey;
+                npcll.mapType = npc.mapArea;
                 // A task NPC missing from the save starts unloaded; quest logic, or the new-game
                 // setup below, decides where and when it appears.
-                nPCLoadData3.loadState = LoadState.DoNotLoad;
-                data.SetTaskNPCLoadData(nPCLoadData3);
+                npcll.loadState = LoadState.DoNotLoad;
+                data.SetTaskNPCLoadData(npcll);
             }
         }
 
@@ -408,29 +408,29 @@ public class DataManager
         List<NPCLoadData> allNTNPCLoad = data.allNpcLoadData;
         // Non-task NPCs match by both key and game area, so the same key may hold one entry per
         // area.
-        foreach (NPCLoadData item4 in allNTNPCLoad)
+        foreach (NPCLoadData saved in allNTNPCLoad)
         {
-            foreach (NPCCData item5 in allTNPC)
+            foreach (NPCCData npc in allTNPC)
             {
-                if (item5.nameKey == item4.key && item5.gameArea == item4.areaType)
+                if (npc.nameKey == saved.key && npc.gameArea == saved.areaType)
                 {
-                    tempNTList.Add(item4);
+                    tempNTList.Add(saved);
                     break;
                 }
             }
         }
         data.allNpcLoadData = tempNTList;
-        foreach (NPCCData item6 in allTNPC)
+        foreach (NPCCData npc in allTNPC)
         {
-            if (data.GetNPCLoadData(item6.nameKey, item6.gameArea) == null)
+            if (data.GetNPCLoadData(npc.nameKey, npc.gameArea) == null)
             {
                 NPCLoadData npcll = new NPCLoadData();
-                npcll.key = item6.nameKey;
-                npcll.mapType = item6.mapArea;
-                npcll.inDefaultAnim = item6.defDirection == RoleDir.nullDir;
+                npcll.key = npc.nameKey;
+                npcll.mapType = npc.mapArea;
+                npcll.inDefaultAnim = npc.defDirection == RoleDir.nullDir;
                 npcll.loadState = LoadState.LoadAndActive;
-                npcll.areaType = item6.gameArea;
-                if (item6.roleFunType == RoleFunType.Fight)
+                npcll.areaType = npc.gameArea;
+                if (npc.roleFunType == RoleFunType.Fight)
                 {
                     npcll.battleState = NPCBattleState.BattleAndGetAwards;
                 }
