@@ -450,38 +450,38 @@ public class DataManager
         List<MutableObjArea> allMutObj = MapManager.Instance.GetAllMutObjArea();
         List<ItemLoadData> items = data.itemLoadData;
         List<ItemLoadData> tempList = new List<ItemLoadData>();
-        foreach (ItemLoadData item in items)
+        foreach (ItemLoadData saved in items)
         {
-            foreach (MutableObjArea item2 in allMutObj)
+            foreach (MutableObjArea area in allMutObj)
             {
-                foreach (MutableObjBase item3 in item2.mutObjList)
+                foreach (MutableObjBase obj in area.mutObjList)
                 {
                     // An item survives the merge only if its id, map and area all match a mutable
                     // object in the current map data.
-                    if (item.hashId == item3.idInArea && item.mapType == item2.mapArea && item.areaType == item2.gameArea)
+                    if (saved.hashId == obj.idInArea && saved.mapType == area.mapArea && saved.areaType == area.gameArea)
                     {
-                        tempList.Add(item);
+                        tempList.Add(saved);
                         break;
                     }
                 }
             }
         }
         data.itemLoadData = tempList;
-        foreach (MutableObjArea item4 in allMutObj)
+        foreach (MutableObjArea area in allMutObj)
         {
-            foreach (MutableObjBase item5 in item4.mutObjList)
+            foreach (MutableObjBase obj in area.mutObjList)
             {
-                if (data.GetItemLoadData(item5.idInArea, item4.mapArea, item4.gameArea) == null)
+                if (data.GetItemLoadData(obj.idInArea, area.mapArea, area.gameArea) == null)
                 {
                     ItemLoadData itemLoadData = new ItemLoadData();
-                    itemLoadData.hashId = item5.idInArea;
-                    itemLoadData.mapType = item4.mapArea;
-                    itemLoadData.areaType = item4.gameArea;
-                    itemLoadData.x = item5.defX;
-                    itemLoadData.y = item5.defY;
+                    itemLoadData.hashId = obj.idInArea;
+                    itemLoadData.mapType = area.mapArea;
+                    itemLoadData.areaType = area.gameArea;
+                    itemLoadData.x = obj.defX;
+                    itemLoadData.y = obj.defY;
                     // A new task object starts unloaded; any other new object appears at its
                     // default position.
-                    if (item5.mType == MutObjType.Task)
+                    if (obj.mType == MutObjType.Task)
                     {
                         itemLoadData.loadState = LoadState.DoNotLoad;
                     }
