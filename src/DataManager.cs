@@ -578,7 +578,7 @@ public class DataManager
         return infoList[index]._date;
     }
 
-    public string GetDataAre(int index)
+    public string GetDataArea(int index)
     {
         return infoList[index].GetAreaName();
     }

@@ -36,7 +36,7 @@ public class SaveTests
         Assert.Equal("two", dm.GetSave_Name(0));
         Assert.Equal(Data.date, dm.GetDataTime(0));
         Assert.NotEqual("", dm.GetDataTime(0));
-        Assert.Equal(TransferManager.Instance.GetGameAreaName(GameAreaType.WO_T1_H4_L2), dm.GetDataAre(0));
+        Assert.Equal(TransferManager.Instance.GetGameAreaName(GameAreaType.WO_T1_H4_L2), dm.GetDataArea(0));
 
         Assert.True(dm.LoadData(1));
         Assert.Equal("one", Data.fileName);
