@@ -26,7 +26,7 @@ static class Program
         Console.WriteLine("save slots in " + Application.persistentDataPath + ": " + saves.Size());
         for (int i = 0; i < saves.Size(); i++)
         {
-            Console.WriteLine("  " + i + ": " + saves.GetSave_Name(i) + ", " + saves.GetDataTime(i) + ", " + saves.GetDataArea(i));
+            Console.WriteLine("  " + i + ": " + saves.GetSaveName(i) + ", " + saves.GetDataTime(i) + ", " + saves.GetDataArea(i));
         }
         Console.WriteLine("current slot: " + saves.currIndex);
         GameData data = saves.currData;

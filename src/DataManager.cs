@@ -568,7 +568,7 @@ public class DataManager
     #endregion
 
     #region  只能获取，不做其他操作
-    public string GetSave_Name(int index)
+    public string GetSaveName(int index)
     {
         return infoList[index]._name;
     }

@@ -33,7 +33,7 @@ public class SaveTests
 
         JArray index = JArray.Parse(File.ReadAllText(Paths.savePath + "Save/index.unity3d"));
         Assert.Equal(new[] { 2, 1 }, new[] { (int)index[0]["_index"], (int)index[1]["_index"] });
-        Assert.Equal("two", dm.GetSave_Name(0));
+        Assert.Equal("two", dm.GetSaveName(0));
         Assert.Equal(Data.date, dm.GetDataTime(0));
         Assert.NotEqual("", dm.GetDataTime(0));
         Assert.Equal(TransferManager.Instance.GetGameAreaName(GameAreaType.WO_T1_H4_L2), dm.GetDataArea(0));
@@ -46,7 +46,7 @@ public class SaveTests
         EngineLoop.RunUntil(() => saved, 5);
         Assert.True(saved);
         Assert.Equal(0, dm.currIndex);
-        Assert.Equal("one", dm.GetSave_Name(0));
+        Assert.Equal("one", dm.GetSaveName(0));
         Assert.Equal("changed", JCUtils.Deserialize<GameData>(File.ReadAllText(SaveFile(1))).playerName);
         Assert.Equal(2, dm.Size());
     }
@@ -272,7 +272,7 @@ public class SaveTests
         Assert.True(dm.SaveData("4"));
 
         Assert.True(File.Exists(SaveFile(2)));
-        Assert.Equal(new[] { "4", "3", "1" }, new[] { dm.GetSave_Name(0), dm.GetSave_Name(1), dm.GetSave_Name(2) });
+        Assert.Equal(new[] { "4", "3", "1" }, new[] { dm.GetSaveName(0), dm.GetSaveName(1), dm.GetSaveName(2) });
     }
 
     [Fact]

@@ -30,7 +30,7 @@ public class StartTests
         Boot.Start(folder);
 
         Assert.Equal(1, DataManager.I.Size());
-        Assert.Equal("first", DataManager.I.GetSave_Name(0));
+        Assert.Equal("first", DataManager.I.GetSaveName(0));
         Assert.Equal(0, DataManager.I.currIndex);
         Assert.Equal("p1", DataManager.I.currData.playerName);
         Assert.Equal(160, PlayerControl.Instance.tX);
