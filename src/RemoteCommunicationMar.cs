@@ -49,8 +49,8 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	//單例
 	public static  RemoteCommunicationMar Instance {get; private set;}
 
-	//wifi IP地址
-	private string ipAddress;
+	// the HTTP server's address, IP:port
+	private string httpAddress;
 	//設置utf8編碼字符串編碼器
 	private Encoding defEncoding;
 	//密文特徵碼數據
@@ -100,7 +100,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	void Awake(){
 		Instance = this;
 		defEncoding = Encoding.UTF8;
-		ipAddress = string.Empty;
+		httpAddress = string.Empty;
 		checkDat = null;
 		//網絡配置 Resources/MyNWConf
 		TextAsset conf = Resources.Load<TextAsset>("MyNWConf");
@@ -108,7 +108,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 			MyNWConf nw = JsonUtility.FromJson<MyNWConf>(conf.text);
 			tIP = nw.IP; tPort = nw.tPort; hPort = nw.hPort;
 		}
-		ipAddress = tIP + ":" + hPort;
+		httpAddress = tIP + ":" + hPort;
 		checkDat = defEncoding.GetBytes(CHECK_DAT);
 		EventManager.AddEventListener(RT_SER_MSG, HandleRecvChatMsg);
 		EventManager.AddEventListener(RT_LOGIC_MSG, HandleRecvLogicMsg);
@@ -151,7 +151,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		// Body is the feature bytes framed by CombinData "b", encrypted with the default AES key
 		// because no session key exists yet.
 		byte[] bts = ByteTool.CombinData("b", checkDat);
-		string urlString = "http://" + ipAddress + URI_CON_FLAG;
+		string urlString = "http://" + httpAddress + URI_CON_FLAG;
 		//aes加密
 		bts = DockingCS.AesCBCEncrpt(bts);
 		//发送http请求
@@ -239,7 +239,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		//rsa 公钥加密数据
 		cmbData = DockingCS.RsaPublicEncrypt(sPubKey, cmbData);
 		//发送http请求
-		string urlString = "http://" + ipAddress + URI_SIGN_UP;
+		string urlString = "http://" + httpAddress + URI_SIGN_UP;
 		// The request is RSA-encrypted, but the reply is decrypted with the default AES key
 		// because sign-up happens before any session key exists.
 		httpMar.SendRequest (cmbData, urlString, 15000,
@@ -269,7 +269,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		//rsa 公钥加密数据
 		cmbData = DockingCS.RsaPublicEncrypt(sPubKey, cmbData);
 		//发送http请求
-		string urlString = "http://" + ipAddress + URI_TO_ACT;
+		string urlString = "http://" + httpAddress + URI_TO_ACT;
 		httpMar.SendRequest (cmbData, urlString, 15000,
 		                     (dat)=>{
 			uint rst = 1;
@@ -293,7 +293,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		//rsa 公钥加密数据
 		cmbData = DockingCS.RsaPublicEncrypt(sPubKey, cmbData);
 		//发送http请求
-		string urlString = "http://" + ipAddress + URI_SED_ACT;
+		string urlString = "http://" + httpAddress + URI_SED_ACT;
 		httpMar.SendRequest (cmbData, urlString, 15000,
 		                     (dat)=>{
 			uint rst = 1;
@@ -317,7 +317,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		//rsa 公钥加密数据
 		cmbData = DockingCS.RsaPublicEncrypt(sPubKey, cmbData);
 		//发送http请求
-		string urlString = "http://" + ipAddress + URI_SED_CAPTCHA;
+		string urlString = "http://" + httpAddress + URI_SED_CAPTCHA;
 		httpMar.SendRequest (cmbData, urlString, 15000,
 		                     (dat)=>{
 			uint rst = 1;
@@ -343,7 +343,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		//rsa 公钥加密数据
 		cmbData = DockingCS.RsaPublicEncrypt(sPubKey, cmbData);
 		//发送http请求
-		string urlString = "http://" + ipAddress + URI_CHANGE_PWD;
+		string urlString = "http://" + httpAddress + URI_CHANGE_PWD;
 		httpMar.SendRequest (cmbData, urlString, 15000,
 		                     (dat)=>{
 			uint rst = 1;
