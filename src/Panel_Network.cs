@@ -30,8 +30,8 @@ public class Panel_Network : MonoBehaviour
 
 	void Start () 
 	{
-		EventManager.AddEventListener (Common.EventKey.FinishInit, HanldeFinishInit);
-		EventManager.AddEventListener (Common.EventKey.FinishConnect, HanldeFinishConnect);	
+		EventManager.AddEventListener (Common.EventKey.FinishInit, HandleFinishInit);
+		EventManager.AddEventListener (Common.EventKey.FinishConnect, HandleFinishConnect);	
 
 
 		createPanel.SetActive (false);
@@ -79,16 +79,16 @@ public class Panel_Network : MonoBehaviour
 	/// </summary>
 	void OnDestroy()
 	{
-		EventManager.RemoveEventListener (Common.EventKey.FinishInit, HanldeFinishInit);
-		EventManager.RemoveEventListener (Common.EventKey.FinishConnect, HanldeFinishConnect);
+		EventManager.RemoveEventListener (Common.EventKey.FinishInit, HandleFinishInit);
+		EventManager.RemoveEventListener (Common.EventKey.FinishConnect, HandleFinishConnect);
 	}
 
-	void HanldeFinishInit(object sender,InfoEventArgs info)
+	void HandleFinishInit(object sender,InfoEventArgs info)
 	{
 		Debug.Log ("创建服务器成功！");
 	}
 
-	void HanldeFinishConnect (object sender,InfoEventArgs info)
+	void HandleFinishConnect (object sender,InfoEventArgs info)
 	{
 		
 	}
