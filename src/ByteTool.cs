@@ -480,7 +480,7 @@ public class ByteTool
                 continue;
             }
 
-            rec += System.Convert.ToChar(c);
+            rec += c;
         }
         Debug.Log(rec + "  len=" + rstr.Length);
     }
