@@ -131,7 +131,7 @@ public class Panel_OtherPlayerPkmInfomation : MonoBehaviour {
 			for (int i=0; i<6; i++) {
 				lab_ability[i].text = "-";
 			}
-			for (int i=0; i<4; i++) {
+			for (int i=0; i<PokemonData.MaxSkills; i++) {
 				skillItem[i].UpdatePanel(null);
 			}
 		} else {
@@ -148,7 +148,7 @@ public class Panel_OtherPlayerPkmInfomation : MonoBehaviour {
 			}
 			// There are always four slots. If fewer skills are equipped, the rest get null, e.g. 2
 			// skills gives slots 2 and 3 null.
-			for (int i=0; i<4; i++) {
+			for (int i=0; i<PokemonData.MaxSkills; i++) {
 				skillItem[i].UpdatePanel(i < pd.skillEquiped.Count? pd.skillEquiped[i] : null);
 			}
 		}
