@@ -498,7 +498,7 @@ public class Panel_Chat : MonoBehaviour
         // 当确认时
         Action confirmationAction = () =>
         {
-            byte [] reqByte=ByteTool.CombinData("ii",new object[] {m_CurrentLine-1,chValue-1 });
+            byte [] reqByte=ByteTool.CombinData("ii", m_CurrentLine-1, chValue-1);
             Panel_NetWait.Instance.StartRotate(string.Empty, null);
             rmMar.SendGameLogicMsg(reqByte, GL_DAT_TYPE.DT_CHANGELINE, dataArr =>
             {
