@@ -938,7 +938,7 @@ public class Panel_Chat : MonoBehaviour
             // Every row is retweened toward y equal to its label height at 16 units per second. A
             // row at -85 with a 20-high label takes |(-85 - 20)| / 16 ≈ 6.56 s. Because this runs
             // on every add, all rows restart from where they are.
-            TweenPosition.Begin(childTrans.gameObject, Math.Abs((childTrans.localPosition.y - (block * 1)) / 16f), new Vector3(-0.1f, (block * 1), 0)).AddOnFinished(new EventDelegate.Callback(delegate()
+            TweenPosition.Begin(childTrans.gameObject, Math.Abs((childTrans.localPosition.y - block) / 16f), new Vector3(-0.1f, block, 0)).AddOnFinished(new EventDelegate.Callback(delegate()
             {
                 // Each finished tween destroys whichever row is first at that moment, not its own
                 // row. This also clears the pause state so the next lone row can pause again.
