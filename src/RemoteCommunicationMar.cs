@@ -78,9 +78,9 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	//普通玩家系统邮箱消息，回调函数
 	private Action<System.Collections.Generic.List<byte[]>>  recvSystemMailCB;
 	//接收服务器好友申请消息，回调函数
-	private Action<byte[]> recvFriendModMsg;
+	private Action<byte[]> recvFriendModCB;
 	//接收服务器队伍申请消息，回调函数
-	private Action<byte[]> recvChatModMsg;
+	private Action<byte[]> recvChatModCB;
 
 	private bool isCon;
 
@@ -496,14 +496,14 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		LOGIC_MSG_TYPE incMsgType = (LOGIC_MSG_TYPE)msgType;
 		switch (incMsgType) {
 		case LOGIC_MSG_TYPE.SM_FRIEND_MODULE: {//好友模块
-			if (recvFriendModMsg != null) {
-				recvFriendModMsg (bts);
+			if (recvFriendModCB != null) {
+				recvFriendModCB (bts);
 			}
 			break;
 		}
 		case LOGIC_MSG_TYPE.SM_CHAT_MODULE: {//聊天模块
-			if (recvChatModMsg != null) {
-				recvChatModMsg (bts);
+			if (recvChatModCB != null) {
+				recvChatModCB (bts);
 			}
 			break;
 		}
@@ -511,13 +511,13 @@ public class RemoteCommunicationMar : MonoBehaviour {
 			// Each embedded blob reaches the friend callback as a separate message. Without a
 			// friend callback the whole batch is dropped, and a count of zero or less delivers
 			// nothing.
-			if (recvFriendModMsg != null) {
+			if (recvFriendModCB != null) {
 				int len;
 				currIndex = ByteTool.PullInt32FromByteArr (bts, currIndex, out len);
 				for (int i = 0; i < len && currIndex < bts.Length; ++i) {
 					byte[] friendModMsg;
 					currIndex = ByteTool.PullBytesFromByteArr (bts, currIndex, out friendModMsg);
-					recvFriendModMsg (friendModMsg);
+					recvFriendModCB (friendModMsg);
 				}
 			}
 			break;
@@ -529,15 +529,15 @@ public class RemoteCommunicationMar : MonoBehaviour {
 
 	//设置接收好友请求消息回调
 	public void SetRecvFriendReqMailFun (Action<byte[]> fun) {
-		if (recvFriendModMsg == null) {
-			recvFriendModMsg = fun;
+		if (recvFriendModCB == null) {
+			recvFriendModCB = fun;
 		}
 	}
 
 	//设置接收聊天模块请求消息回调
 	public void SetRecvChatModReqFun (Action<byte[]> fun) {
-		if (recvChatModMsg == null) {
-			recvChatModMsg = fun;
+		if (recvChatModCB == null) {
+			recvChatModCB = fun;
 		}
 	}
 
