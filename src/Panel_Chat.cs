@@ -149,7 +149,7 @@ public class Panel_Chat : MonoBehaviour
     /// </summary>
     private string m_ChatInputValues = string.Empty;
     /// <summary>
-    /// 底部显示的时间
+    /// 当前选中的频道
     /// </summary>
     private InfoType m_InfoType;
     /// <summary>
@@ -295,7 +295,7 @@ public class Panel_Chat : MonoBehaviour
 
     #region==================================方法块=========================
     /// <summary>
-    /// 切线面板打开
+    /// 聊天界面显示或隐藏
     /// </summary>
     /// <param name="isShow"></param>
     public void ChatUIShow(bool isShow)
