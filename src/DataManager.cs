@@ -45,8 +45,7 @@ public class DataManager
 
         // A missing, empty or unreadable index gives an empty slot list; any save files already on
         // disk are then not listed.
-        bool done = File.Exists(indexURL);
-        if (!done)
+        if (!File.Exists(indexURL))
             return;
 
         string idxJson = FileUtils.ReadAllText(indexURL);
@@ -378,29 +377,29 @@ public class DataManager
         List<NPCLoadData> tempTList = new List<NPCLoadData>();
         // Saved entries for task NPCs that no longer exist in the definitions are dropped. Task
         // NPCs match by key alone.
-        foreach (NPCLoadData item in allTNPCLoad)
+        foreach (NPCLoadData saved in allTNPCLoad)
         {
-            foreach (NPCCData item2 in allTNPC)
+            foreach (NPCCData npc in allTNPC)
             {
-                if (item2.nameKey == item.key)
+                if (npc.nameKey == saved.key)
                 {
-                    tempTList.Add(item);
+                    tempTList.Add(saved);
                     break;
                 }
             }
         }
         data.taskNpcLoadData = tempTList;
-        foreach (NPCCData item3 in allTNPC)
+        foreach (NPCCData npc in allTNPC)
         {
-            if (data.GetTaskNPCLoadData(item3.nameKey) == null)
+            if (data.GetTaskNPCLoadData(npc.nameKey) == null)
             {
-                NPCLoadData nPCLoadData3 = new NPCLoadData();
-                nPCLoadData3.key = item3.nameKey;
-                nPCLoadData3.mapType = item3.mapArea;
+                NPCLoadData npcll = new NPCLoadData();
+                npcll.key = npc.nameKey;
+                npcll.mapType = npc.mapArea;
                 // A task NPC missing from the save starts unloaded; quest logic, or the new-game
                 // setup below, decides where and when it appears.
-                nPCLoadData3.loadState = LoadState.DoNotLoad;
-                data.SetTaskNPCLoadData(nPCLoadData3);
+                npcll.loadState = LoadState.DoNotLoad;
+                data.SetTaskNPCLoadData(npcll);
             }
         }
 
@@ -409,29 +408,29 @@ public class DataManager
         List<NPCLoadData> allNTNPCLoad = data.allNpcLoadData;
         // Non-task NPCs match by both key and game area, so the same key may hold one entry per
         // area.
-        foreach (NPCLoadData item4 in allNTNPCLoad)
+        foreach (NPCLoadData saved in allNTNPCLoad)
         {
-            foreach (NPCCData item5 in allTNPC)
+            foreach (NPCCData npc in allTNPC)
             {
-                if (item5.nameKey == item4.key && item5.gameArea == item4.areaType)
+                if (npc.nameKey == saved.key && npc.gameArea == saved.areaType)
                 {
-                    tempNTList.Add(item4);
+                    tempNTList.Add(saved);
                     break;
                 }
             }
         }
         data.allNpcLoadData = tempNTList;
-        foreach (NPCCData item6 in allTNPC)
+        foreach (NPCCData npc in allTNPC)
         {
-            if (data.GetNPCLoadData(item6.nameKey, item6.gameArea) == null)
+            if (data.GetNPCLoadData(npc.nameKey, npc.gameArea) == null)
             {
                 NPCLoadData npcll = new NPCLoadData();
-                npcll.key = item6.nameKey;
-                npcll.mapType = item6.mapArea;
-                npcll.inDefaultAnim = item6.defDirection == RoleDir.nullDir;
+                npcll.key = npc.nameKey;
+                npcll.mapType = npc.mapArea;
+                npcll.inDefaultAnim = npc.defDirection == RoleDir.nullDir;
                 npcll.loadState = LoadState.LoadAndActive;
-                npcll.areaType = item6.gameArea;
-                if (item6.roleFunType == RoleFunType.Fight)
+                npcll.areaType = npc.gameArea;
+                if (npc.roleFunType == RoleFunType.Fight)
                 {
                     npcll.battleState = NPCBattleState.BattleAndGetAwards;
                 }
@@ -451,38 +450,38 @@ public class DataManager
         List<MutableObjArea> allMutObj = MapManager.Instance.GetAllMutObjArea();
         List<ItemLoadData> items = data.itemLoadData;
         List<ItemLoadData> tempList = new List<ItemLoadData>();
-        foreach (ItemLoadData item in items)
+        foreach (ItemLoadData saved in items)
         {
-            foreach (MutableObjArea item2 in allMutObj)
+            foreach (MutableObjArea area in allMutObj)
             {
-                foreach (MutableObjBase item3 in item2.mutObjList)
+                foreach (MutableObjBase obj in area.mutObjList)
                 {
                     // An item survives the merge only if its id, map and area all match a mutable
                     // object in the current map data.
-                    if (item.hashId == item3.idInArea && item.mapType == item2.mapArea && item.areaType == item2.gameArea)
+                    if (saved.hashId == obj.idInArea && saved.mapType == area.mapArea && saved.areaType == area.gameArea)
                     {
-                        tempList.Add(item);
+                        tempList.Add(saved);
                         break;
                     }
                 }
             }
         }
         data.itemLoadData = tempList;
-        foreach (MutableObjArea item4 in allMutObj)
+        foreach (MutableObjArea area in allMutObj)
         {
-            foreach (MutableObjBase item5 in item4.mutObjList)
+            foreach (MutableObjBase obj in area.mutObjList)
             {
-                if (data.GetItemLoadData(item5.idInArea, item4.mapArea, item4.gameArea) == null)
+                if (data.GetItemLoadData(obj.idInArea, area.mapArea, area.gameArea) == null)
                 {
                     ItemLoadData itemLoadData = new ItemLoadData();
-                    itemLoadData.hashId = item5.idInArea;
-                    itemLoadData.mapType = item4.mapArea;
-                    itemLoadData.areaType = item4.gameArea;
-                    itemLoadData.x = item5.defX;
-                    itemLoadData.y = item5.defY;
+                    itemLoadData.hashId = obj.idInArea;
+                    itemLoadData.mapType = area.mapArea;
+                    itemLoadData.areaType = area.gameArea;
+                    itemLoadData.x = obj.defX;
+                    itemLoadData.y = obj.defY;
                     // A new task object starts unloaded; any other new object appears at its
                     // default position.
-                    if (item5.mType == MutObjType.Task)
+                    if (obj.mType == MutObjType.Task)
                     {
                         itemLoadData.loadState = LoadState.DoNotLoad;
                     }
@@ -569,7 +568,7 @@ public class DataManager
     #endregion
 
     #region  只能获取，不做其他操作
-    public string GetSave_Name(int index)
+    public string GetSaveName(int index)
     {
         return infoList[index]._name;
     }
@@ -579,7 +578,7 @@ public class DataManager
         return infoList[index]._date;
     }
 
-    public string GetDataAre(int index)
+    public string GetDataArea(int index)
     {
         return infoList[index].GetAreaName();
     }

@@ -149,7 +149,7 @@ public class Panel_Chat : MonoBehaviour
     /// </summary>
     private string m_ChatInputValues = string.Empty;
     /// <summary>
-    /// 底部显示的时间
+    /// 当前选中的频道
     /// </summary>
     private InfoType m_InfoType;
     /// <summary>
@@ -280,8 +280,8 @@ public class Panel_Chat : MonoBehaviour
         }
         else if (m_Pnl_InfoBottomTab.childCount > 1)
         {
-            Transform m_Trans = m_Pnl_InfoBottomTab.GetChild(0);
-            m_Trans.GetComponent<TweenPosition>().enabled = true;
+            Transform firstRow = m_Pnl_InfoBottomTab.GetChild(0);
+            firstRow.GetComponent<TweenPosition>().enabled = true;
         }
         #endregion
     }
@@ -295,7 +295,7 @@ public class Panel_Chat : MonoBehaviour
 
     #region==================================方法块=========================
     /// <summary>
-    /// 切线面板打开
+    /// 聊天界面显示或隐藏
     /// </summary>
     /// <param name="isShow"></param>
     public void ChatUIShow(bool isShow)
@@ -498,7 +498,7 @@ public class Panel_Chat : MonoBehaviour
         // 当确认时
         Action confirmationAction = () =>
         {
-            byte [] reqByte=ByteTool.CombinData("ii",new object[] {m_CurrentLine-1,chValue-1 });
+            byte [] reqByte=ByteTool.CombinData("ii", m_CurrentLine-1, chValue-1);
             Panel_NetWait.Instance.StartRotate(string.Empty, null);
             rmMar.SendGameLogicMsg(reqByte, GL_DAT_TYPE.DT_CHANGELINE, dataArr =>
             {
@@ -602,18 +602,18 @@ public class Panel_Chat : MonoBehaviour
             return;
         }
         byte[] strArray = System.Text.Encoding.UTF8.GetBytes(m_InputChat.value);
-        int index = 0;
+        int lineBreaks = 0;
         for (int i = 0; i < strArray.Length; i++)
         {
             // UTF-8 never uses the byte 0x0A inside a multi-byte character, so counting bytes
             // gives the exact number of line breaks. More than five are refused.
             if (strArray[i] == '\n')
             {
-                index++;
+                lineBreaks++;
             }
         }
 
-        if (index > 5)
+        if (lineBreaks > 5)
         {
             UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k2044"), callBack);
             return;
@@ -690,16 +690,16 @@ public class Panel_Chat : MonoBehaviour
         }
        Debug.Log("返回来的信息 =" + byteData.Length);
         List<object> dataList = ByteTool.SplitData("4siss", byteData);
-        int frequency = System.Convert.ToInt32(dataList[0]);
+        int channel = System.Convert.ToInt32(dataList[0]);
         // The channel value from the server is shifted up by one to line up with InfoType.
-        LeftInfo(dataList, (InfoType)(frequency + 1));
+        LeftInfo(dataList, (InfoType)(channel + 1));
     }
     /// <summary>
     /// 左边信息显示
     /// </summary>
     /// <param name="dataList"></param>
-    /// <param name="chatFrequency"></param>
-    private void LeftInfo(List<object> dataList, InfoType chatFrequency = InfoType.None)
+    /// <param name="channel"></param>
+    private void LeftInfo(List<object> dataList, InfoType channel = InfoType.None)
     {
         // The fields are read by position from the split reply: [1] sender id, [2] icon, [3] name,
         // [4] text.
@@ -709,10 +709,10 @@ public class Panel_Chat : MonoBehaviour
         string infoSTRING = dataList[4].ToString();
         Debug.Log("发送信息的人的名子 =" + infoUSERNAME);
 
-        Dictionary<string, bool> userId = NetVerUtil.Instance.shieldDic;
+        Dictionary<string, bool> shielded = NetVerUtil.Instance.shieldDic;
         // A sender is ignored if its id is any key in shieldDic, whatever bool it maps to. Such
         // messages reach neither the ticker nor the tables.
-        foreach (string key in userId.Keys)
+        foreach (string key in shielded.Keys)
         {
             if (key == infoUSERID)
             {
@@ -729,14 +729,14 @@ public class Panel_Chat : MonoBehaviour
         // These two lists form one queue. Index i of each belongs to the same message, so items
         // must be added and removed in pairs.
         m_BottomInfoList.Add(new string[] { infoUSERNAME, infoSTRING });
-        m_BottomInfoType.Add(chatFrequency);
-        if (chatFrequency == InfoType.Current)
+        m_BottomInfoType.Add(channel);
+        if (channel == InfoType.Current)
         {
             // A line message goes only to the current-line table. A world message goes to both
             // tables.
             AddChat_Item(infoUSERID, infoUSERNAME, infoUSERICON, infoSTRING, GetInfoLeftTab(InfoType.Current));
         }
-        else if (chatFrequency == InfoType.World|| m_InfoType==InfoType.Sys)
+        else if (channel == InfoType.World|| m_InfoType==InfoType.Sys)
         {
             AddChat_Item(infoUSERID, infoUSERNAME, infoUSERICON, infoSTRING, GetInfoLeftTab(InfoType.Current));
             AddChat_Item(infoUSERID, infoUSERNAME, infoUSERICON, infoSTRING, GetInfoLeftTab(InfoType.World));
@@ -862,8 +862,8 @@ public class Panel_Chat : MonoBehaviour
     /// <param name="str"></param>
     private void AddInfoOfBottom(InfoType type, string name, string str)
     {
-        int m_BottomSum = m_Pnl_InfoBottomTab.childCount;
-        if (m_BottomSum < m_BottomMaxNum)
+        int rowCount = m_Pnl_InfoBottomTab.childCount;
+        if (rowCount < m_BottomMaxNum)
         {
             Info_Item item = NGUITools.AddChild(m_Pnl_InfoBottomTab.gameObject, m_Info_item).GetComponent<Info_Item>();
             item.BottomInfoShow(type, name, str, () =>
@@ -873,11 +873,11 @@ public class Panel_Chat : MonoBehaviour
             // A new row is placed under the last one, by the last row's label height plus a 5-unit
             // gap. With the last row at -85 and a 30-high label, the new row goes to -120. The
             // first row starts at -85.
-            if (m_BottomSum >= 1)
+            if (rowCount >= 1)
             {
-                Transform m_BlockTrans = m_Pnl_InfoBottomTab.GetChild(m_BottomSum - 1);
-                float block = m_BlockTrans.GetComponentInChildren<UILabel>().height;
-                float blockY = m_BlockTrans.transform.localPosition.y;
+                Transform lastRow = m_Pnl_InfoBottomTab.GetChild(rowCount - 1);
+                float block = lastRow.GetComponentInChildren<UILabel>().height;
+                float blockY = lastRow.transform.localPosition.y;
                 item.transform.localPosition = new Vector3(0, blockY - block - 5, 0);
             }
             else
@@ -938,7 +938,7 @@ public class Panel_Chat : MonoBehaviour
             // Every row is retweened toward y equal to its label height at 16 units per second. A
             // row at -85 with a 20-high label takes |(-85 - 20)| / 16 ≈ 6.56 s. Because this runs
             // on every add, all rows restart from where they are.
-            TweenPosition.Begin(childTrans.gameObject, Math.Abs((childTrans.localPosition.y - (block * 1)) / 16f), new Vector3(-0.1f, (block * 1), 0)).AddOnFinished(new EventDelegate.Callback(delegate()
+            TweenPosition.Begin(childTrans.gameObject, Math.Abs((childTrans.localPosition.y - block) / 16f), new Vector3(-0.1f, block, 0)).AddOnFinished(new EventDelegate.Callback(delegate()
             {
                 // Each finished tween destroys whichever row is first at that moment, not its own
                 // row. This also clears the pause state so the next lone row can pause again.

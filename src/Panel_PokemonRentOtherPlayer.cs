@@ -78,7 +78,7 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 
 	void Start () {
 		// The page label uses the friend count because isClickFriendBtn starts true.
-		lab_page.text = "1/" +  CurPage(pkmIdList_friend.Count);
+		lab_page.text = "1/" +  PageCount(pkmIdList_friend.Count);
 
 		// Closing hides the gold bar and brings the challenge panel back.
 		UIEventListener.Get(closeBtn).onClick = delegate(GameObject go) {
@@ -132,14 +132,14 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 		// Each source is clamped to its own page count. Moving past the last page leaves the page
 		// as it is.
 		if (isClickFriendBtn) {
-			if (curPage > CurPage(pkmIdList_friend.Count)) {
-				curPage = CurPage(pkmIdList_friend.Count);
+			if (curPage > PageCount(pkmIdList_friend.Count)) {
+				curPage = PageCount(pkmIdList_friend.Count);
 			} else {
 				UpdatePanel(curPage);
 			}
 		} else {
-			if (curPage > CurPage(pkmIdList_system.Count)) {
-				curPage = CurPage(pkmIdList_system.Count);
+			if (curPage > PageCount(pkmIdList_system.Count)) {
+				curPage = PageCount(pkmIdList_system.Count);
 			} else {
 				UpdatePanel(curPage);
 			}
@@ -159,7 +159,7 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 		if (isClickFriendBtn) {		//点击了好友按钮1
 			friendBtn.spriteName = "op- chooseBg";
 			systemBtn.spriteName = "op- unchooseBg";
-			lab_page.text = (page) + "/" +  CurPage(pkmIdList_friend.Count);
+			lab_page.text = (page) + "/" +  PageCount(pkmIdList_friend.Count);
 			for (int i=0; i<6; i++) {
 				// This maps a slot to its record, e.g. page 2, slot 0 gives index 6. The first
 				// index past the end returns early, so the remaining slots stay hidden.
@@ -170,9 +170,9 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 				int playerId = playerIdList_friend[index];
 				PokemonData pkmData = new PokemonData();
 				pkmData.hashId = pkmIdList_friend[index];
-				pkmData.lv = (HideValue)pkmLvList_friend[index];
-				pkmData.exp = (HideValue)pkmExpList_friend[index];
-				pkmData.fExp = (HideValue)pkmIntimacyList_friend[index];
+				pkmData.lv = pkmLvList_friend[index];
+				pkmData.exp = pkmExpList_friend[index];
+				pkmData.fExp = pkmIntimacyList_friend[index];
 				pkmData.temper = pkmPersonalityList_friend[index];
 				// Skill ids are separated by '#'. Each borrowed skill starts at its full use count
 				// from MaxTimes.
@@ -209,14 +209,14 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 
 				// hp is set last, once level and both stat sets are filled, so the creature starts
 				// at full health.
-				pkmData.hp = (HideValue)pkmData.GetMaxHealth();
+				pkmData.hp = pkmData.GetMaxHealth();
 
 				InstancePkm(pkmIdList_friend[index], playerId, pkmData, i);
 			}
 		} else {		//点击了系统按钮2
 			friendBtn.spriteName = "op- unchooseBg";
 			systemBtn.spriteName = "op- chooseBg";
-			lab_page.text = (page) + "/" +  CurPage(pkmIdList_system.Count);
+			lab_page.text = (page) + "/" +  PageCount(pkmIdList_system.Count);
 			for (int i=0; i<6; i++) {
 				int index = i + ((page-1)*6);
 				if (index > pkmIdList_system.Count - 1) {
@@ -225,9 +225,9 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 				int playerId = playerIdList_system[index];
 				PokemonData pkmData = new PokemonData();
 				pkmData.hashId = pkmIdList_system[index];
-				pkmData.lv = (HideValue)pkmLvList_system[index];
-				pkmData.exp = (HideValue)pkmExpList_system[index];
-				pkmData.fExp = (HideValue)pkmIntimacyList_system[index];
+				pkmData.lv = pkmLvList_system[index];
+				pkmData.exp = pkmExpList_system[index];
+				pkmData.fExp = pkmIntimacyList_system[index];
 				pkmData.temper = pkmPersonalityList_system[index];
 				string[] str = pkmSkillList_system[index].Split(new char[]{'#'});
 				pkmData.skillEquiped = new List<SkillData>();
@@ -256,7 +256,7 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 				pkmData.individual.specificDefence 	= System.Convert.ToInt32(str[4]);
 				pkmData.individual.speed 			= System.Convert.ToInt32(str[5]);
 
-				pkmData.hp = (HideValue)pkmData.GetMaxHealth();
+				pkmData.hp = pkmData.GetMaxHealth();
 
 				InstancePkm(pkmIdList_system[index], playerId, pkmData, i);
 			}
@@ -280,7 +280,7 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 	/// Returns ceil(num / 6) with a minimum of 1, e.g. 13 gives 3, 12 gives 2, 0 gives 1. It also
 	/// stores the result in pageCount.
 	/// </summary>
-	private int CurPage (int num) {
+	private int PageCount (int num) {
 		if (num % 6 > 0) {
 			pageCount = (num / 6) + 1;
 		} else {
@@ -296,8 +296,7 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 	/// Returns the highest level in the bag, or 0 for an empty bag.
 	/// </summary>
 	private int GetBagPkmLevel () {
-		List<PokemonData> pkmList = new List<PokemonData>();
-		pkmList = DataManager.I.currData.pokemons;
+		List<PokemonData> pkmList = DataManager.I.currData.pokemons;
 		int pkmLv = 0;
 		for (int i=0; i<pkmList.Count; i++) {
 			if (pkmLv < pkmList[i].lv) {

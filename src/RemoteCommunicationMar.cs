@@ -49,8 +49,8 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	//單例
 	public static  RemoteCommunicationMar Instance {get; private set;}
 
-	//wifi IP地址
-	private string ipAddress;
+	// the HTTP server's address, IP:port
+	private string httpAddress;
 	//設置utf8編碼字符串編碼器
 	private Encoding defEncoding;
 	//密文特徵碼數據
@@ -78,9 +78,9 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	//普通玩家系统邮箱消息，回调函数
 	private Action<System.Collections.Generic.List<byte[]>>  recvSystemMailCB;
 	//接收服务器好友申请消息，回调函数
-	private Action<byte[]> recvFriendModMsg;
+	private Action<byte[]> recvFriendModCB;
 	//接收服务器队伍申请消息，回调函数
-	private Action<byte[]> recvChatModMsg;
+	private Action<byte[]> recvChatModCB;
 
 	private bool isCon;
 
@@ -100,7 +100,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	void Awake(){
 		Instance = this;
 		defEncoding = Encoding.UTF8;
-		ipAddress = string.Empty;
+		httpAddress = string.Empty;
 		checkDat = null;
 		//網絡配置 Resources/MyNWConf
 		TextAsset conf = Resources.Load<TextAsset>("MyNWConf");
@@ -108,7 +108,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 			MyNWConf nw = JsonUtility.FromJson<MyNWConf>(conf.text);
 			tIP = nw.IP; tPort = nw.tPort; hPort = nw.hPort;
 		}
-		ipAddress = tIP + ":" + hPort;
+		httpAddress = tIP + ":" + hPort;
 		checkDat = defEncoding.GetBytes(CHECK_DAT);
 		EventManager.AddEventListener(RT_SER_MSG, HandleRecvChatMsg);
 		EventManager.AddEventListener(RT_LOGIC_MSG, HandleRecvLogicMsg);
@@ -151,7 +151,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		// Body is the feature bytes framed by CombinData "b", encrypted with the default AES key
 		// because no session key exists yet.
 		byte[] bts = ByteTool.CombinData("b", checkDat);
-		string urlString = "http://" + ipAddress + URI_CON_FLAG;
+		string urlString = "http://" + httpAddress + URI_CON_FLAG;
 		//aes加密
 		bts = DockingCS.AesCBCEncrpt(bts);
 		//发送http请求
@@ -239,7 +239,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		//rsa 公钥加密数据
 		cmbData = DockingCS.RsaPublicEncrypt(sPubKey, cmbData);
 		//发送http请求
-		string urlString = "http://" + ipAddress + URI_SIGN_UP;
+		string urlString = "http://" + httpAddress + URI_SIGN_UP;
 		// The request is RSA-encrypted, but the reply is decrypted with the default AES key
 		// because sign-up happens before any session key exists.
 		httpMar.SendRequest (cmbData, urlString, 15000,
@@ -269,7 +269,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		//rsa 公钥加密数据
 		cmbData = DockingCS.RsaPublicEncrypt(sPubKey, cmbData);
 		//发送http请求
-		string urlString = "http://" + ipAddress + URI_TO_ACT;
+		string urlString = "http://" + httpAddress + URI_TO_ACT;
 		httpMar.SendRequest (cmbData, urlString, 15000,
 		                     (dat)=>{
 			uint rst = 1;
@@ -293,7 +293,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		//rsa 公钥加密数据
 		cmbData = DockingCS.RsaPublicEncrypt(sPubKey, cmbData);
 		//发送http请求
-		string urlString = "http://" + ipAddress + URI_SED_ACT;
+		string urlString = "http://" + httpAddress + URI_SED_ACT;
 		httpMar.SendRequest (cmbData, urlString, 15000,
 		                     (dat)=>{
 			uint rst = 1;
@@ -317,7 +317,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		//rsa 公钥加密数据
 		cmbData = DockingCS.RsaPublicEncrypt(sPubKey, cmbData);
 		//发送http请求
-		string urlString = "http://" + ipAddress + URI_SED_CAPTCHA;
+		string urlString = "http://" + httpAddress + URI_SED_CAPTCHA;
 		httpMar.SendRequest (cmbData, urlString, 15000,
 		                     (dat)=>{
 			uint rst = 1;
@@ -343,7 +343,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		//rsa 公钥加密数据
 		cmbData = DockingCS.RsaPublicEncrypt(sPubKey, cmbData);
 		//发送http请求
-		string urlString = "http://" + ipAddress + URI_CHANGE_PWD;
+		string urlString = "http://" + httpAddress + URI_CHANGE_PWD;
 		httpMar.SendRequest (cmbData, urlString, 15000,
 		                     (dat)=>{
 			uint rst = 1;
@@ -496,14 +496,14 @@ public class RemoteCommunicationMar : MonoBehaviour {
 		LOGIC_MSG_TYPE incMsgType = (LOGIC_MSG_TYPE)msgType;
 		switch (incMsgType) {
 		case LOGIC_MSG_TYPE.SM_FRIEND_MODULE: {//好友模块
-			if (recvFriendModMsg != null) {
-				recvFriendModMsg (bts);
+			if (recvFriendModCB != null) {
+				recvFriendModCB (bts);
 			}
 			break;
 		}
 		case LOGIC_MSG_TYPE.SM_CHAT_MODULE: {//聊天模块
-			if (recvChatModMsg != null) {
-				recvChatModMsg (bts);
+			if (recvChatModCB != null) {
+				recvChatModCB (bts);
 			}
 			break;
 		}
@@ -511,13 +511,13 @@ public class RemoteCommunicationMar : MonoBehaviour {
 			// Each embedded blob reaches the friend callback as a separate message. Without a
 			// friend callback the whole batch is dropped, and a count of zero or less delivers
 			// nothing.
-			if (recvFriendModMsg != null) {
+			if (recvFriendModCB != null) {
 				int len;
 				currIndex = ByteTool.PullInt32FromByteArr (bts, currIndex, out len);
 				for (int i = 0; i < len && currIndex < bts.Length; ++i) {
 					byte[] friendModMsg;
 					currIndex = ByteTool.PullBytesFromByteArr (bts, currIndex, out friendModMsg);
-					recvFriendModMsg (friendModMsg);
+					recvFriendModCB (friendModMsg);
 				}
 			}
 			break;
@@ -529,15 +529,15 @@ public class RemoteCommunicationMar : MonoBehaviour {
 
 	//设置接收好友请求消息回调
 	public void SetRecvFriendReqMailFun (Action<byte[]> fun) {
-		if (recvFriendModMsg == null) {
-			recvFriendModMsg = fun;
+		if (recvFriendModCB == null) {
+			recvFriendModCB = fun;
 		}
 	}
 
 	//设置接收聊天模块请求消息回调
 	public void SetRecvChatModReqFun (Action<byte[]> fun) {
-		if (recvChatModMsg == null) {
-			recvChatModMsg = fun;
+		if (recvChatModCB == null) {
+			recvChatModCB = fun;
 		}
 	}
 
