@@ -448,15 +448,15 @@ public partial class RoleManager : MonoBehaviour {
             public List<NPCCData> GetBlockadeNPCData()
             {
                 List<NPCCData> list = new List<NPCCData>();
-                foreach (NPCAreaData data1 in this.npcAreaDatas)
+                foreach (NPCAreaData areaData in this.npcAreaDatas)
                 {
-                    foreach (NPCArea data2 in data1.areaDatas)
+                    foreach (NPCArea area in areaData.areaDatas)
                     {
-                        foreach (NPCCData data3 in data2.npccDatas)
+                        foreach (NPCCData data in area.npccDatas)
                         {
-                            if (data3.roleFunType == RoleFunType.Blockade)
+                            if (data.roleFunType == RoleFunType.Blockade)
                             {
-                                list.Add(data3);
+                                list.Add(data);
                             }
                         }
                        
@@ -468,15 +468,15 @@ public partial class RoleManager : MonoBehaviour {
             public List<NPCCData> GetNormalFightNPCData()
             {
                 List<NPCCData> list = new List<NPCCData>();
-                foreach (NPCAreaData data1 in this.npcAreaDatas)
+                foreach (NPCAreaData areaData in this.npcAreaDatas)
                 {
-                    foreach (NPCArea data2 in data1.areaDatas)
+                    foreach (NPCArea area in areaData.areaDatas)
                     {
-                        foreach (NPCCData data3 in data2.npccDatas)
+                        foreach (NPCCData data in area.npccDatas)
                         {
-                            if (data3.roleFunType == RoleFunType.Fight)
+                            if (data.roleFunType == RoleFunType.Fight)
                             {
-                                list.Add(data3);
+                                list.Add(data);
                             }
                         }
                     }
@@ -487,15 +487,15 @@ public partial class RoleManager : MonoBehaviour {
             public List<NPCCData> GetTaskNPCData()
             {
                 List<NPCCData> list = new List<NPCCData>();
-                foreach (NPCAreaData data1 in this.npcAreaDatas)
+                foreach (NPCAreaData areaData in this.npcAreaDatas)
                 {
-                    foreach (NPCArea data2 in data1.areaDatas)
+                    foreach (NPCArea area in areaData.areaDatas)
                     {
-                        foreach (NPCCData data3 in data2.npccDatas)
+                        foreach (NPCCData data in area.npccDatas)
                         {
-                            if (data3.roleFunType == RoleFunType.Task)
+                            if (data.roleFunType == RoleFunType.Task)
                             {
-                                list.Add(data3);
+                                list.Add(data);
                             }
                         }
                     }
