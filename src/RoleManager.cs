@@ -145,7 +145,7 @@ public class NPCCData
                 {
                     continue;
                 }
-                if (mission.state == 1 || mission.state == 3 || mission.state == 2)
+                if (mission.state == (int)MissionState.OPEN || mission.state == (int)MissionState.DONE || mission.state == (int)MissionState.CLOSE)
                 {
                     list.Add(mission);
                 }
@@ -169,16 +169,16 @@ public class NPCCData
                 }
                 // The function with hashId 6 stays hidden on k10055 until mission 3024 reaches
                 // state 3, and on k10061 until mission 3028 does. Other NPCs always get it.
-                if (f.hashId == 6)
+                if (f.hashId == (int)FunctionUIs.RoleExchange)
                 {
                     if (nameKey == "k10055")
                     {
-                        if (MonoSingleton<MissionManager>.Instance.GetMission(3024).state < 3)
+                        if (MonoSingleton<MissionManager>.Instance.GetMission(3024).state < (int)MissionState.DONE)
                         {
                             continue;
                         }
                     }
-                    else if (nameKey == "k10061" && MonoSingleton<MissionManager>.Instance.GetMission(3028).state < 3)
+                    else if (nameKey == "k10061" && MonoSingleton<MissionManager>.Instance.GetMission(3028).state < (int)MissionState.DONE)
                     {
                         continue;
                     }
