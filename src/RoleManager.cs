@@ -608,12 +608,12 @@ public partial class RoleManager : MonoBehaviour {
 				// does that.
 				LoadResourceManager.Instance.LoadNPC(data.type, (go) =>
 					{
-						NPCBase NB = go.GetComponent<NPCBase>();
-						NB.nameKey = data.nameKey;
-						NB.fixedData = data;
+						NPCBase npc = go.GetComponent<NPCBase>();
+						npc.nameKey = data.nameKey;
+						npc.fixedData = data;
 						if(fl != null)
 						{
-							fl(NB);
+							fl(npc);
 						}
 					});
 			}
