@@ -48,6 +48,6 @@ public class DialogItem
         {
             return s;
         }
-        return s.Replace(NPCCData.key1, gd.playerName).Replace(NPCCData.key2, gd.rivalName);
+        return s.Replace(NPCCData.playerNameMark, gd.playerName).Replace(NPCCData.rivalNameMark, gd.rivalName);
     }
 }

@@ -8,8 +8,8 @@ public static class NPCCDataExtends
     /// These placeholders in localized NPC names are replaced with the saved player and rival
     /// names.
     /// </summary>
-    public const string key1 = "#1#";// 玩家名字
-    public const string key2 = "#2#";// 小悠、小奈名字
+    public const string playerNameMark = "#1#";// 玩家名字
+    public const string rivalNameMark = "#2#";// 小悠、小奈名字
 
     public static NPCLoadData GetNPCLoadData(this NPCCData n)
     {
@@ -28,7 +28,7 @@ public static class NPCCDataExtends
     {
         // The nameKey is a localization key, not a display name. Both placeholders are substituted
         // after lookup.
-        return Localization.Get(n.nameKey).Replace(key1, DataManager.I.currData.playerName).Replace(key2, DataManager.I.currData.rivalName);
+        return Localization.Get(n.nameKey).Replace(playerNameMark, DataManager.I.currData.playerName).Replace(rivalNameMark, DataManager.I.currData.rivalName);
     }
 
     /// <summary>

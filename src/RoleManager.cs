@@ -58,11 +58,10 @@ public class NPCArea
 public class NPCCData
 {
 	/// <summary>
-	/// These are placeholders inside the localized name. GetNPCName swaps key1 for the player name
-	/// and key2 for the rival name.
+	/// Placeholders in the localized name that GetNPCName swaps for the player and rival names.
 	/// </summary>
-	public const string key1 = "#1#";
-	public const string key2 = "#2#";
+	public const string playerNameMark = "#1#";
+	public const string rivalNameMark = "#2#";
 	public MapAreaType mapArea;
 	public GameAreaType gameArea;
 	public RoleDir defDirection = RoleDir.down;
@@ -191,7 +190,7 @@ public class NPCCData
 
     public string GetNPCName()
     {
-        return Localization.Get(nameKey).Replace(key1, DataManager.I.currData.playerName).Replace(key2, DataManager.I.currData.rivalName);
+        return Localization.Get(nameKey).Replace(playerNameMark, DataManager.I.currData.playerName).Replace(rivalNameMark, DataManager.I.currData.rivalName);
     }
 }
 
