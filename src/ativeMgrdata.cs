@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System;
 /// <summary>
 /// Gift-pack lookup table loaded from the "ativeMgr" resource. Every lookup returns the first row
 /// whose GiftID matches.
@@ -80,14 +79,14 @@ public class ativeMgrdata : MonoSingleton<ativeMgrdata>
                 getPoke[1] = list[i].PokemonID2;
                 getPoke[2] = list[i].PokemonID3;
                 getPoke[3] = list[i].PokemonID4;
-				getPoke[4] = Convert.ToInt32( list[i].ItemID1);
-				getPoke[5] = Convert.ToInt32(list[i].ItemID2);
-				getPoke[6] = Convert.ToInt32(list[i].ItemID3);
-				getPoke[7] = Convert.ToInt32(list[i].ItemID4);
-				getPoke[8] = Convert.ToInt32(list[i].ItemID5);
-				getPoke[9] = Convert.ToInt32(list[i].ItemID6);
-				getPoke[10] = Convert.ToInt32(list[i].ItemID7);
-				getPoke[11] = Convert.ToInt32(list[i].ItemID8);
+				getPoke[4] = list[i].ItemID1;
+				getPoke[5] = list[i].ItemID2;
+				getPoke[6] = list[i].ItemID3;
+				getPoke[7] = list[i].ItemID4;
+				getPoke[8] = list[i].ItemID5;
+				getPoke[9] = list[i].ItemID6;
+				getPoke[10] = list[i].ItemID7;
+				getPoke[11] = list[i].ItemID8;
                 return getPoke;
 
 			}
@@ -110,14 +109,14 @@ public class ativeMgrdata : MonoSingleton<ativeMgrdata>
                 getPoke[1] = 0;
                 getPoke[2] = 0;
                 getPoke[3] = 0;
-                getPoke[4] = Convert.ToInt32(list[i].itemAmount1);
-				getPoke[5] = Convert.ToInt32(list[i].itemAmount2);
-				getPoke[6] = Convert.ToInt32(list[i].itemAmount3);
-				getPoke[7] = Convert.ToInt32(list[i].itemAmount4);
-				getPoke[8] = Convert.ToInt32(list[i].itemAmount5);
-				getPoke[9] = Convert.ToInt32(list[i].itemAmount6);
-				getPoke[10] = Convert.ToInt32(list[i].itemAmount7);
-				getPoke[11] = Convert.ToInt32(list[i].itemAmount8);
+                getPoke[4] = list[i].itemAmount1;
+				getPoke[5] = list[i].itemAmount2;
+				getPoke[6] = list[i].itemAmount3;
+				getPoke[7] = list[i].itemAmount4;
+				getPoke[8] = list[i].itemAmount5;
+				getPoke[9] = list[i].itemAmount6;
+				getPoke[10] = list[i].itemAmount7;
+				getPoke[11] = list[i].itemAmount8;
 
                 return getPoke;
 
