@@ -29,12 +29,12 @@ public class ativeMgrdata : MonoSingleton<ativeMgrdata>
 	/// Never returns null. An unknown gift ID yields a freshly constructed, unfilled ativeIndata
 	/// after logging.
 	/// </summary>
-	public ativeIndata GetInData(int itemID)
+	public ativeIndata GetInData(int giftID)
 	{
 		ativeIndata item=new ativeIndata();
         for (int i = 0; i < list.Count; i++)
 		{
-			if(list[i].GiftID==itemID)
+			if(list[i].GiftID==giftID)
 			{
 					item.ItemID1=list[i].ItemID1 ;
 					item.ItemID2=list[i].ItemID2 ;
@@ -68,61 +68,61 @@ public class ativeMgrdata : MonoSingleton<ativeMgrdata>
 	/// Layout: slots 0-3 are PokemonID1-4 and slots 4-11 are ItemID1-8. An unknown gift ID gives
 	/// all zeros.
 	/// </summary>
-	public int[] GetItemID(int itemID)
+	public int[] GetItemID(int giftID)
 	{
-		int[] getPoke=new int[4+8];
+		int[] ids=new int[4+8];
         for (int i = 0; i < list.Count; i++)
 		{
-			if (list[i].GiftID == itemID)
+			if (list[i].GiftID == giftID)
 			{
-                getPoke[0] = list[i].PokemonID1;
-                getPoke[1] = list[i].PokemonID2;
-                getPoke[2] = list[i].PokemonID3;
-                getPoke[3] = list[i].PokemonID4;
-				getPoke[4] = list[i].ItemID1;
-				getPoke[5] = list[i].ItemID2;
-				getPoke[6] = list[i].ItemID3;
-				getPoke[7] = list[i].ItemID4;
-				getPoke[8] = list[i].ItemID5;
-				getPoke[9] = list[i].ItemID6;
-				getPoke[10] = list[i].ItemID7;
-				getPoke[11] = list[i].ItemID8;
-                return getPoke;
+                ids[0] = list[i].PokemonID1;
+                ids[1] = list[i].PokemonID2;
+                ids[2] = list[i].PokemonID3;
+                ids[3] = list[i].PokemonID4;
+				ids[4] = list[i].ItemID1;
+				ids[5] = list[i].ItemID2;
+				ids[6] = list[i].ItemID3;
+				ids[7] = list[i].ItemID4;
+				ids[8] = list[i].ItemID5;
+				ids[9] = list[i].ItemID6;
+				ids[10] = list[i].ItemID7;
+				ids[11] = list[i].ItemID8;
+                return ids;
 
 			}
 		}
 
-		return getPoke;
+		return ids;
 	}
 	/// <summary>
 	/// Parallel to GetItemID index by index. Creature slots 0-3 always get amount 0, so slot 4
 	/// pairs ItemID1 with itemAmount1. An unknown gift ID gives all zeros.
 	/// </summary>
-	public int[] GetItemAmount(int itemID)
+	public int[] GetItemAmount(int giftID)
 	{
-		int[] getPoke=new int[12];
+		int[] amounts=new int[12];
         for (int i = 0; i < list.Count; i++)
 		{
-			if (list[i].GiftID == itemID)
+			if (list[i].GiftID == giftID)
 			{
-                getPoke[0] = 0;
-                getPoke[1] = 0;
-                getPoke[2] = 0;
-                getPoke[3] = 0;
-                getPoke[4] = list[i].itemAmount1;
-				getPoke[5] = list[i].itemAmount2;
-				getPoke[6] = list[i].itemAmount3;
-				getPoke[7] = list[i].itemAmount4;
-				getPoke[8] = list[i].itemAmount5;
-				getPoke[9] = list[i].itemAmount6;
-				getPoke[10] = list[i].itemAmount7;
-				getPoke[11] = list[i].itemAmount8;
+                amounts[0] = 0;
+                amounts[1] = 0;
+                amounts[2] = 0;
+                amounts[3] = 0;
+                amounts[4] = list[i].itemAmount1;
+				amounts[5] = list[i].itemAmount2;
+				amounts[6] = list[i].itemAmount3;
+				amounts[7] = list[i].itemAmount4;
+				amounts[8] = list[i].itemAmount5;
+				amounts[9] = list[i].itemAmount6;
+				amounts[10] = list[i].itemAmount7;
+				amounts[11] = list[i].itemAmount8;
 
-                return getPoke;
+                return amounts;
 
 			}
 		}
 
-		return getPoke;
+		return amounts;
 	}
 }
