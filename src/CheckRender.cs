@@ -17,7 +17,7 @@ public class CheckRender : MonoBehaviour
     void Update()
     {
         // With no render since the previous Update, currTime is unchanged, so the animation stops.
-        bRendering = lastTime != currTime ? true : false;
+        bRendering = lastTime != currTime;
         lastTime = currTime;
         if(bRendering != mapAnim.isPlaying)
         {

@@ -45,7 +45,7 @@ public class SoilChallange : MonoBehaviour
         // The break counts each required hashId once even if several owned creatures share it, so
         // the count reaches 6 only when all six distinct ids are present; the 6 must match the
         // list length.
-        return matchCount == 6 ? true : false;
+        return matchCount == 6;
     }
     
 }
