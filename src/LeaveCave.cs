@@ -28,7 +28,7 @@ public class LeaveCave : Item
         }
         else
         {
-            UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k111019"), (System.Action)null);
+            UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k111019"), null);
         }
     }
 }
