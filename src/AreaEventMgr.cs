@@ -3,18 +3,18 @@ using System.Collections.Generic;
 
 public static class AreaEventMgr
 {
-    static Dictionary<Func<int,int,bool>, Action<Action>> dictionary = new Dictionary<Func<int, int, bool>, Action<Action>>();
+    static Dictionary<Func<int,int,bool>, Action<Action>> handlers = new Dictionary<Func<int, int, bool>, Action<Action>>();
 
     public static void Add(Func<int,int,bool> hasEvent, Action<Action> handleEvent)
     {
-        dictionary.Add(hasEvent, handleEvent);
+        handlers.Add(hasEvent, handleEvent);
     }
 
     public static void OnChange(GameAreaType from, GameAreaType to, Action toCallback)
     {
         // Only the first matching predicate runs; dictionary order decides which one when several
         // match.
-        foreach (var item in dictionary)
+        foreach (var item in handlers)
         {
             if(item.Key((int)from, (int)to))
             {
@@ -35,7 +35,7 @@ public static class AreaEventMgr
     {
         // True only when crossing from an old passable area into a newly opened neighbour that was
         // not already passable.
-        if (!fromAreas.Contains(from)) return false; ;
+        if (!fromAreas.Contains(from)) return false;
 
         if (!toAreas.Contains(to)) return false;
         
