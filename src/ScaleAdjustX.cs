@@ -10,18 +10,18 @@ public class ScaleAdjustX : MonoBehaviour {
 	
 	[ContextMenu("Adjust")]
 	public void Adjust(){
-		float offset = 512;
+		float pixelsPerUnit = 512;
 		Texture tex = renderer.sharedMaterial.mainTexture;
-		float sX = tex.width/offset;
-		float sY = tex.height/offset;
+		float sX = tex.width/pixelsPerUnit;
+		float sY = tex.height/pixelsPerUnit;
 		transform.localScale = new Vector3 (sX * scale, sY * scale, 1);
 	}
 	
 	public void UpdateTex(Texture tex, Transform pivot){
 		renderer.material.mainTexture = tex;
-		float offset = 512;
-		float sX = tex.width/offset;
-		float sY = tex.height/offset;
+		float pixelsPerUnit = 512;
+		float sX = tex.width/pixelsPerUnit;
+		float sY = tex.height/pixelsPerUnit;
 		transform.localScale = new Vector3 (sX * scale, sY * scale, 1);
 		Vector3 pos = pivot.position;
 		// Raises the object by half its height so its bottom edge rests on the pivot instead of
