@@ -13,16 +13,16 @@ public class ExcalmatoryMark : MonoBehaviour
         ResourceMgr<AudioClip, AudioManager>.Instance.PlaySound(SoundType.ExcalamationMark);
 
         transform.parent = role.transform;
-        var tps = Vector3.zero;
-        tps.y += role.GetRoleHeight();
-        transform.localPosition = tps;
+        var headPos = Vector3.zero;
+        headPos.y += role.GetRoleHeight();
+        transform.localPosition = headPos;
         this.transform.localScale  = Vector3.one;
-        var ps = tps;
-        ps.y += 3.5f;
+        var topPos = headPos;
+        topPos.y += 3.5f;
         // Pops up 3.5 units in 0.1s, then drops back to the head in 0.1s.
-        this.transform.DOLocalMove(ps, 0.1f).SetEase(Ease.Linear).OnComplete(() =>
+        this.transform.DOLocalMove(topPos, 0.1f).SetEase(Ease.Linear).OnComplete(() =>
         {
-            this.transform.DOLocalMove(tps, 0.1f).SetEase(Ease.Linear);
+            this.transform.DOLocalMove(headPos, 0.1f).SetEase(Ease.Linear);
         });
         StartCoroutine(CheckDestroy(fl));
     }
