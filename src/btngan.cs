@@ -5,11 +5,11 @@ public class btngan : MonoBehaviour {
    private List<GameObject> btnss=new List<GameObject>();
 	// Use this for initialization
 	void Start () {
-		// Gift ID comes from list position: btnss[0] reads key "1000", btnss[3] reads "1002"+1.
+		// Gift ID comes from list position: btnss[0] reads key "1000", btnss[3] reads "1003".
 		// Reordering the list changes which key each button reads.
 		for (int i = 0; i < btnss.Count; i++)
 		{
-			btnGantanhao(btnss[i],1000+i);
+			HideMarkIfChosen(btnss[i],1000+i);
 		}
 	}
 	/// <summary>
@@ -17,12 +17,12 @@ public class btngan : MonoBehaviour {
 	/// </summary>
 	/// <param name="btn"></param>
 	/// <param name="giftId"></param>
-	void btnGantanhao(GameObject btn,int giftId)
+	void HideMarkIfChosen(GameObject btn,int giftId)
 	{
 		// Any non-zero stored value hides the "gantanhao" marker. A missing key defaults to 0 and
 		// leaves it shown.
-		int isGan=PlayerPrefs.GetInt(giftId.ToString(),0);
-        if (isGan != 0)
+		int chosen=PlayerPrefs.GetInt(giftId.ToString(),0);
+        if (chosen != 0)
         {
             btn.transform.Find("gantanhao").gameObject.SetActive(false);
         }
