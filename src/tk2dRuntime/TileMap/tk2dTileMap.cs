@@ -99,18 +99,18 @@ public static class tk2dTileMapExtend {
 	/// Overwrites each local point in place with its world position.
 	/// </summary>
 	public static void TransformPoints(this tk2dTileMap map,Vector3[] arr){
-		for(int i = 0, _count_ = arr.Length; i < _count_; i++){
+		for(int i = 0, count = arr.Length; i < count; i++){
 			arr[i] = map.transform.TransformPoint(arr[i]);
 		}
 	}
 	public static bool GetTileAtPosition2(this tk2dTileMap map,Vector3 position,out int x,out int y){
-		float x_,y_;
-		var re = map.GetTileFracAtPosition(position,out x_,out y_);
+		float fracX,fracY;
+		var found = map.GetTileFracAtPosition(position,out fracX,out fracY);
 		// FloorToInt rather than a cast keeps negative fractions such as -0.5 on tile -1 instead
 		// of 0. x and y are set even when the call returns false.
-		x = Mathf.FloorToInt(x_);
-		y = Mathf.FloorToInt(y_);
-		return re;
+		x = Mathf.FloorToInt(fracX);
+		y = Mathf.FloorToInt(fracY);
+		return found;
 	}
 	/// <summary>
 	/// Returns four world-space corners, ordered left-top, right-top, right-bottom, left-bottom, of
@@ -119,13 +119,13 @@ public static class tk2dTileMapExtend {
 	/// </summary>
 	public static Vector3[] GetTileBound(this tk2dTileMap map,int x,int y,int layer,float size = -1){
 
-		var re = new Vector3[4];
+		var corners = new Vector3[4];
 		if(size<=0){
 			size = map.data.tileSize.x; 
 		}
-		var o = size * 0.5f;
-	    var lt = new Vector3(size * x - o, size * y + o, 0);
-	    var rb = new Vector3(size * x + o, size * (y - 1) + o, 0);
+		var half = size * 0.5f;
+	    var lt = new Vector3(size * x - half, size * y + half, 0);
+	    var rb = new Vector3(size * x + half, size * (y - 1) + half, 0);
 		var layers = map.data.Layers;
 		float z = 0;
 		// A layer index outside the layer array gives a z of 0 rather than throwing.
@@ -140,12 +140,12 @@ public static class tk2dTileMapExtend {
 				z -= layers[i - 1].z;
 			}
 		}
-		re[0] = new Vector3(lt.x,lt.y,z);
-		re[1] = new Vector3(rb.x,lt.y,z);
-		re[2] = new Vector3(rb.x,rb.y,z);
-		re[3] = new Vector3(lt.x,rb.y,z);
-		map.TransformPoints(re);
-		return re;
+		corners[0] = new Vector3(lt.x,lt.y,z);
+		corners[1] = new Vector3(rb.x,lt.y,z);
+		corners[2] = new Vector3(rb.x,rb.y,z);
+		corners[3] = new Vector3(lt.x,rb.y,z);
+		map.TransformPoints(corners);
+		return corners;
 	}
 	public static Vector3 GetTilePosition(this tk2dTileMap map,int x,int y,int layer){
 		// The -10 per layer is added after the transform, so it is in world units and is not
@@ -164,7 +164,7 @@ public static class tk2dTileMapExtend {
     public static GameObject GetTilePrefabInstance(this tk2dTileMap map,int x,int y,int layer){
 		int xx,yy,ll;
 		GameObject go;
-		for(int i = 0,_count_ = map.GetTilePrefabsListCount(); i < _count_;i++){
+		for(int i = 0,count = map.GetTilePrefabsListCount(); i < count;i++){
 			map.GetTilePrefabsListItem(i,out xx,out yy,out ll,out go);
 			if(xx==x && yy == y && ll == layer){
 				return go;
