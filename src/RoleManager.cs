@@ -58,11 +58,10 @@ public class NPCArea
 public class NPCCData
 {
 	/// <summary>
-	/// These are placeholders inside the localized name. GetNPCName swaps key1 for the player name
-	/// and key2 for the rival name.
+	/// Placeholders in the localized name that GetNPCName swaps for the player and rival names.
 	/// </summary>
-	public const string key1 = "#1#";
-	public const string key2 = "#2#";
+	public const string playerNameMark = "#1#";
+	public const string rivalNameMark = "#2#";
 	public MapAreaType mapArea;
 	public GameAreaType gameArea;
 	public RoleDir defDirection = RoleDir.down;
@@ -145,7 +144,7 @@ public class NPCCData
                 {
                     continue;
                 }
-                if (mission.state == 1 || mission.state == 3 || mission.state == 2)
+                if (mission.state == (int)MissionState.OPEN || mission.state == (int)MissionState.DONE || mission.state == (int)MissionState.CLOSE)
                 {
                     list.Add(mission);
                 }
@@ -169,16 +168,16 @@ public class NPCCData
                 }
                 // The function with hashId 6 stays hidden on k10055 until mission 3024 reaches
                 // state 3, and on k10061 until mission 3028 does. Other NPCs always get it.
-                if (f.hashId == 6)
+                if (f.hashId == (int)FunctionUIs.RoleExchange)
                 {
                     if (nameKey == "k10055")
                     {
-                        if (MonoSingleton<MissionManager>.Instance.GetMission(3024).state < 3)
+                        if (MonoSingleton<MissionManager>.Instance.GetMission(3024).state < (int)MissionState.DONE)
                         {
                             continue;
                         }
                     }
-                    else if (nameKey == "k10061" && MonoSingleton<MissionManager>.Instance.GetMission(3028).state < 3)
+                    else if (nameKey == "k10061" && MonoSingleton<MissionManager>.Instance.GetMission(3028).state < (int)MissionState.DONE)
                     {
                         continue;
                     }
@@ -191,7 +190,7 @@ public class NPCCData
 
     public string GetNPCName()
     {
-        return Localization.Get(nameKey).Replace(key1, DataManager.I.currData.playerName).Replace(key2, DataManager.I.currData.rivalName);
+        return Localization.Get(nameKey).Replace(playerNameMark, DataManager.I.currData.playerName).Replace(rivalNameMark, DataManager.I.currData.rivalName);
     }
 }
 
@@ -448,15 +447,15 @@ public partial class RoleManager : MonoBehaviour {
             public List<NPCCData> GetBlockadeNPCData()
             {
                 List<NPCCData> list = new List<NPCCData>();
-                foreach (NPCAreaData data1 in this.npcAreaDatas)
+                foreach (NPCAreaData areaData in this.npcAreaDatas)
                 {
-                    foreach (NPCArea data2 in data1.areaDatas)
+                    foreach (NPCArea area in areaData.areaDatas)
                     {
-                        foreach (NPCCData data3 in data2.npccDatas)
+                        foreach (NPCCData data in area.npccDatas)
                         {
-                            if (data3.roleFunType == RoleFunType.Blockade)
+                            if (data.roleFunType == RoleFunType.Blockade)
                             {
-                                list.Add(data3);
+                                list.Add(data);
                             }
                         }
                        
@@ -468,15 +467,15 @@ public partial class RoleManager : MonoBehaviour {
             public List<NPCCData> GetNormalFightNPCData()
             {
                 List<NPCCData> list = new List<NPCCData>();
-                foreach (NPCAreaData data1 in this.npcAreaDatas)
+                foreach (NPCAreaData areaData in this.npcAreaDatas)
                 {
-                    foreach (NPCArea data2 in data1.areaDatas)
+                    foreach (NPCArea area in areaData.areaDatas)
                     {
-                        foreach (NPCCData data3 in data2.npccDatas)
+                        foreach (NPCCData data in area.npccDatas)
                         {
-                            if (data3.roleFunType == RoleFunType.Fight)
+                            if (data.roleFunType == RoleFunType.Fight)
                             {
-                                list.Add(data3);
+                                list.Add(data);
                             }
                         }
                     }
@@ -487,15 +486,15 @@ public partial class RoleManager : MonoBehaviour {
             public List<NPCCData> GetTaskNPCData()
             {
                 List<NPCCData> list = new List<NPCCData>();
-                foreach (NPCAreaData data1 in this.npcAreaDatas)
+                foreach (NPCAreaData areaData in this.npcAreaDatas)
                 {
-                    foreach (NPCArea data2 in data1.areaDatas)
+                    foreach (NPCArea area in areaData.areaDatas)
                     {
-                        foreach (NPCCData data3 in data2.npccDatas)
+                        foreach (NPCCData data in area.npccDatas)
                         {
-                            if (data3.roleFunType == RoleFunType.Task)
+                            if (data.roleFunType == RoleFunType.Task)
                             {
-                                list.Add(data3);
+                                list.Add(data);
                             }
                         }
                     }
@@ -608,12 +607,12 @@ public partial class RoleManager : MonoBehaviour {
 				// does that.
 				LoadResourceManager.Instance.LoadNPC(data.type, (go) =>
 					{
-						NPCBase NB = go.GetComponent<NPCBase>();
-						NB.nameKey = data.nameKey;
-						NB.fixedData = data;
+						NPCBase npc = go.GetComponent<NPCBase>();
+						npc.nameKey = data.nameKey;
+						npc.fixedData = data;
 						if(fl != null)
 						{
-							fl(NB);
+							fl(npc);
 						}
 					});
 			}
