@@ -5,8 +5,7 @@ using UnityEngine;
 public class PokemonAbility
 {
     /// <summary>
-    /// 255 caps one stat and 510 caps the total. The methods below hard-code these values, so
-    /// change both together.
+    /// 255 caps one stat and 510 caps the total.
     /// </summary>
     public const int RacialMax = 999999;
 
@@ -112,7 +111,7 @@ public class PokemonAbility
     public int CanAllowStrugglingPoints()
     {
         int num = this.Total();
-        return (num >= 510) ? 0 : (510 - num);
+        return (num >= StrugglingTotalMax) ? 0 : (StrugglingTotalMax - num);
     }
 
     /// <summary>
@@ -127,37 +126,37 @@ public class PokemonAbility
         {
             return;
         }
-        this.health += Mathf.Clamp(pa.health, 0, Mathf.Min(num, 255 - this.health));
+        this.health += Mathf.Clamp(pa.health, 0, Mathf.Min(num, StrugglingMax - this.health));
         num = this.CanAllowStrugglingPoints();
         if (num == 0)
         {
             return;
         }
-        this.attack += Mathf.Clamp(pa.attack, 0, Mathf.Min(num, 255 - this.attack));
+        this.attack += Mathf.Clamp(pa.attack, 0, Mathf.Min(num, StrugglingMax - this.attack));
         num = this.CanAllowStrugglingPoints();
         if (num == 0)
         {
             return;
         }
-        this.defence += Mathf.Clamp(pa.defence, 0, Mathf.Min(num, 255 - this.defence));
+        this.defence += Mathf.Clamp(pa.defence, 0, Mathf.Min(num, StrugglingMax - this.defence));
         num = this.CanAllowStrugglingPoints();
         if (num == 0)
         {
             return;
         }
-        this.specificAttack += Mathf.Clamp(pa.specificAttack, 0, Mathf.Min(num, 255 - this.specificAttack));
+        this.specificAttack += Mathf.Clamp(pa.specificAttack, 0, Mathf.Min(num, StrugglingMax - this.specificAttack));
         num = this.CanAllowStrugglingPoints();
         if (num == 0)
         {
             return;
         }
-        this.specificDefence += Mathf.Clamp(pa.specificDefence, 0, Mathf.Min(num, 255 - this.specificDefence));
+        this.specificDefence += Mathf.Clamp(pa.specificDefence, 0, Mathf.Min(num, StrugglingMax - this.specificDefence));
         num = this.CanAllowStrugglingPoints();
         if (num == 0)
         {
             return;
         }
-        this.speed += Mathf.Clamp(pa.speed, 0, Mathf.Min(num, 255 - this.speed));
+        this.speed += Mathf.Clamp(pa.speed, 0, Mathf.Min(num, StrugglingMax - this.speed));
     }
 
     /// <summary>
@@ -167,12 +166,12 @@ public class PokemonAbility
     {
         return new PokemonAbility
         {
-            health = Mathf.RoundToInt((float)this.health * scale),
-            attack = Mathf.RoundToInt((float)this.attack * scale),
-            defence = Mathf.RoundToInt((float)this.defence * scale),
-            specificAttack = Mathf.RoundToInt((float)this.specificAttack * scale),
-            specificDefence = Mathf.RoundToInt((float)this.specificDefence * scale),
-            speed = Mathf.RoundToInt((float)this.speed * scale)
+            health = Mathf.RoundToInt(this.health * scale),
+            attack = Mathf.RoundToInt(this.attack * scale),
+            defence = Mathf.RoundToInt(this.defence * scale),
+            specificAttack = Mathf.RoundToInt(this.specificAttack * scale),
+            specificDefence = Mathf.RoundToInt(this.specificDefence * scale),
+            speed = Mathf.RoundToInt(this.speed * scale)
         };
     }
 
