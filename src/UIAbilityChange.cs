@@ -106,7 +106,7 @@ public class UIAbilityChange : UISingleton<UIAbilityChange>
 			buytipsPan.SetActive (true);
 			lab_butips.text = string.Format(Localization.Get("k4058"), Mathf.Abs(dValue));
 			lab_needBuyNum.text = Mathf.Abs (dValue).ToString ();
-			int price =(int)Mathf.Abs((MonoSingleton<MallManager>.Instance.GetMallByItemId(3104).payAmount * dValue));
+			int price =Mathf.Abs(MonoSingleton<MallManager>.Instance.GetMallByItemId(3104).payAmount * dValue);
 			lab_pay.text = "x" + price;
 			_payAmount = price;
 		}
@@ -325,12 +325,12 @@ public class UIAbilityChange : UISingleton<UIAbilityChange>
 	void ShowAfterObj()
 	{
 		// Plus buttons hide once a stat reaches 255.
-		afterObjs [0].gameObject.SetActive ((afterpa.health <255));
-		afterObjs [1].gameObject.SetActive ((afterpa.attack <255));
-		afterObjs [2].gameObject.SetActive ((afterpa.defence <255));
-		afterObjs [3].gameObject.SetActive ((afterpa.specificAttack <255));
-		afterObjs [4].gameObject.SetActive ((afterpa.specificDefence <255));
-		afterObjs [5].gameObject.SetActive ((afterpa.speed < 255));
+		afterObjs [0].gameObject.SetActive ((afterpa.health < PokemonAbility.StrugglingMax));
+		afterObjs [1].gameObject.SetActive ((afterpa.attack < PokemonAbility.StrugglingMax));
+		afterObjs [2].gameObject.SetActive ((afterpa.defence < PokemonAbility.StrugglingMax));
+		afterObjs [3].gameObject.SetActive ((afterpa.specificAttack < PokemonAbility.StrugglingMax));
+		afterObjs [4].gameObject.SetActive ((afterpa.specificDefence < PokemonAbility.StrugglingMax));
+		afterObjs [5].gameObject.SetActive ((afterpa.speed < PokemonAbility.StrugglingMax));
 	}
 	void ShowCurObj()
 	{

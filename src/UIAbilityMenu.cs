@@ -122,7 +122,7 @@ public class UIAbilityMenu : UISingleton<UIAbilityMenu>
 
         pa = current.individual;
         // The cap is 31 plus stones used. With celeMaxSize 5, a health of 20 shows "20/36".
-        int m = 31 + pa.celeMaxSize;
+        int m = PokemonAbility.IndividualMax + pa.celeMaxSize;
         lab2[0].text = pa.health + "/" + m;
         lab2[1].text = pa.attack + "/" + m;
         lab2[2].text = pa.defence + "/" + m;
@@ -215,35 +215,35 @@ public class UIAbilityMenu : UISingleton<UIAbilityMenu>
         switch (selected)
         {
             case 0:
-                if (current.individual.health >= 31 + current.individual.celeMaxSize)
+                if (current.individual.health >= PokemonAbility.IndividualMax + current.individual.celeMaxSize)
                 {
                     MonoSingleton<GetAwardsManager>.Instance.SetMallTips(Localization.Get("k4063"));
                     canbuy = false;
                 }
                 break;
             case 1:
-                if (current.individual.attack >= 31 + current.individual.celeMaxSize)
+                if (current.individual.attack >= PokemonAbility.IndividualMax + current.individual.celeMaxSize)
                 {
                     MonoSingleton<GetAwardsManager>.Instance.SetMallTips(Localization.Get("k4063"));
                     canbuy = false;
                 }
                 break;
             case 2:
-                if (current.individual.defence >= 31 + current.individual.celeMaxSize)
+                if (current.individual.defence >= PokemonAbility.IndividualMax + current.individual.celeMaxSize)
                 {
                     MonoSingleton<GetAwardsManager>.Instance.SetMallTips(Localization.Get("k4063"));
                     canbuy = false;
                 }
                 break;
             case 3:
-                if (current.individual.specificAttack >= 31 + current.individual.celeMaxSize)
+                if (current.individual.specificAttack >= PokemonAbility.IndividualMax + current.individual.celeMaxSize)
                 {
                     MonoSingleton<GetAwardsManager>.Instance.SetMallTips(Localization.Get("k4063"));
                     canbuy = false;
                 }
                 break;
             case 4:
-                if (current.individual.specificDefence >= 31 + current.individual.celeMaxSize)
+                if (current.individual.specificDefence >= PokemonAbility.IndividualMax + current.individual.celeMaxSize)
                 {
                     MonoSingleton<GetAwardsManager>.Instance.SetMallTips(Localization.Get("k4063"));
                     canbuy = false;
@@ -251,7 +251,7 @@ public class UIAbilityMenu : UISingleton<UIAbilityMenu>
 
                 break;
             case 5:
-                if (current.individual.speed >= 31 + current.individual.celeMaxSize)
+                if (current.individual.speed >= PokemonAbility.IndividualMax + current.individual.celeMaxSize)
                 {
                     MonoSingleton<GetAwardsManager>.Instance.SetMallTips(Localization.Get("k4063"));
                     canbuy = false;
@@ -269,7 +269,7 @@ public class UIAbilityMenu : UISingleton<UIAbilityMenu>
                 // At the cap with a fruit in hand, the cap value is explained. At the cap without
                 // a fruit, only the tip shows.
                 UISingleton<UIConfirmationBox>.Instance.Show(
-                    string.Format(Localization.Get("k1853"), 31 + current.individual.celeMaxSize), null
+                    string.Format(Localization.Get("k1853"), PokemonAbility.IndividualMax + current.individual.celeMaxSize), null
                 );
             }
         }
@@ -337,7 +337,7 @@ public class UIAbilityMenu : UISingleton<UIAbilityMenu>
             pa.celeMaxSize++;
             Panel_Backpack.Instance.Refresh(1);
             Panel_GetAwards.Instance.ShowUITipsPanel(string.Format(Localization.Get("k1852"),
-                DataManager.I.currData.pokemons[index].GetDatabase().GetName(), 31 + pa.celeMaxSize));
+                DataManager.I.currData.pokemons[index].GetDatabase().GetName(), PokemonAbility.IndividualMax + pa.celeMaxSize));
         }
     }
 
