@@ -122,7 +122,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 			}
 			else
 			{
-				imageName = "box";
+				imageName = BoxName;
 			}
 			// Children are named after their cell so later FindChild calls can locate them again.
 			if (transform2 == null)
@@ -181,7 +181,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 				{
 					UISingleton<UITimeSpaceLayer>.Instance.UpdatePanel(DataManager.I.currData.tsLayerData.inLayer);
 					GameUIControl.Instance.NotAllowControl();
-					MonoSingleton<ABundleLoad>.Instance.LoadABundleByName("tssceneobj.unity3d", "tssceneobj", loadPrefabEnd);
+					MonoSingleton<ABundleLoad>.Instance.LoadABundleByName(PrefabName + ".unity3d", PrefabName, loadPrefabEnd);
 				});
 			};
 			GameUIControl.Instance.LoadUINP(GameUIType.pnl_timespace_layer, loadFinish);
@@ -310,14 +310,14 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 				}
 				if (result.leftWinner)
 				{
-					DataManager.I.currData.tsLayerData.lockState = 1;
+					DataManager.I.currData.tsLayerData.lockState = Clean;
 				}
-				else if (DataManager.I.currData.tsLayerData.reviveTimes < 3 && GameDataUtil.GetDiamond() >= 20)
+				else if (DataManager.I.currData.tsLayerData.reviveTimes < MaxReviveTimes && GameDataUtil.GetDiamond() >= DiamondPay)
 				{
 					UpdateSceneObjs();
 					UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k5193"), delegate
 					{
-						GameDataUtil.ChangeDiamond(-20);
+						GameDataUtil.ChangeDiamond(-DiamondPay);
 						DataManager.I.currData.tsLayerData.reviveTimes++;
 						DataManager.I.currData.ResetAllHpAndPP();
 					}, Exit, null);
@@ -338,7 +338,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 			{
 				MonoSingleton<MissionManager>.Instance.ApplyAwards(ids, amounts);
 			}
-			DataManager.I.currData.tsLayerData.lockState = 1;
+			DataManager.I.currData.tsLayerData.lockState = Clean;
 			int j = 0;
 			for (int count2 = pos.Count; j < count2; j++)
 			{
@@ -398,7 +398,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 	private void EnterNextLayer()
 	{
 		// Floor 30 is the top; the move is also refused until the current floor is cleared.
-		if (DataManager.I.currData.tsLayerData.inLayer >= 30)
+		if (DataManager.I.currData.tsLayerData.inLayer >= MaxLayer)
 		{
 			UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k5194"), null);
 			return;
@@ -464,7 +464,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 				});
 			});
 		};
-		MonoSingleton<ABundleLoad>.Instance.LoadABundleByName("tssceneobj.unity3d", "tssceneobj", loadPrefabEnd);
+		MonoSingleton<ABundleLoad>.Instance.LoadABundleByName(PrefabName + ".unity3d", PrefabName, loadPrefabEnd);
 		return true;
 	}
 }
