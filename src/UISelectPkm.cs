@@ -24,7 +24,7 @@ public class UISelectPkm : MonoBehaviour
     /// Replaced in Awake with the bar's authored colour, which is restored whenever health is not
     /// low.
     /// </summary>
-    Color old = Color.red;
+    Color barColor = Color.red;
 
     public void UpdatePanel(PokemonData data)
     {
@@ -75,7 +75,7 @@ public class UISelectPkm : MonoBehaviour
             // A maxHealth of 0 makes the fill amount undefined. Below 40% the bar turns red, for
             // example 3/10 gives 0.3.
             spHpBar.fillAmount = 1.0f * health / maxHealth;
-            spHpBar.color = spHpBar.fillAmount < 0.4f ? Color.red : old;
+            spHpBar.color = spHpBar.fillAmount < 0.4f ? Color.red : barColor;
             spSelected.alpha = 0;
         }
     }
@@ -92,7 +92,7 @@ public class UISelectPkm : MonoBehaviour
 
     void Awake()
     {
-        old = spHpBar.color;
+        barColor = spHpBar.color;
     }
 
     void OnClick()
