@@ -12,8 +12,8 @@ using UnityEngine;
 public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 {
 	private const int TexGroupId = 2341;
-	private const float speed = 0.03f;
-	private const int height2 = 280;
+	private const float CharDelay = 0.03f;
+	private const int DialogBgHeight = 280;
 
 	public static Action<FunctionUIs> openFunctionUI;
 
@@ -170,7 +170,7 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 			UIEventListener.Get(btnNext).onClick = ClickBtnNext;
 			btnNext.collider.enabled = true;
 
-			SetBgHeight(height2);
+			SetBgHeight(DialogBgHeight);
 			root.SetActive(true);
 		});
 	}
@@ -584,14 +584,13 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 							// 功能菜单
 							List<FunctionUISettings> funcSettings = data.GetFunctions();
 
-							int functionCount = funcSettings.Count;
-							if (functionCount == 0)
+							if (funcSettings.Count == 0)
 							{
 								DialogDataInDB d1 = data.GetDialog(NPCDialogType.Default);
 								DialogDataInDB d2 = data.GetDialog(NPCDialogType.beforePresented);
 								List<HdData> _afterTasksDat = new List<HdData>();
 
-								int _afterTaskDat = 0;
+								int afterTaskDialogId = 0;
 
 								// The loop does not stop early, so the last finished mission in
 								// the list decides. For example, finished entries with values 5
@@ -605,12 +604,12 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 										Mission _afterMission = MissionManager.Instance.GetMission(_afterTasksDat[i].hdID);
 										if (_afterMission.state == MissionKind.Finish)
 										{
-											_afterTaskDat = _afterTasksDat[i].hdDat;
+											afterTaskDialogId = _afterTasksDat[i].hdDat;
 										}
 									}
-									if (_afterTaskDat != 0)
+									if (afterTaskDialogId != 0)
 									{
-										DialogDataInDB d3 = data.GetDialog(_afterTaskDat);
+										DialogDataInDB d3 = data.GetDialog(afterTaskDialogId);
 
 										Open(
 											d3,
@@ -734,10 +733,9 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 											// isHasSilkworm is set.
 											if (_mission.hashId < 2191 && _mission.hashId > 2185)
 											{
-												GameData gameData = DataManager.I.currData;
 												if (data.type.ToString() == "Guang1" && data.gameArea == GameAreaType.CH_F2_A1)
 												{
-													if (!gameData.isHasSilkworm)
+													if (!DataManager.I.currData.isHasSilkworm)
 													{
 														tabLeft.gameObject.SetActive(false);
 													}
@@ -865,7 +863,7 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 			}
 			else if (!skip)
 			{
-				yield return new WaitForSeconds(speed);
+				yield return new WaitForSeconds(CharDelay);
 				lab.text = cacheText.Substring(0, i);
 			}
 		}
