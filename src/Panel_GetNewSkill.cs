@@ -66,14 +66,14 @@ public class Panel_GetNewSkill : MonoBehaviour {
 			nb.SetActive(false);
 			ElvesSkillBook.NotFoundObj=false;
 		}
-		Judge ();
+		NextSkill ();
 	}
 
 	/// <summary>
 	/// Moves to the next learned skill. After the last one it moves to the next creature and clears
 	/// oldSkillList so it is rebuilt for that creature, or closes when no creatures remain.
 	/// </summary>
-	void Judge(){
+	void NextSkill(){
 		ResetItemSelect ();//设置默认不选
 		currentSkillIndex++;
 		if (currentSkillIndex >= skillDataList.Count) {//currentSkillIndex==skillDataList.Count学完这一批技能了~判断精灵是否有技能数组的下一批
@@ -81,12 +81,12 @@ public class Panel_GetNewSkill : MonoBehaviour {
 			if (currentPokeIndex < skillListInfo.Count) {
 				oldSkillList=null;
 				currentSkillIndex=0;
-				StartCoroutine(AgainShow2());
+				StartCoroutine(ShowNextSkill());
 			} else {
 				ClosePanel ();
 			}
 		} else {
-			StartCoroutine(AgainShow2());
+			StartCoroutine(ShowNextSkill());
 		}
 	}
 	
@@ -100,14 +100,14 @@ public class Panel_GetNewSkill : MonoBehaviour {
 			nb.SetActive(false);
 			ElvesSkillBook.NotFoundObj=false;
 		}
-		Judge (); 
+		NextSkill (); 
 	}
 
-	IEnumerator AgainShow2(){
+	IEnumerator ShowNextSkill(){
 		// While there are fewer than 4 entries, the skill just shown joins oldSkillList, so the
 		// next skill of the same batch sees it as equipped.
 		if(oldSkillList!=null){
-			if(oldSkillList.Count<4){
+			if(oldSkillList.Count<PokemonData.MaxSkills){
 				oldSkillList.Add(newSkillData.GetSkill);
 			}
 		}
@@ -138,7 +138,7 @@ public class Panel_GetNewSkill : MonoBehaviour {
 			nb.SetActive(false);
 			ElvesSkillBook.NotFoundObj=false;
 		}
-		Judge ();
+		NextSkill ();
 	}
 	void ClosePanel(){
 		itemSkillList.Clear ();
@@ -201,11 +201,11 @@ public class Panel_GetNewSkill : MonoBehaviour {
 		tr_Starty1_right.PlayForward ();
 		ts.PlayForward ();
 
-		ShowInfo2 (skillDataList [currentSkillIndex]);
+		ShowSkillInfo (skillDataList [currentSkillIndex]);
 		lab_Name.text = pokemon_data.GetDatabase ().GetName ();
 		// Replace mode needs 4 or more shown skills and a last row that is not the new skill. The
 		// first row is preselected so Confirm has a target even without a click.
-		if (currentPokeEquipCount >= 4&&isFullEquipSkill) {
+		if (currentPokeEquipCount >= PokemonData.MaxSkills&&isFullEquipSkill) {
 			//是否满技能
 			currentSeletSkill=itemSkillList[0].gameObject;//默认选中第一个技能
 			currentSeletSkill.GetComponent<UISprite>().spriteName="g2";
@@ -230,7 +230,7 @@ public class Panel_GetNewSkill : MonoBehaviour {
 			lab_tipsContent2.gameObject.SetActive(true);
 		}
 	}
-	void ShowInfo2(SkillData sData){
+	void ShowSkillInfo(SkillData sData){
 		am.PlaySound(SoundType.GetNewSkills);
 		SkillDataInDB s = sData.GetDatabase();
 		lab_skillDes.text = Localization.Get("k8227")+s.GetDesc ();
@@ -277,7 +277,7 @@ public class Panel_GetNewSkill : MonoBehaviour {
 	/// <summary>
 	/// True when hashId is not among the skills this creature learned in the current batch.
 	/// </summary>
-	bool SelectOldSkill(int hashId){
+	bool IsOldSkill(int hashId){
 		for(int i=0;i<skillDataList.Count;i++){
 			if(skillDataList[i].hashId==hashId){
 				return false;
@@ -289,7 +289,7 @@ public class Panel_GetNewSkill : MonoBehaviour {
 		List<SkillData> listOld = new List<SkillData> ();
 		List<SkillData> skillData = pokemon_data.CloneSkillEquiped ();
 		for (int i=0; i<skillData.Count; i++) {
-			if(SelectOldSkill(skillData[i].hashId)){
+			if(IsOldSkill(skillData[i].hashId)){
 				listOld.Add(skillData[i]);
 			}
 		}
@@ -305,16 +305,16 @@ public class Panel_GetNewSkill : MonoBehaviour {
 	/// <summary>
 	/// oldSkillList holds the equipped skills that are not from this batch. With fewer than 4 of
 	/// them it is shown instead of the equipped list, so this batch's skills count only once
-	/// AgainShow2 adds them back. Example: equipped A, B, E with E learned now gives rows A and B,
+	/// ShowNextSkill adds them back. Example: equipped A, B, E with E learned now gives rows A and B,
 	/// a count of 2, so OK mode.
 	/// </summary>
-	void LoadEquipSkill(SkillData sSData){
+	void LoadEquipSkill(SkillData newSkill){
 		//载入装备
 		if (oldSkillList == null) {
 			oldSkillList=GetOldSkillList();
 		}
 		List<SkillData> skillData = pokemon_data.CloneSkillEquiped ();
-		if (oldSkillList.Count < 4) {
+		if (oldSkillList.Count < PokemonData.MaxSkills) {
 			skillData=oldSkillList;
 		}
 		currentPokeEquipCount=skillData.Count;
@@ -337,7 +337,7 @@ public class Panel_GetNewSkill : MonoBehaviour {
 		for (int i=0; i<skillData.Count; i++) {
 			// A row matching the new skill keeps a null skill and is hidden. isFullEquipSkill ends
 			// up reflecting only the last row.
-			if(sSData.hashId!=skillData[i].hashId)
+			if(newSkill.hashId!=skillData[i].hashId)
 			{
 				itemSkillList[i].gameObject.SetActive(true);
 				itemSkillList[i].GetSkill=skillData[i];
