@@ -101,8 +101,8 @@ public class Panel_LevelUp : MonoBehaviour
     /// <summary>
     /// Textures are loaded under these group ids so Release can unload each group at once.
     /// </summary>
-    private int groupId = 3303;
-    private int groupId3 = 3305;
+    private int oldImageGroupId = 3303;
+    private int newImageGroupId = 3305;
 
     private PokemonData logOldPokeData;
     private PokemonData logCurrentPokeData;
@@ -165,7 +165,7 @@ public class Panel_LevelUp : MonoBehaviour
             aperture.gameObject.SetActive(false);
 
             ResourceMgr<AudioClip, AudioManager>.Instance.PlaySound(SoundType.EvolveStr);
-            EvolutionEfftct();
+            PlayEvolution();
         }
     }
 
@@ -184,14 +184,14 @@ public class Panel_LevelUp : MonoBehaviour
             callBack = null;
         }
         
-        // A chained evolution resets the portrait that EvolutionEfftct moved to (0, -125), invokes
+        // A chained evolution resets the portrait that PlayEvolution moved to (0, -125), invokes
         // the chain callback, then replays the sequence.
         if(again != null)
         {
             ResourceMgr<AudioClip, AudioManager>.Instance.PlaySound(SoundType.EvolveStr);
             texs2.transform.localPosition = logTexPos;
             again();
-            EvolutionEfftct();
+            PlayEvolution();
         }
 
         // The field is cleared after again() runs, so any value assigned to it during that call is
@@ -203,7 +203,7 @@ public class Panel_LevelUp : MonoBehaviour
     /// Blocks further clicks and hides the level text while the old portrait slides down and the
     /// evolution plays.
     /// </summary>
-    void EvolutionEfftct()
+    void PlayEvolution()
     {
         levelUpLab.gameObject.SetActive(false);
         canclick = false;
@@ -211,14 +211,14 @@ public class Panel_LevelUp : MonoBehaviour
         texs2.gameObject.SetActive(true);
         texs3.gameObject.SetActive(false);
         TweenPosition.Begin(texs2.gameObject, 0.3f, new Vector3(0, -125f, 0));
-        StartCoroutine(Finished(delegate
+        StartCoroutine(EvolutionSequence(delegate
         {
             canclick = true;
             clickContinue.SetActive(true);
         }));
     }
 
-    IEnumerator Finished(System.Action cb)
+    IEnumerator EvolutionSequence(System.Action cb)
     {
         UnifiedChange.ResetShader(evolution.transform);
         evolution.Play();
@@ -250,7 +250,7 @@ public class Panel_LevelUp : MonoBehaviour
 
     IEnumerator ChangeIcon()
     {
-        ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(logCurrentPokeData.GetDatabase().image, groupId3, delegate(Texture tex)
+        ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(logCurrentPokeData.GetDatabase().image, newImageGroupId, delegate(Texture tex)
         {
             texs3.mainTexture = tex;
             texs3.MakePixelPerfect();
@@ -300,7 +300,7 @@ public class Panel_LevelUp : MonoBehaviour
         lab_newSpeed.text = current_ability.GetAbilityParam(Abilities.Speed).ToString();
         
         // 进化贴图
-        ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(oldPoke.GetDatabase().image, groupId, delegate(Texture loadTex)
+        ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(oldPoke.GetDatabase().image, oldImageGroupId, delegate(Texture loadTex)
         {
             texs.mainTexture = loadTex;
             texs.MakePixelPerfect();
@@ -362,7 +362,7 @@ public class Panel_LevelUp : MonoBehaviour
         lab_newSpeed.text = current_ability.GetAbilityParam(Abilities.Speed).ToString();
         
         // 进化贴图
-        ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(oldPoke.GetDatabase().image, groupId, delegate(Texture loadTex)
+        ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(oldPoke.GetDatabase().image, oldImageGroupId, delegate(Texture loadTex)
         {
             texs.mainTexture = loadTex;
             texs.MakePixelPerfect();
@@ -423,8 +423,8 @@ public class Panel_LevelUp : MonoBehaviour
     void Release()
     {
         // 资源释放
-        ResourceMgr<Texture, TextureManager>.Instance.UnLoad(groupId);
-        ResourceMgr<Texture, TextureManager>.Instance.UnLoad(groupId3);
+        ResourceMgr<Texture, TextureManager>.Instance.UnLoad(oldImageGroupId);
+        ResourceMgr<Texture, TextureManager>.Instance.UnLoad(newImageGroupId);
 
         texs.mainTexture = null;
         texs2.mainTexture = null;
