@@ -96,7 +96,7 @@ public class Panel_WindCityPlay : MonoBehaviour
     /// UnClick sound.
     /// </summary>
     private bool notDoubleClick;
-    private GameData defaultData;
+    private GameData currData;
     private TypePlay currentType;
 
     private string strfight_icon = "wind-city (17)";
@@ -140,7 +140,7 @@ public class Panel_WindCityPlay : MonoBehaviour
         Instance = this;
         am = ResourceMgr< AudioClip,AudioManager>.Instance;
         spAni = magic_Panel.GetComponent<UISpriteAnimation>();
-        defaultData = DataManager.I.currData;
+        currData = DataManager.I.currData;
 
         UIEventListener.Get(btn_Rule).onClick = ClickRule;
         UIEventListener.Get(btn_ruleConfirm).onClick = ClickRuleConfirm;
@@ -326,7 +326,7 @@ public class Panel_WindCityPlay : MonoBehaviour
     {
         am.ClickPlay(SoundType.Click);
         // Left always moves up one floor; right always moves down one.
-        StartCoroutine(OperateFloor2(1));
+        StartCoroutine(OperateFloorByChoice(1));
     }
 
     /// <summary>
@@ -335,7 +335,7 @@ public class Panel_WindCityPlay : MonoBehaviour
     void ClickSelectRight(GameObject go)
     {
         am.ClickPlay(SoundType.Click);
-        StartCoroutine(OperateFloor2(-1));
+        StartCoroutine(OperateFloorByChoice(-1));
     }
 
     /// <summary>
@@ -347,12 +347,12 @@ public class Panel_WindCityPlay : MonoBehaviour
         if (currentFloor == 1)
         {
             //第一层
-            StartCoroutine(OperateFloor2(1));
+            StartCoroutine(OperateFloorByChoice(1));
         }
         else if (currentFloor == 5)
         {
             //第五层
-            StartCoroutine(OperateFloor2(-1));
+            StartCoroutine(OperateFloorByChoice(-1));
         }
     }
 
@@ -361,7 +361,7 @@ public class Panel_WindCityPlay : MonoBehaviour
     /// changes and the panel closes, saving the new floor. Reaching floor 5 delays the close by
     /// another 0.8 s; reaching floor 1 shows a tip instead, whose confirm closes the panel.
     /// </summary>
-    IEnumerator OperateFloor2(int i)
+    IEnumerator OperateFloorByChoice(int step)
     {
         alreadySel.SetActive(true);
         selectLeft.SetActive(false);
@@ -369,7 +369,7 @@ public class Panel_WindCityPlay : MonoBehaviour
         selectCenter.SetActive(false);
         yield return new WaitForSeconds(2.0f);
 
-        currentFloor += i;
+        currentFloor += step;
         lab_CountFloor.text = currentFloor.ToString();
 
 
@@ -405,33 +405,33 @@ public class Panel_WindCityPlay : MonoBehaviour
         Close();
     }
 
-    void PlayInWhatFloor(int floorCount)
+    void PlayInWhatFloor(int floor)
     {
         // up and down are 1-based cube positions on the floor. On floor 1, down is -1, which no
         // position matches, so no cube leads down there. On floor 2, cube 3 leads up and cube 5
         // leads down.
-        if (floorCount == 1)
+        if (floor == 1)
         {
             up = 1;
             down = -1;
         }
-        else if (floorCount == 2)
+        else if (floor == 2)
         {
             up = 3;
             down = 5;
         }
-        else if (floorCount == 3)
+        else if (floor == 3)
         {
             up = 5;
             down = 7;
         }
-        else if (floorCount == 4)
+        else if (floor == 4)
         {
             up = 7;
             down = 9;
         }
         // The position is made 1-based to match up and down.
-        Judge(selectList.IndexOf(currentClick) + 1);
+        SetCubeType(selectList.IndexOf(currentClick) + 1);
         OperateByType();
         this.gameObject.SetActive(true);
     }
@@ -445,16 +445,16 @@ public class Panel_WindCityPlay : MonoBehaviour
         return alreadyClickList.Contains(go);
     }
 
-    void Judge(int ranNum)
+    void SetCubeType(int position)
     {
-        if (ranNum == up)
+        if (position == up)
         {
             //上去
             currentType = TypePlay.Up;
             currentClick.GetComponent<UISprite>().spriteName = strbg_up;
             iconList[selectList.IndexOf(currentClick)].spriteName = strUp_icon;
         }
-        else if (ranNum == down)
+        else if (position == down)
         {
             //下去
             currentType = TypePlay.Down;
@@ -564,8 +564,7 @@ public class Panel_WindCityPlay : MonoBehaviour
         yield return new WaitForSeconds(1f);
         // If a battle cannot start, nothing happens and the lock is released. For a battle, root
         // and the play panel are hidden and shown again from its completion callback.
-        bool canStart = BattleMgr.CanStartBattle();
-        if (canStart)
+        if (BattleMgr.CanStartBattle())
         {
             root.gameObject.SetActive(false);
             play_Panel.SetActive(false);
@@ -609,7 +608,7 @@ public class Panel_WindCityPlay : MonoBehaviour
             case 2:
             case 3:
                 UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k5036"), null);
-                defaultData.exp2 += 100;
+                currData.exp2 += 100;
                 currentClick.GetComponent<UISprite>().spriteName = strbg_fight;
                 iconList[selectList.IndexOf(currentClick)].spriteName = strExp_Award;
                 break;
