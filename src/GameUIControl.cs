@@ -202,9 +202,9 @@ public class GameUIControl : MonoBehaviour
     }
 
     //检索是否存在ui
-    bool CheckHavePanel(string oName, Action<GameObject> fl)
+    bool CheckHavePanel(string uiName, Action<GameObject> fl)
     {
-        GameObject go = FindPanelByName(oName);
+        GameObject go = FindPanelByName(uiName);
         if (go != null)
         {
             go.SetActive(true);
@@ -335,7 +335,7 @@ public class GameUIControl : MonoBehaviour
     void ResetRenderQueue()
     {
         //重置renderqueue
-        List<RenderQCtrl> les = new List<RenderQCtrl>();
+        List<RenderQCtrl> ctrls = new List<RenderQCtrl>();
         int count = panels.transform.childCount;
         for (int i = 0; i < count; i++)
         {
@@ -344,13 +344,13 @@ public class GameUIControl : MonoBehaviour
             {
                 if (!rq.ignore)
                 {
-                    les.Add(rq);
+                    ctrls.Add(rq);
                 }
             }
         }
-        les.Sort(DepthCompare);
+        ctrls.Sort(DepthCompare);
         int startQueue = 3000;
-        foreach (RenderQCtrl rq in les)
+        foreach (RenderQCtrl rq in ctrls)
         {
             rq.Arrange(ref startQueue);
         }
@@ -489,11 +489,11 @@ public class GameUIControl : MonoBehaviour
         yield return new WaitForSeconds(1f);
         Instance.DeletePanel(GameUIType.Panel_Neting);
     }
-    public IEnumerator timeing(Func<bool> a){
+    public IEnumerator timeing(Func<bool> isDone){
         yield return 0;
-		float timeSTOP = 0;
-        while (a() == false && timeSTOP  < 5 ){
-            timeSTOP += 0.1f;
+		float waited = 0;
+        while (isDone() == false && waited  < 5 ){
+            waited += 0.1f;
             yield return new WaitForSeconds(0.1f);
         }
        StartCoroutine(delayclose());
