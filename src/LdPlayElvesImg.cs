@@ -59,10 +59,10 @@ public class LdPlayElvesImg : MonoBehaviour
 
     public IEnumerator PlayElvesImage()
     {
-        Derangement(showImgNameArr);
-        Derangement(loadingTexKey);
-        int len1 = showImgNameArr.Count;
-        int len2 = loadingTexKey.Count;
+        PartialShuffle(showImgNameArr);
+        PartialShuffle(loadingTexKey);
+        int imageCount = showImgNameArr.Count;
+        int tipCount = loadingTexKey.Count;
 
         // Starting at -10 makes the first check pass right away, so the first image shows without
         // a 2.5 s wait.
@@ -72,7 +72,7 @@ public class LdPlayElvesImg : MonoBehaviour
             if (Time.time - timeRecord > 2.5f)
             {
                 timeRecord = Time.time;
-                ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(showImgNameArr[playCount % len1], groupId
+                ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(showImgNameArr[playCount % imageCount], groupId
                     , tex =>
                     {
                         // The texture may arrive after Stop. In that case the image is cleared
@@ -88,7 +88,7 @@ public class LdPlayElvesImg : MonoBehaviour
                             {
                                 showImage.mainTexture = null;
                             }
-                            showText.text = Localization.Get(loadingTexKey[playCount % len2]);
+                            showText.text = Localization.Get(loadingTexKey[playCount % tipCount]);
                         }
                         else
                         {
@@ -111,11 +111,11 @@ public class LdPlayElvesImg : MonoBehaviour
     /// Partial shuffle: it moves a random element to the end floor(len/2) times. Example: 7 names
     /// get 3 moves and 11 get 5. An empty list is left unchanged.
     /// </summary>
-    void Derangement(List<string> arr)
+    void PartialShuffle(List<string> arr)
     {
         int len = arr.Count;
-        int c = (int)(0.5f * len);
-        for (int i = 0; i < c; i++)
+        int moves = (int)(0.5f * len);
+        for (int i = 0; i < moves; i++)
         {
             int rIndex = UnityEngine.Random.Range(0, len);
             string str = arr[rIndex];

@@ -49,16 +49,16 @@ public class Panel_Loading : MonoBehaviour
         // current value leaves the bar unchanged and isPlaying false.
         StopAllCoroutines();
         isPlaying = false;
-        float len = v - loadingCount.value;
-        if (len > 0)
+        float distance = v - loadingCount.value;
+        if (distance > 0)
         {
             // Splits the distance into whole 0.01 steps plus a remainder. Example: going from 0.2
             // to 0.555 gives 35 steps and about 0.005 left over, each step waiting 0.006 s.
-            StartCoroutine(PlayLoadingIn((int)(len / step), len % step));
+            StartCoroutine(PlayLoadingIn((int)(distance / step), distance % step));
             isPlaying = true;
         }
     }
-    IEnumerator PlayLoadingIn(int count, float endVal)
+    IEnumerator PlayLoadingIn(int count, float remainder)
     {
         while (count > 0)
         {
@@ -66,10 +66,10 @@ public class Panel_Loading : MonoBehaviour
             loadingCount.value += step;
             count--;
         }
-        if (endVal > 0)
+        if (remainder > 0)
         {
             yield return new WaitForSeconds(stepTime);
-            loadingCount.value += endVal;
+            loadingCount.value += remainder;
         }
         isPlaying = false;
     }
