@@ -57,7 +57,7 @@ public class Panel_GetAwards : MonoBehaviour {
 			if(tex!=null)
 				{
 					SetItem(count, tex, name);
-					InvokeTime ();
+					TryShowItems ();
 				}
 		});
 	}
@@ -93,7 +93,7 @@ public class Panel_GetAwards : MonoBehaviour {
 			yield return new WaitForSeconds(0.2f);
 		}
 	}
-	private void InvokeTime(){
+	private void TryShowItems(){
 		if (!isBeginCoroutine) {
 			StartCoroutine(ShowItem ());
 		}
@@ -131,15 +131,15 @@ public class Panel_GetAwards : MonoBehaviour {
 	/// </summary>
 	IEnumerator Listen()
     {
-		int second = 0;		
+		int emptyPolls = 0;		
 		while(true){	
 			if(itemList.Count>0){
-				second=0;
-				InvokeTime ();
+				emptyPolls=0;
+				TryShowItems ();
 			}
 			else{
-				second+=1;
-				if(second>=10){
+				emptyPolls+=1;
+				if(emptyPolls>=10){
 					flag_listenTime=false;
 					break;
 				}
