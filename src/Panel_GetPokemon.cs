@@ -44,7 +44,7 @@ public class Panel_GetPokemon : MonoBehaviour {
 			// Only entries whose itemKu is 5 are listed.
 			if (allPkm[i].itemKu == 5) {
 				pd = PokemonMgr.Instance.GetPokemonDataInDB(allPkm[i].itemId);
-				if (CheckHaveItemOrNotHaveItem(pd)) { SetHaveItem(pd);
+				if (IsOwned(pd)) { SetHaveItem(pd);
 				} else { SetNotHaveItem(pd);}
 			}
 		}
@@ -72,7 +72,7 @@ public class Panel_GetPokemon : MonoBehaviour {
 	/// <summary>
 	/// A creature counts as owned when its hashId is in either the pokemons list or the store list.
 	/// </summary>
-	private bool CheckHaveItemOrNotHaveItem (PokemonDataInDB pd) {
+	private bool IsOwned (PokemonDataInDB pd) {
 		List<PokemonData> havePkm = DataManager.I.currData.pokemons;
 		for (int i = 0; i < havePkm.Count; i++) {
 			if (pd.hashId == havePkm[i].hashId) { return true; }
