@@ -110,7 +110,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 		}
 		for (int j = 0; j < 3; j++)
 		{
-			Transform transform2 = base.transform.FindChild(pos[j].ToString());
+			Transform sceneObj = base.transform.FindChild(pos[j].ToString());
 			string imageName = string.Empty;
 			if (IsBattleLayer(DataManager.I.currData.tsLayerData.inLayer))
 			{
@@ -125,14 +125,14 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 				imageName = BoxName;
 			}
 			// Children are named after their cell so later FindChild calls can locate them again.
-			if (transform2 == null)
+			if (sceneObj == null)
 			{
 				GameObject gameObject = NGUITools.AddChild(base.gameObject, prefab);
 				gameObject.name = pos[j].ToString();
-				transform2 = gameObject.transform;
+				sceneObj = gameObject.transform;
 			}
-			transform2.position = tk2dTileMapExtend.GetTilePosition(MapManager.Instance.currMap.showMap, (int)pos[j].x, (int)pos[j].y, 9);
-			transform2.GetComponent<TSSceneObj>().UpdatePanel(imageName);
+			sceneObj.position = tk2dTileMapExtend.GetTilePosition(MapManager.Instance.currMap.showMap, (int)pos[j].x, (int)pos[j].y, 9);
+			sceneObj.GetComponent<TSSceneObj>().UpdatePanel(imageName);
 		}
 	}
 
@@ -200,8 +200,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 		{
 			for (int i = 0; i < pos.Count; i++)
 			{
-				Vector2 vector = pos[i];
-				if (x != (int)vector.x)
+				if (x != (int)pos[i].x)
 				{
 					continue;
 				}
@@ -331,8 +330,8 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 		}
 		// Chest floor: rewards are granted only once the box animation ends, then the floor is
 		// marked cleared.
-		Transform transform2 = base.transform.FindChild(pos[index].ToString());
-		transform2.GetComponent<TSSceneObj>().ClickBoxObj(delegate
+		Transform box = base.transform.FindChild(pos[index].ToString());
+		box.GetComponent<TSSceneObj>().ClickBoxObj(delegate
 		{
 			if (GetTSAwardData(DataManager.I.currData.tsLayerData.inLayer, out List<int> ids, out List<int> amounts))
 			{
@@ -342,10 +341,10 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 			int j = 0;
 			for (int count2 = pos.Count; j < count2; j++)
 			{
-				Transform transform3 = base.transform.FindChild(pos[j].ToString());
-				if (transform3 != null)
+				Transform sceneObj = base.transform.FindChild(pos[j].ToString());
+				if (sceneObj != null)
 				{
-					UnityEngine.Object.Destroy(transform3.gameObject);
+					UnityEngine.Object.Destroy(sceneObj.gameObject);
 				}
 			}
 			if (ResourceMgr<Texture, TextureManager>.Instance != null)
