@@ -29,16 +29,16 @@ public class TSAwardData
         // The odds are percentages of three outcomes, and only the first two are stored. For
         // example, odds 30 and 50 give 0.3 and 0.8, so 20% falls to amounts2. The odds list needs
         // at least 2 entries.
-        float a = odds[0] * 0.01f;
-        float b = odds[1] * 0.01f + a;
-        float x = Random.value;
+        float limit0 = odds[0] * 0.01f;
+        float limit1 = odds[1] * 0.01f + limit0;
+        float roll = Random.value;
         List<int> targetAmounts = null;
-        if (x < a)
+        if (roll < limit0)
         {
             // 两只精灵。
             targetAmounts = amounts0;
         }
-        else if (x < b)
+        else if (roll < limit1)
         {
             // 两只道具。
             targetAmounts = amounts1;
