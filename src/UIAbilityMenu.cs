@@ -122,13 +122,13 @@ public class UIAbilityMenu : UISingleton<UIAbilityMenu>
 
         pa = current.individual;
         // The cap is 31 plus stones used. With celeMaxSize 5, a health of 20 shows "20/36".
-        int m = PokemonAbility.IndividualMax + pa.celeMaxSize;
-        lab2[0].text = pa.health + "/" + m;
-        lab2[1].text = pa.attack + "/" + m;
-        lab2[2].text = pa.defence + "/" + m;
-        lab2[3].text = pa.specificAttack + "/" + m;
-        lab2[4].text = pa.specificDefence + "/" + m;
-        lab2[5].text = pa.speed + "/" + m;
+        int cap = PokemonAbility.IndividualMax + pa.celeMaxSize;
+        lab2[0].text = pa.health + "/" + cap;
+        lab2[1].text = pa.attack + "/" + cap;
+        lab2[2].text = pa.defence + "/" + cap;
+        lab2[3].text = pa.specificAttack + "/" + cap;
+        lab2[4].text = pa.specificDefence + "/" + cap;
+        lab2[5].text = pa.speed + "/" + cap;
 
         for (int i =0; i < 6; i++)
             lab3[i].SetActive(false);
