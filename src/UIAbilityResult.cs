@@ -16,13 +16,13 @@ public class UIAbilityResult : MonoSingleton<UIAbilityResult>
 	void Awake()
 	{
 		// Six keys per array in stat order, indexed by UIAbilityMenu.selected (0-5).
-		if (keys0 == null)
+		if (title0Keys == null)
 		{
-			keys0 = new string[] { "k8048", "k8049", "k8050", "k8051", "k8052", "k8053" };
+			title0Keys = new string[] { "k8048", "k8049", "k8050", "k8051", "k8052", "k8053" };
 		}
-		if (keys1 == null)
+		if (title1Keys == null)
 		{
-			keys1 = new string[] { "k8054", "k8055", "k8056", "k8057", "k8058", "k8059" };
+			title1Keys = new string[] { "k8054", "k8055", "k8056", "k8057", "k8058", "k8059" };
 		}
 		UIEventListener.Get(btnAccept).onClick = (go) =>
 		{
@@ -32,7 +32,7 @@ public class UIAbilityResult : MonoSingleton<UIAbilityResult>
 			UISingleton<UIAbilityMenu>.Instance.UpdatePanel();
 		};
 	}
-	string[] keys0; string[] keys1;
+	string[] title0Keys; string[] title1Keys;
 
 	[SerializeField]
 	private GameObject root;
@@ -64,8 +64,8 @@ public class UIAbilityResult : MonoSingleton<UIAbilityResult>
 
 	void UpdatePanel(int oldVal, int newVal)
 	{		
-		labTitle0.text = Localization.Get(keys0[UIAbilityMenu.selected]);
-		labTitle1.text = Localization.Get(keys1[UIAbilityMenu.selected]);
+		labTitle0.text = Localization.Get(title0Keys[UIAbilityMenu.selected]);
+		labTitle1.text = Localization.Get(title1Keys[UIAbilityMenu.selected]);
 		labOld.text = oldVal.ToString();
 		labNew.text = newVal.ToString();
 		// Shows the gain. For example, old 12 and new 15 give 3.
