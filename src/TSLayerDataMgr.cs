@@ -152,8 +152,8 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 	}
 
 	/// <summary>
-	/// The first visit creates the tower state with floor 1 unlocked and every revive already used,
-	/// since revives are allowed only while reviveTimes is below 3.
+	/// The first visit creates the tower state with floor 1 unlocked and no revive used yet
+	/// (reviveTimes counts the revives used; they are allowed while it is below 3).
 	/// </summary>
 	public bool TryTriggerLoadEvent()
 	{
