@@ -58,7 +58,7 @@ public class GameUIControl : MonoBehaviour
     }
 
     //播放
-    public void PlayMutAnim(MutAnimType type, Action fl)
+    public void PlayMutAnim(MutAnimType type, Action onFinish)
     {
         // The lock is taken before the effect loads and released in PlayMutAnimIn once the
         // particle system stops. That keeps each call to one NotAllowControl and one AllowControl.
@@ -70,10 +70,10 @@ public class GameUIControl : MonoBehaviour
             go.transform.localScale = Vector3.one;
             // The loaded effect's root object must carry a ParticleSystem, because the coroutine
             // plays it directly.
-            StartCoroutine(PlayMutAnimIn(go.GetComponent<ParticleSystem>(), fl));
+            StartCoroutine(PlayMutAnimIn(go.GetComponent<ParticleSystem>(), onFinish));
         });
     }
-    IEnumerator PlayMutAnimIn(ParticleSystem ps, Action fl)
+    IEnumerator PlayMutAnimIn(ParticleSystem ps, Action onFinish)
     {
         ps.Play();
         // Polls once per frame. An effect that keeps playing keeps player control blocked for as
@@ -84,12 +84,12 @@ public class GameUIControl : MonoBehaviour
         }
         Destroy(ps.gameObject);
         Resources.UnloadUnusedAssets();
-        // Control is restored before the callback runs, so fl already sees IsAllowControl reflect
+        // Control is restored before the callback runs, so onFinish already sees IsAllowControl reflect
         // this release.
         AllowControl();
-        if (fl != null)
+        if (onFinish != null)
         {
-            fl();
+            onFinish();
         }
     }
 
@@ -113,12 +113,12 @@ public class GameUIControl : MonoBehaviour
 
 #region 设置UI
     //加载ui
-    public void LoadUI(GameUIType type, Action<GameObject> fl)
+    public void LoadUI(GameUIType type, Action<GameObject> onLoaded)
     {
         string uiName = type.ToString();
-        // A panel already loaded under this name is reactivated and handed to fl without loading
+        // A panel already loaded under this name is reactivated and handed to onLoaded without loading
         // it again. The mask is not touched in that case.
-        if (CheckHavePanel(uiName, fl))
+        if (CheckHavePanel(uiName, onLoaded))
         {
             return;
         }
@@ -131,18 +131,18 @@ public class GameUIControl : MonoBehaviour
                 // The name is the lookup key for FindPanelByName and DeletePanel(GameUIType).
                 go.name = uiName;
                 AddPanel(go, false);
-                if (fl != null)
+                if (onLoaded != null)
                 {
-                    fl(go);
+                    onLoaded(go);
                 }
             }
         );
     }
     //加载ui非对象池管理
-    public void LoadUINP(GameUIType type, Action<GameObject> fl)
+    public void LoadUINP(GameUIType type, Action<GameObject> onLoaded)
     {
         string uiName = type.ToString();
-        if (CheckHavePanel(uiName, fl))
+        if (CheckHavePanel(uiName, onLoaded))
         {
             return;
         }
@@ -152,18 +152,18 @@ public class GameUIControl : MonoBehaviour
             ShowLoadMask(false);
             go.name = uiName;
             AddPanel(go, false);
-            if (fl != null)
+            if (onLoaded != null)
             {
-                fl(go);
+                onLoaded(go);
             }
 
         });
     }
     //加载ui 纳入对象池管理
-    public void LoadUIToPoolNP(GameUIType type, Action<GameObject> fl)
+    public void LoadUIToPoolNP(GameUIType type, Action<GameObject> onLoaded)
     {
         string uiName = type.ToString();
-        if (CheckHavePanel(uiName, fl))
+        if (CheckHavePanel(uiName, onLoaded))
         {
             return;
         }
@@ -175,17 +175,17 @@ public class GameUIControl : MonoBehaviour
             // Panels added to the pool list are only hidden by DeletePanel while isUseObjPool is
             // set.
             AddPanel(go, true);
-            if (fl != null)
+            if (onLoaded != null)
             {
-                fl(go);
+                onLoaded(go);
             }
         });
     }
     //加载ui 不显示加载图标
-    public void LoadUINoMaskNP(GameUIType type, Action<GameObject> fl)
+    public void LoadUINoMaskNP(GameUIType type, Action<GameObject> onLoaded)
     {
         string uiName = type.ToString();
-        if (CheckHavePanel(uiName, fl))
+        if (CheckHavePanel(uiName, onLoaded))
         {
             return;
         }
@@ -194,23 +194,23 @@ public class GameUIControl : MonoBehaviour
             // No mask is shown on this path, so maskCount stays unchanged.
             AddPanel(go, false);
             go.name = uiName;
-            if (fl != null)
+            if (onLoaded != null)
             {
-                fl(go);
+                onLoaded(go);
             }
         });
     }
 
     //检索是否存在ui
-    bool CheckHavePanel(string uiName, Action<GameObject> fl)
+    bool CheckHavePanel(string uiName, Action<GameObject> onLoaded)
     {
         GameObject go = FindPanelByName(uiName);
         if (go != null)
         {
             go.SetActive(true);
-            if (fl != null)
+            if (onLoaded != null)
             {
-                fl(go);
+                onLoaded(go);
             }
             return true;
         }
