@@ -12,15 +12,15 @@ public class LdPlayElvesImg : MonoBehaviour
     public bool bUse { get;private set; }
     public UILabel showText;
     private UITexture showImage;
-    private List<string> showImgNameArr;
-    private List<string> loadingTexKey;
+    private List<string> imageNames;
+    private List<string> tipKeys;
     private float timeRecord = 0;
     private int playCount = 0;
     private int groupId = 3001;
     void Awake()
     {
         showImage = GetComponent<UITexture>();
-        showImgNameArr = new List<string>
+        imageNames = new List<string>
         {
             "moster_head295" , "moster_head106",
             "moster_head109" ,"moster_head170",
@@ -30,7 +30,7 @@ public class LdPlayElvesImg : MonoBehaviour
         // Builds where IsVersion2 is true use their own image set in place of the default one.
         if (InstanceHolder.IsVersion2())
         {
-            showImgNameArr = new List<string>
+            imageNames = new List<string>
             {
                 "moster_head277", "moster_head278",
                 "moster_head279", "moster_head280",
@@ -41,7 +41,7 @@ public class LdPlayElvesImg : MonoBehaviour
         }
         // Tip keys are filled here in Awake: the loading panel hides itself in its Start, so this
         // object's Start would not run before the first Play.
-        ProjFileManager.Instance.fixedDataMar.GetLoadingTextData(ref loadingTexKey);
+        ProjFileManager.Instance.fixedDataMar.GetLoadingTextData(ref tipKeys);
     }
 
     public void Play()
@@ -59,10 +59,10 @@ public class LdPlayElvesImg : MonoBehaviour
 
     public IEnumerator PlayElvesImage()
     {
-        PartialShuffle(showImgNameArr);
-        PartialShuffle(loadingTexKey);
-        int imageCount = showImgNameArr.Count;
-        int tipCount = loadingTexKey.Count;
+        PartialShuffle(imageNames);
+        PartialShuffle(tipKeys);
+        int imageCount = imageNames.Count;
+        int tipCount = tipKeys.Count;
 
         // Starting at -10 makes the first check pass right away, so the first image shows without
         // a 2.5 s wait.
@@ -72,7 +72,7 @@ public class LdPlayElvesImg : MonoBehaviour
             if (Time.time - timeRecord > 2.5f)
             {
                 timeRecord = Time.time;
-                ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(showImgNameArr[playCount % imageCount], groupId
+                ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(imageNames[playCount % imageCount], groupId
                     , tex =>
                     {
                         // The texture may arrive after Stop. In that case the image is cleared
@@ -88,7 +88,7 @@ public class LdPlayElvesImg : MonoBehaviour
                             {
                                 showImage.mainTexture = null;
                             }
-                            showText.text = Localization.Get(loadingTexKey[playCount % tipCount]);
+                            showText.text = Localization.Get(tipKeys[playCount % tipCount]);
                         }
                         else
                         {
