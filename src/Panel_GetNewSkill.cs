@@ -62,8 +62,8 @@ public class Panel_GetNewSkill : MonoBehaviour {
 		am.ClickPlay (SoundType.Click);
 		if(ElvesSkillBook.NotFoundObj)
 		{
-			GameObject nb=GameObject.Find("Backpack_SelectPanel");
-			nb.SetActive(false);
+			GameObject selectPanel=GameObject.Find("Backpack_SelectPanel");
+			selectPanel.SetActive(false);
 			ElvesSkillBook.NotFoundObj=false;
 		}
 		NextSkill ();
@@ -96,8 +96,8 @@ public class Panel_GetNewSkill : MonoBehaviour {
 		pokemon_data.SwapSkill (currentSeletSkill.GetComponent<ItemSkillInDB> ().GetSkill.hashId,newSkillData.GetSkill.hashId);
 		if(ElvesSkillBook.NotFoundObj)
 		{
-			GameObject nb=GameObject.Find("Backpack_SelectPanel");
-			nb.SetActive(false);
+			GameObject selectPanel=GameObject.Find("Backpack_SelectPanel");
+			selectPanel.SetActive(false);
 			ElvesSkillBook.NotFoundObj=false;
 		}
 		NextSkill (); 
@@ -134,8 +134,8 @@ public class Panel_GetNewSkill : MonoBehaviour {
 		am.ClickPlay (SoundType.Click);
 		if(ElvesSkillBook.NotFoundObj)
 		{
-			GameObject nb=GameObject.Find("Backpack_SelectPanel");
-			nb.SetActive(false);
+			GameObject selectPanel=GameObject.Find("Backpack_SelectPanel");
+			selectPanel.SetActive(false);
 			ElvesSkillBook.NotFoundObj=false;
 		}
 		NextSkill ();
