@@ -24,8 +24,8 @@ public class Panel_SystemSetting : MonoBehaviour {
     private TweenScale scale_S;
     private TweenScale scale_Operate;
     
-    private Vector3 originV = new Vector3(0f, 0f, 0f);
-    private Vector3 lastV = new Vector3(1f, 1f, 1f);
+    private Vector3 hiddenScale = new Vector3(0f, 0f, 0f);
+    private Vector3 shownScale = new Vector3(1f, 1f, 1f);
        
     private bool isConfirmMusic = true;
     private bool isConfirmSound = true;
@@ -63,18 +63,18 @@ public class Panel_SystemSetting : MonoBehaviour {
         // Each tick pops from scale 0 to 1 in 0.05 s. The tween is disabled so it plays only when
         // a toggle calls ResetToBeginning and PlayForward.
         scale_M = UITweener.Begin<TweenScale>(sp_Confirm_M, 0.05f);
-        scale_M.from = originV;
-        scale_M.to = lastV;
+        scale_M.from = hiddenScale;
+        scale_M.to = shownScale;
         scale_M.enabled = false;
 
         scale_S = UITweener.Begin<TweenScale>(sp_Confirm_S, 0.05f);
-        scale_S.from = originV;
-        scale_S.to = lastV;
+        scale_S.from = hiddenScale;
+        scale_S.to = shownScale;
         scale_S.enabled = false;
 
         scale_Operate = UITweener.Begin<TweenScale>(sp_Operate, 0.05f);
-        scale_Operate.from = originV;
-        scale_Operate.to = lastV;
+        scale_Operate.from = hiddenScale;
+        scale_Operate.to = shownScale;
         scale_Operate.enabled = false;
 
         // This runs after InitializationSetting, so the ticks show the saved switch states.
