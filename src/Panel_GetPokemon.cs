@@ -77,9 +77,9 @@ public class Panel_GetPokemon : MonoBehaviour {
 		for (int i = 0; i < havePkm.Count; i++) {
 			if (pd.hashId == havePkm[i].hashId) { return true; }
 		}
-		List<PokemonData> havePkmInSFC = DataManager.I.currData.store;
-		for (int i = 0; i < havePkmInSFC.Count; i++) {
-			if (pd.hashId == havePkmInSFC[i].hashId) { return true; }
+		List<PokemonData> storedPkm = DataManager.I.currData.store;
+		for (int i = 0; i < storedPkm.Count; i++) {
+			if (pd.hashId == storedPkm[i].hashId) { return true; }
 		}
 		return false;
 	}
