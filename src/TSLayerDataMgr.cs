@@ -110,7 +110,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 		}
 		for (int j = 0; j < 3; j++)
 		{
-			Transform transform2 = base.transform.FindChild(pos[j].ToString());
+			Transform sceneObj = base.transform.FindChild(pos[j].ToString());
 			string imageName = string.Empty;
 			if (IsBattleLayer(DataManager.I.currData.tsLayerData.inLayer))
 			{
@@ -122,17 +122,17 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 			}
 			else
 			{
-				imageName = "box";
+				imageName = BoxName;
 			}
 			// Children are named after their cell so later FindChild calls can locate them again.
-			if (transform2 == null)
+			if (sceneObj == null)
 			{
 				GameObject gameObject = NGUITools.AddChild(base.gameObject, prefab);
 				gameObject.name = pos[j].ToString();
-				transform2 = gameObject.transform;
+				sceneObj = gameObject.transform;
 			}
-			transform2.position = tk2dTileMapExtend.GetTilePosition(MapManager.Instance.currMap.showMap, (int)pos[j].x, (int)pos[j].y, 9);
-			transform2.GetComponent<TSSceneObj>().UpdatePanel(imageName);
+			sceneObj.position = tk2dTileMapExtend.GetTilePosition(MapManager.Instance.currMap.showMap, (int)pos[j].x, (int)pos[j].y, 9);
+			sceneObj.GetComponent<TSSceneObj>().UpdatePanel(imageName);
 		}
 	}
 
@@ -152,8 +152,8 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 	}
 
 	/// <summary>
-	/// The first visit creates the tower state with floor 1 unlocked and every revive already used,
-	/// since revives are allowed only while reviveTimes is below 3.
+	/// The first visit creates the tower state with floor 1 unlocked and no revive used yet
+	/// (reviveTimes counts the revives used; they are allowed while it is below 3).
 	/// </summary>
 	public bool TryTriggerLoadEvent()
 	{
@@ -181,7 +181,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 				{
 					UISingleton<UITimeSpaceLayer>.Instance.UpdatePanel(DataManager.I.currData.tsLayerData.inLayer);
 					GameUIControl.Instance.NotAllowControl();
-					MonoSingleton<ABundleLoad>.Instance.LoadABundleByName("tssceneobj.unity3d", "tssceneobj", loadPrefabEnd);
+					MonoSingleton<ABundleLoad>.Instance.LoadABundleByName(PrefabName + ".unity3d", PrefabName, loadPrefabEnd);
 				});
 			};
 			GameUIControl.Instance.LoadUINP(GameUIType.pnl_timespace_layer, loadFinish);
@@ -200,8 +200,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 		{
 			for (int i = 0; i < pos.Count; i++)
 			{
-				Vector2 vector = pos[i];
-				if (x != (int)vector.x)
+				if (x != (int)pos[i].x)
 				{
 					continue;
 				}
@@ -310,14 +309,14 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 				}
 				if (result.leftWinner)
 				{
-					DataManager.I.currData.tsLayerData.lockState = 1;
+					DataManager.I.currData.tsLayerData.lockState = Clean;
 				}
-				else if (DataManager.I.currData.tsLayerData.reviveTimes < 3 && GameDataUtil.GetDiamond() >= 20)
+				else if (DataManager.I.currData.tsLayerData.reviveTimes < MaxReviveTimes && GameDataUtil.GetDiamond() >= DiamondPay)
 				{
 					UpdateSceneObjs();
 					UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k5193"), delegate
 					{
-						GameDataUtil.ChangeDiamond(-20);
+						GameDataUtil.ChangeDiamond(-DiamondPay);
 						DataManager.I.currData.tsLayerData.reviveTimes++;
 						DataManager.I.currData.ResetAllHpAndPP();
 					}, Exit, null);
@@ -331,21 +330,21 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 		}
 		// Chest floor: rewards are granted only once the box animation ends, then the floor is
 		// marked cleared.
-		Transform transform2 = base.transform.FindChild(pos[index].ToString());
-		transform2.GetComponent<TSSceneObj>().ClickBoxObj(delegate
+		Transform box = base.transform.FindChild(pos[index].ToString());
+		box.GetComponent<TSSceneObj>().ClickBoxObj(delegate
 		{
 			if (GetTSAwardData(DataManager.I.currData.tsLayerData.inLayer, out List<int> ids, out List<int> amounts))
 			{
 				MonoSingleton<MissionManager>.Instance.ApplyAwards(ids, amounts);
 			}
-			DataManager.I.currData.tsLayerData.lockState = 1;
+			DataManager.I.currData.tsLayerData.lockState = Clean;
 			int j = 0;
 			for (int count2 = pos.Count; j < count2; j++)
 			{
-				Transform transform3 = base.transform.FindChild(pos[j].ToString());
-				if (transform3 != null)
+				Transform sceneObj = base.transform.FindChild(pos[j].ToString());
+				if (sceneObj != null)
 				{
-					UnityEngine.Object.Destroy(transform3.gameObject);
+					UnityEngine.Object.Destroy(sceneObj.gameObject);
 				}
 			}
 			if (ResourceMgr<Texture, TextureManager>.Instance != null)
@@ -398,7 +397,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 	private void EnterNextLayer()
 	{
 		// Floor 30 is the top; the move is also refused until the current floor is cleared.
-		if (DataManager.I.currData.tsLayerData.inLayer >= 30)
+		if (DataManager.I.currData.tsLayerData.inLayer >= MaxLayer)
 		{
 			UISingleton<UIConfirmationBox>.Instance.Show(Localization.Get("k5194"), null);
 			return;
@@ -464,7 +463,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 				});
 			});
 		};
-		MonoSingleton<ABundleLoad>.Instance.LoadABundleByName("tssceneobj.unity3d", "tssceneobj", loadPrefabEnd);
+		MonoSingleton<ABundleLoad>.Instance.LoadABundleByName(PrefabName + ".unity3d", PrefabName, loadPrefabEnd);
 		return true;
 	}
 }
