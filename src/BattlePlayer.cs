@@ -185,29 +185,29 @@ public class BattlePlayer
     /// </summary>
     public static BattlePlayer GenerateNPCPlayer(string key, bool left=false)
     {
-        var ncc = RoleManager.Instance.GetNPCDataInCurrArea(key);
+        var npcData = RoleManager.Instance.GetNPCDataInCurrArea(key);
         // Returns null when the NPC is not in the current area; callers must check before use.
-        if (ncc == null)
+        if (npcData == null)
         {
             Debug.LogError("[Error] 地图上找不到NPC？ key = " + key);
             return null;
         }
 
         BattlePlayer bp = new BattlePlayer();
-        bp.icon = "icon_"+ncc.type;
-        bp.playerName = ncc.GetNPCName();
+        bp.icon = "icon_"+npcData.type;
+        bp.playerName = npcData.GetNPCName();
         bp.mode = PlayerMode.NPC;
         bp.teamLeft = left;
         bp.npcKey = key;
         // awardIds and awardAmounts are parallel lists: entry i of each describes the same reward.
         bp.awardIds = new List<int>();
         bp.awardAmounts = new List<int>();
-        for (int i = 0, imax = ncc.awardDatas.Count; i < imax; i++)
+        for (int i = 0, imax = npcData.awardDatas.Count; i < imax; i++)
         {
-            bp.awardIds.Add(ncc.awardDatas[i].mID);
-            bp.awardAmounts.Add(ncc.awardDatas[i].number);
+            bp.awardIds.Add(npcData.awardDatas[i].mID);
+            bp.awardAmounts.Add(npcData.awardDatas[i].number);
         }
-        List<BattlePkm> bps = BattlePkm.GenerateAIPokemons(ncc.elvesIDs, left);
+        List<BattlePkm> bps = BattlePkm.GenerateAIPokemons(npcData.elvesIDs, left);
         for(int i=0,imax=bps.Count;i<imax;i++)
         {
             BattlePkm bpm = bps[i];
@@ -222,25 +222,25 @@ public class BattlePlayer
     /// </summary>
     public static BattlePlayer GenerateNPCPlayer(string key, List<int> PkmBattleID, bool left = false)
     {
-        var ncc = RoleManager.Instance.GetNPCDataInCurrArea(key);
-        if (ncc == null)
+        var npcData = RoleManager.Instance.GetNPCDataInCurrArea(key);
+        if (npcData == null)
         {
             Debug.LogError("[Error] 地图上找不到NPC？ key = " + key);
             return null;
         }
 
         BattlePlayer bp = new BattlePlayer();
-        bp.icon = "icon_" + ncc.type;
-        bp.playerName = ncc.GetNPCName();
+        bp.icon = "icon_" + npcData.type;
+        bp.playerName = npcData.GetNPCName();
         bp.mode = PlayerMode.NPC;
         bp.teamLeft = left;
         bp.npcKey = key;
         bp.awardIds = new List<int>();
         bp.awardAmounts = new List<int>();
-        for (int i = 0, imax = ncc.awardDatas.Count; i < imax; i++)
+        for (int i = 0, imax = npcData.awardDatas.Count; i < imax; i++)
         {
-            bp.awardIds.Add(ncc.awardDatas[i].mID);
-            bp.awardAmounts.Add(ncc.awardDatas[i].number);
+            bp.awardIds.Add(npcData.awardDatas[i].mID);
+            bp.awardAmounts.Add(npcData.awardDatas[i].number);
         }
         List<BattlePkm> bps = BattlePkm.GenerateAIPokemons(PkmBattleID, left);
         for (int i = 0, imax = bps.Count; i < imax; i++)
@@ -256,23 +256,23 @@ public class BattlePlayer
     /// 生成NPC玩家固定打的特殊精灵(拥有专属技能的精灵)
     /// </summary>
     public static BattlePlayer GenerateNPCPlayer2(string key, List<int> PkmBattleID, int fdataNum,bool left = false) {
-        var ncc = RoleManager.Instance.GetNPCDataInCurrArea(key);
-        if (ncc == null) {
+        var npcData = RoleManager.Instance.GetNPCDataInCurrArea(key);
+        if (npcData == null) {
             Debug.LogError("[Error] 地图上找不到NPC？ key = " + key);
             return null;
         }
 
         BattlePlayer bp = new BattlePlayer();
-        bp.icon = "icon_" + ncc.type;
-        bp.playerName = ncc.GetNPCName();
+        bp.icon = "icon_" + npcData.type;
+        bp.playerName = npcData.GetNPCName();
         bp.mode = PlayerMode.NPC;
         bp.teamLeft = left;
         bp.npcKey = key;
         bp.awardIds = new List<int>();
         bp.awardAmounts = new List<int>();
-        for (int i = 0, imax = ncc.awardDatas.Count; i < imax; i++) {
-            bp.awardIds.Add(ncc.awardDatas[i].mID);
-            bp.awardAmounts.Add(ncc.awardDatas[i].number);
+        for (int i = 0, imax = npcData.awardDatas.Count; i < imax; i++) {
+            bp.awardIds.Add(npcData.awardDatas[i].mID);
+            bp.awardAmounts.Add(npcData.awardDatas[i].number);
         }
         List<BattlePkm> bps = BattlePkm.GenerateAIPokemons2(PkmBattleID, left,fdataNum);
         for (int i = 0, imax = bps.Count; i < imax; i++) {
@@ -341,8 +341,8 @@ public class BattlePlayer
     /// </summary>
     public static BattlePlayer GenerateStoryPlayer(string key, List<int> aiIds, bool left = false)
     {
-        var ncc = RoleManager.Instance.GetNPCDataInCurrArea(key);
-        if (ncc == null)
+        var npcData = RoleManager.Instance.GetNPCDataInCurrArea(key);
+        if (npcData == null)
         {
             Debug.LogError("[Error] 地图上找不到NPC？ key = " + key);
             return null;
@@ -356,14 +356,14 @@ public class BattlePlayer
             bpm.Init(i);
             bp.allPkms.Add(bpm);
         }
-        bp.icon = "icon_" + ncc.type;
+        bp.icon = "icon_" + npcData.type;
         bp.mode = PlayerMode.NPC;
         bp.teamLeft = left;
         bp.npcKey = key;
         // A story boss gives no reward items: both lists are left empty.
         bp.awardIds = new List<int>();
         bp.awardAmounts = new List<int>();
-        bp.playerName = ncc.GetNPCName();
+        bp.playerName = npcData.GetNPCName();
         return bp;
     }
 
