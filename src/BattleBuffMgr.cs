@@ -474,9 +474,9 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	rm.Init(new ModifyRanks() { DEX = -2 });
 	 	AddBuff(1122, rm);
 	 
-	 	Buff_ClearModifyRanks kir = new Buff_ClearModifyRanks();
-	 	kir.Init(false, false);
-	 	AddBuff(1125, kir);
+	 	cmr = new Buff_ClearModifyRanks();
+	 	cmr.Init(false, false);
+	 	AddBuff(1125, cmr);
  
 	 	// Two separate instances, so 1126 and 1127 each keep their own table row.
 	 	AddBuff(1126, new Buff_SaveState());
@@ -522,9 +522,9 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	rm.Init(new ModifyRanks() { ATK =-1, SATK =-1});
 	 	AddBuff(1141, rm);
  
-	 	Buff_UpMFAndDontMove Ummf = new Buff_UpMFAndDontMove();
-	 	Ummf.Init(new ModifyRanks() { CRI = 2 });
-	 	AddBuff(1143, Ummf);
+	 	Buff_UpMFAndDontMove umfdm = new Buff_UpMFAndDontMove();
+	 	umfdm.Init(new ModifyRanks() { CRI = 2 });
+	 	AddBuff(1143, umfdm);
 	 	rm = new Buff_RanksModifier();
 	 	rm.Init(new ModifyRanks() { DEF = -1, CRI = 2 });
 	 	AddBuff(1144, rm);
@@ -548,9 +548,9 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	rm.Init(new ModifyRanks() { SDEF = -1, DEF =-1 });
 	 	AddBuff(1159, rm);
 	 
-	 	Buff_UpDMGAndModify upaap = new Buff_UpDMGAndModify();
-        upaap.Init(new ModifyRanks() { SDEF = 1 }, BattleProp.Thunder, 1.25f, 1, 0f, true);
-	 	AddBuff(1161, upaap);
+	 	Buff_UpDMGAndModify udm = new Buff_UpDMGAndModify();
+        udm.Init(new ModifyRanks() { SDEF = 1 }, BattleProp.Thunder, 1.25f, 1, 0f, true);
+	 	AddBuff(1161, udm);
  
 	 	Buff_ModifyFilterAttr Mfa = new Buff_ModifyFilterAttr();
 		Mfa.Init(BattleProp.Thunder, new ModifyRanks() { DEF = 1, SDEF = 1 }, 1f);
@@ -622,9 +622,9 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	rDamlmt.Init(0.3f, 0.3f, DamageType.Physical);
 	 	AddBuff(1190, rDamlmt);
  
-	 	Buff_ReturnDamBlock RDamblo = new Buff_ReturnDamBlock();
-	 	RDamblo.Init(0.6f);
-	 	AddBuff(1228, RDamblo);
+	 	Buff_ReturnDamBlock rDamBlock = new Buff_ReturnDamBlock();
+	 	rDamBlock.Init(0.6f);
+	 	AddBuff(1228, rDamBlock);
  
 	 	rm = new Buff_RanksModifier();
 	 	rm.Init(new ModifyRanks() { DEX=-2});
@@ -640,9 +640,9 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	Buff_DontMoveReturnDam dmRdam = new Buff_DontMoveReturnDam();
 	 	dmRdam.Init(1f);
 	 	AddBuff(1195, dmRdam);
-	 	Buff_ContinueAddPowerDonMove Dapdm = new Buff_ContinueAddPowerDonMove();
-	 	Dapdm.Init(20);
-	 	AddBuff(1196, Dapdm);
+	 	Buff_ContinueAddPowerDonMove capdm = new Buff_ContinueAddPowerDonMove();
+	 	capdm.Init(20);
+	 	AddBuff(1196, capdm);
 	 
 	 	rm = new Buff_RanksModifier();
 	 	rm.Init(new ModifyRanks() { SPE = -1 });
@@ -668,11 +668,11 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	rm.Init(new ModifyRanks() { ATK = 1 });
 	 	AddBuff(1202, rm);
 	 
-        Buff_CantLeaveBattle chs = new Buff_CantLeaveBattle();
+        Buff_CantLeaveBattle clb = new Buff_CantLeaveBattle();
         // The second argument repeats this buff's own id (1203). It must stay equal to the AddBuff
         // key.
-        chs.Init(3, 1203);
-	 	AddBuff(1203, chs);
+        clb.Init(3, 1203);
+	 	AddBuff(1203, clb);
 	 
 	 	AddBuff(1204, new Buff_DontMove());
 	 	rm = new Buff_RanksModifier();
@@ -780,10 +780,10 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	Ctat.Init(1);
 	 	AddBuff(1244, Ctat);
  
-	 	chs = new Buff_CantLeaveBattle();
+	 	clb = new Buff_CantLeaveBattle();
 	 	// The second argument repeats this buff's own id (1245) and must match the AddBuff key.
-	 	chs.Init(3, 1245);
-	 	AddBuff(1245, chs);
+	 	clb.Init(3, 1245);
+	 	AddBuff(1245, clb);
  
 	 	addpow = new Buff_AddPower();
 	 	addpow.Init(BattleProp.Thunder, 1.5f);
@@ -792,9 +792,9 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	rm.Init(new ModifyRanks() { SDEF = 1 });
 	 	AddBuff(1248, rm);
  
-	 	Buff_DmgFailureAndRises kinds = new Buff_DmgFailureAndRises();
-	 	kinds.Init(0.25f);
-	 	AddBuff(1249, kinds);
+	 	Buff_DmgFailureAndRises dfar = new Buff_DmgFailureAndRises();
+	 	dfar.Init(0.25f);
+	 	AddBuff(1249, dfar);
  
 	 	Ctat = new Buff_ContinueToAttack();
 	 	Ctat.Init(1);
@@ -814,19 +814,19 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	Buff_ForceSwitchPkm fsp = new Buff_ForceSwitchPkm();
 	 	AddBuff(1255, fsp);
  
-	 	Buff_FailureToUse futt = new Buff_FailureToUse();
-	 	futt.Init(1);
-	 	AddBuff(1256, futt);
+	 	Buff_FailureToUse ftu = new Buff_FailureToUse();
+	 	ftu.Init(1);
+	 	AddBuff(1256, ftu);
  
 	 	Buff_ReturnDamLimit rdamlimit = new Buff_ReturnDamLimit();
 	 	rdamlimit.Init(0.5f, 1f, DamageType.Physical);
 	 	AddBuff(1257, rdamlimit);
 	 
-	 	upaap = new Buff_UpDMGAndModify();
+	 	udm = new Buff_UpDMGAndModify();
         // An empty ModifyRanks leaves every rank at its default. Only the damage-related arguments
         // act for this buff.
-        upaap.Init(new ModifyRanks(), BattleProp.All, 2f, 1, 0.3f, false);
-	 	AddBuff(1259, upaap);
+        udm.Init(new ModifyRanks(), BattleProp.All, 2f, 1, 0.3f, false);
+	 	AddBuff(1259, udm);
 
 	 	rm = new Buff_RanksModifier();
 	 	rm.Init(new ModifyRanks() { SPE = -1, DEF = -1 });
