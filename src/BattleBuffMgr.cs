@@ -219,12 +219,10 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 
 	 	// Registered without Init, so this buff runs on its own field defaults. The same applies
 	 	// to 1333, 1290, 1299 and the other buffs added without an Init call.
-	 	Buff_UpHpReplyLevleAndDmg uphpanddmg = new Buff_UpHpReplyLevleAndDmg();
-	 	AddBuff(1301, uphpanddmg);
+	 	AddBuff(1301, new Buff_UpHpReplyLevleAndDmg());
 	 
 	 	// KillRecli
-	 	Buff_DarkHpReplyLevleAndDmg dharld = new Buff_DarkHpReplyLevleAndDmg();
-	 	AddBuff(1333, dharld);
+	 	AddBuff(1333, new Buff_DarkHpReplyLevleAndDmg());
  
 	 	// kill skill change hp
 	 	Buff_skillChageHp schlhp = new Buff_skillChageHp();
@@ -244,8 +242,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	AddBuff(1298, fch);
  
 	 	// 神圣鸟之诅咒
-	 	Buff_blockSkill bsk = new Buff_blockSkill();
-	 	AddBuff(1290, bsk);
+	 	AddBuff(1290, new Buff_blockSkill());
 
  
 	 	fch = new Buff_ForCountHp();
@@ -365,10 +362,8 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
         tas.Init(AbnormalState.Chaos, SetAbnormaStateSkill.skill_1342);
         AddBuff(1342, tas);
 
-    	Buff_ToAbnormalState2 tas2 = new Buff_ToAbnormalState2();
-    	AddBuff(1330, tas2);
-    	Buff_ToAbrnomalChangeHp tas4 = new Buff_ToAbrnomalChangeHp();
-    	AddBuff(1331, tas4);
+    	AddBuff(1330, new Buff_ToAbnormalState2());
+    	AddBuff(1331, new Buff_ToAbrnomalChangeHp());
     	AddBuff(1329, new Buff_downHpAnddownRank());
     	#endregion
  
@@ -489,8 +484,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	rm.Init(new ModifyRanks() { DEF = 2 });
 	 	AddBuff(1129, rm);
  
-	 	Buff_SaveAbnormal saba = new Buff_SaveAbnormal();
-	 	AddBuff(1299, saba);
+	 	AddBuff(1299, new Buff_SaveAbnormal());
 	 	 
 	 	Buff_BuffAndAbnormal baae = new Buff_BuffAndAbnormal();
         baae.Init(AbnormalState.Chaos, 0.5f, new ModifyRanks { DEX = -1 }, 0.5f, true);
@@ -811,8 +805,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	rm.Init(new ModifyRanks() { ATK = 1, DEF = 1 });
 	 	AddBuff(1254, rm);
 	 
-	 	Buff_ForceSwitchPkm fsp = new Buff_ForceSwitchPkm();
-	 	AddBuff(1255, fsp);
+	 	AddBuff(1255, new Buff_ForceSwitchPkm());
  
 	 	Buff_FailureToUse ftu = new Buff_FailureToUse();
 	 	ftu.Init(1);
@@ -842,8 +835,7 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
 	 	rm.Init(new ModifyRanks() { DEF =-1 });
 	 	AddBuff(1268, rm);
  
-	 	Buff_RecoveryInHurt RInHt = new Buff_RecoveryInHurt();
-	 	AddBuff(1271, RInHt);
+	 	AddBuff(1271, new Buff_RecoveryInHurt());
  
 	 	rm = new Buff_RanksModifier();
 	 	rm.Init(new ModifyRanks() { DEX = -1 });
