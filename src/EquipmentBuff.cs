@@ -351,10 +351,10 @@ public class EquipmentBuff {
     {
         if (dmg > 0) //仅当伤害大于0时触发属性变化
         {
-            System.Action func = new System.Action(() =>
+            System.Action func = () =>
             {
                 defencer.ChangePropertyLevel(4, -1);
-            });
+            };
 
             // ran is 0 to 99, so ran < 50 is a 50% chance. The chances are 50%, 60%, 70% and 85%
             // for grades 1 to 4. Grade 5 always fires.
@@ -1039,13 +1039,13 @@ public class EquipmentBuff {
     //破碎的机器 （20%的概率移除该精灵身上所有异常状态）
     private void BoutEnd_4105(ItemData itemData, BattlePkm bpm)
     {
-        System.Action func = new System.Action(() =>
+        System.Action func = () =>
         {
             if (bpm.abnormal != AbnormalState.None)//异常状态
             {
                 bpm.ChangeAbnormal(AbnormalState.None);
             }
-        });
+        };
 
         // The chance to clear every status is 20%, 40%, 60% or 80% for grades 1 to 4. Grade 5
         // always clears.
@@ -1172,7 +1172,7 @@ public class EquipmentBuff {
     {
         // The first qualifying hit grants invincibility. The next one removes it and applies the
         // one-time fight-button lock. The pattern repeats only after a reset.
-        System.Action func = new System.Action(() =>
+        System.Action func = () =>
         {
             if (canGrantInvincibility)
             {
@@ -1188,7 +1188,7 @@ public class EquipmentBuff {
                     isCanClickFightBtn = false;
                 }
             }
-        });
+        };
         // With battling false the shared state is reset instead: the flag is rearmed,
         // invincibility is removed and the lock counter is restored to 1.
         if (battling)
