@@ -831,15 +831,15 @@ public class BattlePlayer
                     // buttons switch normally again.
                     forceSelect = false;
                     var ui = Panel_Fighting.Instance;
-                    List<ItemData> ditems1 = null;
-                    List<string> ictexts1 = null;
-                    Item.GetItemsInBattle(true, out ditems1, out ictexts1);
-                    ui.UpdateCatchList(ditems1, ictexts1);
+                    List<ItemData> catchItems = null;
+                    List<string> catchIcons = null;
+                    Item.GetItemsInBattle(true, out catchItems, out catchIcons);
+                    ui.UpdateCatchList(catchItems, catchIcons);
 
-                    List<ItemData> ditems2 = null;
-                    List<string> ictexts2 = null;
-                    Item.GetItemsInBattle(false, out ditems2, out ictexts2);
-                    ui.UpdateRecoverList(ditems2, ictexts2);
+                    List<ItemData> recoverItems = null;
+                    List<string> recoverIcons = null;
+                    Item.GetItemsInBattle(false, out recoverItems, out recoverIcons);
+                    ui.UpdateRecoverList(recoverItems, recoverIcons);
 
                     List<UIPkmInBag> bagIcons = null;
                     List<string> bagFrames = null;
@@ -927,9 +927,9 @@ public class BattlePlayer
 
                         if (noPP)
                         {
-                            for (int i = 0, imax = ditems2.Count; i < imax; i++)
+                            for (int i = 0, imax = recoverItems.Count; i < imax; i++)
                             {
-                                ItemData idata = ditems2[i];
+                                ItemData idata = recoverItems[i];
                                 if (idata.amount > 0 && idata.Get() is PPMedicine)
                                 {
                                     noPP = false;
