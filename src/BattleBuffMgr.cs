@@ -1175,11 +1175,11 @@ public class BattleBuffMgr : MonoSingleton<BattleBuffMgr> {
     {
         // Only children carrying T are destroyed. Unlike the other UnLoadPrefabs overloads, this
         // one does not call Resources.UnloadUnusedAssets afterwards.
-        T[] tfs = GetComponentsInChildren<T>();  
+        T[] components = GetComponentsInChildren<T>();  
 
-        for (int i = tfs.Length - 1; i >= 0; i--)
+        for (int i = components.Length - 1; i >= 0; i--)
         {
-            Destroy(tfs[i].gameObject);
+            Destroy(components[i].gameObject);
         }
     }
 
