@@ -848,10 +848,10 @@ public class BattlePlayer
 
                      // Clones the skills, so changes made by the skill list do not reach the
                      // actioner's own skills.
-                     List<SkillData> dsks = new List<SkillData>();
+                     List<SkillData> skillCopies = new List<SkillData>();
                     for (int i = 0, imax = actioner.skills.Count; i < imax; i++)
                     {
-                         dsks.Add(actioner.skills[i].Clone());
+                         skillCopies.Add(actioner.skills[i].Clone());
                     }
 
                     List<BattlePkm> bps = BattlePkm.GetAllPkms(false, false,false);
@@ -860,14 +860,14 @@ public class BattlePlayer
                     // otherwise the list gets null.
                     if (bps.Count != 1)
                     {
-                        ui.UpdateSkillList(actioner, dsks, null);
+                        ui.UpdateSkillList(actioner, skillCopies, null);
                     }
                     else
                     {
                         List<int> attrIdList = new List<int>();
                         attrIdList.Add(bps[0].attribute);
                         attrIdList.Add(bps[0].attribute2);
-                        ui.UpdateSkillList(actioner, dsks, attrIdList);
+                        ui.UpdateSkillList(actioner, skillCopies, attrIdList);
                     }
 
                     bool notTrainer = MonoSingleton<BattleMgr>.Instance.mode == BattleMode.FieldMonster;
