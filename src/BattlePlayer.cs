@@ -185,29 +185,29 @@ public class BattlePlayer
     /// </summary>
     public static BattlePlayer GenerateNPCPlayer(string key, bool left=false)
     {
-        var ncc = RoleManager.Instance.GetNPCDataInCurrArea(key);
+        var npcData = RoleManager.Instance.GetNPCDataInCurrArea(key);
         // Returns null when the NPC is not in the current area; callers must check before use.
-        if (ncc == null)
+        if (npcData == null)
         {
             Debug.LogError("[Error] 地图上找不到NPC？ key = " + key);
             return null;
         }
 
         BattlePlayer bp = new BattlePlayer();
-        bp.icon = "icon_"+ncc.type;
-        bp.playerName = ncc.GetNPCName();
+        bp.icon = "icon_"+npcData.type;
+        bp.playerName = npcData.GetNPCName();
         bp.mode = PlayerMode.NPC;
         bp.teamLeft = left;
         bp.npcKey = key;
         // awardIds and awardAmounts are parallel lists: entry i of each describes the same reward.
         bp.awardIds = new List<int>();
         bp.awardAmounts = new List<int>();
-        for (int i = 0, imax = ncc.awardDatas.Count; i < imax; i++)
+        for (int i = 0, imax = npcData.awardDatas.Count; i < imax; i++)
         {
-            bp.awardIds.Add(ncc.awardDatas[i].mID);
-            bp.awardAmounts.Add(ncc.awardDatas[i].number);
+            bp.awardIds.Add(npcData.awardDatas[i].mID);
+            bp.awardAmounts.Add(npcData.awardDatas[i].number);
         }
-        List<BattlePkm> bps = BattlePkm.GenerateAIPokemons(ncc.elvesIDs, left);
+        List<BattlePkm> bps = BattlePkm.GenerateAIPokemons(npcData.elvesIDs, left);
         for(int i=0,imax=bps.Count;i<imax;i++)
         {
             BattlePkm bpm = bps[i];
@@ -222,25 +222,25 @@ public class BattlePlayer
     /// </summary>
     public static BattlePlayer GenerateNPCPlayer(string key, List<int> PkmBattleID, bool left = false)
     {
-        var ncc = RoleManager.Instance.GetNPCDataInCurrArea(key);
-        if (ncc == null)
+        var npcData = RoleManager.Instance.GetNPCDataInCurrArea(key);
+        if (npcData == null)
         {
             Debug.LogError("[Error] 地图上找不到NPC？ key = " + key);
             return null;
         }
 
         BattlePlayer bp = new BattlePlayer();
-        bp.icon = "icon_" + ncc.type;
-        bp.playerName = ncc.GetNPCName();
+        bp.icon = "icon_" + npcData.type;
+        bp.playerName = npcData.GetNPCName();
         bp.mode = PlayerMode.NPC;
         bp.teamLeft = left;
         bp.npcKey = key;
         bp.awardIds = new List<int>();
         bp.awardAmounts = new List<int>();
-        for (int i = 0, imax = ncc.awardDatas.Count; i < imax; i++)
+        for (int i = 0, imax = npcData.awardDatas.Count; i < imax; i++)
         {
-            bp.awardIds.Add(ncc.awardDatas[i].mID);
-            bp.awardAmounts.Add(ncc.awardDatas[i].number);
+            bp.awardIds.Add(npcData.awardDatas[i].mID);
+            bp.awardAmounts.Add(npcData.awardDatas[i].number);
         }
         List<BattlePkm> bps = BattlePkm.GenerateAIPokemons(PkmBattleID, left);
         for (int i = 0, imax = bps.Count; i < imax; i++)
@@ -256,23 +256,23 @@ public class BattlePlayer
     /// 生成NPC玩家固定打的特殊精灵(拥有专属技能的精灵)
     /// </summary>
     public static BattlePlayer GenerateNPCPlayer2(string key, List<int> PkmBattleID, int fdataNum,bool left = false) {
-        var ncc = RoleManager.Instance.GetNPCDataInCurrArea(key);
-        if (ncc == null) {
+        var npcData = RoleManager.Instance.GetNPCDataInCurrArea(key);
+        if (npcData == null) {
             Debug.LogError("[Error] 地图上找不到NPC？ key = " + key);
             return null;
         }
 
         BattlePlayer bp = new BattlePlayer();
-        bp.icon = "icon_" + ncc.type;
-        bp.playerName = ncc.GetNPCName();
+        bp.icon = "icon_" + npcData.type;
+        bp.playerName = npcData.GetNPCName();
         bp.mode = PlayerMode.NPC;
         bp.teamLeft = left;
         bp.npcKey = key;
         bp.awardIds = new List<int>();
         bp.awardAmounts = new List<int>();
-        for (int i = 0, imax = ncc.awardDatas.Count; i < imax; i++) {
-            bp.awardIds.Add(ncc.awardDatas[i].mID);
-            bp.awardAmounts.Add(ncc.awardDatas[i].number);
+        for (int i = 0, imax = npcData.awardDatas.Count; i < imax; i++) {
+            bp.awardIds.Add(npcData.awardDatas[i].mID);
+            bp.awardAmounts.Add(npcData.awardDatas[i].number);
         }
         List<BattlePkm> bps = BattlePkm.GenerateAIPokemons2(PkmBattleID, left,fdataNum);
         for (int i = 0, imax = bps.Count; i < imax; i++) {
@@ -341,8 +341,8 @@ public class BattlePlayer
     /// </summary>
     public static BattlePlayer GenerateStoryPlayer(string key, List<int> aiIds, bool left = false)
     {
-        var ncc = RoleManager.Instance.GetNPCDataInCurrArea(key);
-        if (ncc == null)
+        var npcData = RoleManager.Instance.GetNPCDataInCurrArea(key);
+        if (npcData == null)
         {
             Debug.LogError("[Error] 地图上找不到NPC？ key = " + key);
             return null;
@@ -356,14 +356,14 @@ public class BattlePlayer
             bpm.Init(i);
             bp.allPkms.Add(bpm);
         }
-        bp.icon = "icon_" + ncc.type;
+        bp.icon = "icon_" + npcData.type;
         bp.mode = PlayerMode.NPC;
         bp.teamLeft = left;
         bp.npcKey = key;
         // A story boss gives no reward items: both lists are left empty.
         bp.awardIds = new List<int>();
         bp.awardAmounts = new List<int>();
-        bp.playerName = ncc.GetNPCName();
+        bp.playerName = npcData.GetNPCName();
         return bp;
     }
 
@@ -831,15 +831,15 @@ public class BattlePlayer
                     // buttons switch normally again.
                     forceSelect = false;
                     var ui = Panel_Fighting.Instance;
-                    List<ItemData> ditems1 = null;
-                    List<string> ictexts1 = null;
-                    Item.GetItemsInBattle(true, out ditems1, out ictexts1);
-                    ui.UpdateCatchList(ditems1, ictexts1);
+                    List<ItemData> catchItems = null;
+                    List<string> catchIcons = null;
+                    Item.GetItemsInBattle(true, out catchItems, out catchIcons);
+                    ui.UpdateCatchList(catchItems, catchIcons);
 
-                    List<ItemData> ditems2 = null;
-                    List<string> ictexts2 = null;
-                    Item.GetItemsInBattle(false, out ditems2, out ictexts2);
-                    ui.UpdateRecoverList(ditems2, ictexts2);
+                    List<ItemData> recoverItems = null;
+                    List<string> recoverIcons = null;
+                    Item.GetItemsInBattle(false, out recoverItems, out recoverIcons);
+                    ui.UpdateRecoverList(recoverItems, recoverIcons);
 
                     List<UIPkmInBag> bagIcons = null;
                     List<string> bagFrames = null;
@@ -848,10 +848,10 @@ public class BattlePlayer
 
                      // Clones the skills, so changes made by the skill list do not reach the
                      // actioner's own skills.
-                     List<SkillData> dsks = new List<SkillData>();
+                     List<SkillData> skillCopies = new List<SkillData>();
                     for (int i = 0, imax = actioner.skills.Count; i < imax; i++)
                     {
-                         dsks.Add(actioner.skills[i].Clone());
+                         skillCopies.Add(actioner.skills[i].Clone());
                     }
 
                     List<BattlePkm> bps = BattlePkm.GetAllPkms(false, false,false);
@@ -860,14 +860,14 @@ public class BattlePlayer
                     // otherwise the list gets null.
                     if (bps.Count != 1)
                     {
-                        ui.UpdateSkillList(actioner, dsks, null);
+                        ui.UpdateSkillList(actioner, skillCopies, null);
                     }
                     else
                     {
                         List<int> attrIdList = new List<int>();
                         attrIdList.Add(bps[0].attribute);
                         attrIdList.Add(bps[0].attribute2);
-                        ui.UpdateSkillList(actioner, dsks, attrIdList);
+                        ui.UpdateSkillList(actioner, skillCopies, attrIdList);
                     }
 
                     bool notTrainer = MonoSingleton<BattleMgr>.Instance.mode == BattleMode.FieldMonster;
@@ -927,9 +927,9 @@ public class BattlePlayer
 
                         if (noPP)
                         {
-                            for (int i = 0, imax = ditems2.Count; i < imax; i++)
+                            for (int i = 0, imax = recoverItems.Count; i < imax; i++)
                             {
-                                ItemData idata = ditems2[i];
+                                ItemData idata = recoverItems[i];
                                 if (idata.amount > 0 && idata.Get() is PPMedicine)
                                 {
                                     noPP = false;
