@@ -31,7 +31,7 @@ public class Mission_M_52_2 : Mission
     {
         // Captured before the battle, so the second callback can still write the sign to the saved
         // data when kim is null.
-        NPCLoadData kimld_this = kim.loadData;
+        NPCLoadData kimData = kim.loadData;
         // The second callback puts the finish sign back: on the live Kim if it exists, otherwise
         // on its load data.
         StartStroyBattle(Procedure03, () => {
@@ -41,7 +41,7 @@ public class Mission_M_52_2 : Mission
             }
             else
             {
-                kimld_this.taskSignType = TaskSignType.FinishM;
+                kimData.taskSignType = TaskSignType.FinishM;
             }
         });
 
@@ -49,14 +49,14 @@ public class Mission_M_52_2 : Mission
     private void Procedure03()
     {
         // 转移Kim
-        NPCLoadData kimld_new = DataManager.I.currData.GetTaskNPCLoadData("k10004");
+        NPCLoadData newKimData = DataManager.I.currData.GetTaskNPCLoadData("k10004");
         // Kim's new load data k10004 takes the next main mission with an accept sign, and the
         // current Kim stops loading and battling.
-        kimld_new.areaType = GameAreaType.MA_T1;
-        kimld_new.loadState = LoadState.LoadAndActive;
-        kimld_new.missionId = GetNextMainMissionId();
-        kimld_new.battleState = NPCBattleState.BattleAndSendMissionParam;
-        kimld_new.taskSignType = TaskSignType.AcceptM;
+        newKimData.areaType = GameAreaType.MA_T1;
+        newKimData.loadState = LoadState.LoadAndActive;
+        newKimData.missionId = GetNextMainMissionId();
+        newKimData.battleState = NPCBattleState.BattleAndSendMissionParam;
+        newKimData.taskSignType = TaskSignType.AcceptM;
 
         kim.loadData.battleState = NPCBattleState.DoNotBattle;
         kim.loadData.loadState = LoadState.DoNotLoad;
@@ -66,43 +66,43 @@ public class Mission_M_52_2 : Mission
         GameUIControl.Instance.AllowControl();
 
         // 转移Manlin
-        NPCLoadData manldata = DataManager.I.currData.GetTaskNPCLoadData("k10057");
+        NPCLoadData manlinH1Data = DataManager.I.currData.GetTaskNPCLoadData("k10057");
         // The load data below only change what later area loads place. All of them are written in
         // this same call.
-        manldata.areaType = GameAreaType.MA_T1_H1_L1;
-        manldata.loadState = LoadState.LoadAndActive;
-        manldata.battleState = NPCBattleState.DoNotBattle;
+        manlinH1Data.areaType = GameAreaType.MA_T1_H1_L1;
+        manlinH1Data.loadState = LoadState.LoadAndActive;
+        manlinH1Data.battleState = NPCBattleState.DoNotBattle;
 
         // 转移HXZL上的Kim
-        NPCLoadData kimld2 = DataManager.I.currData.GetTaskNPCLoadData("k10060");
-        kimld2.areaType = GameAreaType.MA_T1_H5_L1;
-        kimld2.loadState = LoadState.LoadAndActive;
-        kimld2.battleState = NPCBattleState.DoNotBattle;
+        NPCLoadData barKimData = DataManager.I.currData.GetTaskNPCLoadData("k10060");
+        barKimData.areaType = GameAreaType.MA_T1_H5_L1;
+        barKimData.loadState = LoadState.LoadAndActive;
+        barKimData.battleState = NPCBattleState.DoNotBattle;
 
         // 转移到MA_T1地图的Darkelu
-        NPCLoadData dkldata = DataManager.I.currData.GetTaskNPCLoadData("k10056");
-        dkldata.areaType = GameAreaType.MA_T1;
-        dkldata.loadState = LoadState.LoadAndActive;
-        dkldata.battleState = NPCBattleState.DoNotBattle;
+        NPCLoadData darkeluData = DataManager.I.currData.GetTaskNPCLoadData("k10056");
+        darkeluData.areaType = GameAreaType.MA_T1;
+        darkeluData.loadState = LoadState.LoadAndActive;
+        darkeluData.battleState = NPCBattleState.DoNotBattle;
 
         // 转移Manlin
-        NPCLoadData manldata2 = DataManager.I.currData.GetTaskNPCLoadData("k10059");
-        manldata2.areaType = GameAreaType.MA_T1_H2_L1;
-        manldata2.loadState = LoadState.LoadAndActive;
-        manldata2.battleState = NPCBattleState.DoNotBattle;
+        NPCLoadData manlinH2Data = DataManager.I.currData.GetTaskNPCLoadData("k10059");
+        manlinH2Data.areaType = GameAreaType.MA_T1_H2_L1;
+        manlinH2Data.loadState = LoadState.LoadAndActive;
+        manlinH2Data.battleState = NPCBattleState.DoNotBattle;
 
         // 转移Kaer
-        NPCLoadData kardata = DataManager.I.currData.GetTaskNPCLoadData("k10061");
-        kardata.areaType = GameAreaType.MA_T1;
-        kardata.loadState = LoadState.LoadAndActive;
+        NPCLoadData kaerData = DataManager.I.currData.GetTaskNPCLoadData("k10061");
+        kaerData.areaType = GameAreaType.MA_T1;
+        kaerData.loadState = LoadState.LoadAndActive;
         // Kaer gets the fixed mission id 30097, not the next main mission.
-        kardata.missionId = 30097;
-        kardata.battleState = NPCBattleState.BattleAndSendMissionParam;
+        kaerData.missionId = 30097;
+        kaerData.battleState = NPCBattleState.BattleAndSendMissionParam;
 
         // 转移Karen
-        NPCLoadData karendata = DataManager.I.currData.GetTaskNPCLoadData("k10062");
-        karendata.areaType = GameAreaType.MA_T1;
-        karendata.loadState = LoadState.LoadAndActive;
+        NPCLoadData karenData = DataManager.I.currData.GetTaskNPCLoadData("k10062");
+        karenData.areaType = GameAreaType.MA_T1;
+        karenData.loadState = LoadState.LoadAndActive;
         /// 删除MA_T1的领地
         MapManager.Instance.AbolishTriggerObj();
     }
