@@ -733,7 +733,7 @@ public class MissionManager : MonoSingleton<MissionManager>
 
         // Children are looked up by id, so linking has to wait until every AddMission call above
         // has run.
-        foreach(var pair in dic)
+        foreach(var pair in missions)
         {
             var m = pair.Value;
             // Defaults are set before linking, and this call also resets state on a repeated Init.
@@ -772,7 +772,7 @@ public class MissionManager : MonoSingleton<MissionManager>
     private void AddMission(int id, Mission m)
     {
         // The first registration for an id wins, and later ones are dropped with a warning.
-        if(dic.ContainsKey(id))
+        if(missions.ContainsKey(id))
         {
             Debug.LogWarning("[Error] 重复的任务Id, id = " + id);
             return;
@@ -785,7 +785,7 @@ public class MissionManager : MonoSingleton<MissionManager>
             return;
         }
         m.database = mission;
-        dic.Add(id, m);
+        missions.Add(id, m);
     }
 
     /// <summary>
@@ -793,8 +793,8 @@ public class MissionManager : MonoSingleton<MissionManager>
     /// </summary>
     public Mission GetMission(int missionId)
     {
-        if (dic.ContainsKey(missionId))
-            return dic[missionId];
+        if (missions.ContainsKey(missionId))
+            return missions[missionId];
         else
             return null;
     }
@@ -850,7 +850,7 @@ public class MissionManager : MonoSingleton<MissionManager>
     public Mission GetCurrentMissionOnMainPanel()
     {
         var list = new List<Mission>();
-        foreach (var pair in dic)
+        foreach (var pair in missions)
         {
             var m = pair.Value;
             if (!m.HasChildMissions()) continue;
@@ -912,7 +912,7 @@ public class MissionManager : MonoSingleton<MissionManager>
     {
         // Cleared so a scene left over from before the load cannot block HandleMissions.
         Mission.storying = null;
-        foreach (var pair in dic)
+        foreach (var pair in missions)
         {
             // Every mission is reset first, so missions absent from the save do not keep state
             // from the previous session.
@@ -935,7 +935,7 @@ public class MissionManager : MonoSingleton<MissionManager>
         IdPairState.SetStates(cacheStates);
         cacheStates.Clear();
 
-        foreach (var pair in dic)
+        foreach (var pair in missions)
         {
             // Runs last so each mission adjusts against the final loaded and cached states.
             pair.Value.AdjustState();
@@ -955,7 +955,7 @@ public class MissionManager : MonoSingleton<MissionManager>
     {
         // One entry for every registered mission, including missions never touched.
         mdList = new List<MissionData>();
-        foreach (var pair in dic)
+        foreach (var pair in missions)
         {
             mdList.Add(pair.Value.GetData());
         }
@@ -968,7 +968,7 @@ public class MissionManager : MonoSingleton<MissionManager>
     /// Keyed by registration id. Story, save and parameter routing look missions up by hashId, so
     /// each mission's hashId must equal its key for those lookups to find it.
     /// </summary>
-    private Dictionary<int, Mission> dic = new Dictionary<int, Mission>();
+    private Dictionary<int, Mission> missions = new Dictionary<int, Mission>();
 
     /// <summary>
     /// The `as` cast also matches subclasses of T. The result follows dictionary enumeration order
@@ -977,7 +977,7 @@ public class MissionManager : MonoSingleton<MissionManager>
     public List<T> GetMissions<T>() where T : Mission
     {
         var targets = new List<T>();
-        foreach (var pair in dic)
+        foreach (var pair in missions)
         {
             var m = pair.Value as T;
             if (m == null)
@@ -993,7 +993,7 @@ public class MissionManager : MonoSingleton<MissionManager>
     public List<Mission> GetMissions(MainType type, bool panelCheck = false)
     {
         var targets = new List<Mission>();
-        foreach (var pair in dic)
+        foreach (var pair in missions)
         {
             var m = pair.Value;
             if (m.mainType == type)
@@ -1042,7 +1042,7 @@ public class MissionManager : MonoSingleton<MissionManager>
     public bool CollectItem(int itemId)
     {
         bool result = false;
-        foreach(var pair in dic)
+        foreach(var pair in missions)
         {
             var m = pair.Value;
             // The filters run before UpdateItemAmount, so counts only advance for processing
@@ -1072,7 +1072,7 @@ public class MissionManager : MonoSingleton<MissionManager>
     public bool DefeatedPkm(int pkmId)
     {
         bool result = false;
-        foreach (var pair in dic)
+        foreach (var pair in missions)
         {
             var m = pair.Value;
             if (m.state != Mission.State.Proccessing)
