@@ -32,14 +32,14 @@ public class Mission_M_18_1 : Mission
         npcdata.battleState = NPCBattleState.DoNotBattle;
 
         // k10015 has to be loaded in the current area. A null result throws at loadData.
-        NPCBase t_npc = RoleManager.Instance.GetNPCByNameKey("k10015"); //皮瑞纳
+        NPCBase nextNPC = RoleManager.Instance.GetNPCByNameKey("k10015"); //皮瑞纳
 
-        npcdata = t_npc.loadData;
+        npcdata = nextNPC.loadData;
         npcdata.missionId = GetNextMainMissionId();
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;
         // The next main mission goes to k10015 with a FinishM sign, and monika stops sending a
         // mission parameter.
-        t_npc.AddTaskSign(TaskSignType.FinishM);
+        nextNPC.AddTaskSign(TaskSignType.FinishM);
 
         SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();

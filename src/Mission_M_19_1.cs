@@ -28,15 +28,15 @@ public class Mission_M_19_1 : Mission
     void Procedure02()
     {
         // k10016 has to be findable here. A null result throws on the next line.
-        NPCBase t_npc = RoleManager.Instance.GetNPCByNameKey("k10016"); //赫緹
+        NPCBase nextNPC = RoleManager.Instance.GetNPCByNameKey("k10016"); //赫緹
 
         //激活
-        t_npc.gameObject.SetActive(true);
-        NPCLoadData npcdata = t_npc.loadData;
+        nextNPC.gameObject.SetActive(true);
+        NPCLoadData npcdata = nextNPC.loadData;
         npcdata.loadState = LoadState.LoadAndActive;
         npcdata.missionId = GetNextMainMissionId();
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;
-        t_npc.AddTaskSign(TaskSignType.ContinueM);
+        nextNPC.AddTaskSign(TaskSignType.ContinueM);
 
         npcdata = billy.loadData;
         npcdata.battleState = NPCBattleState.DoNotBattle;

@@ -56,13 +56,13 @@ public class Mission_M_19_2 : Mission
         npcdata.loadState = LoadState.DoNotLoad;
         
         // k10015 has to be loaded in the current area. A null result throws at loadData.
-        NPCBase t_npc = RoleManager.Instance.GetNPCByNameKey("k10015"); //皮瑞納
+        NPCBase nextNPC = RoleManager.Instance.GetNPCByNameKey("k10015"); //皮瑞納
 
 
-        npcdata = t_npc.loadData;
+        npcdata = nextNPC.loadData;
         npcdata.missionId = GetNextMainMissionId();
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;
-        t_npc.AddTaskSign(TaskSignType.FinishM);
+        nextNPC.AddTaskSign(TaskSignType.FinishM);
 
         SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();

@@ -31,12 +31,12 @@ public class Mission_M_20_1 : Mission
         npcdata.battleState = NPCBattleState.DoNotBattle;
 
         // k10036 has to be loaded in the current area. A null result throws at loadData.
-        NPCBase t_npc = RoleManager.Instance.GetNPCByNameKey("k10036"); //埃爾
+        NPCBase nextNPC = RoleManager.Instance.GetNPCByNameKey("k10036"); //埃爾
 
-        npcdata = t_npc.loadData;
+        npcdata = nextNPC.loadData;
         npcdata.missionId = GetNextMainMissionId();
         npcdata.battleState = NPCBattleState.BattleAndSendMissionParam;
-        t_npc.AddTaskSign(TaskSignType.FinishM);
+        nextNPC.AddTaskSign(TaskSignType.FinishM);
 
         SetState(Mission.State.Completed);
         GameUIControl.Instance.AllowControl();
