@@ -210,20 +210,20 @@ public class Mission_M_83_1 : Mission
             //设置任务节点
             SetState(Mission.State.Accepted);
         }        
-        MoveCtrlNode node1 = new MoveCtrlNode();
-        MoveCtrlNode node2 = new MoveCtrlNode();
-        node1.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1, 0.1f));
-        node1.moveDatas.Add(new MoveCtrlData(RoleDir.down, 7, 0.1f));
+        MoveCtrlNode eliteMove = new MoveCtrlNode();
+        MoveCtrlNode memberMove = new MoveCtrlNode();
+        eliteMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1, 0.1f));
+        eliteMove.moveDatas.Add(new MoveCtrlData(RoleDir.down, 7, 0.1f));
 
-        node2.moveDatas.Add(new MoveCtrlData(RoleDir.right, 1, 0.1f));
-        node2.moveDatas.Add(new MoveCtrlData(RoleDir.down, 7, 0.1f));
+        memberMove.moveDatas.Add(new MoveCtrlData(RoleDir.right, 1, 0.1f));
+        memberMove.moveDatas.Add(new MoveCtrlData(RoleDir.down, 7, 0.1f));
 
-        m_LegionElite.StartMove(node1, () => {
+        m_LegionElite.StartMove(eliteMove, () => {
             m_LegionElite.gameObject.SetActive(false);
         });
 
         // The rival's dialog and the return of control wait on the member's walk, not the elite's.
-        m_LegionMember.StartMove(node2, ()=> {
+        m_LegionMember.StartMove(memberMove, ()=> {
             m_LegionElite.gameObject.SetActive(false);
             m_LegionMember.gameObject.SetActive(false);
 
