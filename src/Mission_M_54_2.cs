@@ -22,63 +22,63 @@ public class Mission_M_54_2 : Mission
     }
     private void Procedure01()
     {
-        // The rival walks pnl first. After it arrives, the rival walks rnl and the player walks
-        // pnl_nl at the same time.
-        MoveCtrlNode pnl = new MoveCtrlNode(), rnl = new MoveCtrlNode(), pnl_nl = new MoveCtrlNode();
+        // The rival walks rivalFirstMove first. After it arrives, the rival walks rivalMove and the
+        // player walks playerMove at the same time.
+        MoveCtrlNode rivalFirstMove = new MoveCtrlNode(), rivalMove = new MoveCtrlNode(), playerMove = new MoveCtrlNode();
         // 如果主角在rival上面
         if (player.tY > rival.tY)
         {
             /// 主角去rival下面
-            pnl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
+            rivalFirstMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
             // These are fixed steps. The player ends one tile right of the rival only if the
             // player starts directly one tile above it.
-            pnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 1));
-            pnl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
+            rivalFirstMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 1));
+            rivalFirstMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
 
             /// rival走到绿化带
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 4));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 8));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 4));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 8));
             // A zero-tile step adds no distance but is still the last entry, with its own
             // direction.
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.right, 0));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.right, 0));
 
             /// 主角也走到绿化带
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 2));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 4));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 6));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.right, 1));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 0));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 2));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 4));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 6));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.right, 1));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 0));
         }
         else
         {
             /// 主角去rival下面
-            pnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
+            rivalFirstMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
 
             /// rival走到绿化带
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 1));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 5));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 6));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.right, 0));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 1));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 5));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 6));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.right, 0));
 
             /// 主角也走到绿化带
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.right, rival.tX - player.tX));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, rival.tY - player.tY));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 4));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 1));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 5));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 3));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.right, 1));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 3));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 0));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.right, rival.tX - player.tX));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, rival.tY - player.tY));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 4));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 1));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 5));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 3));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.right, 1));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 3));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 0));
         }
 
-        rival.StartMove(pnl, () => {
+        rival.StartMove(rivalFirstMove, () => {
             // 移动前，将不可停下的运动状态改为“不可用”。
             Panel_Control.Instance.ResetBicycleBtn(false);
             Panel_Control.Instance.ResetRunBtn(false);
@@ -86,8 +86,8 @@ public class Mission_M_54_2 : Mission
             player.ChangePlayState(PlayState.idle);
             player.bRun = false;
             // 让rival和主角走到目标地点
-            rival.StartMove(rnl);
-            player.StartMove(pnl_nl, Procedure02);
+            rival.StartMove(rivalMove);
+            player.StartMove(playerMove, Procedure02);
         });
     }
     private void Procedure02()
