@@ -106,20 +106,20 @@ public class Mission_M_54_2 : Mission
         ld.battleState = NPCBattleState.DoNotBattle;
 
         // 让Karen接任务
-        NPCLoadData ld2 = DataManager.I.currData.GetTaskNPCLoadData("k10062");
+        NPCLoadData karenData = DataManager.I.currData.GetTaskNPCLoadData("k10062");
         // The mission completes and control returns whenever Karen's load data exists, whether or
         // not she is loaded in this area. Without it the code logs the warning and returns.
-        if (ld2 != null)
+        if (karenData != null)
         {
-            ld2.battleState = NPCBattleState.BattleAndSendMissionParam;
-            ld2.missionId = GetNextMainMissionId();
-            ld2.taskSignType = TaskSignType.FinishM;
-            ld2.areaType = GameAreaType.MA_T1;
-            ld2.mapType = MapAreaType.TM_Machinery;
-            ld2.x = 140;
-            ld2.y = 123;
-            ld2.dir = RoleDir.down;
-            ld2.usePositionSettings = true;
+            karenData.battleState = NPCBattleState.BattleAndSendMissionParam;
+            karenData.missionId = GetNextMainMissionId();
+            karenData.taskSignType = TaskSignType.FinishM;
+            karenData.areaType = GameAreaType.MA_T1;
+            karenData.mapType = MapAreaType.TM_Machinery;
+            karenData.x = 140;
+            karenData.y = 123;
+            karenData.dir = RoleDir.down;
+            karenData.usePositionSettings = true;
 
             NPCBase k10062 = RoleManager.Instance.GetNPCByNameKey("k10062");
             if (k10062 != null)
@@ -170,20 +170,20 @@ public class Mission_M_54_2 : Mission
                         MonoSingleton<MissionManager>.Instance.AddCacheState(idPair);
                     }
                     /// 转移Karen
-                    NPCLoadData ld2 = DataManager.I.currData.GetTaskNPCLoadData("k10062");
-                    if (ld2 != null)
+                    NPCLoadData karenData = DataManager.I.currData.GetTaskNPCLoadData("k10062");
+                    if (karenData != null)
                     {
-                        ld2.loadState = LoadState.LoadAndActive;
-                        ld2.battleState = NPCBattleState.BattleAndSendMissionParam;
+                        karenData.loadState = LoadState.LoadAndActive;
+                        karenData.battleState = NPCBattleState.BattleAndSendMissionParam;
                         // This matches the id queued as PickUped above.
-                        ld2.missionId = 2127;
-                        ld2.taskSignType = TaskSignType.FinishM;
-                        ld2.mapType = MapAreaType.TM_Machinery;
-                        ld2.areaType = GameAreaType.MA_T1;
-                        ld2.x = 140;
-                        ld2.y = 123;
-                        ld2.dir = RoleDir.down;
-                        ld2.usePositionSettings = true;
+                        karenData.missionId = 2127;
+                        karenData.taskSignType = TaskSignType.FinishM;
+                        karenData.mapType = MapAreaType.TM_Machinery;
+                        karenData.areaType = GameAreaType.MA_T1;
+                        karenData.x = 140;
+                        karenData.y = 123;
+                        karenData.dir = RoleDir.down;
+                        karenData.usePositionSettings = true;
                     }
                     else
                     {
