@@ -232,7 +232,7 @@ public class Mission_M_81_1 : Mission
     {
         m_GoldGirl.SetDirection(RoleDir.down);
         NPCLoadData loadData = DataManager.I.currData.GetTaskNPCLoadData("k16003");
-        NPCLoadData loadMData = DataManager.I.currData.GetTaskNPCLoadData("k16016");
+        NPCLoadData loadMember = DataManager.I.currData.GetTaskNPCLoadData("k16016");
         NPCLoadData loadRival = DataManager.I.currData.GetTaskNPCLoadData("k10004");
         if (loadRival != null)
         {
@@ -243,14 +243,14 @@ public class Mission_M_81_1 : Mission
             loadRival.areaType = GameAreaType.FT_T1_H3_L1;
             loadRival.mapType = MapAreaType.TM_Fighting;
         }
-        if (loadMData != null)
+        if (loadMember != null)
         {
-            loadMData.battleState = NPCBattleState.BattleAndSendMissionParam;
-            loadMData.missionId = GetNextMainMissionId();
+            loadMember.battleState = NPCBattleState.BattleAndSendMissionParam;
+            loadMember.missionId = GetNextMainMissionId();
 
-            loadMData.loadState = LoadState.LoadAndActive;
-            loadMData.areaType = GameAreaType.FT_T1_H3_L1;
-            loadMData.mapType = MapAreaType.TM_Fighting;
+            loadMember.loadState = LoadState.LoadAndActive;
+            loadMember.areaType = GameAreaType.FT_T1_H3_L1;
+            loadMember.mapType = MapAreaType.TM_Fighting;
         }
         if (loadData != null)
         {

@@ -89,7 +89,7 @@ public class Mission_M_82_1 : Mission {
     {
         m_GoldGirl.SetDirection(RoleDir.right);
         NPCLoadData loadData = DataManager.I.currData.GetTaskNPCLoadData("k16003");
-        NPCLoadData loadMData = DataManager.I.currData.GetTaskNPCLoadData("k16016");
+        NPCLoadData loadMember = DataManager.I.currData.GetTaskNPCLoadData("k16016");
         NPCLoadData loadRival = DataManager.I.currData.GetTaskNPCLoadData("k10004");
         if (loadRival != null)
         {
@@ -100,14 +100,14 @@ public class Mission_M_82_1 : Mission {
             loadRival.areaType = GameAreaType.FT_T1_H3_L1;
             loadRival.mapType = MapAreaType.TM_Fighting;
         }
-        if (loadMData != null)
+        if (loadMember != null)
         {
-            loadMData.battleState = NPCBattleState.BattleAndSendMissionParam;
-            loadMData.missionId = GetNextMainMissionId();
-            Debug.Log("ldm " + loadMData.missionId);
-            loadMData.loadState = LoadState.LoadAndActive;
-            loadMData.areaType = GameAreaType.FT_T1_H3_L1;
-            loadMData.mapType = MapAreaType.TM_Fighting;
+            loadMember.battleState = NPCBattleState.BattleAndSendMissionParam;
+            loadMember.missionId = GetNextMainMissionId();
+            Debug.Log("ldm " + loadMember.missionId);
+            loadMember.loadState = LoadState.LoadAndActive;
+            loadMember.areaType = GameAreaType.FT_T1_H3_L1;
+            loadMember.mapType = MapAreaType.TM_Fighting;
 
             //设置任务节点
             SetState(Mission.State.Completed);

@@ -238,7 +238,7 @@ public class Mission_M_83_1 : Mission
 
 
         loadData = DataManager.I.currData.GetTaskNPCLoadData("k16003");
-        NPCLoadData loadMData = DataManager.I.currData.GetTaskNPCLoadData("k16016");
+        NPCLoadData loadMember = DataManager.I.currData.GetTaskNPCLoadData("k16016");
         if (loadData != null)
         {
             loadData.battleState = NPCBattleState.DoNotBattle;
@@ -247,12 +247,12 @@ public class Mission_M_83_1 : Mission
             loadData.areaType = GameAreaType.FT_T1_H3_L1;
             loadData.mapType = MapAreaType.TM_Fighting;
         }
-        if (loadMData != null)
+        if (loadMember != null)
         {
-            loadMData.battleState = NPCBattleState.BattleAndSendMissionParam;
-            loadMData.loadState = LoadState.LoadAndInactive;
-            loadMData.areaType = GameAreaType.FT_T1_H3_L1;
-            loadMData.mapType = MapAreaType.TM_Fighting;
+            loadMember.battleState = NPCBattleState.BattleAndSendMissionParam;
+            loadMember.loadState = LoadState.LoadAndInactive;
+            loadMember.areaType = GameAreaType.FT_T1_H3_L1;
+            loadMember.mapType = MapAreaType.TM_Fighting;
         }
         
         SetState(Mission.State.Completed);
