@@ -22,63 +22,63 @@ public class Mission_M_54_2 : Mission
     }
     private void Procedure01()
     {
-        // The rival walks pnl first. After it arrives, the rival walks rnl and the player walks
-        // pnl_nl at the same time.
-        MoveCtrlNode pnl = new MoveCtrlNode(), rnl = new MoveCtrlNode(), pnl_nl = new MoveCtrlNode();
+        // The rival walks rivalFirstMove first. After it arrives, the rival walks rivalMove and the
+        // player walks playerMove at the same time.
+        MoveCtrlNode rivalFirstMove = new MoveCtrlNode(), rivalMove = new MoveCtrlNode(), playerMove = new MoveCtrlNode();
         // 如果主角在rival上面
         if (player.tY > rival.tY)
         {
             /// 主角去rival下面
-            pnl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
+            rivalFirstMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
             // These are fixed steps. The player ends one tile right of the rival only if the
             // player starts directly one tile above it.
-            pnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 1));
-            pnl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
+            rivalFirstMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 1));
+            rivalFirstMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
 
             /// rival走到绿化带
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 4));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 8));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 4));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 8));
             // A zero-tile step adds no distance but is still the last entry, with its own
             // direction.
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.right, 0));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.right, 0));
 
             /// 主角也走到绿化带
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 2));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 4));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 6));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.right, 1));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 0));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 2));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 4));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 6));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.right, 1));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 0));
         }
         else
         {
             /// 主角去rival下面
-            pnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
+            rivalFirstMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
 
             /// rival走到绿化带
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 1));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 5));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 6));
-            rnl.moveDatas.Add(new MoveCtrlData(RoleDir.right, 0));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 2));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 1));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 5));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 6));
+            rivalMove.moveDatas.Add(new MoveCtrlData(RoleDir.right, 0));
 
             /// 主角也走到绿化带
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.right, rival.tX - player.tX));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, rival.tY - player.tY));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 4));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 1));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 5));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 3));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.right, 1));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.up, 3));
-            pnl_nl.moveDatas.Add(new MoveCtrlData(RoleDir.left, 0));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.right, rival.tX - player.tX));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, rival.tY - player.tY));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 4));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 1));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 5));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 3));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.right, 1));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.up, 3));
+            playerMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 0));
         }
 
-        rival.StartMove(pnl, () => {
+        rival.StartMove(rivalFirstMove, () => {
             // 移动前，将不可停下的运动状态改为“不可用”。
             Panel_Control.Instance.ResetBicycleBtn(false);
             Panel_Control.Instance.ResetRunBtn(false);
@@ -86,8 +86,8 @@ public class Mission_M_54_2 : Mission
             player.ChangePlayState(PlayState.idle);
             player.bRun = false;
             // 让rival和主角走到目标地点
-            rival.StartMove(rnl);
-            player.StartMove(pnl_nl, Procedure02);
+            rival.StartMove(rivalMove);
+            player.StartMove(playerMove, Procedure02);
         });
     }
     private void Procedure02()
@@ -106,20 +106,20 @@ public class Mission_M_54_2 : Mission
         ld.battleState = NPCBattleState.DoNotBattle;
 
         // 让Karen接任务
-        NPCLoadData ld2 = DataManager.I.currData.GetTaskNPCLoadData("k10062");
+        NPCLoadData karenData = DataManager.I.currData.GetTaskNPCLoadData("k10062");
         // The mission completes and control returns whenever Karen's load data exists, whether or
         // not she is loaded in this area. Without it the code logs the warning and returns.
-        if (ld2 != null)
+        if (karenData != null)
         {
-            ld2.battleState = NPCBattleState.BattleAndSendMissionParam;
-            ld2.missionId = GetNextMainMissionId();
-            ld2.taskSignType = TaskSignType.FinishM;
-            ld2.areaType = GameAreaType.MA_T1;
-            ld2.mapType = MapAreaType.TM_Machinery;
-            ld2.x = 140;
-            ld2.y = 123;
-            ld2.dir = RoleDir.down;
-            ld2.usePositionSettings = true;
+            karenData.battleState = NPCBattleState.BattleAndSendMissionParam;
+            karenData.missionId = GetNextMainMissionId();
+            karenData.taskSignType = TaskSignType.FinishM;
+            karenData.areaType = GameAreaType.MA_T1;
+            karenData.mapType = MapAreaType.TM_Machinery;
+            karenData.x = 140;
+            karenData.y = 123;
+            karenData.dir = RoleDir.down;
+            karenData.usePositionSettings = true;
 
             NPCBase k10062 = RoleManager.Instance.GetNPCByNameKey("k10062");
             if (k10062 != null)
@@ -170,20 +170,20 @@ public class Mission_M_54_2 : Mission
                         MonoSingleton<MissionManager>.Instance.AddCacheState(idPair);
                     }
                     /// 转移Karen
-                    NPCLoadData ld2 = DataManager.I.currData.GetTaskNPCLoadData("k10062");
-                    if (ld2 != null)
+                    NPCLoadData karenData = DataManager.I.currData.GetTaskNPCLoadData("k10062");
+                    if (karenData != null)
                     {
-                        ld2.loadState = LoadState.LoadAndActive;
-                        ld2.battleState = NPCBattleState.BattleAndSendMissionParam;
+                        karenData.loadState = LoadState.LoadAndActive;
+                        karenData.battleState = NPCBattleState.BattleAndSendMissionParam;
                         // This matches the id queued as PickUped above.
-                        ld2.missionId = 2127;
-                        ld2.taskSignType = TaskSignType.FinishM;
-                        ld2.mapType = MapAreaType.TM_Machinery;
-                        ld2.areaType = GameAreaType.MA_T1;
-                        ld2.x = 140;
-                        ld2.y = 123;
-                        ld2.dir = RoleDir.down;
-                        ld2.usePositionSettings = true;
+                        karenData.missionId = 2127;
+                        karenData.taskSignType = TaskSignType.FinishM;
+                        karenData.mapType = MapAreaType.TM_Machinery;
+                        karenData.areaType = GameAreaType.MA_T1;
+                        karenData.x = 140;
+                        karenData.y = 123;
+                        karenData.dir = RoleDir.down;
+                        karenData.usePositionSettings = true;
                     }
                     else
                     {

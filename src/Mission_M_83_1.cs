@@ -210,20 +210,20 @@ public class Mission_M_83_1 : Mission
             //设置任务节点
             SetState(Mission.State.Accepted);
         }        
-        MoveCtrlNode node1 = new MoveCtrlNode();
-        MoveCtrlNode node2 = new MoveCtrlNode();
-        node1.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1, 0.1f));
-        node1.moveDatas.Add(new MoveCtrlData(RoleDir.down, 7, 0.1f));
+        MoveCtrlNode eliteMove = new MoveCtrlNode();
+        MoveCtrlNode memberMove = new MoveCtrlNode();
+        eliteMove.moveDatas.Add(new MoveCtrlData(RoleDir.left, 1, 0.1f));
+        eliteMove.moveDatas.Add(new MoveCtrlData(RoleDir.down, 7, 0.1f));
 
-        node2.moveDatas.Add(new MoveCtrlData(RoleDir.right, 1, 0.1f));
-        node2.moveDatas.Add(new MoveCtrlData(RoleDir.down, 7, 0.1f));
+        memberMove.moveDatas.Add(new MoveCtrlData(RoleDir.right, 1, 0.1f));
+        memberMove.moveDatas.Add(new MoveCtrlData(RoleDir.down, 7, 0.1f));
 
-        m_LegionElite.StartMove(node1, () => {
+        m_LegionElite.StartMove(eliteMove, () => {
             m_LegionElite.gameObject.SetActive(false);
         });
 
         // The rival's dialog and the return of control wait on the member's walk, not the elite's.
-        m_LegionMember.StartMove(node2, ()=> {
+        m_LegionMember.StartMove(memberMove, ()=> {
             m_LegionElite.gameObject.SetActive(false);
             m_LegionMember.gameObject.SetActive(false);
 
@@ -238,7 +238,7 @@ public class Mission_M_83_1 : Mission
 
 
         loadData = DataManager.I.currData.GetTaskNPCLoadData("k16003");
-        NPCLoadData loadMData = DataManager.I.currData.GetTaskNPCLoadData("k16016");
+        NPCLoadData loadMember = DataManager.I.currData.GetTaskNPCLoadData("k16016");
         if (loadData != null)
         {
             loadData.battleState = NPCBattleState.DoNotBattle;
@@ -247,12 +247,12 @@ public class Mission_M_83_1 : Mission
             loadData.areaType = GameAreaType.FT_T1_H3_L1;
             loadData.mapType = MapAreaType.TM_Fighting;
         }
-        if (loadMData != null)
+        if (loadMember != null)
         {
-            loadMData.battleState = NPCBattleState.BattleAndSendMissionParam;
-            loadMData.loadState = LoadState.LoadAndInactive;
-            loadMData.areaType = GameAreaType.FT_T1_H3_L1;
-            loadMData.mapType = MapAreaType.TM_Fighting;
+            loadMember.battleState = NPCBattleState.BattleAndSendMissionParam;
+            loadMember.loadState = LoadState.LoadAndInactive;
+            loadMember.areaType = GameAreaType.FT_T1_H3_L1;
+            loadMember.mapType = MapAreaType.TM_Fighting;
         }
         
         SetState(Mission.State.Completed);
