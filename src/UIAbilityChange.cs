@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Moves points between six stats on clones of current.struggling. pa is the "before" column and
-/// afterpa the "after" column. Nothing reaches the creature until FinishBuy.
+/// Moves points between six stats on clones of current.struggling. curStruggling is the "before" column and
+/// afterStruggling the "after" column. Nothing reaches the creature until FinishBuy.
 /// </summary>
 public class UIAbilityChange : UISingleton<UIAbilityChange>
 {
@@ -33,8 +33,8 @@ public class UIAbilityChange : UISingleton<UIAbilityChange>
 	[SerializeField] private GameObject btn_Confirm_tips;
 	[SerializeField] private GameObject btn_cancel;
 
-	PokemonAbility pa;
-	PokemonAbility afterpa;
+	PokemonAbility curStruggling;
+	PokemonAbility afterStruggling;
 
 	int _payAmount;
 	int item_count;
@@ -143,52 +143,52 @@ public class UIAbilityChange : UISingleton<UIAbilityChange>
 		// Lowers both columns so the "after" value stays the base the freed point is redistributed
 		// from.
 		case 0:
-			if (pa.health == 0)
+			if (curStruggling.health == 0)
 				return;
-			afterpa.health--;
-			pa.health--;
-			SetCurentNumerial (index, pa.health, true);
-			SetAfterNumerial (index, afterpa.health);
+			afterStruggling.health--;
+			curStruggling.health--;
+			SetCurentNumerial (index, curStruggling.health, true);
+			SetAfterNumerial (index, afterStruggling.health);
 			break;
 		case 1:
-			if (pa.attack == 0)
+			if (curStruggling.attack == 0)
 				return;
-			pa.attack --;
-			afterpa.attack--;
-			SetCurentNumerial(index,pa.attack,true);
-			SetAfterNumerial (index, afterpa.attack);
+			curStruggling.attack --;
+			afterStruggling.attack--;
+			SetCurentNumerial(index,curStruggling.attack,true);
+			SetAfterNumerial (index, afterStruggling.attack);
 			break;
 		case 2:
-			if (pa.defence == 0)
+			if (curStruggling.defence == 0)
 				return;
-			pa.defence --;
-			afterpa.defence--;
-			SetCurentNumerial (index, pa.defence, true);
-			SetAfterNumerial (index, afterpa.defence);
+			curStruggling.defence --;
+			afterStruggling.defence--;
+			SetCurentNumerial (index, curStruggling.defence, true);
+			SetAfterNumerial (index, afterStruggling.defence);
 			break;
 		case 3:
-			if (pa.specificAttack == 0)
+			if (curStruggling.specificAttack == 0)
 				return;
-			pa.specificAttack --;
-			afterpa.specificAttack--;
-			SetCurentNumerial (index, pa.specificAttack, true);
-			SetAfterNumerial (index, afterpa.specificAttack);
+			curStruggling.specificAttack --;
+			afterStruggling.specificAttack--;
+			SetCurentNumerial (index, curStruggling.specificAttack, true);
+			SetAfterNumerial (index, afterStruggling.specificAttack);
 			break;
 		case 4:
-			if (pa.specificDefence == 0)
+			if (curStruggling.specificDefence == 0)
 				return;
-			pa.specificDefence --;
-			afterpa.specificDefence--;
-			SetCurentNumerial (index, pa.specificDefence, true);
-			SetAfterNumerial(index,afterpa.specificDefence);
+			curStruggling.specificDefence --;
+			afterStruggling.specificDefence--;
+			SetCurentNumerial (index, curStruggling.specificDefence, true);
+			SetAfterNumerial(index,afterStruggling.specificDefence);
 			break;
 		case 5:
-			if (pa.speed == 0)
+			if (curStruggling.speed == 0)
 				return;
-			pa.speed --;
-			afterpa.speed--;
-			SetCurentNumerial (index, pa.speed, true);
-			SetAfterNumerial (index, afterpa.speed);
+			curStruggling.speed --;
+			afterStruggling.speed--;
+			SetCurentNumerial (index, curStruggling.speed, true);
+			SetAfterNumerial (index, afterStruggling.speed);
 			break;
 
 		default:
@@ -214,28 +214,28 @@ public class UIAbilityChange : UISingleton<UIAbilityChange>
 			return;
 		switch (index) {
 		case 0:
-			afterpa.health++;
-			SetAfterNumerial (index, afterpa.health,true);
+			afterStruggling.health++;
+			SetAfterNumerial (index, afterStruggling.health,true);
 			break;
 		case 1:
-			afterpa.attack++;
-			SetAfterNumerial (index, afterpa.attack,true);
+			afterStruggling.attack++;
+			SetAfterNumerial (index, afterStruggling.attack,true);
 			break;
 		case 2:
-			afterpa.defence++;
-			SetAfterNumerial (index, afterpa.defence,true);
+			afterStruggling.defence++;
+			SetAfterNumerial (index, afterStruggling.defence,true);
 			break;
 		case 3:
-			afterpa.specificAttack++;
-			SetAfterNumerial (index, afterpa.specificAttack,true);
+			afterStruggling.specificAttack++;
+			SetAfterNumerial (index, afterStruggling.specificAttack,true);
 			break;
 		case 4:
-			afterpa.specificDefence++;
-			SetAfterNumerial (index, afterpa.specificDefence,true);
+			afterStruggling.specificDefence++;
+			SetAfterNumerial (index, afterStruggling.specificDefence,true);
 			break;
 		case 5:
-			afterpa.speed++;
-			SetAfterNumerial (index, afterpa.speed,true);
+			afterStruggling.speed++;
+			SetAfterNumerial (index, afterStruggling.speed,true);
 			break;
 
 		default:
@@ -259,41 +259,41 @@ public class UIAbilityChange : UISingleton<UIAbilityChange>
 		root.SetActive(true);
 		// Two separate clones, so the columns can diverge and the creature stays untouched until
 		// confirmed.
-		pa = UIAbilityMenu.current.struggling.Clone();
-		afterpa = UIAbilityMenu.current.struggling.Clone();
+		curStruggling = UIAbilityMenu.current.struggling.Clone();
+		afterStruggling = UIAbilityMenu.current.struggling.Clone();
 
-		SetCurentNumerial (0, pa.health);
-		SetCurentNumerial (1, pa.attack);
-		SetCurentNumerial (2, pa.defence);
-		SetCurentNumerial (3, pa.specificAttack);
-		SetCurentNumerial (4, pa.specificDefence);
-		SetCurentNumerial (5, pa.speed);
+		SetCurentNumerial (0, curStruggling.health);
+		SetCurentNumerial (1, curStruggling.attack);
+		SetCurentNumerial (2, curStruggling.defence);
+		SetCurentNumerial (3, curStruggling.specificAttack);
+		SetCurentNumerial (4, curStruggling.specificDefence);
+		SetCurentNumerial (5, curStruggling.speed);
 
-		SetAfterNumerial (0, pa.health);
-		SetAfterNumerial (1, pa.attack);
-		SetAfterNumerial (2, pa.defence);
-		SetAfterNumerial (3, pa.specificAttack);
-		SetAfterNumerial (4, pa.specificDefence);
-		SetAfterNumerial (5, pa.speed);
+		SetAfterNumerial (0, curStruggling.health);
+		SetAfterNumerial (1, curStruggling.attack);
+		SetAfterNumerial (2, curStruggling.defence);
+		SetAfterNumerial (3, curStruggling.specificAttack);
+		SetAfterNumerial (4, curStruggling.specificDefence);
+		SetAfterNumerial (5, curStruggling.speed);
 		lab_CanUseNumerial.text =  "[b]"+0.ToString();
 		lab_PayNumerial.text =  "[b]"+0.ToString();
 		Init ();
 	}
 	void UpdatePan()
 	{
-		SetCurentNumerial (0, pa.health);
-		SetCurentNumerial (1, pa.attack);
-		SetCurentNumerial (2, pa.defence);
-		SetCurentNumerial (3, pa.specificAttack);
-		SetCurentNumerial (4, pa.specificDefence);
-		SetCurentNumerial (5, pa.speed);
+		SetCurentNumerial (0, curStruggling.health);
+		SetCurentNumerial (1, curStruggling.attack);
+		SetCurentNumerial (2, curStruggling.defence);
+		SetCurentNumerial (3, curStruggling.specificAttack);
+		SetCurentNumerial (4, curStruggling.specificDefence);
+		SetCurentNumerial (5, curStruggling.speed);
 
-		SetAfterNumerial (0, afterpa.health);
-		SetAfterNumerial (1, afterpa.attack);
-		SetAfterNumerial (2, afterpa.defence);
-		SetAfterNumerial (3, afterpa.specificAttack);
-		SetAfterNumerial (4, afterpa.specificDefence);
-		SetAfterNumerial (5, afterpa.speed);
+		SetAfterNumerial (0, afterStruggling.health);
+		SetAfterNumerial (1, afterStruggling.attack);
+		SetAfterNumerial (2, afterStruggling.defence);
+		SetAfterNumerial (3, afterStruggling.specificAttack);
+		SetAfterNumerial (4, afterStruggling.specificDefence);
+		SetAfterNumerial (5, afterStruggling.speed);
 	}
 	void Init()
 	{
@@ -318,29 +318,29 @@ public class UIAbilityChange : UISingleton<UIAbilityChange>
 		root.SetActive(false);
 		UISingleton<UIAbilityMenu>.Instance.root.SetActive(true);
 		// Commits by replacing struggling with the edited clone.
-		UIAbilityMenu.current.struggling = afterpa;
+		UIAbilityMenu.current.struggling = afterStruggling;
 		UISingleton<UIAbilityMenu>.Instance.UpdatePanel();
 	}
 
 	void ShowAfterObj()
 	{
 		// Plus buttons hide once a stat reaches 255.
-		afterObjs [0].gameObject.SetActive ((afterpa.health < PokemonAbility.StrugglingMax));
-		afterObjs [1].gameObject.SetActive ((afterpa.attack < PokemonAbility.StrugglingMax));
-		afterObjs [2].gameObject.SetActive ((afterpa.defence < PokemonAbility.StrugglingMax));
-		afterObjs [3].gameObject.SetActive ((afterpa.specificAttack < PokemonAbility.StrugglingMax));
-		afterObjs [4].gameObject.SetActive ((afterpa.specificDefence < PokemonAbility.StrugglingMax));
-		afterObjs [5].gameObject.SetActive ((afterpa.speed < PokemonAbility.StrugglingMax));
+		afterObjs [0].gameObject.SetActive ((afterStruggling.health < PokemonAbility.StrugglingMax));
+		afterObjs [1].gameObject.SetActive ((afterStruggling.attack < PokemonAbility.StrugglingMax));
+		afterObjs [2].gameObject.SetActive ((afterStruggling.defence < PokemonAbility.StrugglingMax));
+		afterObjs [3].gameObject.SetActive ((afterStruggling.specificAttack < PokemonAbility.StrugglingMax));
+		afterObjs [4].gameObject.SetActive ((afterStruggling.specificDefence < PokemonAbility.StrugglingMax));
+		afterObjs [5].gameObject.SetActive ((afterStruggling.speed < PokemonAbility.StrugglingMax));
 	}
 	void ShowCurObj()
 	{
 		// Minus buttons hide at 0, matching the guard in onClick_CurNumerial.
-		curObjs [0].gameObject .SetActive ((pa.health > 0));
-		curObjs [1].gameObject .SetActive ((pa.attack > 0));
-		curObjs [2].gameObject .SetActive ((pa.defence > 0));
-		curObjs [3].gameObject .SetActive ((pa.specificAttack > 0));
-		curObjs [4].gameObject .SetActive ((pa.specificDefence > 0));
-		curObjs [5].gameObject .SetActive ((pa.speed > 0));
+		curObjs [0].gameObject .SetActive ((curStruggling.health > 0));
+		curObjs [1].gameObject .SetActive ((curStruggling.attack > 0));
+		curObjs [2].gameObject .SetActive ((curStruggling.defence > 0));
+		curObjs [3].gameObject .SetActive ((curStruggling.specificAttack > 0));
+		curObjs [4].gameObject .SetActive ((curStruggling.specificDefence > 0));
+		curObjs [5].gameObject .SetActive ((curStruggling.speed > 0));
 	}
 
 	/// <summary>
