@@ -297,7 +297,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 			}
 			if (ResourceMgr<Texture, TextureManager>.Instance != null)
 			{
-				ResourceMgr<Texture, TextureManager>.Instance.UnLoad(11122);
+				ResourceMgr<Texture, TextureManager>.Instance.UnLoad(TSSceneObj.TextureGroup);
 			}
 			// Scene objects and their texture group are released before the battle; they are
 			// rebuilt only on the revive path.
@@ -349,7 +349,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 			}
 			if (ResourceMgr<Texture, TextureManager>.Instance != null)
 			{
-				ResourceMgr<Texture, TextureManager>.Instance.UnLoad(11122);
+				ResourceMgr<Texture, TextureManager>.Instance.UnLoad(TSSceneObj.TextureGroup);
 			}
 		});
 	}
@@ -372,7 +372,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 		}
 		if (ResourceMgr<Texture, TextureManager>.Instance != null)
 		{
-			ResourceMgr<Texture, TextureManager>.Instance.UnLoad(11122);
+			ResourceMgr<Texture, TextureManager>.Instance.UnLoad(TSSceneObj.TextureGroup);
 		}
 	}
 
@@ -432,7 +432,7 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 		}
 		if (ResourceMgr<Texture, TextureManager>.Instance != null)
 		{
-			ResourceMgr<Texture, TextureManager>.Instance.UnLoad(11122);
+			ResourceMgr<Texture, TextureManager>.Instance.UnLoad(TSSceneObj.TextureGroup);
 		}
 		FadeInOutAndUpdateSceneObjs();
 	}
