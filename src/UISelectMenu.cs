@@ -29,7 +29,7 @@ public class UISelectMenu : UISingleton<UISelectMenu>
         // ReleaseAndClose later unloads. pkms must hold at least six entries.
         ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(gd.GetPokemonIconNames(), GroupId, () =>
         {
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < GameData.MaxPokemonInBag; i++)
             {
                 pkms[i].UpdatePanel(gd.GetPokemon(i));
             }
