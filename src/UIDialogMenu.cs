@@ -381,11 +381,11 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 									{
 										if (mission.state == MissionKind.Accept)
 										{
-											DialogDataInDB d3 = DialogMgr.Instance.GetDialogDataInDB(def.undoneDialogId);
-											if (d3 != null)
+											DialogDataInDB undoneDialog = DialogMgr.Instance.GetDialogDataInDB(def.undoneDialogId);
+											if (undoneDialog != null)
 											{
 												Open(
-													d3,
+													undoneDialog,
 													() =>
 													{
 														if (_callback != null)
@@ -458,18 +458,18 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 
 										// The menu greeting shows only the first item of the
 										// default dialog, and none without one.
-										DialogDataInDB d2 = data.GetDialog(NPCDialogType.Default);
-										DialogItem item1 = d2 == null ? null : d2.GetDialogItem(0);
+										DialogDataInDB defDialog = data.GetDialog(NPCDialogType.Default);
+										DialogItem firstItem = defDialog == null ? null : defDialog.GetDialogItem(0);
 
 										texLeftImage.mainTexture = ResourceMgr<Texture, TextureManager>.Instance.Get2("bust_" + data.type, TexGroupId);
 										if (texLeftImage.mainTexture != null)
 										{
 											texLeftImage.MakePixelPerfect();
 										}
-										if (item1 != null)
+										if (firstItem != null)
 										{
-											labLeftName.text = item1.GetNameWithColon();
-											labLeftDialog.text = string.Format("[3f2a2a]{0}[-]", item1.GetContent());
+											labLeftName.text = firstItem.GetNameWithColon();
+											labLeftDialog.text = string.Format("[3f2a2a]{0}[-]", firstItem.GetContent());
 										}
 
 										leftRoot.SetActive(true);
@@ -586,8 +586,8 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 
 							if (funcSettings.Count == 0)
 							{
-								DialogDataInDB d1 = data.GetDialog(NPCDialogType.Default);
-								DialogDataInDB d2 = data.GetDialog(NPCDialogType.beforePresented);
+								DialogDataInDB defDialog = data.GetDialog(NPCDialogType.Default);
+								DialogDataInDB beforePresentedDialog = data.GetDialog(NPCDialogType.beforePresented);
 								List<HdData> _afterTasksDat = new List<HdData>();
 
 								int afterTaskDialogId = 0;
@@ -609,10 +609,10 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 									}
 									if (afterTaskDialogId != 0)
 									{
-										DialogDataInDB d3 = data.GetDialog(afterTaskDialogId);
+										DialogDataInDB afterTaskDialog = data.GetDialog(afterTaskDialogId);
 
 										Open(
-											d3,
+											afterTaskDialog,
 											() =>
 											{
 												if (_callback != null)
@@ -624,13 +624,13 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 									}
 									else
 									{
-										if (d1 == null)
+										if (defDialog == null)
 										{
 											Debug.LogWarning("该NPC忘记填默认对话Id？");
 										}
 
 										Open(
-											d1,
+											defDialog,
 											() =>
 											{
 												if (_callback != null)
@@ -641,9 +641,9 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 										);
 									}
 								}
-								else if (d2 != null && !_npc.loadData.presentedsBool)
+								else if (beforePresentedDialog != null && !_npc.loadData.presentedsBool)
 								{
-									Open(d2, () =>
+									Open(beforePresentedDialog, () =>
 									{
 										if (data.extendData._presenteds.Count > 0)
 										{
@@ -663,13 +663,13 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 								}
 								else
 								{
-									if (d1 == null)
+									if (defDialog == null)
 									{
 										Debug.LogWarning("该NPC忘记填默认对话Id？");
 									}
 
 									Open(
-										d1,
+										defDialog,
 										() =>
 										{
 											if (_callback != null)
@@ -698,18 +698,18 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 										SetBgHeight();
 										root.SetActive(true);
 
-										DialogDataInDB d2 = data.GetDialog(NPCDialogType.Default);
-										DialogItem item1 = d2 == null ? null : d2.GetDialogItem(0);
+										DialogDataInDB defDialog = data.GetDialog(NPCDialogType.Default);
+										DialogItem firstItem = defDialog == null ? null : defDialog.GetDialogItem(0);
 
 										texLeftImage.mainTexture = ResourceMgr<Texture, TextureManager>.Instance.Get2("bust_" + data.type, TexGroupId);
 										if (texLeftImage.mainTexture != null)
 										{
 											texLeftImage.MakePixelPerfect();
 										}
-										if (item1 != null)
+										if (firstItem != null)
 										{
-											labLeftName.text = item1.GetNameWithColon();
-											labLeftDialog.text = string.Format("[3f2a2a]{0}[-]", item1.GetContent());
+											labLeftName.text = firstItem.GetNameWithColon();
+											labLeftDialog.text = string.Format("[3f2a2a]{0}[-]", firstItem.GetContent());
 										}
 
 										leftRoot.SetActive(true);
