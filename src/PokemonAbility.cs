@@ -110,8 +110,8 @@ public class PokemonAbility
     /// </summary>
     public int CanAllowStrugglingPoints()
     {
-        int num = this.Total();
-        return (num >= StrugglingTotalMax) ? 0 : (StrugglingTotalMax - num);
+        int total = this.Total();
+        return (total >= StrugglingTotalMax) ? 0 : (StrugglingTotalMax - total);
     }
 
     /// <summary>
@@ -121,42 +121,42 @@ public class PokemonAbility
     /// </summary>
     public void AddStruggling(PokemonAbility pa)
     {
-        int num = this.CanAllowStrugglingPoints();
-        if (num == 0)
+        int pointsLeft = this.CanAllowStrugglingPoints();
+        if (pointsLeft == 0)
         {
             return;
         }
-        this.health += Mathf.Clamp(pa.health, 0, Mathf.Min(num, StrugglingMax - this.health));
-        num = this.CanAllowStrugglingPoints();
-        if (num == 0)
+        this.health += Mathf.Clamp(pa.health, 0, Mathf.Min(pointsLeft, StrugglingMax - this.health));
+        pointsLeft = this.CanAllowStrugglingPoints();
+        if (pointsLeft == 0)
         {
             return;
         }
-        this.attack += Mathf.Clamp(pa.attack, 0, Mathf.Min(num, StrugglingMax - this.attack));
-        num = this.CanAllowStrugglingPoints();
-        if (num == 0)
+        this.attack += Mathf.Clamp(pa.attack, 0, Mathf.Min(pointsLeft, StrugglingMax - this.attack));
+        pointsLeft = this.CanAllowStrugglingPoints();
+        if (pointsLeft == 0)
         {
             return;
         }
-        this.defence += Mathf.Clamp(pa.defence, 0, Mathf.Min(num, StrugglingMax - this.defence));
-        num = this.CanAllowStrugglingPoints();
-        if (num == 0)
+        this.defence += Mathf.Clamp(pa.defence, 0, Mathf.Min(pointsLeft, StrugglingMax - this.defence));
+        pointsLeft = this.CanAllowStrugglingPoints();
+        if (pointsLeft == 0)
         {
             return;
         }
-        this.specificAttack += Mathf.Clamp(pa.specificAttack, 0, Mathf.Min(num, StrugglingMax - this.specificAttack));
-        num = this.CanAllowStrugglingPoints();
-        if (num == 0)
+        this.specificAttack += Mathf.Clamp(pa.specificAttack, 0, Mathf.Min(pointsLeft, StrugglingMax - this.specificAttack));
+        pointsLeft = this.CanAllowStrugglingPoints();
+        if (pointsLeft == 0)
         {
             return;
         }
-        this.specificDefence += Mathf.Clamp(pa.specificDefence, 0, Mathf.Min(num, StrugglingMax - this.specificDefence));
-        num = this.CanAllowStrugglingPoints();
-        if (num == 0)
+        this.specificDefence += Mathf.Clamp(pa.specificDefence, 0, Mathf.Min(pointsLeft, StrugglingMax - this.specificDefence));
+        pointsLeft = this.CanAllowStrugglingPoints();
+        if (pointsLeft == 0)
         {
             return;
         }
-        this.speed += Mathf.Clamp(pa.speed, 0, Mathf.Min(num, StrugglingMax - this.speed));
+        this.speed += Mathf.Clamp(pa.speed, 0, Mathf.Min(pointsLeft, StrugglingMax - this.speed));
     }
 
     /// <summary>
