@@ -100,10 +100,10 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 		{
 			for (int i = 0; i < 3; i++)
 			{
-				Transform transform = base.transform.FindChild(pos[i].ToString());
-				if (transform != null)
+				Transform sceneObj = base.transform.FindChild(pos[i].ToString());
+				if (sceneObj != null)
 				{
-					UnityEngine.Object.Destroy(transform.gameObject);
+					UnityEngine.Object.Destroy(sceneObj.gameObject);
 				}
 			}
 			return;
@@ -127,9 +127,9 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 			// Children are named after their cell so later FindChild calls can locate them again.
 			if (sceneObj == null)
 			{
-				GameObject gameObject = NGUITools.AddChild(base.gameObject, prefab);
-				gameObject.name = pos[j].ToString();
-				sceneObj = gameObject.transform;
+				GameObject newObj = NGUITools.AddChild(base.gameObject, prefab);
+				newObj.name = pos[j].ToString();
+				sceneObj = newObj.transform;
 			}
 			sceneObj.position = tk2dTileMapExtend.GetTilePosition(MapManager.Instance.currMap.showMap, (int)pos[j].x, (int)pos[j].y, 9);
 			sceneObj.GetComponent<TSSceneObj>().UpdatePanel(imageName);
@@ -289,10 +289,10 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 			int i = 0;
 			for (int count = pos.Count; i < count; i++)
 			{
-				Transform transform = base.transform.FindChild(pos[i].ToString());
-				if (transform != null)
+				Transform sceneObj = base.transform.FindChild(pos[i].ToString());
+				if (sceneObj != null)
 				{
-					UnityEngine.Object.Destroy(transform.gameObject);
+					UnityEngine.Object.Destroy(sceneObj.gameObject);
 				}
 			}
 			if (ResourceMgr<Texture, TextureManager>.Instance != null)
@@ -424,10 +424,10 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 		DataManager.I.currData.tsLayerData.lockState = 0;
 		for (int i = 0; i < 3; i++)
 		{
-			Transform transform = base.transform.FindChild(pos[i].ToString());
-			if (transform != null)
+			Transform sceneObj = base.transform.FindChild(pos[i].ToString());
+			if (sceneObj != null)
 			{
-				UnityEngine.Object.Destroy(transform.gameObject);
+				UnityEngine.Object.Destroy(sceneObj.gameObject);
 			}
 		}
 		if (ResourceMgr<Texture, TextureManager>.Instance != null)
