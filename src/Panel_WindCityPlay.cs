@@ -102,11 +102,11 @@ public class Panel_WindCityPlay : MonoBehaviour
     private string strfight_icon = "wind-city (17)";
     private string strUp_icon = "wind-city (19)";
     private string strDown_icon = "wind-city (14)";
-    private string wenhao_icon = "wind-city (5)";
+    private string strUnopened_icon = "wind-city (5)";
     private string strbg_up = "wind-city (26)";
     private string strbg_down = "wind-city (25)";
     private string strbg_fight = "wind-city (18)";
-    private string strbg_wenhao = "wind-city (21)";
+    private string strbg_unopened = "wind-city (21)";
     private string strcenter_upbg = "wind-city (20)";
     private string strcenter_downbg = "wind-city (16)";
     private string strExp_Award = "wind-city (27)";
@@ -547,8 +547,8 @@ public class Panel_WindCityPlay : MonoBehaviour
         // fresh.
         for (int i = 0; i < selectList.Count; i++)
         {
-            selectList[i].GetComponent<UISprite>().spriteName = strbg_wenhao;
-            iconList[i].spriteName = wenhao_icon;
+            selectList[i].GetComponent<UISprite>().spriteName = strbg_unopened;
+            iconList[i].spriteName = strUnopened_icon;
         }
         alreadyClickList.Clear();
         notDoubleClick = false;
