@@ -173,15 +173,15 @@ public class Panel_SystemSetting : MonoBehaviour {
         }
         if (PlayerPrefs.HasKey("BackGround_Sound_Switch"))
         {
-            isConfirmSound = PlayerPrefs.GetInt("BackGround_Sound_Switch") == 1 ? true : false;
+            isConfirmSound = PlayerPrefs.GetInt("BackGround_Sound_Switch") == 1;
         }
         if (PlayerPrefs.HasKey("BackGround_Music_Switch"))
         {
-            isConfirmMusic = PlayerPrefs.GetInt("BackGround_Music_Switch") == 1 ? true : false;
+            isConfirmMusic = PlayerPrefs.GetInt("BackGround_Music_Switch") == 1;
         }
         if (PlayerPrefs.HasKey("oldOperation"))
         {
-            isOperation = PlayerPrefs.GetInt("oldOperation") == 1 ? true : false;
+            isOperation = PlayerPrefs.GetInt("oldOperation") == 1;
             // If Panel_Control does not exist yet, the control scheme is not applied from here.
             if (Panel_Control.Instance != null)
             {
@@ -206,7 +206,7 @@ public class Panel_SystemSetting : MonoBehaviour {
     {
         if (PlayerPrefs.HasKey("oldOperation"))
         {
-            return PlayerPrefs.GetInt("oldOperation") == 1 ? true : false;
+            return PlayerPrefs.GetInt("oldOperation") == 1;
         }
         return true;
     }
