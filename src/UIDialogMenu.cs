@@ -588,7 +588,7 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 							{
 								DialogDataInDB defDialog = data.GetDialog(NPCDialogType.Default);
 								DialogDataInDB beforePresentedDialog = data.GetDialog(NPCDialogType.beforePresented);
-								List<HdData> _afterTasksDat = new List<HdData>();
+								List<HdData> afterTasks = new List<HdData>();
 
 								int afterTaskDialogId = 0;
 
@@ -598,13 +598,13 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 								// dialog plays.
 								if (data.extendData._afterTaskDats.Count > 0)
 								{
-									_afterTasksDat = data.extendData._afterTaskDats;
-									for (int i = 0; i < _afterTasksDat.Count; i++)
+									afterTasks = data.extendData._afterTaskDats;
+									for (int i = 0; i < afterTasks.Count; i++)
 									{
-										Mission _afterMission = MissionManager.Instance.GetMission(_afterTasksDat[i].hdID);
-										if (_afterMission.state == MissionKind.Finish)
+										Mission afterMission = MissionManager.Instance.GetMission(afterTasks[i].hdID);
+										if (afterMission.state == MissionKind.Finish)
 										{
-											afterTaskDialogId = _afterTasksDat[i].hdDat;
+											afterTaskDialogId = afterTasks[i].hdDat;
 										}
 									}
 									if (afterTaskDialogId != 0)
@@ -723,15 +723,15 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 											func.UpdatePanel(funcSettings[i]);
 										}
 
-										List<MissionData> md = DataManager.I.currData.missions;
-										for (int i = 0; i < md.Count; i++)
+										List<MissionData> savedMissions = DataManager.I.currData.missions;
+										for (int i = 0; i < savedMissions.Count; i++)
 										{
-											MissionData _mission = md[i];
+											MissionData mission = savedMissions[i];
 
 											// Matches hashId 2186 to 2190. For the Guang1 NPC in
 											// CH_F2_A1, the function list is shown only once
 											// isHasSilkworm is set.
-											if (_mission.hashId < 2191 && _mission.hashId > 2185)
+											if (mission.hashId < 2191 && mission.hashId > 2185)
 											{
 												if (data.type.ToString() == "Guang1" && data.gameArea == GameAreaType.CH_F2_A1)
 												{
