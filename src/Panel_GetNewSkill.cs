@@ -28,7 +28,7 @@ public class Panel_GetNewSkill : MonoBehaviour {
 	private int currentSkillIndex;
 	private int currentPokeEquipCount;
 	private List<ItemSkillInDB> itemSkillList;
-	private GameObject currentSeletSkill;
+	private GameObject currentSelectSkill;
 	private bool isFullEquipSkill;
 	//新學技能
 	public TweenScale ts;
@@ -93,7 +93,7 @@ public class Panel_GetNewSkill : MonoBehaviour {
 	void ClickConfirm(GameObject go){
 		am.ClickPlay (SoundType.Click);
 		// Replaces the selected equipped skill with the new one by hashId.
-		pokemon_data.SwapSkill (currentSeletSkill.GetComponent<ItemSkillInDB> ().GetSkill.hashId,newSkillData.GetSkill.hashId);
+		pokemon_data.SwapSkill (currentSelectSkill.GetComponent<ItemSkillInDB> ().GetSkill.hashId,newSkillData.GetSkill.hashId);
 		if(ElvesSkillBook.NotFoundObj)
 		{
 			GameObject selectPanel=GameObject.Find("Backpack_SelectPanel");
@@ -157,7 +157,7 @@ public class Panel_GetNewSkill : MonoBehaviour {
 			return;
 		}
 		ResetItemSelect ();
-		currentSeletSkill = go;
+		currentSelectSkill = go;
 		go.GetComponent<UISprite> ().spriteName = "g2";
 		go.GetComponent<ItemSkillInDB>().selectSprite.gameObject.SetActive(true);
 		SkillDataInDB s = go.GetComponent<ItemSkillInDB> ().GetSkill.GetDatabase();
@@ -207,10 +207,10 @@ public class Panel_GetNewSkill : MonoBehaviour {
 		// first row is preselected so Confirm has a target even without a click.
 		if (currentPokeEquipCount >= PokemonData.MaxSkills&&isFullEquipSkill) {
 			//是否满技能
-			currentSeletSkill=itemSkillList[0].gameObject;//默认选中第一个技能
-			currentSeletSkill.GetComponent<UISprite>().spriteName="g2";
-			currentSeletSkill.GetComponent<ItemSkillInDB>().selectSprite.gameObject.SetActive(true);
-			SkillDataInDB s=currentSeletSkill.GetComponent<ItemSkillInDB>().GetSkill.GetDatabase();
+			currentSelectSkill=itemSkillList[0].gameObject;//默认选中第一个技能
+			currentSelectSkill.GetComponent<UISprite>().spriteName="g2";
+			currentSelectSkill.GetComponent<ItemSkillInDB>().selectSprite.gameObject.SetActive(true);
+			SkillDataInDB s=currentSelectSkill.GetComponent<ItemSkillInDB>().GetSkill.GetDatabase();
 
 			lab_tips.gameObject.SetActive(true);
 			lab_tips.transform.localPosition=new Vector3(lab_tips.transform.localPosition.x,175,lab_tips.transform.localPosition.z);
