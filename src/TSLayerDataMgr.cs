@@ -362,9 +362,9 @@ public class TSLayerDataMgr : MonoSingleton<TSLayerDataMgr>
 	{
 		DataManager.I.currData.tsLayerData.inLayer = 0;
 		DataManager.I.currData.tsLayerData.lockState = 0;
-		for (int num = base.transform.childCount - 1; num >= 0; num--)
+		for (int i = base.transform.childCount - 1; i >= 0; i--)
 		{
-			Transform child = base.transform.GetChild(num);
+			Transform child = base.transform.GetChild(i);
 			if (child != null)
 			{
 				UnityEngine.Object.Destroy(child.gameObject);
