@@ -381,11 +381,11 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 									{
 										if (mission.state == MissionKind.Accept)
 										{
-											DialogDataInDB d3 = DialogMgr.Instance.GetDialogDataInDB(def.undoneDialogId);
-											if (d3 != null)
+											DialogDataInDB undoneDialog = DialogMgr.Instance.GetDialogDataInDB(def.undoneDialogId);
+											if (undoneDialog != null)
 											{
 												Open(
-													d3,
+													undoneDialog,
 													() =>
 													{
 														if (_callback != null)
@@ -458,18 +458,18 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 
 										// The menu greeting shows only the first item of the
 										// default dialog, and none without one.
-										DialogDataInDB d2 = data.GetDialog(NPCDialogType.Default);
-										DialogItem item1 = d2 == null ? null : d2.GetDialogItem(0);
+										DialogDataInDB defDialog = data.GetDialog(NPCDialogType.Default);
+										DialogItem firstItem = defDialog == null ? null : defDialog.GetDialogItem(0);
 
 										texLeftImage.mainTexture = ResourceMgr<Texture, TextureManager>.Instance.Get2("bust_" + data.type, TexGroupId);
 										if (texLeftImage.mainTexture != null)
 										{
 											texLeftImage.MakePixelPerfect();
 										}
-										if (item1 != null)
+										if (firstItem != null)
 										{
-											labLeftName.text = item1.GetNameWithColon();
-											labLeftDialog.text = string.Format("[3f2a2a]{0}[-]", item1.GetContent());
+											labLeftName.text = firstItem.GetNameWithColon();
+											labLeftDialog.text = string.Format("[3f2a2a]{0}[-]", firstItem.GetContent());
 										}
 
 										leftRoot.SetActive(true);
@@ -586,9 +586,9 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 
 							if (funcSettings.Count == 0)
 							{
-								DialogDataInDB d1 = data.GetDialog(NPCDialogType.Default);
-								DialogDataInDB d2 = data.GetDialog(NPCDialogType.beforePresented);
-								List<HdData> _afterTasksDat = new List<HdData>();
+								DialogDataInDB defDialog = data.GetDialog(NPCDialogType.Default);
+								DialogDataInDB beforePresentedDialog = data.GetDialog(NPCDialogType.beforePresented);
+								List<HdData> afterTasks = new List<HdData>();
 
 								int afterTaskDialogId = 0;
 
@@ -598,21 +598,21 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 								// dialog plays.
 								if (data.extendData._afterTaskDats.Count > 0)
 								{
-									_afterTasksDat = data.extendData._afterTaskDats;
-									for (int i = 0; i < _afterTasksDat.Count; i++)
+									afterTasks = data.extendData._afterTaskDats;
+									for (int i = 0; i < afterTasks.Count; i++)
 									{
-										Mission _afterMission = MissionManager.Instance.GetMission(_afterTasksDat[i].hdID);
-										if (_afterMission.state == MissionKind.Finish)
+										Mission afterMission = MissionManager.Instance.GetMission(afterTasks[i].hdID);
+										if (afterMission.state == MissionKind.Finish)
 										{
-											afterTaskDialogId = _afterTasksDat[i].hdDat;
+											afterTaskDialogId = afterTasks[i].hdDat;
 										}
 									}
 									if (afterTaskDialogId != 0)
 									{
-										DialogDataInDB d3 = data.GetDialog(afterTaskDialogId);
+										DialogDataInDB afterTaskDialog = data.GetDialog(afterTaskDialogId);
 
 										Open(
-											d3,
+											afterTaskDialog,
 											() =>
 											{
 												if (_callback != null)
@@ -624,13 +624,13 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 									}
 									else
 									{
-										if (d1 == null)
+										if (defDialog == null)
 										{
 											Debug.LogWarning("该NPC忘记填默认对话Id？");
 										}
 
 										Open(
-											d1,
+											defDialog,
 											() =>
 											{
 												if (_callback != null)
@@ -641,9 +641,9 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 										);
 									}
 								}
-								else if (d2 != null && !_npc.loadData.presentedsBool)
+								else if (beforePresentedDialog != null && !_npc.loadData.presentedsBool)
 								{
-									Open(d2, () =>
+									Open(beforePresentedDialog, () =>
 									{
 										if (data.extendData._presenteds.Count > 0)
 										{
@@ -663,13 +663,13 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 								}
 								else
 								{
-									if (d1 == null)
+									if (defDialog == null)
 									{
 										Debug.LogWarning("该NPC忘记填默认对话Id？");
 									}
 
 									Open(
-										d1,
+										defDialog,
 										() =>
 										{
 											if (_callback != null)
@@ -698,18 +698,18 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 										SetBgHeight();
 										root.SetActive(true);
 
-										DialogDataInDB d2 = data.GetDialog(NPCDialogType.Default);
-										DialogItem item1 = d2 == null ? null : d2.GetDialogItem(0);
+										DialogDataInDB defDialog = data.GetDialog(NPCDialogType.Default);
+										DialogItem firstItem = defDialog == null ? null : defDialog.GetDialogItem(0);
 
 										texLeftImage.mainTexture = ResourceMgr<Texture, TextureManager>.Instance.Get2("bust_" + data.type, TexGroupId);
 										if (texLeftImage.mainTexture != null)
 										{
 											texLeftImage.MakePixelPerfect();
 										}
-										if (item1 != null)
+										if (firstItem != null)
 										{
-											labLeftName.text = item1.GetNameWithColon();
-											labLeftDialog.text = string.Format("[3f2a2a]{0}[-]", item1.GetContent());
+											labLeftName.text = firstItem.GetNameWithColon();
+											labLeftDialog.text = string.Format("[3f2a2a]{0}[-]", firstItem.GetContent());
 										}
 
 										leftRoot.SetActive(true);
@@ -723,15 +723,15 @@ public class UIDialogMenu : MonoSingleton<UIDialogMenu>
 											func.UpdatePanel(funcSettings[i]);
 										}
 
-										List<MissionData> md = DataManager.I.currData.missions;
-										for (int i = 0; i < md.Count; i++)
+										List<MissionData> savedMissions = DataManager.I.currData.missions;
+										for (int i = 0; i < savedMissions.Count; i++)
 										{
-											MissionData _mission = md[i];
+											MissionData mission = savedMissions[i];
 
 											// Matches hashId 2186 to 2190. For the Guang1 NPC in
 											// CH_F2_A1, the function list is shown only once
 											// isHasSilkworm is set.
-											if (_mission.hashId < 2191 && _mission.hashId > 2185)
+											if (mission.hashId < 2191 && mission.hashId > 2185)
 											{
 												if (data.type.ToString() == "Guang1" && data.gameArea == GameAreaType.CH_F2_A1)
 												{
