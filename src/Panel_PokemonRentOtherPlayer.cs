@@ -342,25 +342,21 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 		// fields are player id, creature id, level, exp, intimacy, personality, then skills, power
 		// points, EVs and IVs as raw strings.
 		if (str != "0") {
-			string[] str0 = str.Split(new char[]{'$'});
-			List<string> str2 = new List<string>();
-			foreach (string str1 in str0) {
-				str2.Add(str1);
-			}
-			Debug.Log("sss ==" + str2[0]);
-			for (int i=0; i<str2.Count; i++) {
-				string[] arrayNum = str2[i].Split(new char[]{','});
-				playerIdList_friend.Add(System.Convert.ToInt32(arrayNum[0]));
-				pkmIdList_friend.Add(System.Convert.ToInt32(arrayNum[1]));
-				pkmLvList_friend.Add(System.Convert.ToInt32(arrayNum[2]));
-				pkmExpList_friend.Add(System.Convert.ToInt32(arrayNum[3]));
-				pkmIntimacyList_friend.Add(System.Convert.ToInt32(arrayNum[4]));
-				pkmPersonalityList_friend.Add(System.Convert.ToInt32(arrayNum[5]));
+			string[] records = str.Split(new char[]{'$'});
+			Debug.Log("sss ==" + records[0]);
+			for (int i=0; i<records.Length; i++) {
+				string[] fields = records[i].Split(new char[]{','});
+				playerIdList_friend.Add(System.Convert.ToInt32(fields[0]));
+				pkmIdList_friend.Add(System.Convert.ToInt32(fields[1]));
+				pkmLvList_friend.Add(System.Convert.ToInt32(fields[2]));
+				pkmExpList_friend.Add(System.Convert.ToInt32(fields[3]));
+				pkmIntimacyList_friend.Add(System.Convert.ToInt32(fields[4]));
+				pkmPersonalityList_friend.Add(System.Convert.ToInt32(fields[5]));
 
-				pkmSkillList_friend.Add(arrayNum[6]);
-				pkmPowerPointList_friend.Add(arrayNum[7]);
-				pkmEvList_friend.Add(arrayNum[8]);
-				pkmIvList_friend.Add(arrayNum[9]);
+				pkmSkillList_friend.Add(fields[6]);
+				pkmPowerPointList_friend.Add(fields[7]);
+				pkmEvList_friend.Add(fields[8]);
+				pkmIvList_friend.Add(fields[9]);
 			}
 		}
 	}
@@ -383,24 +379,20 @@ public class Panel_PokemonRentOtherPlayer : MonoBehaviour {
 		pkmIvList_system.Clear();
 
 		if (str != "0") {
-			string[] str0 = str.Split(new char[]{'$'});
-			List<string> str2 = new List<string>();
-			foreach (string str1 in str0) {
-				str2.Add(str1);
-			}
-			for (int i=0; i<str2.Count; i++) {
-				string[] arrayNum = str2[i].Split(new char[]{','});
-				playerIdList_system.Add(System.Convert.ToInt32(arrayNum[0]));
-				pkmIdList_system.Add(System.Convert.ToInt32(arrayNum[1]));
-				pkmLvList_system.Add(System.Convert.ToInt32(arrayNum[2]));
-				pkmExpList_system.Add(System.Convert.ToInt32(arrayNum[3]));
-				pkmIntimacyList_system.Add(System.Convert.ToInt32(arrayNum[4]));
-				pkmPersonalityList_system.Add(System.Convert.ToInt32(arrayNum[5]));
+			string[] records = str.Split(new char[]{'$'});
+			for (int i=0; i<records.Length; i++) {
+				string[] fields = records[i].Split(new char[]{','});
+				playerIdList_system.Add(System.Convert.ToInt32(fields[0]));
+				pkmIdList_system.Add(System.Convert.ToInt32(fields[1]));
+				pkmLvList_system.Add(System.Convert.ToInt32(fields[2]));
+				pkmExpList_system.Add(System.Convert.ToInt32(fields[3]));
+				pkmIntimacyList_system.Add(System.Convert.ToInt32(fields[4]));
+				pkmPersonalityList_system.Add(System.Convert.ToInt32(fields[5]));
 
-				pkmSkillList_system.Add(arrayNum[6]);
-				pkmPowerPointList_system.Add(arrayNum[7]);
-				pkmEvList_system.Add(arrayNum[8]);
-				pkmIvList_system.Add(arrayNum[9]);
+				pkmSkillList_system.Add(fields[6]);
+				pkmPowerPointList_system.Add(fields[7]);
+				pkmEvList_system.Add(fields[8]);
+				pkmIvList_system.Add(fields[9]);
 			}
 		}
 	}
