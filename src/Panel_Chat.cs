@@ -220,12 +220,12 @@ public class Panel_Chat : MonoBehaviour
 
         // The server counts lines from 0 and the panel shows them from 1, so the stored and
         // displayed line is always one above the server value.
-        int mLineNum = (int)NetVerUtil.Instance.currLineNum + 1;
-        m_CurrentLine = mLineNum;
-        m_CHSELValue = mLineNum.ToString();
-        m_Btn_CHSEL.value = string.Format(Localization.Get("k2067"), mLineNum);
-        m_CurrentCHSELIndex = mLineNum;
-        AddCHSELTableList(mLineNum);
+        int shownLine = (int)NetVerUtil.Instance.currLineNum + 1;
+        m_CurrentLine = shownLine;
+        m_CHSELValue = shownLine.ToString();
+        m_Btn_CHSEL.value = string.Format(Localization.Get("k2067"), shownLine);
+        m_CurrentCHSELIndex = shownLine;
+        AddCHSELTableList(shownLine);
     }
 
     void Update()
@@ -364,19 +364,19 @@ public class Panel_Chat : MonoBehaviour
     /// <param name="go">聊天界面</param>
     private void TableNameGet(GameObject go)
     {
-        int mChooseIndex = -1;
+        int clickedIndex = -1;
         // The clicked object is always one of m_ChatLeftBtnList, since Start registers only those,
         // so the index is never -1. Clicking the tab already selected does nothing.
-        mChooseIndex = m_ChatLeftBtnList.IndexOf(go);
-        if (m_ChooseLIndex != mChooseIndex)
+        clickedIndex = m_ChatLeftBtnList.IndexOf(go);
+        if (m_ChooseLIndex != clickedIndex)
         {
-            m_ChatLeftBtnList[mChooseIndex].GetComponent<ChatButton>().ButtonChoose(true);
-            m_LeftTableList[mChooseIndex].gameObject.SetActive(true);
-            m_InfoBgList[mChooseIndex].gameObject.SetActive(true);
+            m_ChatLeftBtnList[clickedIndex].GetComponent<ChatButton>().ButtonChoose(true);
+            m_LeftTableList[clickedIndex].gameObject.SetActive(true);
+            m_InfoBgList[clickedIndex].gameObject.SetActive(true);
             m_ChatLeftBtnList[m_ChooseLIndex].GetComponent<ChatButton>().ButtonChoose(false);
             m_LeftTableList[m_ChooseLIndex].gameObject.SetActive(false);
             m_InfoBgList[m_ChooseLIndex].gameObject.SetActive(false);
-            m_ChooseLIndex = mChooseIndex;
+            m_ChooseLIndex = clickedIndex;
             Debug.Log("m_ChooseLIndex =" + m_ChooseLIndex);
             m_InfoType = GetChatType(m_ChooseLIndex);
 
