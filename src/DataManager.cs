@@ -521,14 +521,14 @@ public class DataManager
     //给新增加的npc设置相应的数据
     public static void Upgrade_2_5_1()
     {
-        NPCLoadData Tnl = I.currData.GetTaskNPCLoadData("k14043");
-        Tnl.areaType = GameAreaType.TH_T1;
-        Tnl.loadState = LoadState.LoadAndActive;
-        Tnl.battleState = NPCBattleState.DoNotBattle;
-        Tnl = I.currData.GetTaskNPCLoadData("k14025");
-        Tnl.areaType = GameAreaType.TH_T1_H1_L1;
-        Tnl.loadState = LoadState.LoadAndActive;
-        Tnl.battleState = NPCBattleState.DoNotBattle;
+        NPCLoadData tnl = I.currData.GetTaskNPCLoadData("k14043");
+        tnl.areaType = GameAreaType.TH_T1;
+        tnl.loadState = LoadState.LoadAndActive;
+        tnl.battleState = NPCBattleState.DoNotBattle;
+        tnl = I.currData.GetTaskNPCLoadData("k14025");
+        tnl.areaType = GameAreaType.TH_T1_H1_L1;
+        tnl.loadState = LoadState.LoadAndActive;
+        tnl.battleState = NPCBattleState.DoNotBattle;
     }
 
     public static void Upgrade_2_6_1(GameData gd)
