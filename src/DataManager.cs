@@ -374,7 +374,7 @@ public class DataManager
     {
         List<NPCCData> allTNPC = RoleManager.Instance.GetTaskNPCData();
         List<NPCLoadData> allTNPCLoad = data.taskNpcLoadData;
-        List<NPCLoadData> tempTList = new List<NPCLoadData>();
+        List<NPCLoadData> keptTaskNpcs = new List<NPCLoadData>();
         // Saved entries for task NPCs that no longer exist in the definitions are dropped. Task
         // NPCs match by key alone.
         foreach (NPCLoadData saved in allTNPCLoad)
@@ -383,12 +383,12 @@ public class DataManager
             {
                 if (npc.nameKey == saved.key)
                 {
-                    tempTList.Add(saved);
+                    keptTaskNpcs.Add(saved);
                     break;
                 }
             }
         }
-        data.taskNpcLoadData = tempTList;
+        data.taskNpcLoadData = keptTaskNpcs;
         foreach (NPCCData npc in allTNPC)
         {
             if (data.GetTaskNPCLoadData(npc.nameKey) == null)
@@ -404,7 +404,7 @@ public class DataManager
         }
 
         allTNPC = RoleManager.Instance.GetNoTaskNPCData();
-        List<NPCLoadData> tempNTList = new List<NPCLoadData>();
+        List<NPCLoadData> keptNpcs = new List<NPCLoadData>();
         List<NPCLoadData> allNTNPCLoad = data.allNpcLoadData;
         // Non-task NPCs match by both key and game area, so the same key may hold one entry per
         // area.
@@ -414,12 +414,12 @@ public class DataManager
             {
                 if (npc.nameKey == saved.key && npc.gameArea == saved.areaType)
                 {
-                    tempNTList.Add(saved);
+                    keptNpcs.Add(saved);
                     break;
                 }
             }
         }
-        data.allNpcLoadData = tempNTList;
+        data.allNpcLoadData = keptNpcs;
         foreach (NPCCData npc in allTNPC)
         {
             if (data.GetNPCLoadData(npc.nameKey, npc.gameArea) == null)
@@ -449,7 +449,7 @@ public class DataManager
     {
         List<MutableObjArea> allMutObj = MapManager.Instance.GetAllMutObjArea();
         List<ItemLoadData> items = data.itemLoadData;
-        List<ItemLoadData> tempList = new List<ItemLoadData>();
+        List<ItemLoadData> keptItems = new List<ItemLoadData>();
         foreach (ItemLoadData saved in items)
         {
             foreach (MutableObjArea area in allMutObj)
@@ -460,13 +460,13 @@ public class DataManager
                     // object in the current map data.
                     if (saved.hashId == obj.idInArea && saved.mapType == area.mapArea && saved.areaType == area.gameArea)
                     {
-                        tempList.Add(saved);
+                        keptItems.Add(saved);
                         break;
                     }
                 }
             }
         }
-        data.itemLoadData = tempList;
+        data.itemLoadData = keptItems;
         foreach (MutableObjArea area in allMutObj)
         {
             foreach (MutableObjBase obj in area.mutObjList)
