@@ -43,20 +43,20 @@ public class VersionUpdate : MonoSingleton<VersionUpdate>
                         // Each dotted part is added and then shifted one decimal place. Example:
                         // "1.0.2" gives 1020 and "1.0.1" gives 1010. A part of 10 or more carries
                         // into the next digit and can distort the order.
-                        string[] a0 = version.Split('.');
-                        string[] a1 = "1.0.1".Split('.');
-                        int l0 = a0.Length, l1 = a1.Length;
-                        int v0 = 0, v1 = 0;
-                        int i = 0, len = Mathf.Max(l0, l1);
+                        string[] storeParts = version.Split('.');
+                        string[] appParts = "1.0.1".Split('.');
+                        int storeLen = storeParts.Length, appLen = appParts.Length;
+                        int storeValue = 0, appValue = 0;
+                        int i = 0, len = Mathf.Max(storeLen, appLen);
                         while (i < len)
                         {
-                            if (i < l0) v0 += System.Convert.ToInt32(a0[i]);
-                            if (i < l1) v1 += System.Convert.ToInt32(a1[i]);
-                            v0 *= 10; v1 *= 10; i++;
+                            if (i < storeLen) storeValue += System.Convert.ToInt32(storeParts[i]);
+                            if (i < appLen) appValue += System.Convert.ToInt32(appParts[i]);
+                            storeValue *= 10; appValue *= 10; i++;
                         }
                         // Release notes are read only when the store version is higher than the
                         // local one.
-                        if (v1 < v0)
+                        if (appValue < storeValue)
                         {
                             releaseNotes = (string)jdItems[0]["releaseNotes"];
                             hasNewVer = true;
