@@ -69,7 +69,7 @@ public class Panel_SendToAddFriendMessage : MonoBehaviour
                 DataManager.I.currData.ResetPokemonBag(true);
             }
 
-            Action<string> onSent = str => {
+            Action<string> onSent = friendId => {
                 MonoSingleton<GetAwardsManager>.Instance.SetMallTips("好友请求发送成功");
                 root.SetActive(false);
                 isUseSystemPkm = false;
@@ -79,7 +79,7 @@ public class Panel_SendToAddFriendMessage : MonoBehaviour
 
             // On failure the panel stays open until the confirmation box is acknowledged. It then
             // closes the same way as on success.
-            Action<int> onFailed = flag => {
+            Action<int> onFailed = status => {
                 UISingleton<UIConfirmationBox>.Instance.Show("好友请求失败", () => {
                     root.SetActive(false);
                     isUseSystemPkm = false;
