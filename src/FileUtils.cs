@@ -56,10 +56,10 @@ public static class FileUtils
 	/// </summary>
 	public static void CreateDirectory(string url)
 	{
-		string n = Path.GetDirectoryName(url);
-		if (!Directory.Exists(n))
+		string dir = Path.GetDirectoryName(url);
+		if (!Directory.Exists(dir))
 		{
-			Directory.CreateDirectory(n);
+			Directory.CreateDirectory(dir);
 		}
 	}
 
