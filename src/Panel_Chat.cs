@@ -447,9 +447,9 @@ public class Panel_Chat : MonoBehaviour
     public void EntryFinished()
     {
         string pat = @"^[0-9]*$";
-        Regex ree = new Regex(pat);
+        Regex digitsOnly = new Regex(pat);
         // The pattern also matches an empty string, so the empty check below is still needed.
-        if (!ree.IsMatch(m_Btn_CHSEL.value.Trim()))
+        if (!digitsOnly.IsMatch(m_Btn_CHSEL.value.Trim()))
         {
             ConfirmationBoxShow("k2109");
             return;
