@@ -932,7 +932,7 @@ public class Panel_Chat : MonoBehaviour
     {
         for (int i = 0; i < m_Pnl_InfoBottomTab.childCount; i++)
         {
-            Transform childTrans = m_Pnl_InfoBottomTab.GetChild(i).gameObject.transform;
+            Transform childTrans = m_Pnl_InfoBottomTab.GetChild(i);
             int block = childTrans.GetComponentInChildren<UILabel>().height;
 
             // Every row is retweened toward y equal to its label height at 16 units per second. A
