@@ -50,12 +50,12 @@ public class Panel_NetWait : MonoBehaviour
 	}
 
     /// <summary>
-    /// str replaces the stored name on every call. Retries pass nothing, so they never arm the
+    /// panelName replaces the stored name on every call. Retries pass nothing, so they never arm the
     /// timeout.
     /// </summary>
-    public void StartRotate(string str = "", System.Action action = null)
+    public void StartRotate(string panelName = "", System.Action action = null)
     {
-        SetPanelName(str);
+        SetPanelName(panelName);
         if (m_PanelStartName != null && m_PanelStartName.Equals("start"))
         {
             m_bErrorShow = true;
