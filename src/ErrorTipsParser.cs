@@ -10,9 +10,9 @@ public class ErrorModel
 
     public ErrorEventDelegate errorEvent;
 
-    public ErrorModel(string str, ErrorEventDelegate errorEvent = null)
+    public ErrorModel(string info, ErrorEventDelegate errorEvent = null)
     {
-        this.info = str;
+        this.info = info;
         this.errorEvent = errorEvent;
     }
 }
@@ -91,12 +91,12 @@ public class ErrorTipspanel : MonoBehaviour
     }
 
 
-    public void ShowErrorInfo(ErrorModel strError)
+    public void ShowErrorInfo(ErrorModel error)
     {
 
         // Replaces any callback and text already shown. Messages are not stacked.
-        this.m_ErrorEvent = strError.errorEvent;
-        this.m_MessageContainer.text = strError.info;
+        this.m_ErrorEvent = error.errorEvent;
+        this.m_MessageContainer.text = error.info;
         base.gameObject.SetActive(true);
     }
 
