@@ -147,7 +147,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	/// <summary>
 	/// 请求和服务器建立连接
 	/// </summary>
-	public  void  SendRequestFlag (Action<uint> fl) {
+	public  void  SendRequestFlag (Action<uint> onResult) {
 		// Body is the feature bytes framed by CombinData "b", encrypted with the default AES key
 		// because no session key exists yet.
 		byte[] bts = ByteTool.CombinData("b", checkDat);
@@ -168,8 +168,8 @@ public class RemoteCommunicationMar : MonoBehaviour {
 					rst = 0;
 				}
 			}
-			if (fl != null) {
-				fl (rst);
+			if (onResult != null) {
+				onResult (rst);
 			}
 		});
 
@@ -188,9 +188,9 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	/// <summary>
 	/// 发送登录请求, 用帳號密碼登錄系統
 	/// </summary>
-	public void SendToSignIn(string user, string pwd, Action<uint> fl){
-		// The server public key comes from SendRequestFlag. Without it this returns at once and fl
-		// is never called.
+	public void SendToSignIn(string user, string pwd, Action<uint> onResult){
+		// The server public key comes from SendRequestFlag. Without it this returns at once and
+		// onResult is never called.
 		if (sPubKey == null) {//沒有先建立連接
 			return;
 		}
@@ -222,8 +222,8 @@ public class RemoteCommunicationMar : MonoBehaviour {
 					currIndex = ByteTool.PullBytesFromByteArr(tmp, currIndex, out aesIV);
 				}
 			}
-			if( fl != null) {
-				fl(rst);
+			if( onResult != null) {
+				onResult(rst);
 			}
 		}
 		);
@@ -232,7 +232,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	/// <summary>
 	/// 请求注册用户
 	/// </summary>
-	public void SendRequestSignUp(string user, string pwd, Action<uint> fl){
+	public void SendRequestSignUp(string user, string pwd, Action<uint> onResult){
 		byte[] user_byte = defEncoding.GetBytes (user);
 		byte[] pwd_byte = defEncoding.GetBytes (pwd);
 		byte[] cmbData = ByteTool.CombinData ("bbb", checkDat, user_byte, pwd_byte);
@@ -248,12 +248,12 @@ public class RemoteCommunicationMar : MonoBehaviour {
 			if(dat != null) {
 				//解密数据并反序列化
 				byte[] tmpDat = DockingCS.AesCBCDecrpt(dat);
-				// The first uint of the reply is the result code handed to fl. With no reply, fl
-				// gets 1.
+				// The first uint of the reply is the result code handed to onResult. With no reply,
+				// onResult gets 1.
 				ByteTool.PullUInt32FromByteArr(tmpDat, 0, out rst);
 			}
-			if (fl != null) {
-				fl (rst);
+			if (onResult != null) {
+				onResult (rst);
 			}
 		});
 
@@ -262,7 +262,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	/// <summary>
 	/// 请求激活
 	/// </summary>
-	public void SendRequestActivate(string user, string actCode, Action<uint> fl){
+	public void SendRequestActivate(string user, string actCode, Action<uint> onResult){
 		byte[] user_byte = defEncoding.GetBytes (user);
 		byte[] actCode_byte = defEncoding.GetBytes (actCode);
 		byte[] cmbData = ByteTool.CombinData ("bbb", checkDat, user_byte, actCode_byte);
@@ -278,8 +278,8 @@ public class RemoteCommunicationMar : MonoBehaviour {
 				byte[] tmpDat = DockingCS.AesCBCDecrpt(dat);
 				ByteTool.PullUInt32FromByteArr(tmpDat, 0, out rst);
 			}
-			if (fl != null) {
-				fl (rst);
+			if (onResult != null) {
+				onResult (rst);
 			}
 		});
 	}
@@ -287,7 +287,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	/// <summary>
 	/// 请求发送邮箱验证码
 	/// </summary>
-	public void SendRequestToSendACT(string user, Action<uint> fl){
+	public void SendRequestToSendACT(string user, Action<uint> onResult){
 		byte[] user_byte = defEncoding.GetBytes (user);
 		byte[] cmbData = ByteTool.CombinData ("bb", checkDat, user_byte);
 		//rsa 公钥加密数据
@@ -302,8 +302,8 @@ public class RemoteCommunicationMar : MonoBehaviour {
 				byte[] tmpDat = DockingCS.AesCBCDecrpt(dat);
 				ByteTool.PullUInt32FromByteArr(tmpDat, 0, out rst);
 			}
-			if (fl != null) {
-				fl (rst);
+			if (onResult != null) {
+				onResult (rst);
 			}
 		});
 	}
@@ -311,7 +311,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	/// <summary>
 	/// 请求向邮箱发送邮箱验证码
 	/// </summary>
-	public void SendRequestToSendCAPTCHA(string user, Action<uint> fl){
+	public void SendRequestToSendCAPTCHA(string user, Action<uint> onResult){
 		byte[] user_byte = defEncoding.GetBytes (user);
 		byte[] cmbData = ByteTool.CombinData ("bb", checkDat, user_byte);
 		//rsa 公钥加密数据
@@ -326,8 +326,8 @@ public class RemoteCommunicationMar : MonoBehaviour {
 				byte[] tmpDat = DockingCS.AesCBCDecrpt(dat);
 				ByteTool.PullUInt32FromByteArr(tmpDat, 0, out rst);
 			}
-			if (fl != null) {
-				fl (rst);
+			if (onResult != null) {
+				onResult (rst);
 			}
 		});
 	}
@@ -335,7 +335,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	/// <summary>
 	/// 请求修改密码
 	/// </summary>
-	public void SendRequestChangePWD(string user, string pwd, string capCode, Action<uint> fl){
+	public void SendRequestChangePWD(string user, string pwd, string capCode, Action<uint> onResult){
 		byte[] user_byte = defEncoding.GetBytes (user);
 		byte[] pwd_byte = defEncoding.GetBytes (pwd);
 		byte[] captCode_byte = defEncoding.GetBytes (capCode);
@@ -352,8 +352,8 @@ public class RemoteCommunicationMar : MonoBehaviour {
 				byte[] tmpDat = DockingCS.AesCBCDecrpt(dat);
 				ByteTool.PullUInt32FromByteArr(tmpDat, 0, out rst);
 			}
-			if (fl != null) {
-				fl (rst);
+			if (onResult != null) {
+				onResult (rst);
 			}
 		});
 	}
@@ -363,7 +363,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	/// <summary>
 	/// 发送普通的聊天消息
 	/// </summary>
-	public void SendNormalChatMsg(string msg, Action<uint> fl){
+	public void SendNormalChatMsg(string msg, Action<uint> onResult){
 		byte[] strBytes = defEncoding.GetBytes (msg);
 		// The leading int selects the server message kind: 0 plain chat, 1 line chat followed by
 		// the line number, 2 system mail fetch.
@@ -381,8 +381,8 @@ public class RemoteCommunicationMar : MonoBehaviour {
 				byte[] tmpDat = DockingCS.AesCBCDecrpt(dats, aesKey, aesIV, MY_AESKEY_LEN);
 				ByteTool.PullUInt32FromByteArr(tmpDat, 0, out rst);
 			}
-			if (fl != null) {
-				fl (rst);
+			if (onResult != null) {
+				onResult (rst);
 			}
 		});
 	}
@@ -390,7 +390,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	/// <summary>
 	/// 发送当前线路聊天消息
 	/// </summary>
-	public void SendLineChatMsg(string msg, int line, Action<uint> fl){
+	public void SendLineChatMsg(string msg, int line, Action<uint> onResult){
 		byte[] strBytes = defEncoding.GetBytes (msg);
 		byte[] sendData = ByteTool.CombinData ("iib", 1, line, strBytes);
 		sendData = DockingCS.AesCBCEncrpt (sendData, aesKey, aesIV, MY_AESKEY_LEN);
@@ -403,8 +403,8 @@ public class RemoteCommunicationMar : MonoBehaviour {
 				byte[] tmpDat = DockingCS.AesCBCDecrpt(dats, aesKey, aesIV, MY_AESKEY_LEN);
 				ByteTool.PullUInt32FromByteArr(tmpDat, 0, out rst);
 			}
-			if (fl != null) {
-				fl (rst);
+			if (onResult != null) {
+				onResult (rst);
 			}
 		});
 	}
@@ -412,7 +412,7 @@ public class RemoteCommunicationMar : MonoBehaviour {
 	/// <summary>
 	/// 发送获得系统邮件的信息, 常规的不向服务器写确认数据的获取邮件
 	/// </summary>
-	public void SendMsgToGetSystemMail(Action<uint> fl){
+	public void SendMsgToGetSystemMail(Action<uint> onResult){
 		Debug.Log("aaaa");
 		byte[] sendData = ByteTool.CombinData ("i", 2);
 		sendData = DockingCS.AesCBCEncrpt (sendData, aesKey, aesIV, MY_AESKEY_LEN);
@@ -425,8 +425,8 @@ public class RemoteCommunicationMar : MonoBehaviour {
 				byte[] tmpDat = DockingCS.AesCBCDecrpt(dats, aesKey, aesIV, MY_AESKEY_LEN);
 				ByteTool.PullUInt32FromByteArr(tmpDat, 0, out rst);
 			}
-			if (fl != null) {
-				fl (rst);
+			if (onResult != null) {
+				onResult (rst);
 			}
 		});
 	}
