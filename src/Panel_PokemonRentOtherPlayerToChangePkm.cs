@@ -94,7 +94,7 @@ public class Panel_PokemonRentOtherPlayerToChangePkm : MonoBehaviour {
 			audioMgr.PlaySound(SoundType.Click);
 			// The chosen slot must exist in the bag before the details panel opens.
 			if (index >= 0 && index < DataManager.I.currData.pokemons.Count) {
-				GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_PokemonRentDetails, delegate (GameObject gg){
+				GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_PokemonRentDetails, delegate (GameObject panel){
 					Panel_PokemonRentDetails.Instance.ChangeShow(index);
 					selectPanel.SetActive(false);
 				});

@@ -67,8 +67,8 @@ public class PokemonRentOtherPlayerItem : MonoBehaviour {
 
 		UIEventListener.Get(pkmIcon.gameObject).onClick = delegate(GameObject go) {
 			audioMgr.PlaySound(SoundType.Click);
-			GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_OtherPlayerPkmInfomation, delegate(GameObject gg) {
-				gg.GetComponent<Panel_OtherPlayerPkmInfomation>().Show(pdInDB, pkmData);
+			GameUIControl.Instance.LoadUINoMaskNP(GameUIType.Panel_OtherPlayerPkmInfomation, delegate(GameObject panel) {
+				panel.GetComponent<Panel_OtherPlayerPkmInfomation>().Show(pdInDB, pkmData);
 			});
 		};
 	}
