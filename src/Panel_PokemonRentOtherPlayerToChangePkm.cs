@@ -11,7 +11,7 @@ public class Panel_PokemonRentOtherPlayerToChangePkm : MonoBehaviour {
 	[SerializeField]
 	private List<GameObject> btns = new List<GameObject>();
 	[SerializeField]
-	private ChangePkmItem[] pkmItem = new ChangePkmItem[6];
+	private ChangePkmItem[] pkmItem = new ChangePkmItem[GameData.MaxPokemonInBag];
 	[SerializeField]
 	private List<UISprite> selectedFrame = new List<UISprite>();
 
