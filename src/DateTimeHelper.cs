@@ -82,13 +82,13 @@ public static class DateTimeHelper
     /// <param name="timeStamp">Time stamp.</param>
     public static DateTime GetWorldDate(string timeStamp)
     {
-        string temp = timeStamp;
-        if (string.IsNullOrEmpty(temp))
+        string stamp = timeStamp;
+        if (string.IsNullOrEmpty(stamp))
         {
-            temp = "0";
+            stamp = "0";
         }
 
-        StringBuilder sb = new StringBuilder(temp);
+        StringBuilder sb = new StringBuilder(stamp);
         // Right-pads with zeros to 17 digits to get ticks, so a 10-digit seconds value is scaled
         // by ten million.
         while (sb.Length < 17)
