@@ -47,14 +47,14 @@ public class Panel_FC_Exchange : MonoBehaviour {
 
         for (int i = 0; i < exdatalst.Count; i++)
         {
-            FC_Exchange_Element exE = NGUITools.AddChild(table.gameObject, prefabs).GetComponent<FC_Exchange_Element>();
+            FC_Exchange_Element row = NGUITools.AddChild(table.gameObject, prefabs).GetComponent<FC_Exchange_Element>();
             lab_Amount.text = "[b]" + DataManager.I.currData.GetItemAmount(3166, false);
             lab_Amount2.text = "[b]" + DataManager.I.currData.GetItemAmount(3167, false);
-            exE.SetTexture(MonoSingleton<MissionManager>.Instance.GetAward(exdatalst[i].exchangeItemId).icon);
+            row.SetTexture(MonoSingleton<MissionManager>.Instance.GetAward(exdatalst[i].exchangeItemId).icon);
             // list_Exchange is in the same order as the exchange list, and ChangeShowAmount pairs
             // the two by index.
-            list_Exchange.Add(exE);
-            exE.SetInfomation(exdatalst[i].exchangeItemId, exdatalst[i].exchangeItemNum, exdatalst[i].NeedItemNum);
+            list_Exchange.Add(row);
+            row.SetInfomation(exdatalst[i].exchangeItemId, exdatalst[i].exchangeItemNum, exdatalst[i].NeedItemNum);
         }
         table.Reposition();
 
