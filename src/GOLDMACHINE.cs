@@ -1,4 +1,3 @@
-using System;
 using Framework.RPGMap;
 using UnityEngine;
 
