@@ -355,36 +355,36 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         lab_allAbility.text = Localization.Get("k1864") + " +" + (itemData.abilityList[0] + itemData.abilityList[1] +
             itemData.abilityList[2] + itemData.abilityList[3] + itemData.abilityList[4] + itemData.abilityList[5]);
         //特殊属性
-        string str = string.Empty;
+        string propertyText = string.Empty;
         // If several rows share this itemId, the last match wins. A grade outside 1..5 leaves the
         // special property empty.
         for(int i = 0; i < ExclusiveEquipmentPropertyDataMgr.Instance.database.Count; i++)
         {
             if(itemData.hashId == ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].itemId)
             {
-                string tmpStr = ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_des;
+                string propertyFormat = ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_des;
                 if(itemData.grade == 1)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_1);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_1);
                 }else if(itemData.grade == 2)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_2);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_2);
                 }
                 else if (itemData.grade == 3)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_3);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_3);
                 }
                 else if (itemData.grade == 4)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_4);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_4);
                 }
                 else if (itemData.grade == 5)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_5);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_5);
                 }
             }
         }
-        lab_result.text = str;
+        lab_result.text = propertyText;
 
         for (int i = 0; i < spr_star.Count; i++)
         {
@@ -738,35 +738,35 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         lab_allAbility_choose.text = Localization.Get("k1864") + " +" + (itemData.abilityList[0] + itemData.abilityList[1] +
             itemData.abilityList[2] + itemData.abilityList[3] + itemData.abilityList[4] + itemData.abilityList[5]);
         //特殊属性
-        string str = string.Empty;
+        string propertyText = string.Empty;
         for (int i = 0; i < ExclusiveEquipmentPropertyDataMgr.Instance.database.Count; i++)
         {
             if (itemData.hashId == ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].itemId)
             {
-                string tmpStr = ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_des;
+                string propertyFormat = ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_des;
                 if (itemData.grade == 1)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_1);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_1);
                 }
                 else if (itemData.grade == 2)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_2);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_2);
                 }
                 else if (itemData.grade == 3)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_3);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_3);
                 }
                 else if (itemData.grade == 4)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_4);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_4);
                 }
                 else if (itemData.grade == 5)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_5);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_5);
                 }
             }
         }
-        lab_result_choose.text = str;
+        lab_result_choose.text = propertyText;
 
         for (int i = 0; i < spr_star_choose.Count; i++)
         {
