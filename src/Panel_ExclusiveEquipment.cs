@@ -200,10 +200,10 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
                 GameUIControl.Instance.NotAllowControl();//打开面板后不允许操作左右滑动
                 // Relies on the loaded panel being an active object named Panel_SuperEvolution
                 // with a child named Compose. GameObject.Find returns null otherwise.
-                GameObject Panel_SuperEvolution = GameObject.Find("Panel_SuperEvolution");
-                GameObject Compose = Panel_SuperEvolution.transform.Find("Compose").gameObject;
-                Compose.SetActive(true);
-                Compose.GetComponent<UISECompose>().SetEquipData(itemData);
+                GameObject superEvolutionPanel = GameObject.Find("Panel_SuperEvolution");
+                GameObject compose = superEvolutionPanel.transform.Find("Compose").gameObject;
+                compose.SetActive(true);
+                compose.GetComponent<UISECompose>().SetEquipData(itemData);
                 if(Panel_Backpack.Instance != null)
                 {
                     Panel_Backpack.Instance.gameObject.SetActive(false);
