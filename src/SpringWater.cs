@@ -35,7 +35,7 @@ using System.Xml.Schema;
             }
             // Runs after the land data refresh; humidity changes only when no network error
             // occurred.
-            Action<bool> on_update = delegate(bool networkError)
+            Action<bool> onUpdated = delegate(bool networkError)
             {
                 GameUIControl.Instance.ShowTips(false, string.Empty);
 				if (!networkError)
@@ -57,6 +57,6 @@ using System.Xml.Schema;
 			};
             // Loading tip stays up until the callback hides it, on success or error.
             GameUIControl.Instance.ShowTips(true, Localization.Get("k900024"));
-            FruitLandMgr.OnUpdate(on_update);
+            FruitLandMgr.OnUpdate(onUpdated);
 		}
     	}
