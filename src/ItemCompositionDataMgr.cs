@@ -36,13 +36,13 @@ public class ItemCompositionDataMgr: MonoSingleton<ItemCompositionDataMgr>
     /// <returns></returns>
     public List<ItemDataInDB> GetItemMaterialsData1()
     {
-        List<ItemDataInDB> m1 = new List<ItemDataInDB>();
+        List<ItemDataInDB> materials = new List<ItemDataInDB>();
         for (int i = 0; i < list.Count; i++)
         {
-            m1.Add(MonoSingleton<ItemManager>.Instance.GetItem(list[i].ItemID1).database);
+            materials.Add(MonoSingleton<ItemManager>.Instance.GetItem(list[i].ItemID1).database);
         }
     
-        return m1;
+        return materials;
     }
     /// <summary>
     /// 奖励材料2
@@ -50,12 +50,12 @@ public class ItemCompositionDataMgr: MonoSingleton<ItemCompositionDataMgr>
     /// <returns></returns>
     public List<ItemDataInDB> GetItemMaterialsData2()
     {
-        List<ItemDataInDB> m2 = new List<ItemDataInDB>();
+        List<ItemDataInDB> materials = new List<ItemDataInDB>();
         for (int i = 0; i < list.Count; i++)
         {
-            m2.Add(MonoSingleton<ItemManager>.Instance.GetItem(list[i].ItemId2).database);
+            materials.Add(MonoSingleton<ItemManager>.Instance.GetItem(list[i].ItemId2).database);
         }
-        return m2;
+        return materials;
     }
     /// <summary>
     /// 材料数量1
@@ -66,12 +66,12 @@ public class ItemCompositionDataMgr: MonoSingleton<ItemCompositionDataMgr>
 
 
         Debug.Log("list: " + list.Count);
-        int[] a = new int[list.Count];
+        int[] counts = new int[list.Count];
         for (int i = 0; i < list.Count; i++)
         {
-            a[i] = list[i].ItemCount1;
+            counts[i] = list[i].ItemCount1;
         }
-        return a;
+        return counts;
     }
     /// <summary>
     /// 材料数量2
@@ -81,36 +81,36 @@ public class ItemCompositionDataMgr: MonoSingleton<ItemCompositionDataMgr>
     {
 
         Debug.Log("list: " + list.Count);
-        int[] a = new int[list.Count];
+        int[] counts = new int[list.Count];
         for (int i = 0; i < list.Count; i++)
         {
-            a[i] = list[i].ItemCount2;
+            counts[i] = list[i].ItemCount2;
         }
-        return a;
+        return counts;
     }
     /// <summary>
     /// 提供成功品数量
     /// </summary>
     /// <returns></returns>
     public int[] GetAmount() {
-        int[] a = new int[list.Count];
+        int[] amounts = new int[list.Count];
         for (int i = 0; i < list.Count; i++)
         {
-            a[i] = list[i].amount;
+            amounts[i] = list[i].amount;
         }
-        return a;
+        return amounts;
     }
     /// <summary>
     /// 开启条件类型
     /// </summary>
     /// <returns></returns>
     public int[] GetOpenConditionsType() {
-        int[] a = new int[list.Count];
+        int[] types = new int[list.Count];
         for (int i = 0; i < list.Count; i++)
         {
-            a[i] = list[i].OpenConditionsType;
+            types[i] = list[i].OpenConditionsType;
         }
-        return a;
+        return types;
     }
     /// <summary>
     /// 开启条件材料
@@ -118,12 +118,12 @@ public class ItemCompositionDataMgr: MonoSingleton<ItemCompositionDataMgr>
     /// <returns></returns>
     public string[] GetOpenConditionsMatreials()
     {
-        string[] a = new string[list.Count];
+        string[] materials = new string[list.Count];
         for (int i = 0; i < list.Count; i++)
         {
-            a[i] = list[i].OpenConditionsMaterials;
+            materials[i] = list[i].OpenConditionsMaterials;
         }
-        return a;
+        return materials;
     }
     /// <summary>
     /// 分类物品
@@ -189,12 +189,12 @@ public class ItemCompositionDataMgr: MonoSingleton<ItemCompositionDataMgr>
     /// <returns></returns>
     public int[] GetAdded()
     {
-        int[] a = new int[list.Count];
+        int[] addedItems = new int[list.Count];
         for (int i = 0; i < list.Count; i++)
         {
-            a[i] = list[i].addedItem;
+            addedItems[i] = list[i].addedItem;
         }
-        return a;
+        return addedItems;
     }
     /// <summary>
     /// 附加概率
@@ -202,11 +202,11 @@ public class ItemCompositionDataMgr: MonoSingleton<ItemCompositionDataMgr>
     /// <returns></returns>
     public float[] GetAddedProbability()
     {
-        float[] a = new float[list.Count];
+        float[] probabilities = new float[list.Count];
         for (int i = 0; i < list.Count; i++)
         {
-            a[i] = list[i].addedProbability;
+            probabilities[i] = list[i].addedProbability;
         }
-        return a;
+        return probabilities;
     }
 }
