@@ -94,7 +94,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
     private int exp;//累计升阶长度
 
     private int _index = -1;
-    private List<int> indexList = new List<int>();
+    private List<int> chosenIndexes = new List<int>();
 
     [SerializeField]
     GameObject panel1, panel2;//界面
@@ -472,31 +472,31 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
             if (item.Value)
             {
                 Debug.Log(item.Key);
-                indexList.Add(item.Key);
+                chosenIndexes.Add(item.Key);
             } 
         }
         /* 排序：判断数组大小：大的右移 */
-        for (int pass = 0; pass < indexList.Count; pass++)
+        for (int pass = 0; pass < chosenIndexes.Count; pass++)
         {
-            for (int i = 0; i < indexList.Count - 1; i++)
+            for (int i = 0; i < chosenIndexes.Count - 1; i++)
             {
-                if (indexList[i] > indexList[i + 1])
+                if (chosenIndexes[i] > chosenIndexes[i + 1])
                 {
-                    int larger = indexList[i];
-                    indexList[i] = indexList[i + 1];
-                    indexList[i + 1] = larger;
+                    int larger = chosenIndexes[i];
+                    chosenIndexes[i] = chosenIndexes[i + 1];
+                    chosenIndexes[i + 1] = larger;
                 }
             }
         }
         // isUseItemData keys are used as positions in itemDataList. After the ascending sort
         // above, removing from the highest position down keeps the lower positions valid. Removing
         // in ascending order would shift later items and drop the wrong ones.
-        for (int i = indexList.Count - 1; i >= 0; i--)
+        for (int i = chosenIndexes.Count - 1; i >= 0; i--)
         {
-            itemDataList.RemoveAt(indexList[i]);
+            itemDataList.RemoveAt(chosenIndexes[i]);
         }
         isUseItemData.Clear();
-        indexList.Clear();
+        chosenIndexes.Clear();
         InitItem();
         SetQianghuaBtn2();
     }
