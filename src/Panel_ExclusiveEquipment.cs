@@ -594,7 +594,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         // num. At nine or fewer, nodes past the ninth are destroyed and InitItem hides the unused
         // ones.
         var nodeCount = equipItemList.Count;
-        var temp = new List<ExclusiveEquipmentItem>();
+        var extraNodes = new List<ExclusiveEquipmentItem>();
 
         if (num > 9)
         {
@@ -614,13 +614,13 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
                 {
                     // Nodes are collected first and removed afterwards, so the removal does not
                     // shift the indices this loop reads.
-                    temp.Add(equipItemList[i]);
+                    extraNodes.Add(equipItemList[i]);
                 }
 
-                for (int i = 0; i < temp.Count; i++)
+                for (int i = 0; i < extraNodes.Count; i++)
                 {
-                    equipItemList.Remove(temp[i]);
-                    Destroy(temp[i].gameObject);
+                    equipItemList.Remove(extraNodes[i]);
+                    Destroy(extraNodes[i].gameObject);
                 }
             }
         }
@@ -628,14 +628,14 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         {
             for (int i = 9; i < nodeCount; i++)
             {
-                temp.Add(equipItemList[i]);
+                extraNodes.Add(equipItemList[i]);
             }
-            for (int i = 0; i < temp.Count; i++)
+            for (int i = 0; i < extraNodes.Count; i++)
             {
-                equipItemList.Remove(temp[i]);
-                Destroy(temp[i].gameObject);
+                equipItemList.Remove(extraNodes[i]);
+                Destroy(extraNodes[i].gameObject);
             }
-            temp.Clear();
+            extraNodes.Clear();
         }
 
         // A running SpringPanel would keep moving the view after the reset, so it is disabled.
