@@ -93,7 +93,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
     /// </summary>
     private int exp;//累计升阶长度
 
-    private int _index = -1;
+    private int viewedIndex = -1;
     private List<int> chosenIndexes = new List<int>();
 
     [SerializeField]
@@ -279,10 +279,10 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         // viewed item here also removes it from the saved list. This keeps the item out of its own
         // material choices. OnDestroy puts it back.
         itemDataList = DataManager.I.currData.equipItems;
-        _index = DataManager.I.currData.equipItems.IndexOf(itemData);
-        if (_index != -1)
+        viewedIndex = DataManager.I.currData.equipItems.IndexOf(itemData);
+        if (viewedIndex != -1)
         {
-            itemDataList.RemoveAt(_index);
+            itemDataList.RemoveAt(viewedIndex);
         }
 
         // Grade 5 and level 12 are the limits, so the upgrade and strengthen buttons are hidden
