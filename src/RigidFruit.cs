@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Xml.Schema;
 	/// <summary>
 	/// Plain inventory item with no use behaviour of its own here.
 	/// </summary>

@@ -1,4 +1,3 @@
-using System.Xml.Schema;
 /// <summary>
 /// Plain inventory item with no use behaviour of its own here.
 /// </summary>

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using System.Xml.Schema;
 	/// <summary>
 	/// 超级湿润度药品.
 	/// 效果：湿润度增加1000

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Xml.Schema;
 	/// <summary>
 	/// 时之沙漏
 	/// </summary>
