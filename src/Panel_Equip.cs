@@ -41,8 +41,8 @@ public class Panel_Equip : MonoBehaviour
     private UILabel nowequip_name;
     #endregion
 
-    List<UIEquipItem> equipitem = new List<UIEquipItem>();
-    List<int> equipitemid = new List<int>();
+    List<UIEquipItem> rows = new List<UIEquipItem>();
+    List<int> rowItemIds = new List<int>();
     int selected = -1;
     public const int ItemIconGroup = 501;
 
@@ -135,8 +135,8 @@ public class Panel_Equip : MonoBehaviour
         {
             // Rows are built after equipped items are removed, so row k matches allEquip[k] and
             // rowItems[k].
-            equipitem.Add(NGUITools.AddChild(equip_table.gameObject, equip_prefab).GetComponent<UIEquipItem>());
-            UIEquipItem row = equipitem[k].GetComponent<UIEquipItem>();
+            rows.Add(NGUITools.AddChild(equip_table.gameObject, equip_prefab).GetComponent<UIEquipItem>());
+            UIEquipItem row = rows[k].GetComponent<UIEquipItem>();
             UIEventListener.Get(row.equip).onClick = ClickEquipBtnUse;
             UIEventListener.Get(row.unload).onClick = ClickEquipBtnUnload;
             row.equipname.text = allEquip[k].Get().GetName();
@@ -150,7 +150,7 @@ public class Panel_Equip : MonoBehaviour
         }
         equip_table.Reposition();
         equip_sv.ResetPosition();
-        // equipitemid is filled only in the load callback. Until the icons arrive,
+        // rowItemIds is filled only in the load callback. Until the icons arrive,
         // ClickEquipBtnUse has no ids to read and a click on a row does nothing.
         LoadIcon(rowItems);
     }
@@ -161,8 +161,8 @@ public class Panel_Equip : MonoBehaviour
     void ClickEquipBtnUse(GameObject go)
     {
         UIEquipItem equipItem = go.transform.parent.GetComponent<UIEquipItem>();
-        selected = equipitem.IndexOf(equipItem);
-        int itemId = selected < equipitemid.Count ? equipitemid[selected] : 0;
+        selected = rows.IndexOf(equipItem);
+        int itemId = selected < rowItemIds.Count ? rowItemIds[selected] : 0;
         if (itemId > 0)
         {
             if (!pmdata.HasEquipItem())
@@ -179,9 +179,9 @@ public class Panel_Equip : MonoBehaviour
             else
             {
                 pmdata.UnEquipItem();
-                equipitem[logEquipIndex].equippokemonname.text = null;
-                equipitem[logEquipIndex].equip.SetActive(true);
-                equipitem[logEquipIndex].unload.SetActive(false);
+                rows[logEquipIndex].equippokemonname.text = null;
+                rows[logEquipIndex].equip.SetActive(true);
+                rows[logEquipIndex].unload.SetActive(false);
                 logEquipIndex = selected;
                 equipItem.equippokemonname.text = string.Format(Localization.Get ("k6082"), pmdata.GetDatabase().GetName());
                 equipItem.pokemonindex = currpage;
@@ -297,15 +297,15 @@ public class Panel_Equip : MonoBehaviour
     /// </summary>
     public void ReleaseEquipItem()
     {
-        for (int i = 0, imax = equipitem.Count; i < imax; i++)
+        for (int i = 0, imax = rows.Count; i < imax; i++)
         {
-            equipitem[i].Release();
+            rows[i].Release();
         }
         ResourceMgr<Texture, TextureManager>.Instance.UnLoad(ItemIconGroup);
         equipInBag.Clear();
         rowItems.Clear();
-        equipitem.Clear();
-        equipitemid.Clear();
+        rows.Clear();
+        rowItemIds.Clear();
         allEquip.Clear();
         equList.Clear();
         pokemonname.Clear();
@@ -328,14 +328,14 @@ public class Panel_Equip : MonoBehaviour
                 hashid = i < itdata.Count ? itdata[i].hashId : -1;
                 if (hashid > 0)
                 {
-                    equipitemid.Add(itdata[i].hashId);
+                    rowItemIds.Add(itdata[i].hashId);
                 }
                 else if (hashid == 0)
                 {
                     // The row is still updated with the zero id after the warning.
                     Debug.LogWarning("[Error] item id = 0");
                 }
-                equipitem[i].UpdatePanel(hashid);
+                rows[i].UpdatePanel(hashid);
             }
         });
     }
