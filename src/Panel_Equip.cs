@@ -313,22 +313,22 @@ public class Panel_Equip : MonoBehaviour
         pokemongrouptype.Clear();
     }
 
-    void LoadIcon(List<ItemData> itdata)
+    void LoadIcon(List<ItemData> items)
     {
-        List<string> texturepath = new List<string>();
-        for (int i = 0, imax = itdata.Count; i < imax; i++)
+        List<string> iconNames = new List<string>();
+        for (int i = 0, imax = items.Count; i < imax; i++)
         {
-            texturepath.Add(itdata[i].Get().database.icon);
+            iconNames.Add(items[i].Get().database.icon);
         }
-        ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(texturepath, ItemIconGroup, () =>
+        ResourceMgr<Texture, TextureManager>.Instance.LoadUncompressed(iconNames, ItemIconGroup, () =>
         {
             int hashid = 0;
-            for (int i = 0, imax = itdata.Count; i < imax; i++)
+            for (int i = 0, imax = items.Count; i < imax; i++)
             {
-                hashid = i < itdata.Count ? itdata[i].hashId : -1;
+                hashid = i < items.Count ? items[i].hashId : -1;
                 if (hashid > 0)
                 {
-                    rowItemIds.Add(itdata[i].hashId);
+                    rowItemIds.Add(items[i].hashId);
                 }
                 else if (hashid == 0)
                 {
