@@ -467,12 +467,12 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         slider.fillAmount = (float)itemData.exp / GetNeedExp(itemData.lv);
         ChangeQianghua();
 
-        foreach (KeyValuePair<int, bool> item in isUseItemData)
+        foreach (KeyValuePair<int, bool> choice in isUseItemData)
         {
-            if (item.Value)
+            if (choice.Value)
             {
-                Debug.Log(item.Key);
-                chosenIndexes.Add(item.Key);
+                Debug.Log(choice.Key);
+                chosenIndexes.Add(choice.Key);
             } 
         }
         /* 排序：判断数组大小：大的右移 */
