@@ -7,7 +7,6 @@ public class FishingHelper : MonoBehaviour
 	/// </summary>
 	public static FishingHelper Get()
 	{
-		GameObject gameObject = new GameObject("FishingHelper");
-		return gameObject.AddComponent<FishingHelper>();
+		return new GameObject("FishingHelper").AddComponent<FishingHelper>();
 	}
 }
