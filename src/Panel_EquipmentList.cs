@@ -60,8 +60,7 @@ public class Panel_EquipmentList : MonoBehaviour {
 			GameUIControl.Instance.LoadUIToPoolNP(GameUIType.Panel_ExclusiveEquipment,
 				(GameObject gg) => {
 					Panel_ExclusiveEquipment.Instance.pkmData = pkmData;
-					ItemData item = pkmData.GetEquipItemData_equip();
-					Panel_ExclusiveEquipment.Instance.UpdateInfomation(item, true ,true);
+					Panel_ExclusiveEquipment.Instance.UpdateInfomation(pkmData.GetEquipItemData_equip(), true ,true);
 					Instance.gameObject.SetActive(false);
 				}
 			);
