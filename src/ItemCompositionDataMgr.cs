@@ -133,7 +133,7 @@ public class ItemCompositionDataMgr: MonoSingleton<ItemCompositionDataMgr>
     {
         // Groups result items by item type 1 to 8, with bucket i holding type i+1. The result
         // always has 8 buckets, empty ones included, and types outside 1–8 are left out.
-        List<List<ItemData>> itemBeTypes = new List<List<ItemData>>();//一级列表
+        List<List<ItemData>> itemsByType = new List<List<ItemData>>();//一级列表
         List<ItemData> itemDatas = new List<ItemData>();//二级列表
         for (int i = 0; i < list.Count; i++) {
             ItemData itemData = new ItemData();
@@ -148,9 +148,9 @@ public class ItemCompositionDataMgr: MonoSingleton<ItemCompositionDataMgr>
                     items.Add(itemDatas[j]);
                 }
             }
-            itemBeTypes.Add(items);
+            itemsByType.Add(items);
         }
-        return itemBeTypes;
+        return itemsByType;
     }
 	/// <summary>
 	/// Returns a copy of the first recipe whose SuccessItemID matches. When none matches, it
