@@ -117,7 +117,7 @@ public class ItemManager : MonoSingleton<ItemManager>
 
     public List<string> GetItemIconAssetNames(List<Item> list)
     {
-        List<string> res = new List<string>();
+        List<string> iconNames = new List<string>();
 
         string icon = string.Empty;
 
@@ -127,13 +127,13 @@ public class ItemManager : MonoSingleton<ItemManager>
 
             // Empty icon names are skipped and duplicates removed, so each icon asset is loaded
             // once.
-            if (!string.IsNullOrEmpty(icon) && !res.Contains(icon))
+            if (!string.IsNullOrEmpty(icon) && !iconNames.Contains(icon))
             {
-                res.Add(icon);
+                iconNames.Add(icon);
             }
         }
 
-        return res;
+        return iconNames;
     }
 
     public List<string> GetItemIconAssetNames(ItemType type)
@@ -147,7 +147,7 @@ public class ItemManager : MonoSingleton<ItemManager>
     /// </summary>
     public List<string> GetItemIconAssetNames(List<ItemData> list)
     {
-        List<string> res = new List<string>();
+        List<string> iconNames = new List<string>();
 
         for (int j = 0, j2 = list.Count; j < j2; j++)
         {
@@ -155,7 +155,7 @@ public class ItemManager : MonoSingleton<ItemManager>
 
             if (item != null)
             {
-                res.Add(item.icon);
+                iconNames.Add(item.icon);
             }
             else
             {
@@ -163,7 +163,7 @@ public class ItemManager : MonoSingleton<ItemManager>
             }
         }
 
-        return res;
+        return iconNames;
     }
 
     /// <summary>
