@@ -93,8 +93,8 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
     /// </summary>
     private int exp;//累计升阶长度
 
-    private int _index = -1;
-    private List<int> indexList = new List<int>();
+    private int viewedIndex = -1;
+    private List<int> chosenIndexes = new List<int>();
 
     [SerializeField]
     GameObject panel1, panel2;//界面
@@ -200,10 +200,10 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
                 GameUIControl.Instance.NotAllowControl();//打开面板后不允许操作左右滑动
                 // Relies on the loaded panel being an active object named Panel_SuperEvolution
                 // with a child named Compose. GameObject.Find returns null otherwise.
-                GameObject Panel_SuperEvolution = GameObject.Find("Panel_SuperEvolution");
-                GameObject Compose = Panel_SuperEvolution.transform.Find("Compose").gameObject;
-                Compose.SetActive(true);
-                Compose.GetComponent<UISECompose>().SetEquipData(itemData);
+                GameObject superEvolutionPanel = GameObject.Find("Panel_SuperEvolution");
+                GameObject compose = superEvolutionPanel.transform.Find("Compose").gameObject;
+                compose.SetActive(true);
+                compose.GetComponent<UISECompose>().SetEquipData(itemData);
                 if(Panel_Backpack.Instance != null)
                 {
                     Panel_Backpack.Instance.gameObject.SetActive(false);
@@ -279,10 +279,10 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         // viewed item here also removes it from the saved list. This keeps the item out of its own
         // material choices. OnDestroy puts it back.
         itemDataList = DataManager.I.currData.equipItems;
-        _index = DataManager.I.currData.equipItems.IndexOf(itemData);
-        if (_index != -1)
+        viewedIndex = DataManager.I.currData.equipItems.IndexOf(itemData);
+        if (viewedIndex != -1)
         {
-            itemDataList.RemoveAt(_index);
+            itemDataList.RemoveAt(viewedIndex);
         }
 
         // Grade 5 and level 12 are the limits, so the upgrade and strengthen buttons are hidden
@@ -355,36 +355,36 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         lab_allAbility.text = Localization.Get("k1864") + " +" + (itemData.abilityList[0] + itemData.abilityList[1] +
             itemData.abilityList[2] + itemData.abilityList[3] + itemData.abilityList[4] + itemData.abilityList[5]);
         //特殊属性
-        string str = string.Empty;
+        string propertyText = string.Empty;
         // If several rows share this itemId, the last match wins. A grade outside 1..5 leaves the
         // special property empty.
         for(int i = 0; i < ExclusiveEquipmentPropertyDataMgr.Instance.database.Count; i++)
         {
             if(itemData.hashId == ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].itemId)
             {
-                string tmpStr = ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_des;
+                string propertyFormat = ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_des;
                 if(itemData.grade == 1)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_1);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_1);
                 }else if(itemData.grade == 2)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_2);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_2);
                 }
                 else if (itemData.grade == 3)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_3);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_3);
                 }
                 else if (itemData.grade == 4)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_4);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_4);
                 }
                 else if (itemData.grade == 5)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_5);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_5);
                 }
             }
         }
-        lab_result.text = str;
+        lab_result.text = propertyText;
 
         for (int i = 0; i < spr_star.Count; i++)
         {
@@ -467,36 +467,36 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         slider.fillAmount = (float)itemData.exp / GetNeedExp(itemData.lv);
         ChangeQianghua();
 
-        foreach (KeyValuePair<int, bool> item in isUseItemData)
+        foreach (KeyValuePair<int, bool> choice in isUseItemData)
         {
-            if (item.Value)
+            if (choice.Value)
             {
-                Debug.Log(item.Key);
-                indexList.Add(item.Key);
+                Debug.Log(choice.Key);
+                chosenIndexes.Add(choice.Key);
             } 
         }
         /* 排序：判断数组大小：大的右移 */
-        for (int pass = 0; pass < indexList.Count; pass++)
+        for (int pass = 0; pass < chosenIndexes.Count; pass++)
         {
-            for (int i = 0; i < indexList.Count - 1; i++)
+            for (int i = 0; i < chosenIndexes.Count - 1; i++)
             {
-                if (indexList[i] > indexList[i + 1])
+                if (chosenIndexes[i] > chosenIndexes[i + 1])
                 {
-                    int larger = indexList[i];
-                    indexList[i] = indexList[i + 1];
-                    indexList[i + 1] = larger;
+                    int larger = chosenIndexes[i];
+                    chosenIndexes[i] = chosenIndexes[i + 1];
+                    chosenIndexes[i + 1] = larger;
                 }
             }
         }
         // isUseItemData keys are used as positions in itemDataList. After the ascending sort
         // above, removing from the highest position down keeps the lower positions valid. Removing
         // in ascending order would shift later items and drop the wrong ones.
-        for (int i = indexList.Count - 1; i >= 0; i--)
+        for (int i = chosenIndexes.Count - 1; i >= 0; i--)
         {
-            itemDataList.RemoveAt(indexList[i]);
+            itemDataList.RemoveAt(chosenIndexes[i]);
         }
         isUseItemData.Clear();
-        indexList.Clear();
+        chosenIndexes.Clear();
         InitItem();
         SetQianghuaBtn2();
     }
@@ -594,7 +594,7 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         // num. At nine or fewer, nodes past the ninth are destroyed and InitItem hides the unused
         // ones.
         var nodeCount = equipItemList.Count;
-        var temp = new List<ExclusiveEquipmentItem>();
+        var extraNodes = new List<ExclusiveEquipmentItem>();
 
         if (num > 9)
         {
@@ -614,13 +614,13 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
                 {
                     // Nodes are collected first and removed afterwards, so the removal does not
                     // shift the indices this loop reads.
-                    temp.Add(equipItemList[i]);
+                    extraNodes.Add(equipItemList[i]);
                 }
 
-                for (int i = 0; i < temp.Count; i++)
+                for (int i = 0; i < extraNodes.Count; i++)
                 {
-                    equipItemList.Remove(temp[i]);
-                    Destroy(temp[i].gameObject);
+                    equipItemList.Remove(extraNodes[i]);
+                    Destroy(extraNodes[i].gameObject);
                 }
             }
         }
@@ -628,14 +628,14 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         {
             for (int i = 9; i < nodeCount; i++)
             {
-                temp.Add(equipItemList[i]);
+                extraNodes.Add(equipItemList[i]);
             }
-            for (int i = 0; i < temp.Count; i++)
+            for (int i = 0; i < extraNodes.Count; i++)
             {
-                equipItemList.Remove(temp[i]);
-                Destroy(temp[i].gameObject);
+                equipItemList.Remove(extraNodes[i]);
+                Destroy(extraNodes[i].gameObject);
             }
-            temp.Clear();
+            extraNodes.Clear();
         }
 
         // A running SpringPanel would keep moving the view after the reset, so it is disabled.
@@ -738,35 +738,35 @@ public class Panel_ExclusiveEquipment : MonoBehaviour
         lab_allAbility_choose.text = Localization.Get("k1864") + " +" + (itemData.abilityList[0] + itemData.abilityList[1] +
             itemData.abilityList[2] + itemData.abilityList[3] + itemData.abilityList[4] + itemData.abilityList[5]);
         //特殊属性
-        string str = string.Empty;
+        string propertyText = string.Empty;
         for (int i = 0; i < ExclusiveEquipmentPropertyDataMgr.Instance.database.Count; i++)
         {
             if (itemData.hashId == ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].itemId)
             {
-                string tmpStr = ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_des;
+                string propertyFormat = ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_des;
                 if (itemData.grade == 1)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_1);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_1);
                 }
                 else if (itemData.grade == 2)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_2);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_2);
                 }
                 else if (itemData.grade == 3)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_3);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_3);
                 }
                 else if (itemData.grade == 4)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_4);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_4);
                 }
                 else if (itemData.grade == 5)
                 {
-                    str = string.Format(tmpStr, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_5);
+                    propertyText = string.Format(propertyFormat, ExclusiveEquipmentPropertyDataMgr.Instance.GetDataBase()[i].property_5);
                 }
             }
         }
-        lab_result_choose.text = str;
+        lab_result_choose.text = propertyText;
 
         for (int i = 0; i < spr_star_choose.Count; i++)
         {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using System.Xml.Schema;
 	/// <summary>
 	/// 超级湿润度药品.
 	/// 效果：湿润度增加1000
@@ -35,7 +34,7 @@ using System.Xml.Schema;
             }
             // Runs after the land data refresh; humidity changes only when no network error
             // occurred.
-            Action<bool> on_update = delegate(bool networkError)
+            Action<bool> onUpdated = delegate(bool networkError)
             {
                 GameUIControl.Instance.ShowTips(false, string.Empty);
 				if (!networkError)
@@ -57,6 +56,6 @@ using System.Xml.Schema;
 			};
             // Loading tip stays up until the callback hides it, on success or error.
             GameUIControl.Instance.ShowTips(true, Localization.Get("k900024"));
-            FruitLandMgr.OnUpdate(on_update);
+            FruitLandMgr.OnUpdate(onUpdated);
 		}
     	}
